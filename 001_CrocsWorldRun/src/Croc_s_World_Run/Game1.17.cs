@@ -1,0 +1,397 @@
+using System;
+using System.IO;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Input.Touch;
+using Microsoft.Xna.Framework.Media;
+using Windows.Storage;
+
+namespace Croc_s_World_Run
+{
+    public partial class Game1 : Microsoft.Xna.Framework.Game
+    {
+        //draw editor GUI
+        void drawEditorGUI()
+        {
+            // Every toolbar button is a square one tenth of the canvas high. The ten buttons are
+            // stacked from y = 0 and fill the full height; at 480 px each button is 48 px.
+            int iGui = (int)(mCanvasHeight / 10f);
+
+            rectEditorButtonMainmenu = new Rectangle(0, 0, iGui, iGui);
+            rectEditorButtonPlay = new Rectangle(0, rectEditorButtonMainmenu.Y + iGui, iGui, iGui);
+            rectEditorButtonWorldSelect = new Rectangle(0, rectEditorButtonPlay.Y + iGui, iGui, iGui);
+            rectEditorButtonTile = new Rectangle(0, rectEditorButtonWorldSelect.Y + iGui, iGui, iGui);
+            rectEditorButtonEraser = new Rectangle(0, rectEditorButtonTile.Y + iGui, iGui, iGui);
+            rectEditorButtonMap = new Rectangle(0, rectEditorButtonEraser.Y + iGui, iGui, iGui);
+            rectEditorButtonUp = new Rectangle(0, rectEditorButtonMap.Y + iGui, iGui, iGui);
+            rectEditorButtonLeft = new Rectangle(0, rectEditorButtonUp.Y + iGui, iGui, iGui);
+            rectEditorButtonRight = new Rectangle(0, rectEditorButtonLeft.Y + iGui, iGui, iGui);
+            rectEditorButtonDown = new Rectangle(0, rectEditorButtonRight.Y + iGui, iGui, iGui);
+
+            // Dims the level behind the open picker so its grid stands out.
+            if (editorTileSelectScreen || editorWorldSelectScreen)
+            {
+                spriteBatch.Draw(pixel, new Rectangle(0, 0, mCanvasWidth, mCanvasHeight), new Color (0, 0, 0, 120));
+            }
+
+            for (int i = 0; i < objects.Length; i++)
+            {
+                if (objects[i].visible)
+                {
+                    // typ 2 and typ 36 get horizontal and vertical movement arrows. Their offsets
+                    // differ because the sprites have different shapes.
+                    if (objects[i].typ == 2)
+                    {
+                        spriteBatch.Draw(mSpriteEditorBeeArrowHoriz, 
+                            new Rectangle((int)((objects[i].positionx +0.1f) * tileWidthNew - offsetX), (int)(mCanvasHeight-(objects[i].positiony + 1) * tileWidthNew + offsetY), (int)(mSpriteEditorBeeArrowHoriz.Width * scaleFactor), (int)(mSpriteEditorBeeArrowHoriz.Height * scaleFactor)),
+                            Color.White);
+                    }
+                    else if (objects[i].typ == 36)
+                    {
+
+                        spriteBatch.Draw(mSpriteEditorBeeArrowVert,
+                            new Rectangle((int)((objects[i].positionx + 0.5f) * tileWidthNew - offsetX), (int)(mCanvasHeight - (objects[i].positiony + 1.4f) * tileWidthNew + offsetY), (int)(mSpriteEditorBeeArrowVert.Width * scaleFactor), (int)(mSpriteEditorBeeArrowVert.Height * scaleFactor)),
+                            Color.White);
+                    }
+                    // These types anchor the direction arrow near the left of the tile (0.05).
+                    // Every other type except 10 and 12 centres it (0.5).
+                    if (objects[i].typ == 1 || objects[i].typ == 11 || objects[i].typ == 37 || objects[i].typ == 18 || objects[i].typ == 40)
+                    {
+                        spriteBatch.Draw(mSpriteEditorDirectionalArrow, new Rectangle((int)((objects[i].positionx + 0.05f) * tileWidthNew - offsetX), (int)(mCanvasHeight - (objects[i].positiony + 1) * tileWidthNew + offsetY), (int)(mSpriteEditorDirectionalArrow.Width * scaleFactor), (int)(mSpriteEditorDirectionalArrow.Height * scaleFactor)), Color.White);
+                    }
+                    else if (objects[i].typ != 10 && objects[i].typ != 12)
+                    {
+                        spriteBatch.Draw(mSpriteEditorDirectionalArrow, new Rectangle((int)((objects[i].positionx + 0.5f) * tileWidthNew - offsetX), (int)(mCanvasHeight - (objects[i].positiony + 1) * tileWidthNew + offsetY), (int)(mSpriteEditorDirectionalArrow.Width * scaleFactor), (int)(mSpriteEditorDirectionalArrow.Height * scaleFactor)), Color.White);
+                    }
+
+                    // Handle rectangles are rebuilt every frame and stored on the object. Input
+                    // code can then hit-test the positions drawn this frame; they are stale until
+                    // the next draw.
+                    if (objects[i].typ == 9)
+                    {
+                        objects[i].rectAdjustOption = new Rectangle((int)(objects[i].positionx * tileWidthNew - offsetX + 2.5f * tileWidthNew), (int)(mCanvasHeight - objects[i].positiony * tileWidthNew + offsetY - 0.85f * tileWidthNew), (int)(mSpriteEditorButtonPlatformHoriz.Width*scaleFactor), (int)(mSpriteEditorButtonPlatformHoriz.Height * scaleFactor));
+                        // The minus button sits just left of the option button; the +1 overlaps
+                        // them by one pixel so no gap shows after rounding.
+                        objects[i].rectAdjustLeft = new Rectangle((int)(objects[i].rectAdjustOption.X-mSpriteEditorButtonPlatformMinus.Width * scaleFactor + 1), (int)(mCanvasHeight - objects[i].positiony * tileWidthNew + offsetY - 0.85f * tileWidthNew), (int)(mSpriteEditorButtonPlatformMinus.Width * scaleFactor), (int)(mSpriteEditorButtonPlatformMinus.Height * scaleFactor));
+                        objects[i].rectAdjustRight = new Rectangle((int)(objects[i].rectAdjustOption.X +mSpriteEditorButtonPlatformHoriz.Width * scaleFactor + 0), (int)(mCanvasHeight - objects[i].positiony * tileWidthNew + offsetY - 0.85f * tileWidthNew), (int)(mSpriteEditorButtonPlatformPlus.Width * scaleFactor), (int)(mSpriteEditorButtonPlatformPlus.Height * scaleFactor));
+
+                        spriteBatch.Draw(mSpriteEditorButtonPlatformMinus, objects[i].rectAdjustLeft, Color.White);
+                        spriteBatch.Draw(mSpriteEditorButtonPlatformPlus, objects[i].rectAdjustRight, Color.White);
+
+                        // typ2 0 shows the horizontal option and any other value shows the
+                        // vertical one.
+                        if (objects[i].typ2 == 0)
+                        {
+                            spriteBatch.Draw(mSpriteEditorButtonPlatformHoriz, objects[i].rectAdjustOption, Color.White);
+                        }
+                        else
+                        {
+                            spriteBatch.Draw(mSpriteEditorButtonPlatformVert, objects[i].rectAdjustOption, Color.White);
+                        }
+                    }
+                    if (objects[i].typ == 10)
+                    {
+                        // typ 10 gets up and down handles of 80 base pixels, scaled, half a tile
+                        // above and below its anchor.
+                        objects[i].rectAdjustUp = new Rectangle((int)(objects[i].positionx * tileWidthNew - offsetX - 0.37f * tileWidthNew), (int)(mCanvasHeight - objects[i].positiony * tileWidthNew + offsetY - 0.5f * tileWidthNew), (int)(80f * scaleFactor), (int)(80f * scaleFactor));
+                        objects[i].rectAdjustDown = new Rectangle(objects[i].rectAdjustUp.X, (int)(mCanvasHeight - objects[i].positiony * tileWidthNew + offsetY + 0.5f * tileWidthNew), (int)(80f * scaleFactor), (int)(80f * scaleFactor));
+
+                        spriteBatch.Draw(mSpriteEditorAdjustArrowUp, objects[i].rectAdjustUp, Color.White);
+                        spriteBatch.Draw(mSpriteEditorAdjustArrowDown, objects[i].rectAdjustDown, Color.White);
+                    }
+                }
+            }
+
+            spriteBatch.Draw(mSpriteEditorButtonMainmenu, rectEditorButtonMainmenu, Color.White);
+            spriteBatch.Draw(mSpriteEditorButtonPlay, rectEditorButtonPlay, Color.White);
+
+            spriteBatch.Draw(mSpriteEditorButtonBlank, rectEditorButtonWorldSelect, Color.White);
+            // worldType is 1-based, so world 1 uses item 0 of the array.
+            spriteBatch.Draw(mSpriteEditorWorldItems[worldType - 1], new Rectangle((int)(rectEditorButtonWorldSelect.X + 0.1f * iGui), (int)(rectEditorButtonWorldSelect.Y + 0.1f * iGui), (int)(iGui * 0.8f), (int)(iGui * 0.8f)), Color.White);
+
+            spriteBatch.Draw(mSpriteEditorButtonBlank, rectEditorButtonTile, Color.White);
+            // Slide tiles are drawn as a thin strip: a 512x128 source area into a slot 0.8 wide
+            // and 0.2 high, centred vertically. Other tiles fill a 0.8 square.
+            if (editorObject[editorSelectedTileIndex].info == 2)//slide tiles
+            {
+                spriteBatch.Draw(mSpriteTiles[0], new Rectangle((int)(rectEditorButtonTile.X + 0.1f * iGui), (int)(rectEditorButtonTile.Y + 0.4f * iGui), (int)(iGui * 0.8f), (int)(iGui * 0.2f)), new Rectangle(getRectFromID(editorSelectedTile).X, getRectFromID(editorSelectedTile).Y, 512, 128), Color.White);
+            }
+            else
+            {
+                spriteBatch.Draw(mSpriteTiles[0], new Rectangle((int)(rectEditorButtonTile.X + 0.1f * iGui), (int)(rectEditorButtonTile.Y + 0.1f * iGui), (int)(iGui * 0.8f), (int)(iGui * 0.8f)), getRectFromID(editorSelectedTile), Color.White);
+            }
+            
+
+            spriteBatch.Draw(mSpriteEditorButtonEraser, rectEditorButtonEraser, Color.White);
+            spriteBatch.Draw(mSpriteEditorButtonMap, rectEditorButtonMap, Color.White);
+
+            spriteBatch.Draw(mSpriteEditorButtonUp, rectEditorButtonUp, Color.White);
+            spriteBatch.Draw(mSpriteEditorButtonLeft, rectEditorButtonLeft, Color.White);
+            spriteBatch.Draw(mSpriteEditorButtonRight, rectEditorButtonRight, Color.White);
+            spriteBatch.Draw(mSpriteEditorButtonDown, rectEditorButtonDown, Color.White);
+
+            //dialog screen
+            if (gamestate == (int)gameStates.ingame_editor_dialog)
+            {
+                spriteBatch.Draw(pixel, new Rectangle(0, 0, mCanvasWidth, mCanvasHeight), new Color(0, 0, 0, 120));
+
+                float fHeight = mSpriteGUIButtonOn.Height * 1.2f * scaleFactor;
+                int startY = (int)(mCanvasHeight * 0.5f - fHeight * 2f);
+                // The four dialog buttons are spaced 1.2 button-heights apart. startY places the
+                // stack two steps above the canvas centre so the group is centred.
+                rectButton[0] = new Rectangle((int)(mCanvasWidth * 0.5f - mSpriteGUIButtonOn.Width * 0.5f * scaleFactor), (int)(startY + fHeight * 0), (int)(mSpriteGUIButtonOn.Width * scaleFactor), (int)(mSpriteGUIButtonOn.Height * scaleFactor));
+                mSpriteMenuButtons[0] = mSpriteGUIButtonOn;
+                rectButton[1] = new Rectangle((int)(mCanvasWidth * 0.5f - mSpriteGUIButtonOn.Width * 0.5f * scaleFactor), (int)(startY + fHeight * 1), (int)(mSpriteGUIButtonOn.Width * scaleFactor), (int)(mSpriteGUIButtonOn.Height * scaleFactor));
+                mSpriteMenuButtons[1] = mSpriteGUIButtonOn;
+                rectButton[2] = new Rectangle((int)(mCanvasWidth * 0.5f - mSpriteGUIButtonOn.Width * 0.5f * scaleFactor), (int)(startY + fHeight * 2), (int)(mSpriteGUIButtonOn.Width * scaleFactor), (int)(mSpriteGUIButtonOn.Height * scaleFactor));
+                mSpriteMenuButtons[2] = mSpriteGUIButtonOn;
+                rectButton[3] = new Rectangle((int)(mCanvasWidth * 0.5f - mSpriteGUIButtonOn.Width * 0.5f * scaleFactor), (int)(startY + fHeight * 3), (int)(mSpriteGUIButtonOn.Width * scaleFactor), (int)(mSpriteGUIButtonOn.Height * scaleFactor));
+                mSpriteMenuButtons[3] = mSpriteGUIButtonOn;
+
+                // rectButton and mSpriteMenuButtons must be filled for 4 entries before this
+                // shared menu drawer runs.
+                drawMenu(4, false);
+
+                drawText(loaderGetString("Continue"), (int)(mCanvasWidth * 0.5f), rectButton[0].Center.Y, textColor2, Font2, 1 * scaleFactor, (int)(mSpriteGUIButtonOn.Width * scaleFactor * 0.9f));
+                drawText(loaderGetString("Save"), (int)(mCanvasWidth * 0.5f), rectButton[1].Center.Y, textColor2, Font2, 1 * scaleFactor, (int)(mSpriteGUIButtonOn.Width * scaleFactor * 0.9f));
+                drawText(loaderGetString("Save and Exit"), (int)(mCanvasWidth * 0.5f), rectButton[2].Center.Y, textColor2, Font2, 1 * scaleFactor, (int)(mSpriteGUIButtonOn.Width * scaleFactor * 0.9f));
+                // The longest label is drawn at 0.8 scale so it fits the same 90% width as the
+                // others.
+                drawText(loaderGetString("Exit without saving"), (int)(mCanvasWidth * 0.5f), rectButton[3].Center.Y, textColor2, Font2, 0.8f * scaleFactor, (int)(mSpriteGUIButtonOn.Width * scaleFactor * 0.9f));
+            }
+            //maps screen
+            else if (gamestate == (int)gameStates.ingame_editor_map_screen)
+            {
+                spriteBatch.Draw(pixel, new Rectangle(0, 0, mCanvasWidth, mCanvasHeight), new Color(0, 0, 0, 120));
+                rectMap = new Rectangle((int)(mCanvasWidth * 0.5f - mSpriteMap.Width * 0.5f), (int)(mCanvasHeight * 0.5f - mSpriteMap.Height * 0.5f), mSpriteMap.Width, mSpriteMap.Height);
+                spriteBatch.Draw(mSpriteMap, rectMap, Color.White);
+
+                // Scales map tiles to minimap pixels. For example, a map 40 tiles high on a 200 px
+                // minimap gives 5 px per tile.
+                float fScale3 = (float)rectMap.Height / (float)mapHeight;
+                // Outlines the visible camera area on the minimap. The y value is flipped because
+                // offsetY counts up from the bottom of the map while screen y grows downward.
+                DrawBox(spriteBatch, new Rectangle((int)(rectMap.X + (float)offsetX / (float)tileWidthNew * (float)fScale3), (int)(rectMap.Y + ((float)tileWidthNew * (float)mapHeight - (float)offsetY - mCanvasHeight) / (float)tileWidthNew * (float)fScale3), (int)((float)mCanvasWidth / (float)tileWidthNew * (float)fScale3), (int)((float)mCanvasHeight / (float)tileWidthNew * (float)fScale3)), 1, Color.White);
+
+                drawBox(new Rectangle((int)(rectMap.X - 3 * scaleFactor), (int)(rectMap.Y - 3 * scaleFactor), (int)(rectMap.Width + 6f * scaleFactor), (int)(rectMap.Height + 6 * scaleFactor)));
+
+                rectEditorButtonClose = new Rectangle((int)(rectMap.X - mSpriteEditorButtonX.Width * scaleFactor * 1f), (int)(rectMap.Y - mSpriteEditorButtonX.Height * scaleFactor * 1f), (int)(mSpriteEditorButtonX.Width * scaleFactor), (int)(mSpriteEditorButtonX.Height * scaleFactor));
+
+                spriteBatch.Draw(mSpriteEditorButtonX, rectEditorButtonClose, Color.White);
+
+                // The width minus and plus buttons meet at the canvas centre, where the current
+                // width is printed between them. The +1 overlaps the pair by a pixel.
+                rectButtonWidthMinus = new Rectangle((int)(mCanvasWidth * 0.5f - mSpriteEditorMapButtonHorizMinus.Width * scaleFactor * 1f + 1), (int)(rectMap.Y + rectMap.Height + 10 * scaleFactor), (int)(mSpriteEditorMapButtonHorizMinus.Width * scaleFactor), (int)(mSpriteEditorMapButtonHorizMinus.Height * scaleFactor));
+                rectButtonWidthPlus = new Rectangle((int)(mCanvasWidth * 0.5f), rectButtonWidthMinus.Y, (int)(mSpriteEditorMapButtonHorizPlus.Width * scaleFactor), (int)(mSpriteEditorMapButtonHorizPlus.Height * scaleFactor));
+
+                // The height buttons mirror the width layout vertically, sitting right of the
+                // minimap and split at the canvas centre.
+                rectButtonHeightPlus = new Rectangle((int)(rectMap.X+rectMap.Width + 10 * scaleFactor), (int)(mCanvasHeight * 0.5f - mSpriteEditorMapButtonVertPlus.Height * scaleFactor * 1f + 1), (int)(mSpriteEditorMapButtonVertPlus.Width * scaleFactor), (int)(mSpriteEditorMapButtonVertPlus.Height * scaleFactor));
+                rectButtonHeightMinus = new Rectangle(rectButtonHeightPlus.X, (int)(mCanvasHeight * 0.5f), (int)(mSpriteEditorMapButtonVertMinus.Width * scaleFactor), (int)(mSpriteEditorMapButtonVertMinus.Height * scaleFactor));
+
+                spriteBatch.Draw(mSpriteEditorMapButtonHorizMinus, rectButtonWidthMinus, Color.White);
+                spriteBatch.Draw(mSpriteEditorMapButtonHorizPlus, rectButtonWidthPlus, Color.White);
+
+                spriteBatch.Draw(mSpriteEditorMapButtonVertMinus, rectButtonHeightMinus, Color.White);
+                spriteBatch.Draw(mSpriteEditorMapButtonVertPlus, rectButtonHeightPlus, Color.White);
+
+                drawText("" + mapWidth, (int)(mCanvasWidth * 0.5f), (int)(rectButtonWidthMinus.Y + rectButtonWidthMinus.Height * 0.5f), Color.White, Font1, 1 * scaleFactor);
+                drawText("" + mapHeight, (int)(rectButtonHeightMinus.X + rectButtonHeightMinus.Width * 0.5f), (int)(mCanvasHeight * 0.5f), Color.White, Font1, 1 * scaleFactor);
+            }
+
+            if (editorTileSelectScreen)
+            {
+                int k = rectEditorButtonTile.X + iGui;
+                int m = rectEditorButtonTile.Y;
+                for (int i = 0; i < (editorObject.Length); i++)
+                {
+                    editorObject[i].rect = new Rectangle(k, m, iGui, iGui);
+                    k += iGui;
+                    // Wraps to a new row once the next slot would start past 65% of the canvas
+                    // width, so the picker stays left of the rest of the screen.
+                    if (k > mCanvasWidth * 0.65f)
+                    {
+                        k = rectEditorButtonTile.X + iGui;
+                        m += iGui;
+                    }
+
+                    spriteBatch.Draw(mSpriteEditorButtonBlank, editorObject[i].rect, Color.White);
+
+                    if (editorObject[i].info == 2)//slide tiles
+                    {
+                        spriteBatch.Draw(mSpriteTiles[0], new Rectangle((int)(editorObject[i].rect.X + 0.1f * iGui), (int)(editorObject[i].rect.Y + 0.4f * iGui), (int)(iGui * 0.8f), (int)(iGui * 0.2f)), new Rectangle(getRectFromID(editorObject[i].id).X, getRectFromID(editorObject[i].id).Y, 512, 128), Color.White);
+                    }
+                    else
+                    {
+                        spriteBatch.Draw(mSpriteTiles[0], new Rectangle((int)(editorObject[i].rect.X + 0.1f * iGui), (int)(editorObject[i].rect.Y + 0.1f * iGui), (int)(iGui * 0.8f), (int)(iGui * 0.8f)), getRectFromID(editorObject[i].id), Color.White);
+                    }
+                }
+            }
+
+            if (editorWorldSelectScreen)
+            {
+                int p = rectEditorButtonWorldSelect.X + iGui;
+                int l = rectEditorButtonWorldSelect.Y;
+                for (int i = 0; i < (editorObjectWorld.Length); i++)
+                {
+                    editorObjectWorld[i].rect = new Rectangle(p, l, iGui, iGui);
+                    p += iGui;
+                    // World items wrap at 80% of the width. The wrap resets x from the tile
+                    // button's X, which equals the world button's X because all toolbar buttons
+                    // sit at x = 0.
+                    if (p > mCanvasWidth * 0.8f)
+                    {
+                        p = rectEditorButtonTile.X + iGui;
+                        l += iGui;
+                    }
+
+                    spriteBatch.Draw(mSpriteEditorButtonBlank, editorObjectWorld[i].rect, Color.White);
+                    spriteBatch.Draw(mSpriteEditorWorldItems[i], new Rectangle((int)(editorObjectWorld[i].rect.X + 0.1f * iGui), (int)(editorObjectWorld[i].rect.Y + 0.1f * iGui), (int)(iGui * 0.8f), (int)(iGui * 0.8f)), Color.White);
+                }
+            }
+
+            if (gamestate == (int)gameStates.editor && !editorTileSelectScreen && !editorWorldSelectScreen)
+            {
+                //glow focus
+                float alpha = (float)(now % 512) / 255;
+
+                if (alpha > 1.0)
+                {
+                    alpha = 1 - (alpha - 1);
+                }
+                Color c23 = new Color(alpha, alpha, alpha, alpha);
+
+                // The glow marks the active tool: the eraser when erase mode is on, otherwise the
+                // tile button.
+                if (editorEraseMode != 0)
+                {
+                    spriteBatch.Draw(mSpriteEditorButtonSelected, new Rectangle(rectEditorButtonEraser.X, rectEditorButtonEraser.Y, iGui, iGui), c23);
+                }
+                else
+                {
+                    spriteBatch.Draw(mSpriteEditorButtonSelected, new Rectangle(rectEditorButtonTile.X, rectEditorButtonTile.Y, iGui, iGui), c23);
+                }
+            }
+        }
+
+        async void editorPlayLevel()
+        {
+            // The level is saved to the custom slot before gameStart, so the test plays the file
+            // just written rather than older data.
+            await editorSaveLevelData(paths.LevelCustomIndex);
+            //save the shit and start playing
+            //direct to standalone file
+            gameStart(0, new Point());
+            // Runs after gameStart so the play test starts first and the menu state is set up
+            // behind it for the return.
+            prepareMainmenu(false);
+            //slight delay otherwise tile slides activate wort it
+            Wait(new TimeSpan(0, 0, 0, 0, 10), "editor_play_level");
+        }
+
+        async void editorSaveLevelAndMainmenu()
+        {
+            // Awaited so the menu only appears once the file has been written.
+            await editorSaveLevelData(paths.LevelCustomIndex);
+
+            prepareMainmenu();
+        }
+
+        async System.Threading.Tasks.Task<int> editorSaveLevelData(int index)
+        {
+            //index = 0 = level00
+            StorageFolder localFolder = paths.GetSelectedFolder(paths.LevelFolderPath, StorageOptions.WriteExisting);
+            StorageFolder rootFolder = paths.GetSelectedFolder(paths.RootFolderPath, StorageOptions.WriteExisting);
+            storage.file path = paths.FindInternalPath(paths.LevelFolderPath, paths.LevelPrefix + index + paths.LevelPostfix, StorageOptions.Replace);
+
+            // Header is three bytes: map width, map height, and the record count. The count
+            // includes the five trailing records written after the objects. Each value is cast to
+            // byte, so a map side or object count above 255 wraps around.
+            byte[] data = { (byte)mapWidth, (byte)mapHeight, (byte)(objects.Length+5) };
+
+            // Each object becomes one 4-byte record after the header, but the buffer holds only
+            // objects.Length records. The five trailing records written below therefore index past
+            // the end of this array.
+            byte[] array1 = new byte[data.Length + objects.Length * 4];
+            Array.Copy(data, array1, data.Length);
+
+            for (int i = 0; i < objects.Length; i++)
+            {
+                // The byte casts keep only the low eight bits, so a position or id outside 0..255
+                // is stored wrapped. For example, positionx 300 is saved as 44.
+                array1[data.Length + (i * 4) + 0] = (byte)objects[i].typ;
+                array1[data.Length + (i * 4) + 1] = (byte)objects[i].positionx;
+                array1[data.Length + (i * 4) + 2] = (byte)objects[i].positiony;
+                array1[data.Length + (i * 4) + 3] = (byte)objects[i].id;
+            }
+
+            // The first trailing record stores the world index and the current menu level in bytes
+            // 0 and 1; bytes 2 and 3 are zero.
+            array1[data.Length + ((objects.Length + 0) * 4) + 0] = (byte)paths.LevelWorldIndex;
+            array1[data.Length + ((objects.Length + 0) * 4) + 1] = (byte)paths.menuCurrentLevel;
+            array1[data.Length + ((objects.Length + 0) * 4) + 2] = (byte)0;
+            array1[data.Length + ((objects.Length + 0) * 4) + 3] = (byte)0;
+
+            // The checkpoint, croc + key, water and gate records are always appended with the same
+            // fixed coordinates, whatever the editor contains. Only the water record tracks the
+            // current map height.
+            array1[data.Length + ((objects.Length + 1) * 4) + 0] = (byte)26;//checkpoint 1
+            array1[data.Length + ((objects.Length + 1) * 4) + 1] = (byte)25;
+            array1[data.Length + ((objects.Length + 1) * 4) + 2] = (byte)20;
+            array1[data.Length + ((objects.Length + 1) * 4) + 3] = (byte)0;
+
+            array1[data.Length + ((objects.Length + 2) * 4) + 0] = (byte)27;//croc + key
+            array1[data.Length + ((objects.Length + 2) * 4) + 1] = (byte)25;
+            array1[data.Length + ((objects.Length + 2) * 4) + 2] = (byte)20;
+            array1[data.Length + ((objects.Length + 2) * 4) + 3] = (byte)0;
+
+            array1[data.Length + ((objects.Length + 3) * 4) + 0] = (byte)29;//water
+            array1[data.Length + ((objects.Length + 3) * 4) + 1] = (byte)15;
+            array1[data.Length + ((objects.Length + 3) * 4) + 2] = (byte)mapHeight;
+            array1[data.Length + ((objects.Length + 3) * 4) + 3] = (byte)30;
+
+            array1[data.Length + ((objects.Length + 4) * 4) + 0] = (byte)28;//gate start
+            array1[data.Length + ((objects.Length + 4) * 4) + 1] = (byte)39;
+            array1[data.Length + ((objects.Length + 4) * 4) + 2] = (byte)20;
+            array1[data.Length + ((objects.Length + 4) * 4) + 3] = (byte)0;
+
+            // open the file and set it ready for writing
+            arrayPath.Add(localFolder.CreateFileAsync(path.name, CreationCollisionOption.ReplaceExisting));
+
+            // wait for access to file
+            await arrayPath[currentPath];
+            //Open the file for writing
+            Stream dataStream = await arrayPath[currentPath].OpenStreamForWriteAsync();
+            //write all the data to the file chosen
+            dataStream.Write(array1, 0, array1.GetLength(0));
+            // The stream must be closed before the same bytes are written to the second folder.
+            // The level file is only complete on disk after this.
+            dataStream.Close();//release
+
+            // The root copy is optional: when that folder cannot be resolved, only the
+            // level-folder copy is written.
+            if (rootFolder != null)
+            {
+                // This copy is created under path.path, while the level-folder copy above used
+                // path.name.
+                arrayPath.Add(rootFolder.CreateFileAsync(path.path, CreationCollisionOption.ReplaceExisting));
+
+                // wait for access to file
+                await arrayPath[currentPath];
+                //Open the file for writing
+                Stream dataStream2 = await arrayPath[currentPath].OpenStreamForWriteAsync();
+                //write all the data to the file chosen
+                dataStream2.Write(array1, 0, array1.GetLength(0));
+                dataStream2.Close();//release
+            }
+
+            // Returns the index it was given, so a caller can await the save and know which slot
+            // was written.
+            return index;
+        }
+    }
+}

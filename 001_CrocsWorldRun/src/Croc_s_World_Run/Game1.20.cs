@@ -1,0 +1,290 @@
+using Microsoft.Xna.Framework;
+
+using System;
+using Windows.Storage; using System.Net.Http; using System.Threading.Tasks;
+using Crocs_World_Run;
+
+namespace Croc_s_World_Run
+{
+
+    public partial class Game1 : Microsoft.Xna.Framework.Game
+    {
+       
+
+        
+
+
+        private async void loadMapFromAWSForTextField(int index, int mode)
+        {
+            // Offline, the call only switches to menu state 7 and shows the notice. No request is
+            // made and the current list stays as it is.
+            if( !IsConnectedToInternet() )
+            {   
+                menustate = 7;
+                showNoInternetBox();
+                return; // Game can continue acting without issues (the game will be constantly looking for Internet)
+            }
+            else
+            {
+                try
+                {
+                    // Scroll state is cleared before the request, so a new page always opens
+                    // unscrolled, even if the request later fails.
+                    dragStartY = 0;
+                    dragLastY = 0;
+                    dragSpeedY = 0;
+                    dragOffsetY = 0;
+                    dragTime = 0;
+
+                    // The mode is stored before the fetch, so it changes even when the request
+                    // fails or returns nothing usable.
+                    onlineLevelMode = mode;
+
+                    // Mode 1 and any unknown mode use the default page script. The later ifs
+                    // override it for modes 2 to 6. Mode 3 sends no page index.
+                    string str = urlAWS + "/getlevels.php?i=" + index + "&fv=4";
+                    if( mode == 2 ) str  = urlAWS + "/getlevels2.php?i=" + index + "&fv=4";
+                    if( mode == 3 ) str  = urlAWS + "/getlevels3.php?fv=4";
+                    if( mode == 4 ) 
+                    {
+                        string searchmapID = searchStringMapID;
+                        string searchname = searchStringLevelname;
+                        // The search strings go into the query unencoded, so spaces, '&' or '#' in
+                        // them change the query the server sees.
+                        str = urlAWS + "/searchlevels.php?mapid=" + searchmapID + "&name=" + searchname + "&i=" + index + "&fv=4";
+                    }           
+                    if( mode == 5 ) 
+                    {
+                        str  = urlAWS + "/getlevels4.php?i=" + index + "&fv=4";
+                    }
+                    if( mode == 6 ) 
+                    {
+                        str  = urlAWS + "/getlevels5.php?i=" + index + "&fv=4";
+                    }
+
+                    var requestMessage = new HttpRequestMessage(HttpMethod.Get, str);
+                    requestMessage.Headers.Add("UserAgent", "Crocs World app client");
+                    HttpClient httpCLient = new HttpClient();
+            
+                    // With ResponseHeadersRead, the call returns once the headers arrive. The body
+                    // is read separately below, only on a 200.
+                    HttpResponseMessage response = await httpCLient.SendAsync(requestMessage, HttpCompletionOption.ResponseHeadersRead);
+
+                    // Any status other than 200 sends the menu back to state 0 without touching
+                    // the current list.
+                    if((int)response.StatusCode == 200) //Success
+                    {
+                        string s = await response.Content.ReadAsStringAsync(); 
+
+                        string[] data    = s.Split(';');
+
+                        // The reply is ';'-separated, five fields per level (guid, name, stars,
+                        // divisor, version). The array gets one slot more than the full records,
+                        // and that last slot is the "next page" entry. Example: 16 fields give (16
+                        // - 1) / 5 + 1 = 4 slots, three levels plus the button.
+                        levelSelectOnline = new LevelSelectClass[(data.Length - 1)/ 5 + 1];
+
+                        for (int i = 0; i < levelSelectOnline.Length; i++) 
+                        {
+                            levelSelectOnline[i] = new LevelSelectClass();
+
+                            // Only slots before the last are filled from the reply. The last slot
+                            // keeps default level data and gets its own rectangle after the loop.
+                            if(i < levelSelectOnline.Length - 1)
+                            {
+                                levelSelectOnline[i].name = data[i * 5 + 1];
+							    levelSelectOnline[i].guid = data[i * 5 + 0];
+                                // int.Parse throws on a non-numeric field, and the catch below
+                                // then leaves the list in whatever state it had reached.
+                                float stars = int.Parse(data[i * 5 + 2]);
+                                float devided = int.Parse(data[i * 5 + 3]);
+                                //Quick fix when the server returns a "devided" value that is 0
+                                if ((devided == 0)) devided = 1;
+							    // Rating is stars over divisor as a percentage. Example: stars 9,
+							    // divisor 2 gives (9 / 2) * 100 = 450. Both are floats, so a
+							    // divisor of 3 with 7 stars gives 233, not 200.
+							    levelSelectOnline[i].rating = (int) ((stars / devided) * 100f);
+							    levelSelectOnline[i].version = int.Parse(data[i * 5 + 4]);
+                            }
+                           
+                            // Rows are stacked at 1.3 times the scaled background height, so each
+                            // row's Y depends only on its index. The drag offset is reset above so
+                            // the new list starts at the top.
+                            levelSelectOnline[i].rect = new Rectangle((int)(mCanvasWidth * 0.5f - mSpriteLevelSelectBackground.Width * scaleFactor * 0.5f), (int)(i * mSpriteLevelSelectBackground.Height * scaleFactor * 1.3f), (int)(mSpriteLevelSelectBackground.Width * scaleFactor), (int)(mSpriteLevelSelectBackground.Height * scaleFactor) );
+                            
+                            levelSelectOnline[i].rectButtonEdit = new Rectangle( (int)(levelSelectOnline[i].rect.X + levelSelectOnline[i].rect.Width - mSpriteLevelSelectButton.Width * scaleFactor * 2.25f),
+                                                                                (int)(levelSelectOnline[i].rect.Y + levelSelectOnline[i].rect.Height * 0.28f - mSpriteLevelSelectButton.Height * scaleFactor * 0.5f), 
+                                                                                (int)(mSpriteLevelSelectButton.Width * scaleFactor), 
+                                                                                (int)(mSpriteLevelSelectButton.Height * scaleFactor) );
+
+                            levelSelectOnline[i].rectButtonPlay = new Rectangle( (int)(levelSelectOnline[i].rect.X + levelSelectOnline[i].rect.Width - mSpriteLevelSelectButtonBig.Width * scaleFactor * 1.15f),
+                                                                                 (int)(levelSelectOnline[i].rect.Y + levelSelectOnline[i].rect.Height * 0.28f - mSpriteLevelSelectButtonBig.Height * scaleFactor * 0.5f), 
+                                                                                 (int)(mSpriteLevelSelectButtonBig.Width * scaleFactor), 
+                                                                                 (int)(mSpriteLevelSelectButtonBig.Height * scaleFactor) );
+                    
+                            // Star container position
+                            levelSelectOnline[i].rectStarContainer = new Rectangle((int)(levelSelectOnline[i].rectButtonPlay.X + levelSelectOnline[i].rectButtonPlay.Width * 0.5f - mSpriteStarContainer.Width * scaleFactor * 0.5f), 
+                                                                                 (int)(levelSelectOnline[i].rect.Y + levelSelectOnline[i].rect.Height * 0.73f - mSpriteStarContainer.Height * scaleFactor * 0.5f), 
+                                                                                 (int)(mSpriteStarContainer.Width * scaleFactor), 
+                                                                                 (int)(mSpriteStarContainer.Height * scaleFactor) );
+                    
+                            // These rectangles will not be used in the AWS menu
+                            levelSelectOnline[i].rectButtonPublish = new Rectangle( (int)(levelSelectOnline[i].rect.X + levelSelectOnline[i].rect.Width - mSpriteLevelSelectButton.Width * scaleFactor * 1.2f),
+                                                                                (int)(levelSelectOnline[i].rect.Y + levelSelectOnline[i].rect.Height * 0.28f - mSpriteLevelSelectButton.Height * scaleFactor * 0.5f), 
+                                                                                (int)(mSpriteLevelSelectButton.Width * scaleFactor), 
+                                                                                (int)(mSpriteLevelSelectButton.Height * scaleFactor) );
+
+                            //Left / Down button
+                            levelSelectOnline[i].rectButtonDelete = new Rectangle( (int)(levelSelectOnline[i].rect.X + levelSelectOnline[i].rect.Width - mSpriteLevelSelectButton.Width * scaleFactor * 1.2f),
+                                                                                (int)(levelSelectOnline[i].rect.Y + levelSelectOnline[i].rect.Height * 0.72f - mSpriteLevelSelectButton.Height * scaleFactor * 0.5f), 
+                                                                                (int)(mSpriteLevelSelectButton.Width * scaleFactor), 
+                                                                                (int)(mSpriteLevelSelectButton.Height * scaleFactor) );
+
+                            // Right field for level edit
+                            levelSelectOnline[i].rectButtonTextEdit = new Rectangle( (int)(levelSelectOnline[i].rect.X + levelSelectOnline[i].rect.Width * 0.48f),
+                                                                                     levelSelectOnline[i].rectButtonEdit.Y,
+                                                                                     (int)(mSpriteLevelButtonTextfieldEdit.Width * scaleFactor),
+                                                                                     (int)(mSpriteLevelButtonTextfieldEdit.Height * scaleFactor) );
+                            // Left field for level name
+                            levelSelectOnline[i].rectTextfield = new Rectangle( (int)(levelSelectOnline[i].rect.X + levelSelectOnline[i].rect.Width * 0.04f),
+                                                                                     levelSelectOnline[i].rectButtonEdit.Y,
+                                                                                     (int)(mSpriteLevelTextbox.Width * scaleFactor),
+                                                                                     (int)(mSpriteLevelTextbox.Height * scaleFactor) );
+                            // Copy the level id
+                             levelSelectOnline[i].rectButtonCopy = new Rectangle(  levelSelectOnline[i].rectButtonTextEdit.X,
+                                                                                    (int)(levelSelectOnline[i].rect.Y + levelSelectOnline[i].rect.Height * 0.93f - mSpriteLevelSelectButton.Height * scaleFactor * 0.5f),  
+                                                                                    (int)(mSpriteLevelButtonTextfieldCopy.Width * scaleFactor),
+                                                                                     (int)(mSpriteLevelButtonTextfieldEdit.Height * scaleFactor) );
+
+                             levelSelectOnline[i].rectIDField = new Rectangle(  levelSelectOnline[i].rectTextfield.X,
+                                                                                    (int)(levelSelectOnline[i].rect.Y + levelSelectOnline[i].rect.Height * 0.93f - mSpriteLevelSelectButton.Height * scaleFactor * 0.5f),  
+                                                                                    (int)(mSpriteLevelTextbox.Width * scaleFactor),
+                                                                                     (int)(mSpriteLevelTextbox.Height * scaleFactor) );
+
+                        }
+                        // Next page button                               
+                        levelSelectOnline[levelSelectOnline.Length - 1].rect = new Rectangle( (int)(mCanvasWidth * 0.5f - mSpriteLevelSelectButtonBig.Width * scaleFactor * 0.5f),
+                                                                                              (int)((levelSelectOnline.Length - 1) * mSpriteLevelSelectBackground.Height * scaleFactor * 1.3f),
+                                                                                              (int)(mSpriteLevelSelectButtonBig.Width * scaleFactor), 
+                                                                                              (int)(mSpriteLevelSelectButtonBig.Height * scaleFactor));
+
+                        // Menu state 6 and hiding the loading screen are set only after every
+                        // rectangle exists, so the draw code never sees a half-built list.
+                        menustate = 6;
+                        showLoadingScreen = false;
+
+                        // Both loops skip the last slot, because the "next page" entry has no guid
+                        // or version.
+                        for (int i = 0; i < levelSelectOnline.Length - 1; i++) 
+                        {
+                            loadMapTextureFromAWS(i);
+                        }
+
+                        for (int i = 0; i < levelSelectOnline.Length - 1; i++) 
+                        {
+                            loadMapTextureFromAWS(i);
+                        }
+                    }
+                    else
+                    {
+                        menustate = 0;
+                    }
+                
+                }
+                catch (Exception)
+	            {
+		            // Game can continue acting without issues (the game will be constantly looking for Internet)
+	            }
+            }
+        }
+
+        /// <summary>
+        /// Runs without being awaited. The first Delay yields at once, so the rest runs after the
+        /// caller has moved on. The index must still be valid in levelSelectOnline when it resumes.
+        /// </summary>
+        private async void loadMapTextureFromAWS(int i)
+        {
+            string path = ApplicationData.Current.RoamingFolder.Path;
+
+            // Puffer
+            await Task.Delay(1);
+
+            string objid = levelSelectOnline[i].guid;
+
+            // Image names combine the guid and the version, so a new version of a level gets a
+            // different name.
+            string filenamerelative = "map" + objid + levelSelectOnline[i].version + ".png";
+            string filename = "map" + objid + levelSelectOnline[i].version + ".png";
+        }
+
+        /// <summary>
+        /// Ids are fresh GUID strings. The short Delay only makes the method yield once before
+        /// returning.
+        /// </summary>
+        private async System.Threading.Tasks.Task<string> createObjectId()
+        {
+            await Task.Delay(1);
+            string objId = Guid.NewGuid().ToString();
+
+            return objId;
+        }
+
+        /// <summary>
+        /// Always returns false after a one second wait, whatever id and version are passed.
+        /// </summary>
+        async System.Threading.Tasks.Task<bool> uploadLevelToAWS(string objID, int version)
+        {
+            string filename = "level" + objID + version + ".map";
+            string filenameUpload = "level" + objID + version + ".map";
+
+            await Task.Delay(1000);
+
+            return false;
+        }        
+
+        /// <summary>
+        /// Always reports true, whether or not the phone is on WLAN.
+        /// </summary>
+        async System.Threading.Tasks.Task<bool> IsPhoneConnectedtoWlan()
+        {
+            string path = ApplicationData.Current.RoamingFolder.Path;
+
+            await Task.Delay(1);
+
+            return true;
+        }
+
+        /// <summary>
+        /// Sends the current level, the value and the user id as query parameters. Only a 200 reply
+        /// counts as success. A network error is thrown to the caller, because nothing here catches
+        /// it.
+        /// </summary>
+        async Task<bool> trackAWSClient(int value)
+        {
+            await Task.Delay(1);
+
+            string str = urlAWS + "/analytics_cwr.php?id=" + mLevel + "&value=" + value + "&user=" + userID + "&sys=5&sysrev=N/A";
+            var requestMessage = new HttpRequestMessage(HttpMethod.Get, str);
+            requestMessage.Headers.Add("UserAgent", "Crocs World app client");
+            HttpClient httpCLient = new HttpClient();
+            
+            HttpResponseMessage response = await httpCLient.SendAsync(requestMessage, HttpCompletionOption.ResponseHeadersRead);
+            if((int)response.StatusCode == 200) //Success
+            {
+                return true;
+            }
+            else return false;
+        }
+
+        /// <summary>
+        /// Always reports false.
+        /// </summary>
+        async Task<bool> checkOnlineStatus()
+        {
+            await Task.Delay(1);
+
+            return false;
+        }
+        
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace DraleRel
+{
+    /// <summary>
+    /// Receives the source type and level together with the logged values.
+    /// </summary>
+    internal interface ILogConsumer
+    {
+        void Log(Type t, LogLevel level, params object[] values);
+    }
+}

@@ -1,0 +1,1379 @@
+namespace DraleRel
+{
+    using System.Collections.Generic;
+    using System.Linq;
+    using DraleRel.utils;
+    using Windows.Storage;
+    using Windows.UI.Xaml;
+    using Windows.UI.Xaml.Controls;
+    using System.Threading.Tasks;
+    using System.Reflection;
+    using System;
+    using Windows.Data.Json;
+    using DraleRel.adplay;
+    using System.Runtime.InteropServices.WindowsRuntime;
+    using Windows.UI.Xaml.Media.Animation;
+    using Windows.UI.ViewManagement;
+    using Windows.Graphics.Display;
+    using Windows.UI.Xaml.Navigation;
+    using System.Threading;
+    using Windows.UI;
+    using Windows.UI.Popups;
+    using Windows.ApplicationModel;
+    using Windows.Foundation;
+
+    internal sealed partial class ZentezaAdClient : IZentezaAdClass
+    {
+        internal bool IsPlaying(string placement )
+        {
+            return placement != null && isPlaying.ContainsKey(placement) && isPlaying[placement] != PlayState.None;
+        }
+
+        private Dictionary<string, UIElement> previews = new Dictionary<string, UIElement>();
+
+        private Dictionary<string, adSessionInfo> SessionToAd = new Dictionary<string, adSessionInfo>();
+        private object objectLock = new object();
+        private object playLock = new object();
+        private object initializedLock = new object();
+        private SemaphoreSlim configSheduleLock = new SemaphoreSlim(1, 1);
+        private Dictionary<string, PlayState> isPlaying = new Dictionary<string, PlayState>();
+        private NetworkManager netManager;
+        private Dictionary<string, AdManager> adManager;
+        private string ns;
+        private IDiagnosticLog Log;
+        private string nsNewRequest;
+        private string nsConfig;
+        private string nsTPAT;
+        private string nsRequestStreamingAd;
+        private string nsReportAd;
+        private string nsSessionStart;
+        private string nsSessionEnd;
+        private DbInstance db = null;
+        private DbTable<AdSession> sessions = null;
+        private ILocationManager locationManager;
+
+        // If get suspended event this flag indicates that
+        // all current and new activities are suspended.
+        // And this flag should be reset by resuming event
+        private bool Suspending = false;
+        internal bool IsInitialized()
+        {
+            lock(initializedLock)
+            {
+                // Initialized means both that ApplyConfig has run with init enabled and that the
+                // startup task finished without throwing. Reading ready.Task.Result is safe here
+                // only because IsCompleted is checked first.
+                return isInitialized && ready.Task.IsCompleted && ready.Task.Result;
+            }
+        }
+        // Is set after successful initialization when it equals true
+        private bool isInitialized = false;
+        private string[] placements;
+
+        private TaskCompletionSource<bool> ready = new TaskCompletionSource<bool>();
+
+        private DateTime nextPlayTime = DateTime.MinValue;
+
+        public event EventHandler<DiagnosticLogEvent> Diagnostic
+        {
+            add
+            {
+                lock (objectLock)
+                {
+                    return InstanceManager.Environemnt[ns].Diagnostic.AddEventHandler(value);
+                }
+            }
+            remove
+            {
+                lock (objectLock)
+                {
+                    InstanceManager.Environemnt[ns].Diagnostic.RemoveEventHandler(value);
+                }
+            }
+        }
+
+        private EventRegistrationTokenTable<EventHandler<AdPlayableEventArgs>> nq;
+
+        public event EventHandler<AdPlayableEventArgs> OnAdPlayableChanged
+        {
+            add
+            {
+                return EventRegistrationTokenTable<EventHandler<AdPlayableEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref nq).AddEventHandler(value);
+            }
+            remove
+            {
+                EventRegistrationTokenTable<EventHandler<AdPlayableEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref nq).RemoveEventHandler(value);
+            }
+        }
+
+        private EventRegistrationTokenTable<EventHandler<AdEventArgs>> nr;
+
+        public event EventHandler<AdEventArgs> OnAdStart
+        {
+            add
+            {
+                return EventRegistrationTokenTable<EventHandler<AdEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref nr).AddEventHandler(value);
+            }
+            remove
+            {
+                EventRegistrationTokenTable<EventHandler<AdEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref nr).RemoveEventHandler(value);
+            }
+        }
+
+        private EventRegistrationTokenTable<EventHandler<AdEndEventArgs>> nt;
+
+        public event EventHandler<AdEndEventArgs> OnAdEnd
+        {
+            add
+            {
+                return EventRegistrationTokenTable<EventHandler<AdEndEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref nt).AddEventHandler(value);
+            }
+            remove
+            {
+                EventRegistrationTokenTable<EventHandler<AdEndEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref nt).RemoveEventHandler(value);
+            }
+        }
+
+        private EventRegistrationTokenTable<EventHandler<AdViewEventArgs>> nu;
+
+        public event EventHandler<AdViewEventArgs> OnVideoView
+        {
+            add
+            {
+                return EventRegistrationTokenTable<EventHandler<AdViewEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref nu).AddEventHandler(value);
+            }
+            remove
+            {
+                EventRegistrationTokenTable<EventHandler<AdViewEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref nu).RemoveEventHandler(value);
+            }
+        }
+
+        private EventRegistrationTokenTable<EventHandler<InitCompletedArgs>> nv;
+
+        public event EventHandler<InitCompletedArgs> OnInitCompleted
+        {
+            add
+            {
+                return EventRegistrationTokenTable<EventHandler<InitCompletedArgs>>.GetOrCreateEventRegistrationTokenTable(ref nv).AddEventHandler(value);
+            }
+            remove
+            {
+                EventRegistrationTokenTable<EventHandler<InitCompletedArgs>>.GetOrCreateEventRegistrationTokenTable(ref nv).RemoveEventHandler(value);
+            }
+        }
+
+
+        private EventRegistrationTokenTable<EventHandler<object>> _changed = new EventRegistrationTokenTable<EventHandler<object>>();
+
+
+        // This is placeholder for value of `AdPlayable` property
+        // during internal implementation a lot of methods use
+        // dictionary accessor method for this value
+        // which is defined below
+        private PlayableAd adPlayable = null;
+
+        /// <summary>
+        /// Reports playability of the first placement only. After startup, that is the
+        /// alphabetically first one, because the placements array is sorted then.
+        /// </summary>
+        public bool AdPlayable => adPlayable.Count > (uint)0 ? IsAdPlayable(placements[0]) : false;
+        public bool IsAdPlayable(string placement)
+        {
+            if (!isInitialized)
+                return false;
+
+            return adPlayable[placement];
+        }
+
+        public void LoadAd(string placement)
+        {
+            if (!adManager.ContainsKey(placement))
+            {
+                Log.Warn($"There is no AdManager with placement {placement}");
+                return;
+            }
+
+            // Auto-cached placements keep fetching without end. For the others, one fetch is
+            // requested.
+            if (adManager[placement].AdFetch != AdManager.AdFetchMode.Infinite)
+                adManager[placement].AdFetch = AdManager.AdFetchMode.OneShot;
+        }
+
+        public string DumpContent()
+        {
+            JsonObject result = new JsonObject();
+            JsonObject networkDump = netManager.DumpContent();
+            JsonObject adManagerDump = null;
+            result.Add("networkManager", networkDump);
+            if (placements != null)
+            {
+                foreach (var s in placements)
+                {
+                    adManagerDump = adManager[s].DumpContent();
+                    result.Add("adManager_" + s, adManagerDump);
+                }
+            }
+            return result.Stringify();
+        }
+
+        internal sealed class PlayableAd
+        {
+            private Dictionary<string, bool> adPlayable;
+            private ZentezaAdClient parent;
+            private object objectLock = new object();
+            public PlayableAd(ZentezaAdClient parent, string[] placements)
+            {
+                this.parent = parent;
+                adPlayable = new Dictionary<string, bool>();
+                foreach (var p in placements)
+                {
+                    adPlayable.Add(p, false);
+                }
+            }
+            public int Count => adPlayable.Count;
+
+            public bool this[string placement]
+            {
+                get
+                {
+                    var ret = false;
+                    if(placement != null && adPlayable.ContainsKey(placement))
+                    {
+                        lock (objectLock)
+                        {
+                            if(this.Count > (uint)0)
+                                ret = adPlayable[placement];
+                        }
+                    }
+                    return ret;
+                }
+
+                set
+                {
+                    bool oldValue;
+                    // Count never changes after construction. A placement not given to the
+                    // constructor throws on write.
+                    if(this.Count > (uint)0)
+                    {
+                        lock (objectLock)
+                        {
+                            oldValue = adPlayable[placement];
+                            adPlayable[placement] = value;
+                        }
+
+                        var onAdPlayableChanged = EventRegistrationTokenTable<EventHandler<AdPlayableEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref parent.nq).InvocationList;
+
+                        // The event is raised only on a real change and off the calling thread, so
+                        // that a handler exception is logged rather than thrown to the setter.
+                        if (oldValue != adPlayable[placement] && onAdPlayableChanged != null)
+                        {
+                            Task.Run(() =>
+                            {
+                                try
+                                {
+                                    parent.Log.Info($"Raising event OnAdPlayableChanged (adPlayable: {adPlayable[placement]}, placement: {placement})");
+                                    onAdPlayableChanged(this, new AdPlayableEventArgs(adPlayable[placement], placement));
+                                }
+                                catch (Exception e)
+                                {
+                                    parent.Log.Error("OnAdPlayableChanged", e);
+                                }
+                            });
+                        }
+                    }
+                }
+            }
+        }
+
+        internal ZentezaAdClient(string appId, params string[] placements)
+        {
+            // Duplicate placements are removed before anything else so that the PlayableAd
+            // constructor does not throw on a repeated key.
+            placements = placements.Distinct().ToArray();
+            Log = InstanceManager.Environemnt[appId].GetLogger<ZentezaAdClient>();
+            this.ns = appId;
+
+            //attaching event handlers
+            nsNewRequest = appId + "_sdk_new";
+            nsConfig = appId + "_sdk_config";
+            nsTPAT = appId + "_sdk_tpat";
+            nsRequestStreamingAd = appId + "_sdk_request_streaming_ad";
+            nsReportAd = appId + "_sdk_report_ad";
+            nsSessionStart = appId + "_sdk_session_start";
+            nsSessionEnd = appId + "_sdk_session_end";
+            this.placements = placements;
+
+            InstanceManager.Environemnt[appId].Resuming += DraleRel_Resuming;
+            InstanceManager.Environemnt[appId].Suspending += DraleRel_Suspending;
+            netManager = InstanceManager.Environemnt[appId].NetworkManager;
+            netManager.RequestComplete += NetManager_RequestComplete;
+            adManager = new Dictionary<string, AdManager>();
+
+            // Init observable
+            adPlayable = new PlayableAd(this, placements);
+
+            locationManager = InstanceManager.Environemnt[appId].LocationManager;
+
+            Task.Run(async () =>
+            {
+                Log.Info($"Library: {GetType().GetTypeInfo().Assembly.FullName}");
+                if (!checkDiskSpace())
+                {
+                    Log.Fatal($"Doesn't have enough space for dralerel init, stop it");
+                    netManager.Pause();
+                    return;
+                }
+
+                db = await InstanceManager.Environemnt[appId].GetDbSafeAsync();
+                try
+                {
+                    sessions = InstanceManager.Environemnt[appId].GetTableSafe<AdSession>();
+
+                    // Make request for config
+                    var cids = await netManager.FindActiveRequestsByCidsAsync(nsConfig);
+                    if (cids.Count == 0)
+                    {
+                        // Start Fetching new ad config
+                        Log.Trace("Have no previous config, requesting new");
+                        InstanceManager.Environemnt[appId].NetworkManager.Resume();
+                        RequestConfig(TimeSpan.FromSeconds(0));
+                    }
+                    else
+                    {
+                        var r = await netManager.GetRequestAsync(cids[0]);
+                        JsonValue cPlacements = null;
+                        bool freshConfig = true;
+                        if (JsonValue.TryParse(r.Data["request[placements]"], out cPlacements))
+                        {
+                            var jsonPlacements = cPlacements.GetArray();
+                            uint id = 0U;
+                            string[] configPlacements = new string[jsonPlacements.Count];
+                            for (id = 0U; id < jsonPlacements.Count; id++)
+                            { configPlacements[id] = jsonPlacements.GetStringAt(id); }
+                            // Both arrays are sorted in place so that the joined strings do not
+                            // depend on order. For example, {"b","a"} and {"a","b"} both become
+                            // "ab" before the publisher id or the app id is appended. This also
+                            // reorders this.placements, which changes which placement is
+                            // placements[0].
+                            Array.Sort(this.placements);
+                            Array.Sort(configPlacements);
+                            var a = string.Join("", this.placements) + InstanceManager.Environemnt[appId].DeviceId.PublisherId;
+                            var b = string.Join("", configPlacements) + r.Data["app[id]"];
+                            // The cached config is treated as stale when the set of placements or
+                            // the id differs from the current one. It is still applied, but with
+                            // noInit, and a new config request is queued right after.
+                            if (!MiscUtils.GetStringMD5(a).Equals(MiscUtils.GetStringMD5(b)))
+                                freshConfig = false;
+                        }
+                        int error = 0;
+                        try
+                        {
+                            if (freshConfig)
+                            {
+                                Log.Trace("Using previos config, next update is on {0}", r.When);
+                                await ApplyConfig(r.Cid2);
+                            }
+                            else
+                            {
+                                Log.Trace($"Using previos config with outdated placements array, requesting new");
+                                await ApplyConfig(r.Cid2, true);
+                                InstanceManager.Environemnt[appId].NetworkManager.Resume();
+                                RequestConfig(TimeSpan.FromSeconds(0));
+                            }
+                        }
+                        catch (Exception)
+                        {
+                            error = 1;
+                        }
+                        if (error == 1)
+                        {
+                            Log.Trace($"Error applying previos config, reschedulling config to now");
+                            // Rescheduling the stored config request to now makes the network
+                            // manager fetch a replacement soon, instead of leaving the failed
+                            // config in place until its normal update time.
+                            await netManager.RescheduleRequestAsync(cids[0], DateTime.Now);
+                        }
+                        r = null;
+                    }
+
+                    // Retrieving sessions
+                    var allAdSessions = await sessions.LoadAllAsync();
+                    foreach (var session in allAdSessions)
+                        await SendAdReport(session);
+
+                    // ready is completed only after the config has been applied and stored
+                    // sessions have been sent. Code that awaits ready sees true only when all of
+                    // this startup succeeded. On any exception ready is set to false instead, and
+                    // code that awaits it returns early.
+                    ready.SetResult(true);
+                }
+                catch (Exception ex)
+                {
+                    ready.SetResult(false);
+                    Log.Fatal("AdManager startup", ex);
+                }
+            });
+        }
+
+        private async Task SendNewRequest()
+        {
+            var cids = await netManager.FindActiveRequestsByCidsAsync(nsNewRequest);
+            if (InstanceManager.Environemnt[ns].IsFirstStart && cids.Count == 0)
+            {
+                var req = InstanceManager.Environemnt[ns].NetworkRequest;
+                req.Query.Merge(InstanceManager.Environemnt[ns].DeviceId.AsQuery());
+                req.Method = NetworkRequestMethod.POSTJSON;
+                req.Url = InstanceManager.Environemnt[ns].Config.EndpointNew;
+                req.RetryCount = 5;
+                req.Group = nsNewRequest;
+                req.ExpectedContentType = NetworkResultContentType.JSON;
+                await netManager.AddRequestAsync(req);
+            }
+        }
+
+        private bool checkDiskSpace()
+        {
+            // Startup is refused when less than 3 MiB, which is 3 * 1024 * 1024 = 3,145,728 bytes,
+            // is free.
+            if (InstanceManager.Environemnt[ns].DeviceInfo.FreeSpc < (3 * 1024 * 1024))
+            {
+                return false;
+            }
+
+            return true;
+        }
+
+        private void AdManager_AdAvailability(object sender, AdManager.AdAvailaibilityEvent e)
+        {
+            Task.Run(async () =>
+            {
+                await ready.Task;
+
+                if (!ready.Task.Result || !isInitialized)
+                    return;
+
+                if (e.Count > 0)
+                {
+                    var now = DateTime.Now;
+                    // Availability updates are held back until the delay requested by the last ad
+                    // has passed, so that a placement does not become playable during that delay.
+                    if (now < nextPlayTime)
+                        await Task.Delay(nextPlayTime - now);
+
+                    adPlayable[e.Placement] = await adManager[e.Placement].isAdAvailableAsync();
+                }
+                else
+                {
+                    adPlayable[e.Placement] = false;
+                }
+            });
+        }
+
+        public IAsyncOperation<string> PlayAdAsync(AdConfig config, string placement) => playAdAsync(config, placement).AsAsyncOperation();
+
+        public IAsyncOperation<string> PlayAdAsync(AdConfig config) => playAdAsync(config, placements[0]).AsAsyncOperation();
+
+        private async Task<string> playAdAsync(AdConfig config, string placement)
+        {
+            const string errPrefix = "PlayAd";
+
+            if (!await ready.Task)
+                return null;
+
+            lock(initializedLock)
+            {
+                if (!isInitialized)
+                    return null;
+            }
+
+            if (!InstanceManager.Environemnt[ns].AdManagers.ContainsKey(placement))
+                return null;
+
+            // The check and the claim of the placement happen under one lock, so two concurrent
+            // calls cannot both pass. Only one fullscreen ad can play at any time, across all
+            // placements.
+            lock (isPlaying)
+            {
+                if (!isPlaying.ContainsKey(placement))
+                    isPlaying[placement] = PlayState.None;
+
+                if (isPlaying[placement] != PlayState.None)
+                {
+                    Log.Warn( "Ad for this placement already playing");
+                    return null;
+                }
+
+                if (isPlaying.ContainsValue(PlayState.FullScreen))
+                {
+                    Log.Warn("Some ad already playing in FullScreen mode");
+                    return null;
+                }
+
+                // With no container, or with a null config, the ad takes over the whole window.
+                // That mode blocks every other play call until it is released.
+                isPlaying[placement] = config == null || config.AdContainer == null ? PlayState.FullScreen : PlayState.InView;
+            }
+
+            try
+            {
+                if (config == null)
+                {
+                    // Work in FullScreen mode by default
+                    config = new AdConfig();
+                }
+
+                if (InstanceManager.Environemnt[ns].Config.Placements != null)
+                    foreach (Placement p in InstanceManager.Environemnt[ns].Config.Placements)
+                    {
+                        if (p.referenceId.Equals(placement))
+                        {
+                            config.Incentivized = p.isIncentivized;
+                            break;
+                        }
+                    }
+                var curOrienation = DisplayOrientations.None;
+                var origOrienation = DisplayOrientations.None;
+                IAdViewPlay player = null;
+                InstanceManager.Environemnt[ns].DeviceInfo.Volume = (config.SoundEnabled ? 1 : 0);
+
+                Func<IAdViewPlay> getPlayer = () =>
+                {
+                    var p = InstanceManager.Environemnt[ns].AdPlayer;
+
+                    UIElement content = null;
+
+                    // Enable dialog window by default
+                    if (config.AdContainer == null)
+                        content = MiscUtils.CurrentContent;
+                    else
+                        // Otherwice show ad content in configured container
+                        content = config.AdContainer.Content;
+
+                    p.Initialize(config.Clone(), content);
+
+                    return p;
+                };
+
+                TransitionCollection frameTransitions = null;
+                bool wasStatusBarShown = false;
+
+                Func<Task> disposePlayer = async () =>
+                {
+                    if (player != null)
+                    {
+                        player.Dispose();
+                        player = null;
+                    }
+
+                    // Restore status bar view
+                    if (wasStatusBarShown && config.AdContainer == null)
+                    {
+                        await StatusBar.GetForCurrentView().ShowAsync();
+                    }
+
+                    // Restore rotation preferences
+                    DisplayInformation.AutoRotationPreferences = curOrienation;
+                    DisplayInformation.AutoRotationPreferences = origOrienation;
+
+                    System.GC.Collect();
+
+                    // The placement is released here on every ad end and on every failed load.
+                    // Without this, IsPlaying would stay true and all later plays for the
+                    // placement would be refused.
+                    isPlaying[placement] = PlayState.None;
+                };
+                var am = InstanceManager.Environemnt[ns].AdManagers[placement];
+                var ad = await (new Func<Task<AdBundle>>(async () =>
+               {
+                   var beginShowAd = new TaskCompletionSource<AdBundle>();
+                   AdBundle cachedAd = null;
+                   var session = new AdSession(placement);
+
+                   Func<Task> registerAndPlay = () =>
+                   {
+                       lock (SessionToAd)
+                       {
+                           // The session entry is keyed by ad id before PlayAd is called. The end
+                           // handler then finds it, and it waits on ready until the session row
+                           // has been saved.
+                           SessionToAd[player.Ad.Id] = new adSessionInfo
+                           {
+                               Id = session.Id,
+                               ready = new TaskCompletionSource<bool>()
+                           };
+                       }
+                       return MiscUtils.ExecuteActionInUIThreadAsync(() => player.PlayAd());
+                   };
+
+                   var isAdViewLoaded = false;
+                   Func<Task> waitAdViewLoaded = async () =>
+                   {
+                       if (!isAdViewLoaded)
+                           await MiscUtils.ExecuteTaskInUIThreadAsync(async () => isAdViewLoaded = await LoadViewAsync(player));
+                   };
+
+                   await DraleRel.utils.MiscUtils.ExecuteActionInUIThreadAsync(() =>
+                   {
+                       curOrienation = DisplayInformation.GetForCurrentView().CurrentOrientation;
+                       origOrienation = DisplayInformation.AutoRotationPreferences;
+                       player = getPlayer();
+                   });
+
+                   player.OnStartEnd += async (sender, arg) =>
+                    {
+                        var c = await OnStateChanged(sender, arg, placement);
+                        if (arg.IsEnd)
+                        {
+                            Action restoreView = async () =>
+                            {
+                                if (!player.EndUnexpectedly)
+                                    RestoreContent(player.AdContext.AdConfig.AdContainer, placement);
+                                else
+                                    Log.Warn("Window content changed unexpectedly");
+
+                                if (frameTransitions != null)
+                                    (Window.Current.Content as Frame).ContentTransitions = frameTransitions;
+
+                                await disposePlayer();
+                            };
+                            await DraleRel.utils.MiscUtils.ExecuteActionInUIThreadAsync(restoreView);
+
+                            // When the ad ends before it has started, beginShowAd is completed
+                            // with null. This keeps the play task from waiting forever. The
+                            // IsCompleted check stops a second SetResult call, which would throw,
+                            // after a normal start.
+                            if (!beginShowAd.Task.IsCompleted)
+                                beginShowAd.SetResult(null);
+                        }
+                        else
+                            beginShowAd.SetResult(player.Ad);
+
+                        if (c != null)
+                            c();
+                    };
+
+                   if (await am.isAdAvailableAsync())
+                       cachedAd = await am.GetBundleToPlayAsync();
+
+                   bool stWait = false;
+                   // Streaming is tried only when it is enabled and both wait times are positive.
+                   // On a cellular connection it also requires the streaming connection setting
+                   // not to be OTHER. ApplyConfig always sets that value to OTHER, so streaming
+                   // never happens on cellular with configs applied there.
+                   if (InstanceManager.Environemnt[ns].Config.EnableStreaming && InstanceManager.Environemnt[ns].Config.StreamingBufferWait.TotalMilliseconds > 0d &&
+                       InstanceManager.Environemnt[ns].Config.StreamingReplyWait.TotalMilliseconds > 0d && ((InstanceManager.Environemnt[ns].DeviceInfo.ConnectionType == DraleRel.utils.ConnectionType.Cellular && InstanceManager.Environemnt[ns].Config.StreamingConnection != ConfigConnectionType.OTHER) || InstanceManager.Environemnt[ns].DeviceInfo.ConnectionType != DraleRel.utils.ConnectionType.Cellular))
+                   {
+                       NetworkRequest req = InstanceManager.Environemnt[ns].NetworkRequest;
+                       req.Data.Merge(InstanceManager.Environemnt[ns].DeviceId.AsUrlPost());
+                       req.Data.Merge(InstanceManager.Environemnt[ns].DeviceInfo.AsUrlPost());
+                       if (locationManager.IsLocationAvailable)
+                           req.Data.Merge(locationManager.AsUrlPost());
+                       req.Data.Add("request[placement][reference_id]", placement);
+                       var autoCached = true;
+                       if (adManager.ContainsKey(placement) && adManager[placement].AdFetch != AdManager.AdFetchMode.Infinite)
+                       {
+                           autoCached = false;
+                       }
+                       req.Data.Add("request[placement][is_auto_cached]", autoCached.ToString());
+                       req.Data.Add("request[placement][is_incentivized]", config.Incentivized.ToString());
+                       req.Url = InstanceManager.Environemnt[ns].Config.EndpointWillPlayAd;
+                       req.Method = NetworkRequestMethod.POSTJSON;
+                       req.RetryCount = 1;
+                       // The reply is useful only within StreamingReplyWait, so the request
+                       // expires at that time rather than being retried later.
+                       req.BestBefore = DateTime.Now + InstanceManager.Environemnt[ns].Config.StreamingReplyWait;
+                       req.Group = nsRequestStreamingAd;
+                       req.Cid = Guid.NewGuid().ToString();
+                       req.ExpectedContentType = NetworkResultContentType.JSON;
+                       var stremingrequest = new TaskCompletionSource<NetworkResult>();
+                       EventHandler<NetworkResult> f = (source, e) =>
+                       {
+                           // The handler sees every completed request, so it matches both the
+                           // group and this request's own Cid. SetResult is used, so a second
+                           // matching completion would throw.
+                           if(e.Group == nsRequestStreamingAd && e.Cid == req.Cid)
+                               stremingrequest.SetResult(e);
+
+                       };
+                       netManager.RequestComplete += f;
+                       var t = DateTime.Now;
+                       try
+                       {
+                           await netManager.AddRequestAsync(req);
+                           await stremingrequest.Task;
+                           var streamingresult = stremingrequest.Task.Result;
+                           if (streamingresult.Result == NetworkResultStatus.DONE)
+                           {
+                               var response = MiscUtils.GetAds(streamingresult.Data).First();
+                               var metadata = response.Value;
+                               if (metadata != null)
+                               {
+                                   var shouldStream = false;
+                                   if (metadata.TryGetNamedValue<bool>("shouldStream", out shouldStream) && shouldStream)
+                                   {
+                                       var streamingAd = AdBundleLoader.CreateAdBundle(metadata, "zenteza_streaming");
+                                       streamingAd.RequestAd = metadata.ToString();
+                                       if (streamingAd.BestBefore <= DateTime.Now)
+                                           throw new Exception("Received expired streaming ad. Ignore it");
+                                       await waitAdViewLoaded();
+                                       // The buffer time counts from the moment the streaming
+                                       // request was sent. For example, with a buffer wait of 3000
+                                       // ms and 1200 ms spent waiting for the reply, the player
+                                       // gets 1800 ms. This value can be negative.
+                                       var restBufferTime = InstanceManager.Environemnt[ns].Config.StreamingBufferWait - (DateTime.Now - t);
+                                       stWait = await player.LoadAdAsync(streamingAd, session, restBufferTime);
+                                       streamingAd = null;
+                                   }
+                                   else
+                                       Log.Trace("shouldStream is not present, null or false, continue cached");
+                               }
+                               else
+                                   Log.Trace("shouldStream is not present, null or false, continue cached");
+                           }
+                           else
+                               Log.Trace("requestStreamingAd timeout or error, continue cached");
+                       }
+                       catch (Exception ex)
+                       {
+                           Log.Error("Request streaming ad", ex);
+                       }
+                       finally
+                       {
+                           // The handler is removed on every path, so a finished play does not
+                           // leave closures attached to the network manager.
+                           netManager.RequestComplete -= f;
+                       }
+                   }
+
+                   if (!stWait)
+                   {
+                       var okToPlay = false;
+
+                       if (cachedAd != null)
+                       {
+                           Log.Trace("Playing cached ad");
+                           await waitAdViewLoaded();
+                           okToPlay = await player.LoadAdAsync(cachedAd, session);
+                       }
+
+                       if (!okToPlay)
+                       {
+                           Log.Trace("No valid ads are available, can't play");
+
+                           await DraleRel.utils.MiscUtils.ExecuteTaskInUIThreadAsync(async () =>
+                          {
+                              RestoreContent(player.AdContext.AdConfig.AdContainer, placement);
+                              await disposePlayer();
+                              if (cachedAd != null)
+                                  await adManager[placement].NotifyAdIsBad(cachedAd.Id);
+                              adPlayable[placement] = await adManager[placement].isAdAvailableAsync();
+                          });
+
+                           return null;
+                       }
+                   }
+                   else
+                       Log.Trace("Playing streaming ad");
+
+                   await registerAndPlay();
+
+                   // Now waiting for the ad to start playing
+                   var shownAd = await beginShowAd.Task;
+
+                   if (shownAd == null)
+                       return null;
+
+                   // Hijack metadata field and store external data info that could be used by external parsers
+                   session.AdData = shownAd.RequestAd;
+                   session.ReadyIn = shownAd.ReadyIn;
+                   session.User = config.UserId;
+                   session.Incentivized = config.Incentivized;
+                   await db.BulkWriteAsync(() =>
+                   {
+                       sessions.Save(session);
+                   });
+                   lock (SessionToAd)
+                   {
+                       // This releases the end handler, which may already be waiting for the
+                       // session row to exist before it loads and updates it.
+                       SessionToAd[shownAd.Id].ready.SetResult(true);
+                   }
+                   return shownAd;
+               }))();
+
+                if (ad != null)
+                {
+                    // A placement whose ad has just started is marked not playable. Availability
+                    // events later raise it again.
+                    adPlayable[placement] = false;
+                    return ad.Id;
+                }
+
+                isPlaying[placement] = PlayState.None;
+                return null;
+            }
+
+            catch (Exception ex)
+            {
+                Log.Error(errPrefix, ex);
+            }
+
+            //
+            // On Exception
+            //
+            isPlaying[placement] = PlayState.None;
+
+            return null;
+        }
+
+        private void RestoreContent(UserControl target, string placement)
+        {
+            // Restore control state
+            if (previews.ContainsKey(placement))
+            {
+                if (target != null)
+                    target.Content = previews[placement];
+                else
+                    MiscUtils.CurrentContent = previews[placement];
+
+                previews.Remove(placement);
+            }
+        }
+
+        private async Task<Action> OnStateChanged(object sender, StartEndEvent e, string placement)
+        {
+            const string errPrefix = "OnStateChanged";
+
+            var player = (IAdViewPlay)sender;
+            string adid = player.Ad.Id;
+            Action ret = null;
+
+            if (e.IsEnd)
+            {
+                string adseen = null;
+                adSessionInfo sessionInfo = null;
+                lock (SessionToAd)
+                {
+                    if (SessionToAd.ContainsKey(adid))
+                        sessionInfo = SessionToAd[adid];
+                }
+
+                if (sessionInfo != null)
+                {
+                    try
+                    {
+                        // Waits until playAdAsync has saved the session. Without this wait,
+                        // LoadByKey could run before the row exists.
+                        await sessionInfo.ready.Task;
+
+                        AdSession session = null;
+                        await db.BulkWriteAsync(() =>
+                        {
+                            session = sessions.LoadByKey<string>(sessionInfo.Id);
+                            adseen = player.Ad.Id;
+                            session.EndTime = DateTime.Now;
+                            sessions.Save(session);
+                            try
+                            {
+                                double delay;
+                                // The delay value from the server is in seconds and is clamped to
+                                // 0 through 24 hours. For example, -5 becomes 0 s and 100000
+                                // becomes 24 h. It sets the earliest time at which availability
+                                // may turn true again.
+                                if (MiscUtils.TryGetNamedValue<double>(JsonValue.Parse(player.Ad.RequestAd).GetObject(), "delay", out delay))
+                                {
+                                    // We only have 24 hour of delay and the input delay may have negative value.
+                                    var d = TimeSpan.FromSeconds(delay);
+                                    if (d.TotalMilliseconds < 0d)
+                                    {
+                                        Log.Warn($"Sleep before next play is lower than 0. Replaced to 0s");
+                                        d = TimeSpan.FromSeconds(0d);
+                                    }
+                                    else if (d.TotalHours > 24d)
+                                    {
+                                        Log.Warn($"Sleep before next play is greater than 24h. Replaced to 24h");
+                                        d = TimeSpan.FromHours(24d);
+                                    }
+                                    nextPlayTime = DateTime.Now + d;
+                                }
+                            }
+                            catch (Exception ex)
+                            {
+                                Log.Error($"Error fetching play delay", ex);
+                            }
+
+                            // Session cleanup
+                            lock (SessionToAd)
+                            {
+                                SessionToAd.Remove(player.Ad.Id);
+                            }
+
+                            // Return placement control
+                            ret = () =>
+                            {
+                                EventHandler<AdEndEventArgs> onAdEnd = EventRegistrationTokenTable<EventHandler<AdEndEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref nt).InvocationList;
+                                if (onAdEnd != null)
+                                {
+                                    // TimeSpan.MinValue means no play duration was recorded.
+                                    TimeSpan watched = session.PlaysDuration.Count > 0 ? session.PlaysDuration.Max() : TimeSpan.MinValue;
+                                    var ctaClicked = session.Clicks.Contains("download") || session.Clicks.Contains("cta");
+                                    Log.Info($"Raising event OnAdEnd(CallToActionClicked: {ctaClicked}, Id: {adid}, placement: {placement}, isCompletedView: {session.IsCompletedView}, watched: {watched})");
+                                    Task.Run(() => onAdEnd(this, new AdEndEventArgs(adid, ctaClicked, placement, session.IsCompletedView, watched)));
+                                }
+                            };
+                        });
+
+                        if (adseen != null)
+                        {
+                            await SendAdReport(session);
+                            adManager[placement].FireAddAvailabilityChanges();
+                        }
+                    }
+                    catch (Exception err_2)
+                    {
+                        Log.Error(errPrefix, err_2);
+                    }
+                }
+                else
+                    Log.Warn("Got state check for unknown session");
+            }
+            else
+            {
+                // Trigger OnAdStart event
+                ret = () =>
+                {
+                    EventHandler<AdEventArgs> onAdStart = EventRegistrationTokenTable<EventHandler<AdEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref nr).InvocationList;
+                    if (onAdStart != null)
+                    {
+                        Log.Info($"Raising event OnAdStart(Id: {adid}, placement: {placement})");
+                        Task.Run(() => onAdStart(this, new AdEventArgs(adid, placement)));
+                    }
+                };
+
+                // Placement now isn't playable
+                adPlayable[placement] = false;
+
+                if (!player.IsStreaming)
+                    await adManager[placement].NotifyAdIsSeen(adid);
+            }
+
+            return ret;
+        }
+
+        private async Task SendAdReport(AdSession session)
+        {
+            const string errPrefix = "ReportAd fails";
+
+            try
+            {
+                var req = InstanceManager.Environemnt[ns].NetworkRequest;
+
+                req.Url = InstanceManager.Environemnt[ns].Config.EndpointReportAd;
+                req.Method = NetworkRequestMethod.POSTJSON;
+                req.RetryCount = InstanceManager.Environemnt[ns].RetryAttemptCritical;
+                req.RetryPeriod = InstanceManager.Environemnt[ns].DelayForSoftError;
+                req.Group = nsReportAd;
+
+                // If the last play start has no matching duration, the play is closed at EndTime.
+                // This keeps the start and duration lists the same length in the report.
+                if (session.PlaysStart.Count > session.PlaysDuration.Count)
+                    session.PlaysDuration.Add(session.EndTime - session.PlaysStart.Last());
+
+
+                req.Data = session.CreateAdReportData(ns, locationManager);
+
+                await netManager.AddRequestAsync(req);
+
+                // The session row is deleted only after the report has been queued. If queueing
+                // throws, the row stays and is sent again at the next startup.
+                sessions.DeleteByKey(session.Id);
+            }
+            catch (Exception ex)
+            {
+                Log.Error(errPrefix, ex);
+            }
+        }
+
+        private void NetManager_RequestComplete(object sender, NetworkResult e)
+        {
+            EventHandler<InitCompletedArgs> onInitCompleted = EventRegistrationTokenTable<EventHandler<InitCompletedArgs>>.GetOrCreateEventRegistrationTokenTable(ref nv).InvocationList;
+
+            if (e.Group == nsReportAd || e.Group == nsTPAT || e.Group == nsSessionEnd || e.Group == nsSessionStart)
+            {
+                if (e.Result == NetworkResultStatus.ERROR)
+                {
+                    Log.Warn($"Request fails: {e.Group}" + " - " + e.Data);
+                }
+            }
+
+            if (e.Group == nsNewRequest && e.Result == NetworkResultStatus.DONE)
+            {
+                InstanceManager.Environemnt[ns].IsFirstStart = false;
+            }
+            else if (e.Group == nsConfig)
+            {
+                string successConfigUrl = null;
+                if (e.Result != NetworkResultStatus.ERROR)
+                {
+                    try
+                    {
+                        // This handler is synchronous, so it blocks on ApplyConfig. Only a config
+                        // that applied without error is passed on as the previous config for the
+                        // next update.
+                        ApplyConfig(e.Data).GetAwaiter().GetResult();
+                        // Successfully applied config, remember it for updates
+                        successConfigUrl = e.Data;
+                    }
+                    catch (Exception ex)
+                    {
+                        Log.Error("Failed apply remote config", ex);
+                        if (onInitCompleted != null)
+                            onInitCompleted(this, new InitCompletedArgs("Failed apply remote config"));
+                    }
+                }
+                else
+                {
+                    Log.Warn($"Can't fetch config after all attempts");
+                    if (e.Status == 400)
+                    {
+                        // A 400 reply undoes initialization and stops the periodic updates,
+                        // because the check below requires both isInitialized and a status other
+                        // than 400.
+                        isInitialized = false;
+                        if (onInitCompleted != null)
+                        {
+                            Log.Info($"Raising event OnInitCompleted(ApplyConfig: failure): {e.Data}");
+                            onInitCompleted(this, new InitCompletedArgs("400 - bad request - " + e.Data));
+                        }
+                    }
+                }
+                // Config updates are scheduled only after initialization
+                // and not after a bad request
+                if (isInitialized && e.Status != 400)
+                    SheduleConfigUpdate(successConfigUrl);
+            }
+        }
+
+        private void SheduleConfigUpdate(string prevConfig)
+        {
+            Task.Run(async () =>
+            {
+                // The semaphore makes scheduling run one at a time. Any config request still
+                // pending is cancelled before a new one is queued, so only one is pending at a
+                // time.
+                await configSheduleLock.WaitAsync();
+                try
+                {
+                    var cids = await netManager.FindActiveRequestsByCidsAsync(nsConfig);
+                    if (cids.Count > 0)
+                    { // We have some other active request for config, cancel it
+                        await netManager.CancelNewRequestByGroup(nsConfig, DateTime.Now);
+                    }
+                    RequestConfig(InstanceManager.Environemnt[ns].Config.ConfigUpdateDelay, prevConfig);
+                }
+                finally
+                {
+                    configSheduleLock.Release();
+                }
+            });
+        }
+
+        private async Task CleanupObsoletedAdManagers(Placement[] placements)
+        {
+            if (placements != null && placements.Length > 0)
+            {
+                // The loop goes over the placements this client asked for. An AdManager is shut
+                // down only when the new config no longer lists its reference id. A null or empty
+                // list removes nothing.
+                foreach (var placement in this.placements)
+                {
+                    // Remove oldPlacementName if for sure number of new Placements with such name is 0
+                    if (placements.Where(p => p.referenceId.Equals(placement)).Count() == 0)
+                    {
+                        // Remove object from global registry that this class will no longer use
+                        InstanceManager.Environemnt[ns].AdManagers.Remove(placement);
+
+                        // and shutdown them by manually
+                        if (adManager.ContainsKey(placement))
+                        {
+                            // Give a chance to remove no longer used bundles
+                            await adManager[placement].ShutdownAndCleanup();
+                            adManager[placement].AdAvailability -= AdManager_AdAvailability;
+                            adManager.Remove(placement);
+                        }
+                    }
+                }
+            }
+        }
+
+        // Apply zenteza ad configuration
+        private async Task ApplyConfig(string config, bool noInit = false)
+        {
+            JsonValue jConfig = null;
+            if (JsonValue.TryParse(config, out jConfig))
+            {
+                var jObj = jConfig.GetObject();
+                SharedConfig confObj = new SharedConfig();
+                // Workaround
+                confObj.StreamingConnection = ConfigConnectionType.OTHER;
+                JsonObject param = null;
+
+                // Config changing
+                JsonObject configObj = jObj.GetNamedObject("config", null);
+                if (configObj != null)
+                {
+                    confObj.ConfigUpdateDelay = TimeSpan.FromSeconds(configObj.GetNamedValue<double>("refresh_time"));// Config expiring, seconds
+                }
+
+                // Streaming settings
+                {
+                    var willPlayAdSettings = jObj.GetNamedObject("will_play_ad", null);
+                    if (willPlayAdSettings != null)
+                    {
+                        confObj.StreamingReplyWait = TimeSpan.FromMilliseconds(willPlayAdSettings.GetNamedValue<double>("request_timeout"));
+                        confObj.EnableStreaming = willPlayAdSettings.GetNamedValue<bool>("enabled");
+                    }
+                    var playbackSettings = jObj.GetNamedObject("playback", null);
+                    if (playbackSettings != null)
+                    {
+                        confObj.StreamingBufferWait = TimeSpan.FromMilliseconds(playbackSettings.GetNamedValue<double>("buffer_timeout"));
+                    }
+                    param = jObj.GetNamedObject("endpoints", null);
+                    if (param != null)
+                    {
+                        confObj.EndpointWillPlayAd = param.GetNamedValue<string>("will_play_ad");
+                        confObj.EndpointNew = param.GetNamedValue<string>("new");
+                        confObj.EndpointAds = param.GetNamedValue<string>("ads");
+                        confObj.EndpointReportAd = param.GetNamedValue<string>("report_ad");
+                    }
+                }
+
+                // Placements information
+                JsonArray placements = jObj.GetNamedArray("placements", null);
+
+                AdPlacementConfig[] adInit = null;
+
+                if (placements != null)
+                {
+                    // remove unknown Placements from config
+                    RemoveUnknownPlacements(placements);
+
+                    var i = placements.Count;
+                    confObj.Placements = new Placement[i];
+                    adInit = new AdPlacementConfig[i];
+
+                    for (uint idx = 0; idx < i; idx++)
+                    {
+                        param = placements.GetObjectAt(idx);
+
+                        confObj.Placements[idx] = new Placement();
+                        confObj.Placements[idx].id = param.GetNamedValue<string>("id");
+                        confObj.Placements[idx].referenceId = param.GetNamedValue<string>("reference_id");
+
+                        //Create AdManager
+                        if (InstanceManager.Environemnt[ns].CreateAdManager(ns, InstanceManager.Environemnt[ns].EndPoint, AdManager.AdFetchMode.None, confObj.Placements[idx].referenceId))
+                        {
+                            adManager.Add(confObj.Placements[idx].referenceId, InstanceManager.Environemnt[ns].AdManagers[confObj.Placements[idx].referenceId]);
+                            adManager[confObj.Placements[idx].referenceId].AdAvailability += AdManager_AdAvailability;
+                        }
+
+                        bool isAutoCached = param.GetNamedValue<bool>("is_auto_cached");
+                        if (isAutoCached)
+                        {
+                            adManager[confObj.Placements[idx].referenceId].AdFetch = AdManager.AdFetchMode.Infinite;
+                        }
+                        else
+                        {
+                            adManager[confObj.Placements[idx].referenceId].AdFetch = AdManager.AdFetchMode.None;
+                        }
+                        confObj.Placements[idx].isAutoCached = isAutoCached;
+                        confObj.Placements[idx].isIncentivized = param.GetNamedValue<bool>("is_incentivized");
+                        adInit[idx] = new AdPlacementConfig(confObj.Placements[idx].referenceId, isAutoCached, confObj.Placements[idx].isIncentivized);
+                    }
+                }
+
+
+                await CleanupObsoletedAdManagers(confObj.Placements);
+
+                //Other settings
+                {
+                    confObj.ExceptionReporting = jObj.GetNamedValue<bool>("exception_reporting");
+
+                    ApplicationData.Current.LocalSettings.Values["zenteza_vduid"] = jObj.GetNamedValue<string>("vduid");
+
+                    // The values are clamped so the streaming waits are never negative and the
+                    // update delay stays within 2 s to 24 h. For example, a refresh_time of 1
+                    // becomes 2 s and 100000 becomes 24 h.
+                    if (confObj.StreamingReplyWait.TotalMilliseconds < 0d)
+                    {
+                        Log.Warn($"Config StreamingReplyWait value is lower than 0. Replaced to 1ms");
+                        confObj.StreamingReplyWait = TimeSpan.FromMilliseconds(1d);
+                    }
+
+                    if (confObj.StreamingBufferWait.TotalMilliseconds < 0d)
+                    {
+                        Log.Warn($"Config StreamingBufferWait value is lower than 0. Replaced to 1ms");
+                        confObj.StreamingBufferWait = TimeSpan.FromMilliseconds(1d);
+                    }
+
+                    if (confObj.ConfigUpdateDelay.TotalSeconds < 2d)
+                    {
+                        Log.Warn($"Config UpdateDelay value is lower than 2s. Replaced to 2s");
+                        confObj.ConfigUpdateDelay = TimeSpan.FromSeconds(2d);
+                    }
+                    else if (confObj.ConfigUpdateDelay.TotalHours > 24d)
+                    {
+                        Log.Warn($"Config UpdateDelay value is greater than 24h. Replaced to 24h");
+                        confObj.ConfigUpdateDelay = TimeSpan.FromHours(24d);
+                    }
+                }
+                // The new config replaces the old one as a whole object, so readers never see a
+                // mix of old and new fields.
+                InstanceManager.Environemnt[ns].Config = confObj;
+
+                if (!noInit)
+                {
+                    // Request first start, it could be cached!
+                    await SendNewRequest();
+
+                    bool f = false;
+                    // The flag is tested and set under one lock, so OnInitCompleted success is
+                    // raised only on the first successful apply.
+                    lock (initializedLock)
+                    {
+                        f = isInitialized;
+                        isInitialized = true;
+                    }
+                    if (!f)
+                    {
+                        // Send init event
+                        EventHandler<InitCompletedArgs> onInitCompleted = EventRegistrationTokenTable<EventHandler<InitCompletedArgs>>.GetOrCreateEventRegistrationTokenTable(ref nv).InvocationList;
+                        if (onInitCompleted != null)
+                        {
+                            Log.Info($"Raising event OnInitCompleted(ApplyConfig: succsess)");
+                            onInitCompleted(this, new InitCompletedArgs(true, adInit));
+                        }
+                    }
+
+                    // Update adPlayable states
+                    foreach (var p in adInit)
+                    {
+                        if (this.placements.Contains(p.ReferenceId))
+                            adPlayable[p.ReferenceId] = await adManager[p.ReferenceId].isAdAvailableAsync();
+                    }
+                    InstanceManager.Environemnt[ns].NetworkManager.Resume();
+
+                }
+            }
+            else
+            {
+                Log.Warn($"ApplyConfig got bad response");
+                throw new InvalidOperationException("ApplyConfig got bad response");
+            }
+        }
+
+        private void RemoveUnknownPlacements(JsonArray arr)
+        {
+            var playArr = new List<string>();
+            for (int i = 0; i < arr.Count; i++)
+            {
+                var placement = MiscUtils.GetNamedValue<string>(arr.GetObjectAt((uint)i), "reference_id");
+                if (!placements.Contains(placement) || playArr.Contains(placement))
+                {
+                    arr.RemoveAt(i);
+                    i--;
+                }
+                else
+                    playArr.Add(placement);
+            }
+        }
+
+        private void RequestConfig(TimeSpan delay, string previous = null)
+        {
+            Task.Run(async () =>
+            {
+                // Ask for Config
+                NetworkRequest r = InstanceManager.Environemnt[ns].NetworkRequest;
+
+                r.Data.Merge(InstanceManager.Environemnt[ns].DeviceId.AsUrlPost());
+                r.Data.Merge(InstanceManager.Environemnt[ns].DeviceInfo.AsUrlPost());
+
+                r.Data.Merge(MiscUtils.AddRequestPlacements(placements));
+
+                r.Url = InstanceManager.Environemnt[ns].EndPoint + "/config";
+                r.Method = NetworkRequestMethod.POSTJSON;
+                r.RetryCount = InstanceManager.Environemnt[ns].RetryAttemptsNormal;
+                r.RetryPeriod = InstanceManager.Environemnt[ns].DelayForSoftError;
+                r.Group = nsConfig;
+                r.ExpectedContentType = NetworkResultContentType.JSON;
+                if (previous != null)
+                {
+                    r.Cid2 = previous;
+                }
+                // The request is queued to run after delay. A zero delay asks for the config at
+                // once. Cid2 carries the last config that applied, so a failed request can fall
+                // back to it.
+                r.When = DateTime.Now + delay;
+
+                await netManager.AddRequestAsync(r);
+            });
+        }
+
+        // Is called when platform requests to suspend the application
+        private void DraleRel_Suspending(object sender, Windows.ApplicationModel.SuspendingEventArgs e)
+        {
+            Suspending = true;
+            Windows.ApplicationModel.SuspendingDeferral deferal = null;
+
+            if (e != null)
+            {
+                Log.Info($"Suspending sdk with deadline {e.SuspendingOperation.Deadline.ToString()} ({((TimeSpan)(e.SuspendingOperation.Deadline - DateTime.Now)).TotalSeconds}s)");
+                deferal = e.SuspendingOperation.GetDeferral();
+            }
+
+            Task.Run(async () =>
+            {
+                if (!await ready.Task)
+                    return;
+
+                // The pause is skipped if a resume arrived while the task was waiting for ready.
+                // The 300 ms wait gives in-flight network work time to stop before the database is
+                // flushed.
+                if (Suspending)
+                {
+                    // Pause network manager first and give it time to stop before flushing
+                    InstanceManager.Environemnt[ns].NetworkManager.Pause();
+                    await Task.Delay(TimeSpan.FromMilliseconds(300));
+                    db.Flush();
+                }
+
+                Log.Trace($"Suspending complete");
+
+                // Flush in any situation, the application may not be resumed
+                db.Flush();
+                if (deferal != null)
+                    deferal.Complete();
+            });
+        }
+
+        private void DraleRel_Resuming(object sender, EventArgs e)
+        {
+            // Clearing the flag stops a suspend task that is still waiting for ready from pausing
+            // the network manager after the app has resumed.
+            Suspending = false;
+
+            InstanceManager.Environemnt[ns].NetworkManager.Resume();
+            Log.Info($"Resuming sdk ...");
+        }
+
+        /// <summary>
+        /// This links an ad id to its stored session id. ready is completed once the session row
+        /// has been written.
+        /// </summary>
+        private sealed class adSessionInfo
+        {
+            public string Id { get; set; }
+            public TaskCompletionSource<bool> ready {get; set;}
+        }
+    }
+}
