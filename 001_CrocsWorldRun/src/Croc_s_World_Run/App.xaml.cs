@@ -1,30 +1,16 @@
-using GeekJamesReleases.VungleEventargs;
-using GeekJamesReleases.DraleRel;
 using System;
-using System.Runtime.InteropServices.WindowsRuntime;
 using Windows.ApplicationModel;
 using Windows.ApplicationModel.Activation;
 using Windows.Foundation;
-using Windows.Foundation.Collections;
-using Windows.Media.Capture;
 using Windows.UI.Core;
 using Windows.UI.Xaml;
 using Windows.UI.Xaml.Controls;
-using Windows.UI.Xaml.Controls.Primitives;
-using Windows.UI.Xaml.Data;
-using Windows.UI.Xaml.Documents;
-using Windows.UI.Xaml.Input;
-using Windows.UI.Xaml.Media;
-using Windows.UI.Xaml.Navigation;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using System.Net.Http;
-using Windows.UI.Popups;
 using Windows.Storage;
-using Windows.Data.Xml.Dom;
 using Crocs_World_Run;
 using System.Xml.Serialization;
-using Windows.UI.Notifications;
 using Windows.Security.Cryptography;
 using Windows.Security.Cryptography.Core;
 
@@ -71,6 +57,7 @@ namespace Croc_s_World_Run
 
                 Window.Current.Content = rootFrame;
             }
+            gamePage = rootFrame;
     
             // Activate must run on every launch, including when the page is reused, or the window
             // stays hidden.

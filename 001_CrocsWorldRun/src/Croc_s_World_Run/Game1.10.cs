@@ -13,13 +13,10 @@ using Windows.ApplicationModel;
 using System.IO;
 
 using System.Xml.Serialization;
-using DraleRel;
 using System.Net.Http;
-using Windows.Graphics.Display;
 using Windows.UI.Xaml;
 using Windows.UI.Core;
 using Windows.System;
-using Windows.UI.Popups;
 using Crocs_World_Run;
 
 
@@ -43,7 +40,7 @@ namespace Croc_s_World_Run
 				// A missing save file makes the read throw, and the catch below reports the level
 				// as not finished. Only a file whose whole text is "Null" counts as unfinished
 				// when it exists; any other content counts as finished.
-				var fileContents = await storageFolder.ReadTextAsync(level + ".txt");
+				var fileContents = await FileIO.ReadTextAsync(await storageFolder.GetFileAsync(level + ".txt"));
 				if (fileContents == "Null")
 					return false;
 				else
@@ -165,23 +162,22 @@ namespace Croc_s_World_Run
 			try
 			{
 				string appData = ApplicationData.Current.RoamingFolder.Path;
-				string path = appData + "\\level" + level + ".map";
+				string path = Path.Combine(appData, "level" + level + ".map");
 				if (idString == "1")
 				{
-					path = Path.Combine(Package.Current.InstalledLocation.Path, "Level\\level" + level + ".map");
+					path = Path.Combine(Package.Current.InstalledLocation.Path, "Level", "level" + level + ".map");
 				}
 				
 
 				if (level == 0) //editor file
 				{
-					path = appData + "\\level.map";
+					path = Path.Combine(appData, "level.map");
 				}
 				if (level == -1) //editor file
 				{
-					path = appData + "\\level" + idString + ".map";
+					path = Path.Combine(appData, "level" + idString + ".map");
 				}
 
-				path = "Level/level" + level + ".map";
 				// DTD processing is ignored so a DOCTYPE in the map file neither aborts the read
 				// nor pulls in external content.
 				XmlReader reader = XmlReader.Create(path, new XmlReaderSettings { DtdProcessing = DtdProcessing.Ignore });

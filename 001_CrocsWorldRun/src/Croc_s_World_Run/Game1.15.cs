@@ -10,8 +10,6 @@ using Microsoft.Xna.Framework.Media;
 
 using System.Net.Http;
 using System.Xml.Serialization;
-using System.Runtime.InteropServices.WindowsRuntime;
-using Windows.UI.Popups;
 using Crocs_World_Run;
 
 namespace Croc_s_World_Run {

@@ -1,13 +1,10 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
-using Microsoft.Xna.Framework.Storage;
 using System;
-using Windows.Media.MediaProperties;
 using Windows.Storage;
 using Windows.Storage.Streams;
 namespace Croc_s_World_Run
@@ -547,7 +544,7 @@ namespace Croc_s_World_Run
         //c text color
         //font spritefont
 
-        public int drawText(string output, int x, int y, Color c, SpriteFont font, float scale, int maxWidth)
+        public int drawText(string output, int x, int y, Color c, SpriteFont font, float scale, int maxWidth = 0)
         {
             // Callers pass scales twice the drawn size, so the scale is halved first. With
             // maxWidth above 0, the scale then drops in steps of 0.05 until the text fits. If the
@@ -743,6 +740,28 @@ namespace Croc_s_World_Run
                     this.DrawLine(this.spriteBatch, new Vector2(0f, (float)j + this.offsetY % (float)this.tileWidthNew + (float)num), new Vector2((float)this.mCanvasWidth, (float)j + this.offsetY % (float)this.tileWidthNew + (float)num), 1, color);
                 }
             }
+        }
+
+        /// <summary>
+        /// Draws a line of the given width from start to end with the 1x1 pixel texture, rotated
+        /// to the line's angle.
+        /// </summary>
+        private void DrawLine(SpriteBatch batch, Vector2 start, Vector2 end, int width, Color color)
+        {
+            Vector2 edge = end - start;
+            float angle = (float)Math.Atan2(edge.Y, edge.X);
+            batch.Draw(this.pixel, new Rectangle((int)start.X, (int)start.Y, (int)edge.Length(), width), null, color, angle, Vector2.Zero, SpriteEffects.None, 0);
+        }
+
+        /// <summary>
+        /// Draws the outline of a rectangle with lines of the given width.
+        /// </summary>
+        private void DrawBox(SpriteBatch batch, Rectangle rect, int width, Color color)
+        {
+            batch.Draw(this.pixel, new Rectangle(rect.X, rect.Y, rect.Width, width), color);
+            batch.Draw(this.pixel, new Rectangle(rect.X, rect.Bottom - width, rect.Width, width), color);
+            batch.Draw(this.pixel, new Rectangle(rect.X, rect.Y, width, rect.Height), color);
+            batch.Draw(this.pixel, new Rectangle(rect.Right - width, rect.Y, width, rect.Height), color);
         }
     }
 }

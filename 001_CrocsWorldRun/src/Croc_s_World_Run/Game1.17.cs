@@ -3,7 +3,6 @@ using System.IO;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Input.Touch;
@@ -299,99 +298,6 @@ namespace Croc_s_World_Run
             await editorSaveLevelData(paths.LevelCustomIndex);
 
             prepareMainmenu();
-        }
-
-        async System.Threading.Tasks.Task<int> editorSaveLevelData(int index)
-        {
-            //index = 0 = level00
-            StorageFolder localFolder = paths.GetSelectedFolder(paths.LevelFolderPath, StorageOptions.WriteExisting);
-            StorageFolder rootFolder = paths.GetSelectedFolder(paths.RootFolderPath, StorageOptions.WriteExisting);
-            storage.file path = paths.FindInternalPath(paths.LevelFolderPath, paths.LevelPrefix + index + paths.LevelPostfix, StorageOptions.Replace);
-
-            // Header is three bytes: map width, map height, and the record count. The count
-            // includes the five trailing records written after the objects. Each value is cast to
-            // byte, so a map side or object count above 255 wraps around.
-            byte[] data = { (byte)mapWidth, (byte)mapHeight, (byte)(objects.Length+5) };
-
-            // Each object becomes one 4-byte record after the header, but the buffer holds only
-            // objects.Length records. The five trailing records written below therefore index past
-            // the end of this array.
-            byte[] array1 = new byte[data.Length + objects.Length * 4];
-            Array.Copy(data, array1, data.Length);
-
-            for (int i = 0; i < objects.Length; i++)
-            {
-                // The byte casts keep only the low eight bits, so a position or id outside 0..255
-                // is stored wrapped. For example, positionx 300 is saved as 44.
-                array1[data.Length + (i * 4) + 0] = (byte)objects[i].typ;
-                array1[data.Length + (i * 4) + 1] = (byte)objects[i].positionx;
-                array1[data.Length + (i * 4) + 2] = (byte)objects[i].positiony;
-                array1[data.Length + (i * 4) + 3] = (byte)objects[i].id;
-            }
-
-            // The first trailing record stores the world index and the current menu level in bytes
-            // 0 and 1; bytes 2 and 3 are zero.
-            array1[data.Length + ((objects.Length + 0) * 4) + 0] = (byte)paths.LevelWorldIndex;
-            array1[data.Length + ((objects.Length + 0) * 4) + 1] = (byte)paths.menuCurrentLevel;
-            array1[data.Length + ((objects.Length + 0) * 4) + 2] = (byte)0;
-            array1[data.Length + ((objects.Length + 0) * 4) + 3] = (byte)0;
-
-            // The checkpoint, croc + key, water and gate records are always appended with the same
-            // fixed coordinates, whatever the editor contains. Only the water record tracks the
-            // current map height.
-            array1[data.Length + ((objects.Length + 1) * 4) + 0] = (byte)26;//checkpoint 1
-            array1[data.Length + ((objects.Length + 1) * 4) + 1] = (byte)25;
-            array1[data.Length + ((objects.Length + 1) * 4) + 2] = (byte)20;
-            array1[data.Length + ((objects.Length + 1) * 4) + 3] = (byte)0;
-
-            array1[data.Length + ((objects.Length + 2) * 4) + 0] = (byte)27;//croc + key
-            array1[data.Length + ((objects.Length + 2) * 4) + 1] = (byte)25;
-            array1[data.Length + ((objects.Length + 2) * 4) + 2] = (byte)20;
-            array1[data.Length + ((objects.Length + 2) * 4) + 3] = (byte)0;
-
-            array1[data.Length + ((objects.Length + 3) * 4) + 0] = (byte)29;//water
-            array1[data.Length + ((objects.Length + 3) * 4) + 1] = (byte)15;
-            array1[data.Length + ((objects.Length + 3) * 4) + 2] = (byte)mapHeight;
-            array1[data.Length + ((objects.Length + 3) * 4) + 3] = (byte)30;
-
-            array1[data.Length + ((objects.Length + 4) * 4) + 0] = (byte)28;//gate start
-            array1[data.Length + ((objects.Length + 4) * 4) + 1] = (byte)39;
-            array1[data.Length + ((objects.Length + 4) * 4) + 2] = (byte)20;
-            array1[data.Length + ((objects.Length + 4) * 4) + 3] = (byte)0;
-
-            // open the file and set it ready for writing
-            arrayPath.Add(localFolder.CreateFileAsync(path.name, CreationCollisionOption.ReplaceExisting));
-
-            // wait for access to file
-            await arrayPath[currentPath];
-            //Open the file for writing
-            Stream dataStream = await arrayPath[currentPath].OpenStreamForWriteAsync();
-            //write all the data to the file chosen
-            dataStream.Write(array1, 0, array1.GetLength(0));
-            // The stream must be closed before the same bytes are written to the second folder.
-            // The level file is only complete on disk after this.
-            dataStream.Close();//release
-
-            // The root copy is optional: when that folder cannot be resolved, only the
-            // level-folder copy is written.
-            if (rootFolder != null)
-            {
-                // This copy is created under path.path, while the level-folder copy above used
-                // path.name.
-                arrayPath.Add(rootFolder.CreateFileAsync(path.path, CreationCollisionOption.ReplaceExisting));
-
-                // wait for access to file
-                await arrayPath[currentPath];
-                //Open the file for writing
-                Stream dataStream2 = await arrayPath[currentPath].OpenStreamForWriteAsync();
-                //write all the data to the file chosen
-                dataStream2.Write(array1, 0, array1.GetLength(0));
-                dataStream2.Close();//release
-            }
-
-            // Returns the index it was given, so a caller can await the save and know which slot
-            // was written.
-            return index;
         }
     }
 }

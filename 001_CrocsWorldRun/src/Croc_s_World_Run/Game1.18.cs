@@ -59,6 +59,8 @@ namespace Croc_s_World_Run
                     data.levelUnlockedString[i] = this.levelSelect[i].levelUnlockedString;
                 }
                 data.userID = this.userID;
+                data.timesRun = this.timesRun;
+                data.alreadyRated = this.alreadyRated;
 
                 StorageFolder storageFolder = ApplicationData.Current.RoamingFolder;
 
@@ -146,6 +148,8 @@ namespace Croc_s_World_Run
                     this.mMusic = data.mMusic;
                     this.mSound = data.mSound;
                     this.userID = data.userID;
+                    this.timesRun = data.timesRun;
+                    this.alreadyRated = data.alreadyRated;
                     this.numberLevels = data.numberLevels;
                     this.levelCrocPosition = data.levelCrocPosition;
                     // The croc position is kept at 1 or more. Zero or a negative stored value
@@ -195,6 +199,19 @@ namespace Croc_s_World_Run
             // This runs after both the loaded path and the default path, so the star total always
             // reflects the final state.
             this.CalculateTotalNumberOfSpecialStars();
+        }
+
+        /// <summary>
+        /// The star total is the sum of the special stars of every solved level (an unsolved
+        /// level holds -1 and counts nothing).
+        /// </summary>
+        private void CalculateTotalNumberOfSpecialStars()
+        {
+            this.totalNumberOfSpecialStars = 0;
+            for (int i = 0; i < this.levelSolved.Length; i++)
+            {
+                this.totalNumberOfSpecialStars += Math.Max(0, this.levelSolved[i]);
+            }
         }
 
         private async void saveLevelAsFile()

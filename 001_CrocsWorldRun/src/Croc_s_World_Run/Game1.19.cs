@@ -1,20 +1,16 @@
 using System;
 using System.IO;
-using Windows.System.Profile;
 using Windows.Storage;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using System.Xml.Serialization;
-using Windows.Media;
 using Windows.Storage.Streams;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Input.Touch;
 using System.Net;
 using System.Net.Http;
-using Windows.ApplicationModel.Store;
 using Crocs_World_Run;
 
 namespace Croc_s_World_Run
@@ -70,7 +66,7 @@ namespace Croc_s_World_Run
             // The layout is rebuilt before saving. loadLevelSelectScreen is async void, so
             // saveData runs without waiting for it to finish.
             loadLevelSelectScreen();
-            saveData();
+            saveSettingsData();
         }
 
         /// <summary>

@@ -277,6 +277,37 @@ namespace Croc_s_World_Run
         }
 
         /// <summary>
+        /// The game is online when its level server answers: a connection to it must open within
+        /// a second.
+        /// </summary>
+        bool IsConnectedToInternet()
+        {
+            try
+            {
+                Uri server = new Uri(urlAWS);
+                using (System.Net.Sockets.TcpClient client = new System.Net.Sockets.TcpClient())
+                {
+                    return client.ConnectAsync(server.Host, server.Port).Wait(1000) && client.Connected;
+                }
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Message box 3: no connection, with an OK button that closes it.
+        /// </summary>
+        void showNoInternetBox()
+        {
+            showMessageBox = 3;
+            messageBoxNumberButtons = 1;
+            messageBoxButton1Text = "OK";
+            messageBoxText = "No internet connection";
+        }
+
+        /// <summary>
         /// Always reports false.
         /// </summary>
         async Task<bool> checkOnlineStatus()

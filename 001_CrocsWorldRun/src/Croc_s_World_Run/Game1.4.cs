@@ -1,7 +1,6 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Input.Touch;
@@ -11,21 +10,13 @@ using System.Net.Http;
 using System.Runtime.Serialization.Json;
 using Windows.ApplicationModel;
 using Windows.ApplicationModel.Activation;
-using Windows.Graphics.Display;
 using Windows.Storage;
 using Windows.System;
 using Windows.UI.Core;
-using Windows.UI.Popups;
 using Windows.UI.Xaml;
 using Windows.UI.Xaml.Controls;
-using Windows.UI.Xaml.Media;
 using System.Xml.Serialization;
-using Windows.Storage.Pickers;
 using System.Globalization;
-using Windows.Media.SpeechRecognition;
-using Windows.Media.SpeechSynthesis;
-using Com.Vungle;
-using Com.Vungle.Publisher;
 using Crocs_World_Run;
 
 namespace Croc_s_World_Run
@@ -286,7 +277,7 @@ namespace Croc_s_World_Run
             lockNumberOfStars = new int[60];
 
             // Saved data and the world map are loaded last, once the arrays they fill exist.
-            loadData();
+            LoadGameData();
             loadWorldMapData();
         }
 
@@ -394,7 +385,7 @@ namespace Croc_s_World_Run
                     levelSelect[textBoxSelectedLevel - 1].name = app.textboxText;
                     app.gamePage.hideTextEdit();
                     textBoxSelectedLevel = 0;
-                    saveData();
+                    saveSettingsData();
                 }
             }
             else if (menustate == 8 && searchBoxMapIDOpen)
@@ -643,12 +634,12 @@ namespace Croc_s_World_Run
                     {
                         levelSolved[mLevel - 1] = numberOfSpecialStars;
                         CalculateTotalNumberOfSpecialStars();
-                        saveData();
+                        saveSettingsData();
                     }
                     if (levelJewelsCollected[mLevel - 1] < jewelsCollected)
                     {
                         levelJewelsCollected[mLevel - 1] = jewelsCollected;
-                        saveData();
+                        saveSettingsData();
                     }
                     showAds();
                     imagePlayer.dx = 0;

@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input.Touch; 
 using Microsoft.Xna.Framework.Audio;
 using System.Text.RegularExpressions;
-using DraleRel;
 
 #endregion
 

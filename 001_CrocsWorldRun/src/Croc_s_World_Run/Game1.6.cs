@@ -39,6 +39,22 @@ namespace Croc_s_World_Run
             return String.Format("{0}.{1}.{2}.{3}", v.Major, v.Minor, v.Build, v.Revision);
         }
 
+        /// <summary>
+        /// Counts the runs. On every fifth run the store's rating page is opened, until the
+        /// player has been sent there once.
+        /// </summary>
+        private void rateGame()
+        {
+            timesRun++;
+            if (!alreadyRated && timesRun % 5 == 0)
+            {
+                alreadyRated = true;
+                ((App)Windows.UI.Xaml.Application.Current).gameRated = true;
+                Windows.System.Launcher.LaunchUriAsync(new Uri("ms-windows-store://review/?PFN=" + Package.Current.Id.FamilyName));
+            }
+            saveSettingsData();
+        }
+
         #region Inline advertising controls
         private void hideAds()
         {

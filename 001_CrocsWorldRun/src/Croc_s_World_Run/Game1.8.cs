@@ -1,19 +1,12 @@
-using GameLibrary;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using System.IO.IsolatedStorage;
-using Windows.ApplicationModel.Store;
 using Windows.Foundation;
-using Windows.UI.Notifications;
-using Vungle;
 using MediaPlayer = Microsoft.Xna.Framework.Media.MediaPlayer;
-using Windows.Phone.Media.Capture;
-using Windows.Phone.System.UserProfile;
 using Color = Microsoft.Xna.Framework.Color;
 
 namespace Croc_s_World_Run

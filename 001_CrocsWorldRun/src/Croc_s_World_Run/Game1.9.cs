@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Input.Touch;
 
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Media;
 using System.Xml.Serialization;
@@ -13,7 +12,6 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Resources;
 using System.Text.RegularExpressions;
-using Windows.UI.Popups;
 
 
 
@@ -493,14 +491,14 @@ private void checkInput(float delta)
 	                                    // returns to the editor. Case 2 saves and leaves to the
 	                                    // main menu through editorSaveLevelAndMainmenu.
 	                                    this.mSpriteMap = this.createMapTexture(750, 150);
-	                                    this.saveMapStream("map" + this.mLevel + ".png");
+	                                    this.saveSpriteFile("map" + this.mLevel + ".png");
 	                                    this.editorSaveLevelData(this.mLevel);
 	                                    this.gamestate = 50;
 	                                    break;
 
 	                                case 2:
 	                                    this.mSpriteMap = this.createMapTexture(750, 150);
-	                                    this.saveMapStream("map" + this.mLevel + ".png");
+	                                    this.saveSpriteFile("map" + this.mLevel + ".png");
 	                                    this.editorSaveLevelAndMainmenu();
 	                                    this.showAds();
 	                                    break;
@@ -542,7 +540,7 @@ private void checkInput(float delta)
 	                        // The full-view thumbnail is saved to map.png before switching to the
 	                        // map screen.
 	                        this.mSpriteMap = this.createMapTexture((int) (this.mCanvasWidth * 0.5f), (int) (this.mCanvasHeight * 0.5f));
-	                        this.saveMapStream("map.png");
+	                        this.saveSpriteFile("map.png");
 	                        this.gamestate = 52;
 	                        this.editorTileSelectScreen = false;
 	                        this.editorWorldSelectScreen = false;
@@ -930,7 +928,7 @@ private void checkInput(float delta)
 	                        {
 	                            this.gamestate = 0;
 	                            this.showAds();
-	                            this.setAnalytics(2);
+	                            this.trackAWSClient(2);
 	                            this.menustate = 10;
 	                        }
 	                    }
@@ -966,7 +964,7 @@ private void checkInput(float delta)
 	                                this.gamestate = 0;
 	                                this.menustate = 10;
 	                                this.showAds();
-	                                this.setAnalytics(2);
+	                                this.trackAWSClient(2);
 	                                break;
 
 	                            case 1:
@@ -997,7 +995,7 @@ private void checkInput(float delta)
 	                                {
 	                                    this.levelSolved[this.mLevel - 1] = this.numberOfSpecialStars;
 	                                    this.CalculateTotalNumberOfSpecialStars();
-	                                    this.saveData();
+	                                    this.saveSettingsData();
 	                                }
 	                                this.gamestate = 4;
 	                                break;
@@ -1010,7 +1008,7 @@ private void checkInput(float delta)
 	                                {
 	                                    this.levelSolved[this.mLevel - 1] = this.numberOfSpecialStars;
 	                                    this.CalculateTotalNumberOfSpecialStars();
-	                                    this.saveData();
+	                                    this.saveSettingsData();
 	                                }
 	                                this.gamestate = 4;
 	                                break;
@@ -1068,11 +1066,11 @@ private void checkInput(float delta)
 	                                this.gamestate = 0;
 	                                this.showAds();
 	                                this.menustate = 10;
-	                                this.setAnalytics(2);
-	                                this.saveData();
+	                                this.trackAWSClient(2);
+	                                this.saveSettingsData();
 	                                this.stopMusic();
 	                                this.playMusic(1);
-	                                this.saveData();
+	                                this.saveSettingsData();
 	                                this.levelFinishedWithVideo = false;
 	                                break;
 	                            }
@@ -1083,7 +1081,7 @@ private void checkInput(float delta)
 	                                {
 	                                    this.levelSolved[this.mLevel - 1] = this.numberOfSpecialStars;
 	                                    this.CalculateTotalNumberOfSpecialStars();
-	                                    this.saveData();
+	                                    this.saveSettingsData();
 	                                }
 	                                this.levelFinishedWithVideo = true;
 	                                break;
@@ -1095,7 +1093,7 @@ private void checkInput(float delta)
 	                                {
 	                                    this.levelSolved[this.mLevel - 1] = this.numberOfSpecialStars;
 	                                    this.CalculateTotalNumberOfSpecialStars();
-	                                    this.saveData();
+	                                    this.saveSettingsData();
 	                                }
 	                                this.levelFinishedWithVideo = true;
 	                                break;
@@ -1131,14 +1129,14 @@ private void checkInput(float delta)
 	                        {
 	                            case 0:
 	                                this.mSound = !this.mSound;
-	                                this.saveData();
+	                                this.saveSettingsData();
 	                                break;
 
 	                            case 1:
 	                                this.mMusic = !this.mMusic;
 	                                this.stopMusic();
 	                                this.playMusic(2);
-	                                this.saveData();
+	                                this.saveSettingsData();
 	                                break;
 
 	                            case 2:
@@ -1147,7 +1145,7 @@ private void checkInput(float delta)
 	                                this.menustate = 10;
 	                                this.stopMusic();
 	                                this.playMusic(1);
-	                                this.setAnalytics(2);
+	                                this.trackAWSClient(2);
 	                                break;
 
 	                            case 3:
@@ -1164,7 +1162,7 @@ private void checkInput(float delta)
 
 	                            case 5:
 	                                this.onScreenButtons = !this.onScreenButtons;
-	                                this.saveData();
+	                                this.saveSettingsData();
 	                                break;
 	                        }
 	                        this.buttonPressed = 0;
@@ -1416,7 +1414,7 @@ private void checkInput(float delta)
 	                                            this.menustate = 5;
 	                                            this.dragOffsetY = this.mCanvasHeight * -0.3f;
 	                                            this.onlineLevelIndex += this.levelSelectOnline.Length - 1;
-	                                            this.loadOnlineLevelSelectScreen(this.onlineLevelMode, this.onlineLevelIndex);
+	                                            this.loadMapFromAWSForTextField(this.onlineLevelIndex, this.onlineLevelMode);
 	                                        }
 	                                        else if (this.levelSelectOnline[levelIndex].getRectPlay(this.dragOffsetY).Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0])))
 	                                        {
@@ -1424,7 +1422,7 @@ private void checkInput(float delta)
 	                                            this.textLoadingScreen = "";
 	                                            this.mLevel = levelIndex + 1;
 	                                            this.currentGUID = this.levelSelectOnline[levelIndex].guid;
-	                                            this.setAnalytics(1);
+	                                            this.trackAWSClient(1);
 	                                            this.oldMenustate = this.menustate;
 	                                            this.getLevelFromS3(this.currentGUID, this.levelSelectOnline[levelIndex].version);
 	                                        }
@@ -1593,7 +1591,7 @@ private void checkInput(float delta)
 	                                    this.lives = 2;
 	                                    this.levelCrocPosition = this.mLevel;
 	                                    this.loadLevel(this.mLevel, "1");
-	                                    this.setAnalytics(1);
+	                                    this.trackAWSClient(1);
 	                                    this.hideAds();
 	                                    this.gamestate = 1;
 	                                    break;
@@ -1625,14 +1623,14 @@ private void checkInput(float delta)
 	                    else if (((this.buttonPressed != 0) && ((this.menustate == 2) || (this.menustate == 20))) && ((this.buttonPressed - 1) == 0))
 	                    {
 	                        this.mSound = !this.mSound;
-	                        this.saveData();
+	                        this.saveSettingsData();
 	                    }
 	                    else if (((this.buttonPressed != 0) && ((this.menustate == 2) || (this.menustate == 20))) && ((this.buttonPressed - 1) == 1))
 	                    {
 	                        this.mMusic = !this.mMusic;
 	                        this.stopMusic();
 	                        this.playMusic(2);
-	                        this.saveData();
+	                        this.saveSettingsData();
 	                    }
 	                    else if (((this.buttonPressed != 0) && ((this.menustate == 2) || (this.menustate == 20))) && ((this.buttonPressed - 1) == 2))
 	                    {
@@ -1648,13 +1646,13 @@ private void checkInput(float delta)
 	                    else if (((this.buttonPressed != 0) && ((this.menustate == 2) || (this.menustate == 20))) && ((this.buttonPressed - 1) == 3))
 	                    {
 	                        this.onScreenButtons = !this.onScreenButtons;
-	                        this.saveData();
+	                        this.saveSettingsData();
 	                    }
 	                    else if (((this.buttonPressed != 0) && ((this.menustate == 2) || (this.menustate == 20))) && ((this.buttonPressed - 1) == 4))
 	                    {
 	                        Crocs_World_Run.LanguageList.setNextLanguage();
 	                        this.setFont();
-	                        this.saveData();
+	                        this.saveSettingsData();
 	                    }
 	                    else if ((this.buttonPressed != 0) && (this.menustate == 3))
 	                    {
@@ -1721,7 +1719,7 @@ private void checkInput(float delta)
 	                            this.menustate = 7;
 	                            this.showLoadingScreen = true;
 	                            this.textLoadingScreen = "";
-	                            this.loadSpotlightlevelScreen();
+	                            this.loadLevelSelectButtonsAWS();
 	                        }
 	                    }
 	                    else if ((this.buttonPressed != 0) && (this.menustate == 6))
@@ -1731,24 +1729,28 @@ private void checkInput(float delta)
 	                            this.menustate = 7;
 	                            this.showLoadingScreen = true;
 	                            this.textLoadingScreen = "";
-	                            this.loadSpotlightlevelScreen();
+	                            this.loadLevelSelectButtonsAWS();
 	                        }
 	                    }
 	                    else if ((this.buttonPressed != 0) && (this.menustate == 7))
 	                    {
-	                        switch ((this.buttonPressed - 1))
+	                        if (this.showMessageBox == 3)
+	                        {
+	                            this.showMessageBox = 0;
+	                        }
+	                        else switch ((this.buttonPressed - 1))
 	                        {
 	                            case 0:
 	                                this.menustate = 5;
 	                                this.onlineLevelIndex = 0;
-	                                this.loadOnlineLevelSelectScreen(6, 0);
+	                                this.loadMapFromAWSForTextField(0, 6);
 	                                this.dragOffsetY = this.mCanvasHeight * -0.3f;
 	                                break;
 
 	                            case 1:
 	                                this.menustate = 5;
 	                                this.onlineLevelIndex = 0;
-	                                this.loadOnlineLevelSelectScreen(1, 0);
+	                                this.loadMapFromAWSForTextField(0, 1);
 	                                this.dragOffsetY = this.mCanvasHeight * -0.3f;
 	                                break;
 
@@ -1759,21 +1761,21 @@ private void checkInput(float delta)
 	                            case 3:
 	                                this.menustate = 5;
 	                                this.onlineLevelIndex = 0;
-	                                this.loadOnlineLevelSelectScreen(2, 0);
+	                                this.loadMapFromAWSForTextField(0, 2);
 	                                this.dragOffsetY = this.mCanvasHeight * -0.3f;
 	                                break;
 
 	                            case 4:
 	                                this.menustate = 5;
 	                                this.onlineLevelIndex = 0;
-	                                this.loadOnlineLevelSelectScreen(5, 0);
+	                                this.loadMapFromAWSForTextField(0, 5);
 	                                this.dragOffsetY = this.mCanvasHeight * -0.3f;
 	                                break;
 
 	                            case 5:
 	                                this.menustate = 5;
 	                                this.onlineLevelIndex = 0;
-	                                this.loadOnlineLevelSelectScreen(3, 0);
+	                                this.loadMapFromAWSForTextField(0, 3);
 	                                this.dragOffsetY = this.mCanvasHeight * -0.3f;
 	                                break;
 
@@ -1789,7 +1791,7 @@ private void checkInput(float delta)
 	                                this.textLoadingScreen = "";
 	                                this.mLevel = 1;
 	                                this.currentGUID = this.levelSelectOnline[0].guid;
-	                                this.setAnalytics(1);
+	                                this.trackAWSClient(1);
 	                                this.oldMenustate = this.menustate;
 	                                this.getLevelFromS3(this.currentGUID, this.levelSelectOnline[0].version);
 	                                break;
@@ -1815,12 +1817,12 @@ private void checkInput(float delta)
 	                                this.menustate = 7;
 	                                this.showLoadingScreen = true;
 	                                this.textLoadingScreen = "";
-	                                this.loadSpotlightlevelScreen();
+	                                this.loadLevelSelectButtonsAWS();
 	                                break;
 
 	                            case 3:
 	                                this.menustate = 5;
-	                                this.loadOnlineLevelSelectScreen(4, 0);
+	                                this.loadMapFromAWSForTextField(0, 4);
 	                                this.dragOffsetY = this.mCanvasHeight * -0.3f;
 	                                break;
 	                        }

@@ -260,6 +260,36 @@ namespace Croc_s_World_Run
 		int const_IDSymbolArrowRight;
 		int const_IDSymbolArrowUp;
 
+		// Object types (the typ that loadLevel passes to newObject for each tile)
+		const int const_typeJewel = 1;
+		const int const_typeBee = 2;
+		const int const_typeFish = 3;
+		const int const_typeSnail = 4;
+		const int const_typeHedgehog = 7;
+		const int const_typeCrab = 8;
+		const int const_typePlatform = 9;
+		const int const_typeSpikeball = 10;
+		const int const_typeHinge = 11;
+		const int const_typeBall = 12;
+		const int const_typeCheckpoint = 13;
+		const int const_typePoisonBug = 15;
+		const int const_typeFastEnemy = 16;
+		const int const_typeJumper = 17;
+		const int const_typeFire = 18;
+		const int const_typeEndBoss = 24;
+		const int const_typeEndBoss2 = 25;
+		const int const_typeEndBoss3 = 26;
+		const int const_typeArmadillo = 31;
+		const int const_typeBlueFish = 32;
+		const int const_typeJellyFish = 33;
+		const int const_typeBeeVert = 36;
+		const int const_typeTimeBonus = 37;
+		const int const_typeMole = 38;
+		const int const_typeFireball = 40;
+		const int const_typeBonusItem = 41;
+
+		enum gameStates { editor = 50, ingame_editor_dialog = 51, ingame_editor_map_screen = 52 }
+
 		int worldType;
 
 		bool endbossActive;
@@ -456,7 +486,8 @@ namespace Croc_s_World_Run
 		bool showLoadingScreen;
 		string textLoadingScreen;
 
-		string urlAWS = "https://www.miradex.example/cwr";
+		// The level server; the setting CWR_LEVEL_SERVER points the game at another one.
+		string urlAWS = Environment.GetEnvironmentVariable("CWR_LEVEL_SERVER") ?? "https://www.miradex.example/cwr";
 
 		string searchStringMapID;
 		string searchStringLevelname;
@@ -565,6 +596,21 @@ namespace Croc_s_World_Run
 
 		// Strings
 		Windows.ApplicationModel.Resources.ResourceLoader loader;
+
+		// Files
+		Windows.Storage.StorageFolder storageFolder = Windows.Storage.ApplicationData.Current.RoamingFolder;
+
+		// Music: the name of the playing background track ("" = none) and its volume
+		string backgroundaudio
+		{
+			get { return MediaPlayer.State == MediaState.Playing ? "music2" : ""; }
+			set { if (value == "") stopMusic(); else playMusic(2); }
+		}
+		float VolumeMusic
+		{
+			get { return MediaPlayer.Volume; }
+			set { MediaPlayer.Volume = value; }
+		}
 
 		// Online mode
 		int onlineLevelMode;

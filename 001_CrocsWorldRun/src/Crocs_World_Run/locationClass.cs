@@ -7,7 +7,7 @@ namespace Crocs_World_Run
     /// </summary>
     class locationClass
     {
-        public TouchLocationState2 State;
+        public TouchLocationState State;
         public int Id;
 
     }

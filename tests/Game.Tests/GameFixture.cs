@@ -1,0 +1,199 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using Croc_s_World_Run;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Input.Touch;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Starts the program as a user does (its entry point: App, GamePage, Game1, the game loop) on
+    /// a thread of its own, with its files in a fresh folder, and runs test steps inside the
+    /// game's frames.
+    /// </summary>
+    public sealed class GameFixture : IDisposable
+    {
+        public readonly string Home = Path.Combine(Path.GetTempPath(), "cwr-tests-" + Guid.NewGuid().ToString("N"));
+        public readonly string LaunchedFile;
+        readonly Queue<Action> steps = new Queue<Action>();
+        readonly Thread thread;
+        Exception died;
+        public Game1 Game;
+
+        public GameFixture()
+        {
+            Directory.CreateDirectory(Home);
+            // The desktop's opener is replaced by one that records the address it gets.
+            LaunchedFile = Path.Combine(Home, "launched.txt");
+            string bin = Path.Combine(Home, "bin");
+            Directory.CreateDirectory(bin);
+            File.WriteAllText(Path.Combine(bin, "xdg-open"), "#!/bin/sh\necho \"$1\" >> '" + LaunchedFile + "'\n");
+            if (!OperatingSystem.IsWindows())
+                File.SetUnixFileMode(Path.Combine(bin, "xdg-open"), (UnixFileMode)0x1ED);
+            Environment.SetEnvironmentVariable("PATH", bin + ":" + Environment.GetEnvironmentVariable("PATH"));
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Home);
+            Environment.SetEnvironmentVariable("CWR_LEVEL_SERVER", Environment.GetEnvironmentVariable("CWR_LEVEL_SERVER") ?? "http://127.0.0.1:9/cwr");
+            thread = new Thread(() =>
+            {
+                try
+                {
+                    typeof(App).Assembly.EntryPoint.Invoke(null, new object[] { new string[0] });
+                }
+                catch (Exception e)
+                {
+                    died = e;
+                }
+            });
+            thread.Start();
+            DateTime until = DateTime.Now.AddSeconds(60);
+            while (Game == null && died == null && DateTime.Now < until)
+            {
+                App app = Windows.UI.Xaml.Application.Current as App;
+                if (app != null && app.gamePage != null)
+                    Game = app.gamePage.Game;
+                Thread.Sleep(10);
+            }
+            Assert.Null(died);
+            Game.Components.Add(new Driver(this));
+
+            Frames(2);
+        }
+
+        public App App { get { return (App)Windows.UI.Xaml.Application.Current; } }
+        public GamePage Page { get { return App.gamePage; } }
+        public string RoamingFolder { get { return Windows.Storage.ApplicationData.Current.RoamingFolder.Path; } }
+
+        sealed class Driver : GameComponent
+        {
+            readonly GameFixture fixture;
+
+            public Driver(GameFixture fixture) : base(fixture.Game) { this.fixture = fixture; }
+
+            public override void Update(GameTime gameTime)
+            {
+
+                lock (fixture.steps)
+                {
+                    while (fixture.steps.Count > 0)
+                        fixture.steps.Dequeue()();
+                }
+            }
+        }
+
+        /// <summary>Runs the step on the game thread after the game's next Update.</summary>
+        public T Run<T>(Func<Game1, T> step)
+        {
+            if (Thread.CurrentThread == thread)
+                return step(Game);
+            T result = default(T);
+            Exception failed = null;
+            ManualResetEventSlim done = new ManualResetEventSlim();
+            lock (steps)
+                steps.Enqueue(() =>
+                {
+                    try { result = step(Game); }
+                    catch (Exception e) { failed = e; }
+                    done.Set();
+                });
+            while (!done.Wait(100))
+            {
+                if (died != null || !thread.IsAlive)
+                    throw new Exception("The game ended", died);
+            }
+            if (failed != null)
+                throw new Exception("Step failed", failed);
+            return result;
+        }
+
+        public void Run(Action<Game1> step)
+        {
+            Run<bool>(g => { step(g); return true; });
+        }
+
+        public void Frames(int n)
+        {
+            for (int i = 0; i < n; i++)
+                Run(g => { });
+        }
+
+        /// <summary>Waits (running frames) until the condition holds.</summary>
+        public void WaitFor(Func<Game1, bool> condition, int seconds = 10)
+        {
+            DateTime until = DateTime.Now.AddSeconds(seconds);
+            while (!Run(condition))
+            {
+                if (DateTime.Now > until)
+                    throw new TimeoutException("The game did not reach the expected state");
+            }
+        }
+
+        public T Get<T>(string field)
+        {
+            return Run(g => (T)Member(field).GetValue(g));
+        }
+
+        public void Set(string field, object value)
+        {
+            Run(g => Member(field).SetValue(g, value));
+        }
+
+        public object Call(string method, params object[] args)
+        {
+            return Run(g => typeof(Game1).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(g, args));
+        }
+
+        static FieldInfo Member(string name)
+        {
+            return typeof(Game1).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+        }
+
+        static readonly MethodInfo addTouch = typeof(TouchPanel).GetMethod("AddEvent", BindingFlags.Static | BindingFlags.NonPublic, null, new[] { typeof(int), typeof(TouchLocationState), typeof(Vector2) }, null);
+        static int touchId = 1;
+
+        /// <summary>A finger: pressed at the point, held for the frames, then released.</summary>
+        public void Tap(Point p, int holdFrames = 2)
+        {
+            int id = touchId++;
+            Run(g => addTouch.Invoke(null, new object[] { id, TouchLocationState.Pressed, new Vector2(p.X, p.Y) }));
+            Frames(holdFrames);
+            Run(g => addTouch.Invoke(null, new object[] { id, TouchLocationState.Released, new Vector2(p.X, p.Y) }));
+            Frames(3);
+        }
+
+        /// <summary>Taps the centre of the game's menu button n (rectButton[n]).</summary>
+        public void TapButton(int n)
+        {
+            Tap(Get<Rectangle[]>("rectButton")[n].Center);
+        }
+
+        static readonly FieldInfo keys = typeof(Keyboard).GetField("_keys", BindingFlags.Static | BindingFlags.NonPublic);
+
+        /// <summary>Holds the key down for the frames.</summary>
+        public void HoldKey(Keys key, int frames)
+        {
+            Run(g => ((List<Keys>)keys.GetValue(null)).Add(key));
+            Frames(frames);
+            Run(g => ((List<Keys>)keys.GetValue(null)).Remove(key));
+            Frames(1);
+        }
+
+        public void Dispose()
+        {
+            if (thread.IsAlive)
+            {
+                lock (steps)
+                    steps.Enqueue(() => Game.Exit());
+                thread.Join(10000);
+            }
+            Directory.Delete(Home, true);
+        }
+    }
+
+    [CollectionDefinition("game")]
+    public class GameCollection : ICollectionFixture<GameFixture> { }
+}
