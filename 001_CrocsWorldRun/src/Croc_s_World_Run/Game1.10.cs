@@ -26,9 +26,49 @@ namespace Croc_s_World_Run
 	{
 		 
 		//#### ASYNC TASKS ####
+		// Publishes custom level i (0-based; its files are level{i+1}.map and map{i+1}.png) as a new
+		// version under its map id (a new id the first time). Menu state 4 shows the progress, then
+		// "Level published" or the error: 1 no connection, 2 upload failed, 3 not taken by the server.
 		async void publishAsyncTask(int i)
 		{  
-
+			menustate = 4;
+			publishPercentage = 0;
+			string objId = levelSelect[i].guid ?? await createObjectId();
+			int version = levelSelect[i].version + 1;
+			if (!IsConnectedToInternet())
+			{
+				publishPercentage = 101;
+				return;
+			}
+			try
+			{
+				string appData = ApplicationData.Current.RoamingFolder.Path;
+				File.Copy(Path.Combine(appData, "level" + (i + 1) + ".map"), Path.Combine(appData, "level" + objId + version + ".map"), true);
+				if (File.Exists(Path.Combine(appData, "map" + (i + 1) + ".png")))
+					File.Copy(Path.Combine(appData, "map" + (i + 1) + ".png"), Path.Combine(appData, "map" + objId + version + ".png"), true);
+				publishPercentage = 10;
+				if (!await uploadLevelToAWS(objId, version))
+				{
+					publishPercentage = 102;
+					return;
+				}
+				var requestMessage = new HttpRequestMessage(HttpMethod.Get, urlAWS + "/publishlevel.php?mapid=" + objId + "&version=" + version + "&name=" + Uri.EscapeDataString(levelSelect[i].name ?? "") + "&user=" + userID + "&fv=4");
+				requestMessage.Headers.Add("UserAgent", "Crocs World app client");
+				HttpResponseMessage response = await new HttpClient().SendAsync(requestMessage);
+				if ((int)response.StatusCode != 200)
+				{
+					publishPercentage = 103;
+					return;
+				}
+				levelSelect[i].guid = objId;
+				levelSelect[i].version = version;
+				saveSettingsData();
+				publishPercentage = 100;
+			}
+			catch (Exception)
+			{
+				publishPercentage = 102;
+			}
 		}
 
 		//#### SETTINGS ####

@@ -25,9 +25,13 @@ namespace Croc_s_World_Run
             tileWidthNew = (int)(mCanvasHeight / 13f);
 			tileWidthWorld = (int)(mCanvasHeight / 11f);
 
-            // Rectangles are only rebuilt on the level list states 3 and 6; other states keep
-            // stale ones until they are laid out again.
-            if (menustate == 3 || menustate == 6)
+            // Rectangles are only rebuilt on the level list states 3 and 6 (the online list); other
+            // states keep stale ones until they are laid out again.
+            if (menustate == 6)
+            {
+                layoutLevelSelectOnline();
+            }
+            else if (menustate == 3)
             {
                 for (int i = 0; i < numberLevels; i++)
                 {

@@ -1,7 +1,7 @@
 using Microsoft.Xna.Framework;
 
 using System;
-using Windows.Storage; using System.Net.Http; using System.Threading.Tasks;
+using Windows.Storage; using System.Net.Http; using System.Threading.Tasks; using System.IO; using Microsoft.Xna.Framework.Graphics;
 using Crocs_World_Run;
 
 namespace Croc_s_World_Run
@@ -106,80 +106,16 @@ namespace Croc_s_World_Run
 							    levelSelectOnline[i].rating = (int) ((stars / devided) * 100f);
 							    levelSelectOnline[i].version = int.Parse(data[i * 5 + 4]);
                             }
-                           
-                            // Rows are stacked at 1.3 times the scaled background height, so each
-                            // row's Y depends only on its index. The drag offset is reset above so
-                            // the new list starts at the top.
-                            levelSelectOnline[i].rect = new Rectangle((int)(mCanvasWidth * 0.5f - mSpriteLevelSelectBackground.Width * scaleFactor * 0.5f), (int)(i * mSpriteLevelSelectBackground.Height * scaleFactor * 1.3f), (int)(mSpriteLevelSelectBackground.Width * scaleFactor), (int)(mSpriteLevelSelectBackground.Height * scaleFactor) );
-                            
-                            levelSelectOnline[i].rectButtonEdit = new Rectangle( (int)(levelSelectOnline[i].rect.X + levelSelectOnline[i].rect.Width - mSpriteLevelSelectButton.Width * scaleFactor * 2.25f),
-                                                                                (int)(levelSelectOnline[i].rect.Y + levelSelectOnline[i].rect.Height * 0.28f - mSpriteLevelSelectButton.Height * scaleFactor * 0.5f), 
-                                                                                (int)(mSpriteLevelSelectButton.Width * scaleFactor), 
-                                                                                (int)(mSpriteLevelSelectButton.Height * scaleFactor) );
-
-                            levelSelectOnline[i].rectButtonPlay = new Rectangle( (int)(levelSelectOnline[i].rect.X + levelSelectOnline[i].rect.Width - mSpriteLevelSelectButtonBig.Width * scaleFactor * 1.15f),
-                                                                                 (int)(levelSelectOnline[i].rect.Y + levelSelectOnline[i].rect.Height * 0.28f - mSpriteLevelSelectButtonBig.Height * scaleFactor * 0.5f), 
-                                                                                 (int)(mSpriteLevelSelectButtonBig.Width * scaleFactor), 
-                                                                                 (int)(mSpriteLevelSelectButtonBig.Height * scaleFactor) );
-                    
-                            // Star container position
-                            levelSelectOnline[i].rectStarContainer = new Rectangle((int)(levelSelectOnline[i].rectButtonPlay.X + levelSelectOnline[i].rectButtonPlay.Width * 0.5f - mSpriteStarContainer.Width * scaleFactor * 0.5f), 
-                                                                                 (int)(levelSelectOnline[i].rect.Y + levelSelectOnline[i].rect.Height * 0.73f - mSpriteStarContainer.Height * scaleFactor * 0.5f), 
-                                                                                 (int)(mSpriteStarContainer.Width * scaleFactor), 
-                                                                                 (int)(mSpriteStarContainer.Height * scaleFactor) );
-                    
-                            // These rectangles will not be used in the AWS menu
-                            levelSelectOnline[i].rectButtonPublish = new Rectangle( (int)(levelSelectOnline[i].rect.X + levelSelectOnline[i].rect.Width - mSpriteLevelSelectButton.Width * scaleFactor * 1.2f),
-                                                                                (int)(levelSelectOnline[i].rect.Y + levelSelectOnline[i].rect.Height * 0.28f - mSpriteLevelSelectButton.Height * scaleFactor * 0.5f), 
-                                                                                (int)(mSpriteLevelSelectButton.Width * scaleFactor), 
-                                                                                (int)(mSpriteLevelSelectButton.Height * scaleFactor) );
-
-                            //Left / Down button
-                            levelSelectOnline[i].rectButtonDelete = new Rectangle( (int)(levelSelectOnline[i].rect.X + levelSelectOnline[i].rect.Width - mSpriteLevelSelectButton.Width * scaleFactor * 1.2f),
-                                                                                (int)(levelSelectOnline[i].rect.Y + levelSelectOnline[i].rect.Height * 0.72f - mSpriteLevelSelectButton.Height * scaleFactor * 0.5f), 
-                                                                                (int)(mSpriteLevelSelectButton.Width * scaleFactor), 
-                                                                                (int)(mSpriteLevelSelectButton.Height * scaleFactor) );
-
-                            // Right field for level edit
-                            levelSelectOnline[i].rectButtonTextEdit = new Rectangle( (int)(levelSelectOnline[i].rect.X + levelSelectOnline[i].rect.Width * 0.48f),
-                                                                                     levelSelectOnline[i].rectButtonEdit.Y,
-                                                                                     (int)(mSpriteLevelButtonTextfieldEdit.Width * scaleFactor),
-                                                                                     (int)(mSpriteLevelButtonTextfieldEdit.Height * scaleFactor) );
-                            // Left field for level name
-                            levelSelectOnline[i].rectTextfield = new Rectangle( (int)(levelSelectOnline[i].rect.X + levelSelectOnline[i].rect.Width * 0.04f),
-                                                                                     levelSelectOnline[i].rectButtonEdit.Y,
-                                                                                     (int)(mSpriteLevelTextbox.Width * scaleFactor),
-                                                                                     (int)(mSpriteLevelTextbox.Height * scaleFactor) );
-                            // Copy the level id
-                             levelSelectOnline[i].rectButtonCopy = new Rectangle(  levelSelectOnline[i].rectButtonTextEdit.X,
-                                                                                    (int)(levelSelectOnline[i].rect.Y + levelSelectOnline[i].rect.Height * 0.93f - mSpriteLevelSelectButton.Height * scaleFactor * 0.5f),  
-                                                                                    (int)(mSpriteLevelButtonTextfieldCopy.Width * scaleFactor),
-                                                                                     (int)(mSpriteLevelButtonTextfieldEdit.Height * scaleFactor) );
-
-                             levelSelectOnline[i].rectIDField = new Rectangle(  levelSelectOnline[i].rectTextfield.X,
-                                                                                    (int)(levelSelectOnline[i].rect.Y + levelSelectOnline[i].rect.Height * 0.93f - mSpriteLevelSelectButton.Height * scaleFactor * 0.5f),  
-                                                                                    (int)(mSpriteLevelTextbox.Width * scaleFactor),
-                                                                                     (int)(mSpriteLevelTextbox.Height * scaleFactor) );
-
                         }
-                        // Next page button                               
-                        levelSelectOnline[levelSelectOnline.Length - 1].rect = new Rectangle( (int)(mCanvasWidth * 0.5f - mSpriteLevelSelectButtonBig.Width * scaleFactor * 0.5f),
-                                                                                              (int)((levelSelectOnline.Length - 1) * mSpriteLevelSelectBackground.Height * scaleFactor * 1.3f),
-                                                                                              (int)(mSpriteLevelSelectButtonBig.Width * scaleFactor), 
-                                                                                              (int)(mSpriteLevelSelectButtonBig.Height * scaleFactor));
+                        layoutLevelSelectOnline();
 
                         // Menu state 6 and hiding the loading screen are set only after every
                         // rectangle exists, so the draw code never sees a half-built list.
                         menustate = 6;
                         showLoadingScreen = false;
 
-                        // Both loops skip the last slot, because the "next page" entry has no guid
+                        // The loop skips the last slot, because the "next page" entry has no guid
                         // or version.
-                        for (int i = 0; i < levelSelectOnline.Length - 1; i++) 
-                        {
-                            loadMapTextureFromAWS(i);
-                        }
-
                         for (int i = 0; i < levelSelectOnline.Length - 1; i++) 
                         {
                             loadMapTextureFromAWS(i);
@@ -199,8 +135,79 @@ namespace Croc_s_World_Run
         }
 
         /// <summary>
+        /// Lays out the online list: one row per level, then the "next page" button.
+        /// </summary>
+        void layoutLevelSelectOnline()
+        {
+            for (int i = 0; i < levelSelectOnline.Length; i++)
+            {
+                // Rows are stacked at 1.3 times the scaled background height, so each
+                // row's Y depends only on its index. The loader resets the drag offset so
+                // a new list starts at the top.
+                levelSelectOnline[i].rect = new Rectangle((int)(mCanvasWidth * 0.5f - mSpriteLevelSelectBackground.Width * scaleFactor * 0.5f), (int)(i * mSpriteLevelSelectBackground.Height * scaleFactor * 1.3f), (int)(mSpriteLevelSelectBackground.Width * scaleFactor), (int)(mSpriteLevelSelectBackground.Height * scaleFactor) );
+                
+                levelSelectOnline[i].rectButtonEdit = new Rectangle( (int)(levelSelectOnline[i].rect.X + levelSelectOnline[i].rect.Width - mSpriteLevelSelectButton.Width * scaleFactor * 2.25f),
+                                                                    (int)(levelSelectOnline[i].rect.Y + levelSelectOnline[i].rect.Height * 0.28f - mSpriteLevelSelectButton.Height * scaleFactor * 0.5f), 
+                                                                    (int)(mSpriteLevelSelectButton.Width * scaleFactor), 
+                                                                    (int)(mSpriteLevelSelectButton.Height * scaleFactor) );
+
+                levelSelectOnline[i].rectButtonPlay = new Rectangle( (int)(levelSelectOnline[i].rect.X + levelSelectOnline[i].rect.Width - mSpriteLevelSelectButtonBig.Width * scaleFactor * 1.15f),
+                                                                     (int)(levelSelectOnline[i].rect.Y + levelSelectOnline[i].rect.Height * 0.28f - mSpriteLevelSelectButtonBig.Height * scaleFactor * 0.5f), 
+                                                                     (int)(mSpriteLevelSelectButtonBig.Width * scaleFactor), 
+                                                                     (int)(mSpriteLevelSelectButtonBig.Height * scaleFactor) );
+        
+                // Star container position
+                levelSelectOnline[i].rectStarContainer = new Rectangle((int)(levelSelectOnline[i].rectButtonPlay.X + levelSelectOnline[i].rectButtonPlay.Width * 0.5f - mSpriteStarContainer.Width * scaleFactor * 0.5f), 
+                                                                     (int)(levelSelectOnline[i].rect.Y + levelSelectOnline[i].rect.Height * 0.73f - mSpriteStarContainer.Height * scaleFactor * 0.5f), 
+                                                                     (int)(mSpriteStarContainer.Width * scaleFactor), 
+                                                                     (int)(mSpriteStarContainer.Height * scaleFactor) );
+        
+                // These rectangles will not be used in the AWS menu
+                levelSelectOnline[i].rectButtonPublish = new Rectangle( (int)(levelSelectOnline[i].rect.X + levelSelectOnline[i].rect.Width - mSpriteLevelSelectButton.Width * scaleFactor * 1.2f),
+                                                                    (int)(levelSelectOnline[i].rect.Y + levelSelectOnline[i].rect.Height * 0.28f - mSpriteLevelSelectButton.Height * scaleFactor * 0.5f), 
+                                                                    (int)(mSpriteLevelSelectButton.Width * scaleFactor), 
+                                                                    (int)(mSpriteLevelSelectButton.Height * scaleFactor) );
+
+                //Left / Down button
+                levelSelectOnline[i].rectButtonDelete = new Rectangle( (int)(levelSelectOnline[i].rect.X + levelSelectOnline[i].rect.Width - mSpriteLevelSelectButton.Width * scaleFactor * 1.2f),
+                                                                    (int)(levelSelectOnline[i].rect.Y + levelSelectOnline[i].rect.Height * 0.72f - mSpriteLevelSelectButton.Height * scaleFactor * 0.5f), 
+                                                                    (int)(mSpriteLevelSelectButton.Width * scaleFactor), 
+                                                                    (int)(mSpriteLevelSelectButton.Height * scaleFactor) );
+
+                // Right field for level edit
+                levelSelectOnline[i].rectButtonTextEdit = new Rectangle( (int)(levelSelectOnline[i].rect.X + levelSelectOnline[i].rect.Width * 0.48f),
+                                                                         levelSelectOnline[i].rectButtonEdit.Y,
+                                                                         (int)(mSpriteLevelButtonTextfieldEdit.Width * scaleFactor),
+                                                                         (int)(mSpriteLevelButtonTextfieldEdit.Height * scaleFactor) );
+                // Left field for level name
+                levelSelectOnline[i].rectTextfield = new Rectangle( (int)(levelSelectOnline[i].rect.X + levelSelectOnline[i].rect.Width * 0.04f),
+                                                                         levelSelectOnline[i].rectButtonEdit.Y,
+                                                                         (int)(mSpriteLevelTextbox.Width * scaleFactor),
+                                                                         (int)(mSpriteLevelTextbox.Height * scaleFactor) );
+                // Copy the level id
+                 levelSelectOnline[i].rectButtonCopy = new Rectangle(  levelSelectOnline[i].rectButtonTextEdit.X,
+                                                                        (int)(levelSelectOnline[i].rect.Y + levelSelectOnline[i].rect.Height * 0.93f - mSpriteLevelSelectButton.Height * scaleFactor * 0.5f),  
+                                                                        (int)(mSpriteLevelButtonTextfieldCopy.Width * scaleFactor),
+                                                                         (int)(mSpriteLevelButtonTextfieldEdit.Height * scaleFactor) );
+
+                 levelSelectOnline[i].rectIDField = new Rectangle(  levelSelectOnline[i].rectTextfield.X,
+                                                                        (int)(levelSelectOnline[i].rect.Y + levelSelectOnline[i].rect.Height * 0.93f - mSpriteLevelSelectButton.Height * scaleFactor * 0.5f),  
+                                                                        (int)(mSpriteLevelTextbox.Width * scaleFactor),
+                                                                         (int)(mSpriteLevelTextbox.Height * scaleFactor) );
+
+            }
+            // Next page button                               
+            levelSelectOnline[levelSelectOnline.Length - 1].rect = new Rectangle( (int)(mCanvasWidth * 0.5f - mSpriteLevelSelectButtonBig.Width * scaleFactor * 0.5f),
+                                                                                  (int)((levelSelectOnline.Length - 1) * mSpriteLevelSelectBackground.Height * scaleFactor * 1.3f),
+                                                                                  (int)(mSpriteLevelSelectButtonBig.Width * scaleFactor), 
+                                                                                  (int)(mSpriteLevelSelectButtonBig.Height * scaleFactor));
+        }
+
+        /// <summary>
         /// Runs without being awaited. The first Delay yields at once, so the rest runs after the
         /// caller has moved on. The index must still be valid in levelSelectOnline when it resumes.
+        /// A thumbnail already in the roaming folder is not fetched again; one the server does not
+        /// have shows as "mapempty", as in the local list.
         /// </summary>
         private async void loadMapTextureFromAWS(int i)
         {
@@ -215,6 +222,25 @@ namespace Croc_s_World_Run
             // different name.
             string filenamerelative = "map" + objid + levelSelectOnline[i].version + ".png";
             string filename = "map" + objid + levelSelectOnline[i].version + ".png";
+            LevelSelectClass level = levelSelectOnline[i];
+            try
+            {
+                if (!File.Exists(Path.Combine(path, filename)))
+                {
+                    var requestMessage = new HttpRequestMessage(HttpMethod.Get, urlAWS + "/download.php?file=" + filenamerelative + "&fv=4");
+                    requestMessage.Headers.Add("UserAgent", "Crocs World app client");
+                    HttpResponseMessage response = await new HttpClient().SendAsync(requestMessage);
+                    response.EnsureSuccessStatusCode();
+                    using (Stream stream = await ApplicationData.Current.RoamingFolder.OpenStreamForWriteAsync(filename, CreationCollisionOption.ReplaceExisting))
+                        await response.Content.CopyToAsync(stream);
+                }
+                using (Stream stream = await ApplicationData.Current.RoamingFolder.OpenStreamForReadAsync(filename))
+                    level.mapTexture = Texture2D.FromStream(GraphicsDevice, stream);
+            }
+            catch (Exception)
+            {
+                level.mapTexture = this.Content.Load<Texture2D>("mapempty");
+            }
         }
 
         /// <summary>
@@ -230,17 +256,97 @@ namespace Croc_s_World_Run
         }
 
         /// <summary>
-        /// Always returns false after a one second wait, whatever id and version are passed.
+        /// Sends the level file and, when there is one, its thumbnail from the roaming folder to the
+        /// server; each file counts 30 on the upload screen. True when the server took them.
         /// </summary>
         async System.Threading.Tasks.Task<bool> uploadLevelToAWS(string objID, int version)
         {
             string filename = "level" + objID + version + ".map";
             string filenameUpload = "level" + objID + version + ".map";
 
-            await Task.Delay(1000);
+            try
+            {
+                foreach (string name in new string[] { filenameUpload, "map" + objID + version + ".png" })
+                {
+                    string file = Path.Combine(ApplicationData.Current.RoamingFolder.Path, name);
+                    if (name != filename && !File.Exists(file))
+                        continue;
+                    var requestMessage = new HttpRequestMessage(HttpMethod.Post, urlAWS + "/upload.php?file=" + name + "&fv=4");
+                    requestMessage.Headers.Add("UserAgent", "Crocs World app client");
+                    requestMessage.Content = new ByteArrayContent(File.ReadAllBytes(file));
+                    HttpResponseMessage response = await new HttpClient().SendAsync(requestMessage);
+                    if ((int)response.StatusCode != 200)
+                        return false;
+                    publishPercentage += 30;
+                }
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
 
-            return false;
-        }        
+        /// <summary>
+        /// Fetches an online level into the roaming folder as level{guid}{version}.map and plays it
+        /// (loadLevelData reads it for level -1). Offline it goes to menu state 7 with the notice; a
+        /// level the server cannot give leaves the list as it was.
+        /// </summary>
+        async void getLevelFromS3(string guid, int version)
+        {
+            if (!IsConnectedToInternet())
+            {
+                menustate = 7;
+                showNoInternetBox();
+                return;
+            }
+            string filename = "level" + guid + version + ".map";
+            try
+            {
+                var requestMessage = new HttpRequestMessage(HttpMethod.Get, urlAWS + "/download.php?file=" + filename + "&fv=4");
+                requestMessage.Headers.Add("UserAgent", "Crocs World app client");
+                HttpResponseMessage response = await new HttpClient().SendAsync(requestMessage);
+                response.EnsureSuccessStatusCode();
+                using (Stream stream = await ApplicationData.Current.RoamingFolder.OpenStreamForWriteAsync(filename, CreationCollisionOption.ReplaceExisting))
+                    await response.Content.CopyToAsync(stream);
+
+                loadPlayerSprite(1);
+                imagePlayer.hasHelmet = false;
+                imagePlayer.hasSpecialShot = false;
+                imagePlayer.hasFireHelmet = false;
+                imagePlayer.flipX = false;
+                numberStones = 0;
+                bonus = 0;
+                numberOfSpecialStars = 0;
+                lives = 2;
+                if (loadLevel(-1, guid + version))
+                {
+                    hideAds();
+                    gamestate = 1;
+                }
+            }
+            catch (Exception)
+            {
+            }
+            showLoadingScreen = false;
+        }
+
+        /// <summary>
+        /// Sends the player's rating (1 to 5) of an online level; the server keeps one rating per
+        /// user and level, and the lists show their average.
+        /// </summary>
+        async void newRating(string guid, int rating)
+        {
+            try
+            {
+                var requestMessage = new HttpRequestMessage(HttpMethod.Get, urlAWS + "/ratelevel.php?mapid=" + guid + "&rating=" + rating + "&user=" + userID + "&fv=4");
+                requestMessage.Headers.Add("UserAgent", "Crocs World app client");
+                await new HttpClient().SendAsync(requestMessage);
+            }
+            catch (Exception)
+            {
+            }
+        }
 
         /// <summary>
         /// Always reports true, whether or not the phone is on WLAN.
