@@ -4,9 +4,11 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input.Touch;
 using Xunit;
 
 namespace Game.Tests
@@ -35,10 +37,11 @@ namespace Game.Tests
 
     /// <summary>[D] Online levels: publish, lists, paging, search, download and play, rating, offline.</summary>
     [Collection("game")]
-    public class OnlineTests : IClassFixture<LevelServerFixture>
+    public class OnlineTests : IClassFixture<LevelServerFixture>, IDisposable
     {
         readonly GameFixture f;
         readonly LevelServerFixture server;
+        readonly int numberLevels;
 
         public OnlineTests(GameFixture fixture, LevelServerFixture server)
         {
@@ -46,6 +49,13 @@ namespace Game.Tests
             this.server = server;
             f.WaitFor(g => f.Get<int>("gamestate") != 100, 15);
             f.Run(g => { f.Set("urlAWS", server.Url); f.Set("gamestate", 0); f.Set("showMessageBox", 0); });
+            numberLevels = f.Get<int>("numberLevels");
+        }
+
+        /// <summary>The game goes back to the server the setting names, and to its own custom levels.</summary>
+        public void Dispose()
+        {
+            f.Run(g => { f.Set("urlAWS", Environment.GetEnvironmentVariable("CWR_LEVEL_SERVER")); f.Set("numberLevels", numberLevels); });
         }
 
         public static int FreePort()
@@ -101,26 +111,48 @@ namespace Game.Tests
         {
             int i = CustomLevel(name);
             f.Call("publishAsyncTask", i);
-            f.WaitFor(g => f.Get<float>("publishPercentage") >= 100);
+            Wait(() => f.Get<float>("publishPercentage") >= 100);
             Assert.Equal(100, f.Get<float>("publishPercentage"));
             return f.Get<object[]>("levelSelect")[i];
+        }
+
+        void Wait(Func<bool> condition)
+        {
+            f.WaitFor(g => condition(), 30);
+        }
+
+        /// <summary>Taps menu button n once a frame has drawn it (a busy machine skips draws).</summary>
+        void Press(int n)
+        {
+            f.Run(g => f.Get<Rectangle[]>("rectButton")[n] = Rectangle.Empty);
+            Wait(() => f.Get<Rectangle[]>("rectButton")[n] != Rectangle.Empty);
+            f.TapButton(n);
+        }
+
+        static readonly MethodInfo addTouch = typeof(TouchPanel).GetMethod("AddEvent", BindingFlags.Static | BindingFlags.NonPublic, null, new[] { typeof(int), typeof(TouchLocationState), typeof(Vector2) }, null);
+        static int touchId = 100000;
+
+        /// <summary>A short tap on a list (a list counts a touch shorter than 0.33 s of game time as a tap).</summary>
+        void QuickTap(Point p)
+        {
+            int id = touchId++;
+            f.Run(g => addTouch.Invoke(null, new object[] { id, TouchLocationState.Pressed, new Vector2(p.X, p.Y) }));
+            f.Run(g => { f.Set("dragTime", 0f); addTouch.Invoke(null, new object[] { id, TouchLocationState.Released, new Vector2(p.X, p.Y) }); });
+            f.Frames(3);
         }
 
         /// <summary>Into the hub the way the code goes there: back from the loading screen.</summary>
         void Hub()
         {
             f.Run(g => { f.Set("gamestate", 0); f.Set("showMessageBox", 0); f.Set("menustate", 5); });
-            f.Frames(2);
-            f.TapButton(0);
-            f.WaitFor(g => f.Get<int>("menustate") == 7 && !f.Get<bool>("showLoadingScreen"));
-            f.Frames(2);
+            Press(0);
+            Wait(() => f.Get<int>("menustate") == 7 && !f.Get<bool>("showLoadingScreen"));
         }
 
         object[] List(int button)
         {
-            f.TapButton(button);
-            f.WaitFor(g => f.Get<int>("menustate") == 6 && !f.Get<bool>("showLoadingScreen"));
-            f.Frames(2);
+            Press(button);
+            Wait(() => f.Get<int>("menustate") == 6 && !f.Get<bool>("showLoadingScreen"));
             return f.Get<object[]>("levelSelectOnline");
         }
 
@@ -129,7 +161,7 @@ namespace Game.Tests
         {
             f.Set("dragOffsetY", (float)F<Rectangle>(f.Get<object[]>("levelSelectOnline")[row], "rect").Y - 150f);
             f.Frames(2);
-            f.Tap(At(f.Get<object[]>("levelSelectOnline")[row], part, f.Get<float>("dragOffsetY")).Center);
+            QuickTap(At(f.Get<object[]>("levelSelectOnline")[row], part, f.Get<float>("dragOffsetY")).Center);
         }
 
         static string[] Guids(object[] list)
@@ -143,16 +175,15 @@ namespace Game.Tests
             int i = CustomLevel("Swamp Run");
             f.Run(g => { f.Set("menustate", 3); f.Set("dragOffsetY", 0f); f.Call("loadLevelSelectScreen"); });
             f.Frames(3);
-            f.Tap(At(f.Get<object[]>("levelSelect")[i], "getRectPublish", f.Get<float>("dragOffsetY")).Center);
+            QuickTap(At(f.Get<object[]>("levelSelect")[i], "getRectPublish", f.Get<float>("dragOffsetY")).Center);
             Assert.Equal(4, f.Get<int>("menustate"));
-            f.WaitFor(g => f.Get<float>("publishPercentage") >= 100);
+            Wait(() => f.Get<float>("publishPercentage") >= 100);
             Assert.Equal(100, f.Get<float>("publishPercentage"));
             string guid = F<string>(f.Get<object[]>("levelSelect")[i], "guid");
             Assert.Matches("^[0-9a-f-]{36}$", guid);
             Assert.Equal(1, F<int>(f.Get<object[]>("levelSelect")[i], "version"));
             Assert.Contains("<string>" + guid + "</string>", File.ReadAllText(Path.Combine(f.RoamingFolder, "settings.xml")));
-            f.Frames(2);
-            f.TapButton(0);
+            Press(0);
             Assert.Equal(3, f.Get<int>("menustate"));
 
             Hub();
@@ -161,7 +192,7 @@ namespace Game.Tests
             Assert.Equal(guid, F<string>(latest[0], "guid"));
             Assert.Equal("Swamp Run", F<string>(latest[0], "name"));
             Assert.Equal(1, F<int>(latest[0], "version"));
-            f.WaitFor(g => F<object>(latest[0], "mapTexture") != null);
+            Wait(() => F<object>(latest[0], "mapTexture") != null);
             Assert.Equal(1, F<Microsoft.Xna.Framework.Graphics.Texture2D>(latest[0], "mapTexture").Width);
         }
 
@@ -186,7 +217,7 @@ namespace Game.Tests
             Hub();
             string[] first = Guids(List(4));
             TapRow(2, "getRect");
-            f.WaitFor(g => f.Get<int>("menustate") == 6 && !f.Get<bool>("showLoadingScreen"));
+            Wait(() => f.Get<int>("menustate") == 6 && !f.Get<bool>("showLoadingScreen"));
             Assert.Equal(2, f.Get<int>("onlineLevelIndex"));
             string[] second = Guids(f.Get<object[]>("levelSelectOnline"));
             Assert.NotEmpty(second);
@@ -202,12 +233,11 @@ namespace Game.Tests
             foreach (int field in new[] { 0, 1 })
             {
                 Hub();
-                f.TapButton(6);
+                Press(6);
                 Assert.Equal(8, f.Get<int>("menustate"));
                 Console.SetIn(new StringReader((field == 0 ? name : guid) + "\n"));
-                f.TapButton(field);
-                f.WaitFor(g => f.Get<string>(field == 0 ? "searchStringLevelname" : "searchStringMapID") != "");
-                f.Frames(2);
+                Press(field);
+                Wait(() => f.Get<string>(field == 0 ? "searchStringLevelname" : "searchStringMapID") != "");
                 object[] found = List(3);
                 Assert.Equal(4, f.Get<int>("onlineLevelMode"));
                 Assert.Equal(new[] { guid }, Guids(found));
@@ -223,7 +253,7 @@ namespace Game.Tests
             Hub();
             Assert.Equal(guid, F<string>(List(4)[0], "guid"));
             TapRow(0, "getRectPlay");
-            f.WaitFor(g => f.Get<int>("gamestate") == 1);
+            Wait(() => f.Get<int>("gamestate") == 1);
             Assert.Equal(guid + "1", f.Get<string>("levelObjID"));
             Assert.Equal(25, f.Get<int>("mapWidth"));
             Assert.True(File.Exists(Path.Combine(f.RoamingFolder, "level" + guid + "1.map")));
@@ -233,8 +263,9 @@ namespace Game.Tests
             Assert.Contains(started, File.ReadAllText(analytics));
 
             f.Tap(new Point(400, 240));
-            f.WaitFor(g => f.Get<int>("gamestate") == 4, 30);
-            f.Frames(2);
+            Wait(() => f.Get<int>("gamestate") == 4);
+            f.Set("rectStarContainer", Rectangle.Empty);
+            Wait(() => f.Get<Rectangle>("rectStarContainer") != Rectangle.Empty);
             Rectangle strip = f.Get<Rectangle>("rectStarContainer");
             f.Tap(new Point(strip.X + strip.Width * 9 / 10, strip.Center.Y));
             Assert.Equal(5, f.Get<int>("ratingValue"));
@@ -250,16 +281,15 @@ namespace Game.Tests
             Published("Before");
             Hub();
             f.Set("urlAWS", "http://127.0.0.1:" + FreePort() + "/cwr");
-            f.TapButton(1);
-            f.WaitFor(g => f.Get<int>("showMessageBox") == 3);
+            Press(1);
+            Wait(() => f.Get<int>("showMessageBox") == 3);
             Assert.Equal(7, f.Get<int>("menustate"));
-            f.Frames(2);
-            f.TapButton(0);
+            Press(0);
             Assert.Equal(0, f.Get<int>("showMessageBox"));
             Assert.Equal(7, f.Get<int>("menustate"));
 
             f.Call("publishAsyncTask", CustomLevel("Offline"));
-            f.WaitFor(g => f.Get<float>("publishPercentage") >= 100);
+            Wait(() => f.Get<float>("publishPercentage") >= 100);
             Assert.Equal(101, f.Get<float>("publishPercentage"));
             f.Frames(3);
             Assert.Equal(4, f.Get<int>("menustate"));
@@ -306,14 +336,14 @@ namespace Game.Tests
             using (FixedServer fixedServer = new FixedServer("id-a;One;9;2;3;id-b;Two;7;0;1;"))
             {
                 f.Run(g => { f.Set("urlAWS", fixedServer.Url); f.Set("menustate", 5); f.Call("loadMapFromAWSForTextField", 4, 2); });
-                f.WaitFor(g => f.Get<int>("menustate") == 6);
+                Wait(() => f.Get<int>("menustate") == 6);
                 object[] list = f.Get<object[]>("levelSelectOnline");
                 Assert.Equal(3, list.Length);
                 Assert.Equal(new[] { "id-a", "id-b" }, Guids(list));
                 Assert.Equal(new[] { 450, 700 }, list.Take(2).Select(l => F<int>(l, "rating")));
                 Assert.Equal(new[] { 3, 1 }, list.Take(2).Select(l => F<int>(l, "version")));
                 Assert.Contains("/cwr/getlevels2.php?i=4&fv=4", fixedServer.Asked);
-                f.WaitFor(g => F<object>(list[0], "mapTexture") != null && F<object>(list[1], "mapTexture") != null);
+                Wait(() => F<object>(list[0], "mapTexture") != null && F<object>(list[1], "mapTexture") != null);
                 Thread.Sleep(300);
                 lock (fixedServer.Asked)
                     Assert.Equal(new[] { "/cwr/download.php?file=mapid-a3.png&fv=4", "/cwr/download.php?file=mapid-b1.png&fv=4" }, fixedServer.Asked.Where(a => a.Contains("download")).OrderBy(a => a));
@@ -333,7 +363,7 @@ namespace Game.Tests
             using (FixedServer fixedServer = new FixedServer("id-a;One;9;2;3;"))
             {
                 f.Run(g => { f.Set("urlAWS", fixedServer.Url); f.Set("menustate", 5); f.Call("loadMapFromAWSForTextField", 0, 1); });
-                f.WaitFor(g => f.Get<int>("menustate") == 6);
+                Wait(() => f.Get<int>("menustate") == 6);
             }
             object[] list = f.Get<object[]>("levelSelectOnline");
             object local = f.Get<object[]>("levelSelect")[0];
