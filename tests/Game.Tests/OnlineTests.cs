@@ -278,7 +278,6 @@ namespace Game.Tests
         [Fact]
         public void WithTheServerGoneTheOfflineBoxShowsAndPublishReportsTheError()
         {
-            Published("Before");
             Hub();
             f.Set("urlAWS", "http://127.0.0.1:" + FreePort() + "/cwr");
             Press(1);
