@@ -59,7 +59,8 @@ namespace Game.Tests
                 Thread.Sleep(10);
             }
             Assert.Null(died);
-            Game.Components.Add(new Driver(this));
+            driver = new Driver(this);
+            Game.Components.Add(driver);
 
             Frames(2);
         }
@@ -68,22 +69,36 @@ namespace Game.Tests
         public GamePage Page { get { return App.gamePage; } }
         public string RoamingFolder { get { return Windows.Storage.ApplicationData.Current.RoamingFolder.Path; } }
 
-        sealed class Driver : GameComponent
+        sealed class Driver : DrawableGameComponent
         {
             readonly GameFixture fixture;
+            public int Frame, Draws;
+            public readonly List<(int frame, Func<bool> step)> Later = new List<(int, Func<bool>)>();
 
             public Driver(GameFixture fixture) : base(fixture.Game) { this.fixture = fixture; }
 
             public override void Update(GameTime gameTime)
             {
-
+                Frame++;
+                for (int i = 0; i < Later.Count; i++)
+                {
+                    if (Later[i].frame <= Frame && Later[i].step())
+                        Later.RemoveAt(i--);
+                }
                 lock (fixture.steps)
                 {
                     while (fixture.steps.Count > 0)
                         fixture.steps.Dequeue()();
                 }
             }
+
+            public override void Draw(GameTime gameTime)
+            {
+                Draws++;
+            }
         }
+
+        Driver driver;
 
         /// <summary>Runs the step on the game thread after the game's next Update.</summary>
         public T Run<T>(Func<Game1, T> step)
@@ -155,20 +170,44 @@ namespace Game.Tests
         static readonly MethodInfo addTouch = typeof(TouchPanel).GetMethod("AddEvent", BindingFlags.Static | BindingFlags.NonPublic, null, new[] { typeof(int), typeof(TouchLocationState), typeof(Vector2) }, null);
         static int touchId = 1;
 
-        /// <summary>A finger: pressed at the point, held for the frames, then released.</summary>
-        public void Tap(Point p, int holdFrames = 2)
+        /// <summary>
+        /// A finger, counted in game frames: pressed at the point (asked for once the game has drawn
+        /// its current screen), held for the frames, then released; waits 3 frames more.
+        /// </summary>
+        public void Tap(Func<Point> at, int holdFrames = 2)
         {
-            int id = touchId++;
-            Run(g => addTouch.Invoke(null, new object[] { id, TouchLocationState.Pressed, new Vector2(p.X, p.Y) }));
-            Frames(holdFrames);
-            Run(g => addTouch.Invoke(null, new object[] { id, TouchLocationState.Released, new Vector2(p.X, p.Y) }));
-            Frames(3);
+            int id = Interlocked.Increment(ref touchId);
+            ManualResetEventSlim done = new ManualResetEventSlim();
+            Run(g =>
+            {
+                int draws = driver.Draws;
+                driver.Later.Add((0, () =>
+                {
+                    if (driver.Draws == draws)
+                        return false;
+                    Vector2 p = at().ToVector2();
+                    addTouch.Invoke(null, new object[] { id, TouchLocationState.Pressed, p });
+                    driver.Later.Add((driver.Frame + holdFrames, () => { addTouch.Invoke(null, new object[] { id, TouchLocationState.Released, p }); return true; }));
+                    driver.Later.Add((driver.Frame + holdFrames + 3, () => { done.Set(); return true; }));
+                    return true;
+                }));
+            });
+            while (!done.Wait(100))
+            {
+                if (died != null || !thread.IsAlive)
+                    throw new Exception("The game ended", died);
+            }
         }
 
-        /// <summary>Taps the centre of the game's menu button n (rectButton[n]).</summary>
+        public void Tap(Point p, int holdFrames = 2)
+        {
+            Tap(() => p, holdFrames);
+        }
+
+        /// <summary>Taps the centre of the game's menu button n (rectButton[n]) as drawn on the current screen.</summary>
         public void TapButton(int n)
         {
-            Tap(Get<Rectangle[]>("rectButton")[n].Center);
+            Tap(() => ((Rectangle[])Member("rectButton").GetValue(Game))[n].Center);
         }
 
         static readonly FieldInfo keys = typeof(Keyboard).GetField("_keys", BindingFlags.Static | BindingFlags.NonPublic);

@@ -122,36 +122,17 @@ namespace Game.Tests
         }
 
         /// <summary>Taps menu button n once a frame has drawn it (a busy machine skips draws).</summary>
-        void Press(int n)
-        {
-            f.Run(g => f.Get<Rectangle[]>("rectButton")[n] = Rectangle.Empty);
-            Wait(() => f.Get<Rectangle[]>("rectButton")[n] != Rectangle.Empty);
-            f.TapButton(n);
-        }
-
-        static readonly MethodInfo addTouch = typeof(TouchPanel).GetMethod("AddEvent", BindingFlags.Static | BindingFlags.NonPublic, null, new[] { typeof(int), typeof(TouchLocationState), typeof(Vector2) }, null);
-        static int touchId = 100000;
-
-        /// <summary>A short tap on a list (a list counts a touch shorter than 0.33 s of game time as a tap).</summary>
-        void QuickTap(Point p)
-        {
-            int id = touchId++;
-            f.Run(g => addTouch.Invoke(null, new object[] { id, TouchLocationState.Pressed, new Vector2(p.X, p.Y) }));
-            f.Run(g => { f.Set("dragTime", 0f); addTouch.Invoke(null, new object[] { id, TouchLocationState.Released, new Vector2(p.X, p.Y) }); });
-            f.Frames(3);
-        }
-
         /// <summary>Into the hub the way the code goes there: back from the loading screen.</summary>
         void Hub()
         {
             f.Run(g => { f.Set("gamestate", 0); f.Set("showMessageBox", 0); f.Set("menustate", 5); });
-            Press(0);
+            f.TapButton(0);
             Wait(() => f.Get<int>("menustate") == 7 && !f.Get<bool>("showLoadingScreen"));
         }
 
         object[] List(int button)
         {
-            Press(button);
+            f.TapButton(button);
             Wait(() => f.Get<int>("menustate") == 6 && !f.Get<bool>("showLoadingScreen"));
             return f.Get<object[]>("levelSelectOnline");
         }
@@ -161,7 +142,7 @@ namespace Game.Tests
         {
             f.Set("dragOffsetY", (float)F<Rectangle>(f.Get<object[]>("levelSelectOnline")[row], "rect").Y - 150f);
             f.Frames(2);
-            QuickTap(At(f.Get<object[]>("levelSelectOnline")[row], part, f.Get<float>("dragOffsetY")).Center);
+            f.Tap(At(f.Get<object[]>("levelSelectOnline")[row], part, f.Get<float>("dragOffsetY")).Center);
         }
 
         static string[] Guids(object[] list)
@@ -175,7 +156,7 @@ namespace Game.Tests
             int i = CustomLevel("Swamp Run");
             f.Run(g => { f.Set("menustate", 3); f.Set("dragOffsetY", 0f); f.Call("loadLevelSelectScreen"); });
             f.Frames(3);
-            QuickTap(At(f.Get<object[]>("levelSelect")[i], "getRectPublish", f.Get<float>("dragOffsetY")).Center);
+            f.Tap(At(f.Get<object[]>("levelSelect")[i], "getRectPublish", f.Get<float>("dragOffsetY")).Center);
             Assert.Equal(4, f.Get<int>("menustate"));
             Wait(() => f.Get<float>("publishPercentage") >= 100);
             Assert.Equal(100, f.Get<float>("publishPercentage"));
@@ -183,7 +164,7 @@ namespace Game.Tests
             Assert.Matches("^[0-9a-f-]{36}$", guid);
             Assert.Equal(1, F<int>(f.Get<object[]>("levelSelect")[i], "version"));
             Assert.Contains("<string>" + guid + "</string>", File.ReadAllText(Path.Combine(f.RoamingFolder, "settings.xml")));
-            Press(0);
+            f.TapButton(0);
             Assert.Equal(3, f.Get<int>("menustate"));
 
             Hub();
@@ -233,10 +214,10 @@ namespace Game.Tests
             foreach (int field in new[] { 0, 1 })
             {
                 Hub();
-                Press(6);
+                f.TapButton(6);
                 Assert.Equal(8, f.Get<int>("menustate"));
                 Console.SetIn(new StringReader((field == 0 ? name : guid) + "\n"));
-                Press(field);
+                f.TapButton(field);
                 Wait(() => f.Get<string>(field == 0 ? "searchStringLevelname" : "searchStringMapID") != "");
                 object[] found = List(3);
                 Assert.Equal(4, f.Get<int>("onlineLevelMode"));
@@ -280,10 +261,10 @@ namespace Game.Tests
         {
             Hub();
             f.Set("urlAWS", "http://127.0.0.1:" + FreePort() + "/cwr");
-            Press(1);
+            f.TapButton(1);
             Wait(() => f.Get<int>("showMessageBox") == 3);
             Assert.Equal(7, f.Get<int>("menustate"));
-            Press(0);
+            f.TapButton(0);
             Assert.Equal(0, f.Get<int>("showMessageBox"));
             Assert.Equal(7, f.Get<int>("menustate"));
 
