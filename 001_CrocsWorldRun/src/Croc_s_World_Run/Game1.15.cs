@@ -47,7 +47,7 @@ namespace Croc_s_World_Run {
                 angle = 90;     
                 return angle;   
             } 
-            else if(x1 - x2 == 0 && y1 > y2)
+            else if(x1 - x2 == 0 && y1 < y2)
             { 
                 angle = 180;    
                 return angle;   

@@ -8,6 +8,7 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Input.Touch;
 using Microsoft.Xna.Framework.Media;
 using Windows.Storage;
+using Crocs_World_Run;
 
 namespace Croc_s_World_Run
 {
@@ -279,25 +280,105 @@ namespace Croc_s_World_Run
 
         async void editorPlayLevel()
         {
-            // The level is saved to the custom slot before gameStart, so the test plays the file
-            // just written rather than older data.
-            await editorSaveLevelData(paths.LevelCustomIndex);
+            // The level is saved to the scratch slot 0 (level.map) before it is loaded, so the
+            // test plays the file just written; the pause button comes back through initEditor(0).
+            await editorSaveLevelData(0);
             //save the shit and start playing
             //direct to standalone file
-            gameStart(0, new Point());
-            // Runs after gameStart so the play test starts first and the menu state is set up
-            // behind it for the return.
-            prepareMainmenu(false);
-            //slight delay otherwise tile slides activate wort it
-            Wait(new TimeSpan(0, 0, 0, 0, 10), "editor_play_level");
+            loadLevel(0, "");
         }
 
         async void editorSaveLevelAndMainmenu()
         {
             // Awaited so the menu only appears once the file has been written.
-            await editorSaveLevelData(paths.LevelCustomIndex);
+            await editorSaveLevelData(mLevel);
 
-            prepareMainmenu();
+            loadLevelSelectScreen();
+            editorMode = false;
+            menustate = 3;
+            gamestate = 0;
+        }
+
+        /// <summary>
+        /// Enters the editor for custom level "level" (0 = the scratch level of the play test).
+        /// A level that has no file yet starts as an empty map: a ground row and the croc.
+        /// </summary>
+        void initEditor(int level)
+        {
+            editorMode = true;
+            if (editorObject == null)
+            {
+                // The palette: tiles (water on layer 2), then the objects editorCreateObjects
+                // knows. info 2 = moving platform, 3 = spikeball with its hinge, 4 = rope.
+                int[] tiles = { 2, const_IDBridge, const_IDStoneblock, const_firstStarBlock, const_IDDisappearingTile1, const_IDSpikeBoard, 53, 54, 69, 70, 71, 72, 73, 74, 75, 76, const_IDSymbolPause, const_IDSymbolArrowLeft, const_IDSymbolArrowRight, const_IDSymbolArrowUp, const_firstWater };
+                int[] things = { const_IDCroc, const_IDJewel, const_IDSpecialStar, const_IDTimeBonus, const_IDCheckpoint, const_IDSnail, const_IDHedgehog, const_IDCrab, const_IDBee, const_IDBeeVert, const_IDFish, const_IDBlueFish, const_IDJellyFish, const_IDPoisonBug, const_IDFastEnemy, const_IDJumper, const_IDArmadillo, const_IDMole, const_IDFire, const_IDPlatform, const_IDSpikeball, const_IDFireball };
+                editorObject = new EditorObject[tiles.Length + things.Length];
+                for (int i = 0; i < editorObject.Length; i++)
+                {
+                    editorObject[i] = new EditorObject();
+                    editorObject[i].isObject = i >= tiles.Length;
+                    editorObject[i].id = editorObject[i].isObject ? things[i - tiles.Length] : tiles[i];
+                    if (editorObject[i].id == const_firstWater) editorObject[i].layer = 2;
+                    if (editorObject[i].id == const_IDPlatform) editorObject[i].info = 2;
+                    if (editorObject[i].id == const_IDSpikeball) editorObject[i].info = 3;
+                    if (editorObject[i].id == const_IDFireball) editorObject[i].info = 4;
+                }
+                editorObjectWorld = new EditorObject[mSpriteEditorWorldItems.Length];
+                for (int i = 0; i < editorObjectWorld.Length; i++)
+                {
+                    editorObjectWorld[i] = new EditorObject();
+                }
+                editorImagePlayer = new sprite();
+                editorSelectedTileIndex = 0;
+                editorSelectedTile = editorObject[0].id;
+            }
+
+            // With editorMode set, loadLevelData fills editorGameField too.
+            if (!loadLevel(level, ""))
+            {
+                mapWidth = 60;
+                mapHeight = 30;
+                worldType = 1;
+                setLevelParameters();
+                editorGameField = new int[250, 250, 4];
+                for (int x = 0; x < mapWidth; x++)
+                {
+                    editorGameField[x, mapHeight - 1, 0] = 2;
+                }
+                editorGameField[2, mapHeight - 2, 0] = const_IDCroc;
+            }
+            processGamefield();
+            editorCreateObjects();
+            scrollScreen(0);
+        }
+
+        /// <summary>
+        /// Gives the map a new size (the map screen keeps it within 30..250). Rows come and go at
+        /// the top and columns at the right, so the ground and the objects keep their places.
+        /// </summary>
+        void resizeMap(int width, int height)
+        {
+            int[,,] field = new int[250, 250, 4];
+            ObjectData[,] data = new ObjectData[250, 250];
+            int dy = height - mapHeight;
+            for (int x = 0; x < 250; x++)
+            {
+                for (int y = 0; y < 250; y++)
+                {
+                    bool inside = x < mapWidth && y - dy >= 0 && y - dy < mapHeight;
+                    for (int layer = 0; layer < 4; layer++)
+                    {
+                        field[x, y, layer] = inside ? editorGameField[x, y - dy, layer] : 0;
+                    }
+                    data[x, y] = inside ? layerObjectData[x, y - dy] : new ObjectData();
+                }
+            }
+            editorGameField = field;
+            layerObjectData = data;
+            mapWidth = width;
+            mapHeight = height;
+            processGamefield();
+            editorCreateObjects();
         }
     }
 }

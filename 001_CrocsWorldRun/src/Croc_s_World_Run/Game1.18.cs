@@ -324,7 +324,7 @@ namespace Croc_s_World_Run
                     writer.WriteAttributeString("tilewidth", "128");
                     writer.WriteAttributeString("tileheight", "128");
                     writer.WriteStartElement("image");
-                    writer.WriteAttributeString("source", "tileset1.PNG");
+                    writer.WriteAttributeString("source", "tileset" + this.worldType + ".PNG");
                     writer.WriteAttributeString("width", "1408");
                     writer.WriteAttributeString("height", "1536");
                     writer.WriteEndElement();

@@ -22,24 +22,24 @@ namespace Croc_s_World_Run
     {
         #region Loading and Saving
         /// <summary>
-        /// Shifts every level after the deleted slot down by one, both in levelSelect and in the
-        /// roaming-folder files levelN.map and mapN.png. Slots are 0-based in the array, while the
-        /// files are numbered from 1. The loop reads levelSelect[i + 1] up to i = numberLevels - 1,
-        /// so the array must hold at least numberLevels + 1 entries.
+        /// Shifts every level after the deleted level number (1-based) down by one, both in
+        /// levelSelect and in the roaming-folder files levelN.map, levelN.mapdata and mapN.png.
+        /// Slots are 0-based in the array, while the files are numbered from 1, so file i + 1
+        /// becomes file i and slot i becomes slot i - 1.
         /// </summary>
         async void resetLevelNames(int number)
         {
             for(int i = number; i < numberLevels; i++)
             {
-                levelSelect[i].name = levelSelect[i + 1].name;
-                levelSelect[i].guid = levelSelect[i + 1].guid;
+                levelSelect[i - 1].name = levelSelect[i].name;
+                levelSelect[i - 1].guid = levelSelect[i].guid;
                 try
                 {
                     StorageFolder Folder = ApplicationData.Current.RoamingFolder;
 
                     // GetFileAsync throws when the file is missing, so the null check never runs
-                    // in that case. The catch then skips both renames for this index, including
-                    // the png rename below.
+                    // in that case. The catch then skips the renames for this index, including
+                    // the mapdata and png renames below.
                     StorageFile File = await Folder.GetFileAsync("level" + (i + 1) + ".map");
                     if (File != null)
                     {
@@ -47,6 +47,9 @@ namespace Croc_s_World_Run
                         // deleted level's files get replaced.
                         await File.RenameAsync("level" + i + ".map", NameCollisionOption.ReplaceExisting);
                     }
+
+                    File = await Folder.GetFileAsync("level" + (i + 1) + ".mapdata");
+                    await File.RenameAsync("level" + i + ".mapdata", NameCollisionOption.ReplaceExisting);
 
                     File = await Folder.GetFileAsync("map" + (i + 1) + ".png");
                     if (File != null)
@@ -65,6 +68,34 @@ namespace Croc_s_World_Run
                 numberLevels = 0;
             // The layout is rebuilt before saving. loadLevelSelectScreen is async void, so
             // saveData runs without waiting for it to finish.
+            loadLevelSelectScreen();
+            saveSettingsData();
+        }
+
+        /// <summary>
+        /// Deletes custom level "number" (1-based). Its own files go first: the shift below only
+        /// replaces them when the next level has files.
+        /// </summary>
+        void removeLevel(int number)
+        {
+            foreach (string file in new string[] { "level" + number + ".map", "level" + number + ".mapdata", "map" + number + ".png" })
+            {
+                System.IO.File.Delete(Path.Combine(ApplicationData.Current.RoamingFolder.Path, file));
+            }
+            resetLevelNames(number);
+        }
+
+        /// <summary>
+        /// Adds an empty custom level at the end of the list; the editor makes its map when it is
+        /// first edited. The last slot of levelSelect stays the "add" row.
+        /// </summary>
+        void addNewLevel()
+        {
+            if (numberLevels >= levelSelect.Length - 1)
+                return;
+            levelSelect[numberLevels].name = "Level " + (numberLevels + 1);
+            levelSelect[numberLevels].guid = null;
+            numberLevels++;
             loadLevelSelectScreen();
             saveSettingsData();
         }

@@ -969,7 +969,7 @@ namespace Croc_s_World_Run
                             objects[objectID].typ2 = 1;
                             objects[objectID].limitX1 = counter;
                         }
-                        else if ((getEditorGID(i - 1, j, 4) == const_IDPlatformHoriz) || (getEditorGID(i + 4, j, 1) == const_IDPlatformHoriz))
+                        else if ((getEditorGID(i - 1, j, 4) == const_IDPlatformHoriz) || (getEditorGID(i + 4, j, 4) == const_IDPlatformHoriz))
                         {
                             counter = 0;
                             counter2 = i;
