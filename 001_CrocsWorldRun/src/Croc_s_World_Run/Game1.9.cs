@@ -489,7 +489,7 @@ private void checkInput(float delta)
 	                                case 1:
 	                                    // Case 1 saves the 750x150 thumbnail and level data and
 	                                    // returns to the editor. Case 2 saves and leaves to the
-	                                    // main menu through editorSaveLevelAndMainmenu.
+	                                    // level list through editorSaveLevelAndMainmenu.
 	                                    this.mSpriteMap = this.createMapTexture(750, 150);
 	                                    this.saveSpriteFile("map" + this.mLevel + ".png");
 	                                    this.editorSaveLevelData(this.mLevel);
