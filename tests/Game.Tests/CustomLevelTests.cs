@@ -136,48 +136,20 @@ namespace Game.Tests
             f.Frames(2);
         }
 
-        static readonly MethodInfo addTouch = typeof(Microsoft.Xna.Framework.Input.Touch.TouchPanel).GetMethod("AddEvent", BindingFlags.Static | BindingFlags.NonPublic, null, new[] { typeof(int), typeof(Microsoft.Xna.Framework.Input.Touch.TouchLocationState), typeof(Vector2) }, null);
-        static Finger finger;
-
-        /// <summary>Lifts the finger on the frame after the game has seen it press.</summary>
-        sealed class Finger : GameComponent
-        {
-            public int Id = 1000, Frames = -1;
-            public Vector2 At;
-
-            public Finger(Microsoft.Xna.Framework.Game game) : base(game) { }
-
-            public override void Update(GameTime gameTime)
-            {
-                if (Frames >= 0 && ++Frames == 2)
-                    addTouch.Invoke(null, new object[] { Id, Microsoft.Xna.Framework.Input.Touch.TouchLocationState.Released, At });
-            }
-        }
-
         /// <summary>
         /// A quick tap: the finger is down for one frame. The list counts a tap only when it is
-        /// released within 0.33 s (real time), and the message box acts on the press, so a finger
-        /// left down would go on to drag the list behind the closed box.
+        /// released within 0.33 s, and the message box acts on the press, so a finger left down
+        /// would go on to drag the list behind the closed box.
         /// </summary>
         public static void Click(GameFixture f, Point p)
         {
-            f.Run(g =>
-            {
-                if (finger == null)
-                    g.Components.Add(finger = new Finger(g));
-                finger.Id++;
-                finger.At = new Vector2(p.X, p.Y);
-                finger.Frames = 0;
-                addTouch.Invoke(null, new object[] { finger.Id, Microsoft.Xna.Framework.Input.Touch.TouchLocationState.Pressed, finger.At });
-            });
-            f.WaitFor(g => finger.Frames >= 2);
-            f.Frames(3);
+            f.Tap(p, 1);
         }
 
         /// <summary>YES in the message box.</summary>
         public static void Yes(GameFixture f)
         {
-            Click(f, f.Get<Rectangle[]>("rectButton")[0].Center);
+            f.TapButton(0, 1);
         }
 
         /// <summary>The list with no levels and no level files in the roaming folder.</summary>

@@ -205,9 +205,9 @@ namespace Game.Tests
         }
 
         /// <summary>Taps the centre of the game's menu button n (rectButton[n]) as drawn on the current screen.</summary>
-        public void TapButton(int n)
+        public void TapButton(int n, int holdFrames = 2)
         {
-            Tap(() => ((Rectangle[])Member("rectButton").GetValue(Game))[n].Center);
+            Tap(() => ((Rectangle[])Member("rectButton").GetValue(Game))[n].Center, holdFrames);
         }
 
         static readonly FieldInfo keys = typeof(Keyboard).GetField("_keys", BindingFlags.Static | BindingFlags.NonPublic);

@@ -391,9 +391,18 @@ namespace Croc_s_World_Run
             try
             {
                 Uri server = new Uri(urlAWS);
-                using (System.Net.Sockets.TcpClient client = new System.Net.Sockets.TcpClient())
+                using (System.Net.Sockets.Socket socket = new System.Net.Sockets.Socket(System.Net.Sockets.SocketType.Stream, System.Net.Sockets.ProtocolType.Tcp))
                 {
-                    return client.ConnectAsync(server.Host, server.Port).Wait(1000) && client.Connected;
+                    // Connects without blocking and waits for the answer in the socket itself.
+                    socket.Blocking = false;
+                    try
+                    {
+                        socket.Connect(server.Host, server.Port);
+                    }
+                    catch (System.Net.Sockets.SocketException e) when (e.SocketErrorCode == System.Net.Sockets.SocketError.WouldBlock || e.SocketErrorCode == System.Net.Sockets.SocketError.InProgress)
+                    {
+                    }
+                    return socket.Poll(1000000, System.Net.Sockets.SelectMode.SelectWrite) && socket.Connected;
                 }
             }
             catch (Exception)
