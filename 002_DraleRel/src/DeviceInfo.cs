@@ -6,7 +6,6 @@ using System.Runtime.InteropServices.WindowsRuntime;
 using System.Threading.Tasks;
 using Windows.Devices.Power;
 using Windows.Foundation.Metadata;
-using Windows.Globalization;
 using Windows.Graphics.Display;
 using Windows.Networking.Connectivity;
 using Windows.Security.ExchangeActiveSyncProvisioning;
@@ -366,7 +365,7 @@ namespace DraleRel
             map.Add("device[ext][zenteza][windows][msaid]", AdvertisingId);
             map.Add("device[ext][zenteza][windows][ashwid]", HardwareId);
             map.Add("device[ext][zenteza][windows][language]", CultureInfo.CurrentCulture.TwoLetterISOLanguageName);
-            map.Add("device[ext][zenteza][windows][connection_type", conn.Type);
+            map.Add("device[ext][zenteza][windows][connection_type]", conn.Type);
             map.Add("device[ext][zenteza][windows][battery_state]", batteryState);
             map.Add("device[ext][zenteza][windows][battery_saver_enabled]", batteryOptimizationState);
             map.Add("device[ext][zenteza][windows][battery_level]", batteryLevel);

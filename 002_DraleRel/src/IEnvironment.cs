@@ -44,7 +44,7 @@ namespace DraleRel
         /// <summary>
         /// Both parameters are optional, and T must implement DBEntity.
         /// </summary>
-        DbTable_1<T> GetTableSafe<T>(string placement = "", bool rethrow = false) where T : DBEntity;
+        DbTable<T> GetTableSafe<T>(string placement = "", bool rethrow = false) where T : DBEntity;
 
         IAdViewPlay AdPlayer { get; }
 

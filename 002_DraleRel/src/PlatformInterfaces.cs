@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Windows.Foundation.Diagnostics;
 using Windows.UI.Xaml;
 
 namespace DraleRel
@@ -151,7 +150,7 @@ namespace DraleRel
 	[Windows.Foundation.Metadata.Threading(Windows.Foundation.Metadata.ThreadingModel.Both)]
 	[Windows.Foundation.Metadata.Version(83951621u)]
 	[Windows.Foundation.Metadata.MarshalingBehavior(Windows.Foundation.Metadata.MarshalingType.Agile)]
-	internal sealed partial class AdPlayableEventArgs : DraleRel.IAdPlayableEventArgsClass
+	public sealed partial class AdPlayableEventArgs : DraleRel.IAdPlayableEventArgsClass
 	{
 		// Factories for type 'DraleRel.AdPlayableEventArgs'
 		public AdPlayableEventArgs([System.Runtime.InteropServices.In] Boolean adPlayable, [System.Runtime.InteropServices.In] String placement)
@@ -165,7 +164,7 @@ namespace DraleRel
 	[Windows.Foundation.Metadata.Threading(Windows.Foundation.Metadata.ThreadingModel.Both)]
 	[Windows.Foundation.Metadata.Version(83951621u)]
 	[Windows.Foundation.Metadata.MarshalingBehavior(Windows.Foundation.Metadata.MarshalingType.Agile)]
-	internal sealed partial class AdEventArgs : DraleRel.IAdEventArgsClass
+	public sealed partial class AdEventArgs : DraleRel.IAdEventArgsClass
 	{
 		// Factories for type 'DraleRel.AdEventArgs'
 		public AdEventArgs([System.Runtime.InteropServices.In] String id, [System.Runtime.InteropServices.In] String placement)
@@ -179,7 +178,7 @@ namespace DraleRel
 	[Windows.Foundation.Metadata.Threading(Windows.Foundation.Metadata.ThreadingModel.Both)]
 	[Windows.Foundation.Metadata.Version(83951621u)]
 	[Windows.Foundation.Metadata.MarshalingBehavior(Windows.Foundation.Metadata.MarshalingType.Agile)]
-	internal sealed partial class AdEndEventArgs : DraleRel.IAdEndEventArgsClass
+	public sealed partial class AdEndEventArgs : DraleRel.IAdEndEventArgsClass
 	{
 		// Factories for type 'DraleRel.AdEndEventArgs'
 		public AdEndEventArgs([System.Runtime.InteropServices.In] String id, [System.Runtime.InteropServices.In] Boolean callToActionClicked, [System.Runtime.InteropServices.In] String placement, [System.Runtime.InteropServices.In] Boolean isCompletedView, [System.Runtime.InteropServices.In] System.TimeSpan watchedDuration)
@@ -200,7 +199,7 @@ namespace DraleRel
 	[Windows.Foundation.Metadata.Threading(Windows.Foundation.Metadata.ThreadingModel.Both)]
 	[Windows.Foundation.Metadata.Version(83951621u)]
 	[Windows.Foundation.Metadata.MarshalingBehavior(Windows.Foundation.Metadata.MarshalingType.Agile)]
-	internal sealed partial class AdViewEventArgs : DraleRel.IAdViewEventArgsClass
+	public sealed partial class AdViewEventArgs : DraleRel.IAdViewEventArgsClass
 	{
 		// Factories for type 'DraleRel.AdViewEventArgs'
 		public AdViewEventArgs([System.Runtime.InteropServices.In] Boolean isCompletedView, [System.Runtime.InteropServices.In] System.TimeSpan watchedMillis, [System.Runtime.InteropServices.In] System.TimeSpan videoDurationMillis, [System.Runtime.InteropServices.In] String id, [System.Runtime.InteropServices.In] String placement)

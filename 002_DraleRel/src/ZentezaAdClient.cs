@@ -18,9 +18,9 @@ namespace DraleRel
     using Windows.UI.Xaml.Navigation;
     using System.Threading;
     using Windows.UI;
-    using Windows.UI.Popups;
     using Windows.ApplicationModel;
     using Windows.Foundation;
+    using WINRTDB;
 
     internal sealed partial class ZentezaAdClient : IZentezaAdClass
     {
@@ -80,7 +80,7 @@ namespace DraleRel
             {
                 lock (objectLock)
                 {
-                    return InstanceManager.Environemnt[ns].Diagnostic.AddEventHandler(value);
+                    InstanceManager.Environemnt[ns].Diagnostic.AddEventHandler(value);
                 }
             }
             remove
@@ -98,7 +98,7 @@ namespace DraleRel
         {
             add
             {
-                return EventRegistrationTokenTable<EventHandler<AdPlayableEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref nq).AddEventHandler(value);
+                EventRegistrationTokenTable<EventHandler<AdPlayableEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref nq).AddEventHandler(value);
             }
             remove
             {
@@ -112,7 +112,7 @@ namespace DraleRel
         {
             add
             {
-                return EventRegistrationTokenTable<EventHandler<AdEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref nr).AddEventHandler(value);
+                EventRegistrationTokenTable<EventHandler<AdEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref nr).AddEventHandler(value);
             }
             remove
             {
@@ -126,7 +126,7 @@ namespace DraleRel
         {
             add
             {
-                return EventRegistrationTokenTable<EventHandler<AdEndEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref nt).AddEventHandler(value);
+                EventRegistrationTokenTable<EventHandler<AdEndEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref nt).AddEventHandler(value);
             }
             remove
             {
@@ -140,7 +140,7 @@ namespace DraleRel
         {
             add
             {
-                return EventRegistrationTokenTable<EventHandler<AdViewEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref nu).AddEventHandler(value);
+                EventRegistrationTokenTable<EventHandler<AdViewEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref nu).AddEventHandler(value);
             }
             remove
             {
@@ -154,7 +154,7 @@ namespace DraleRel
         {
             add
             {
-                return EventRegistrationTokenTable<EventHandler<InitCompletedArgs>>.GetOrCreateEventRegistrationTokenTable(ref nv).AddEventHandler(value);
+                EventRegistrationTokenTable<EventHandler<InitCompletedArgs>>.GetOrCreateEventRegistrationTokenTable(ref nv).AddEventHandler(value);
             }
             remove
             {
@@ -321,6 +321,9 @@ namespace DraleRel
                 {
                     Log.Fatal($"Doesn't have enough space for dralerel init, stop it");
                     netManager.Pause();
+                    // ready and init end as failed, so that calls waiting on them return.
+                    ready.SetResult(false);
+                    EventRegistrationTokenTable<EventHandler<InitCompletedArgs>>.GetOrCreateEventRegistrationTokenTable(ref nv).InvocationList?.Invoke(this, new InitCompletedArgs("Not enough free space"));
                     return;
                 }
 
@@ -531,8 +534,10 @@ namespace DraleRel
                             break;
                         }
                     }
-                var curOrienation = DisplayOrientations.None;
-                var origOrienation = DisplayOrientations.None;
+                // The player's view keeps the content it replaces under this placement.
+                config.Placement = placement;
+                var curOrienation = Windows.Graphics.Display.DisplayOrientations.None;
+                var origOrienation = Windows.Graphics.Display.DisplayOrientations.None;
                 IAdViewPlay player = null;
                 InstanceManager.Environemnt[ns].DeviceInfo.Volume = (config.SoundEnabled ? 1 : 0);
 
@@ -661,7 +666,7 @@ namespace DraleRel
                    // not to be OTHER. ApplyConfig always sets that value to OTHER, so streaming
                    // never happens on cellular with configs applied there.
                    if (InstanceManager.Environemnt[ns].Config.EnableStreaming && InstanceManager.Environemnt[ns].Config.StreamingBufferWait.TotalMilliseconds > 0d &&
-                       InstanceManager.Environemnt[ns].Config.StreamingReplyWait.TotalMilliseconds > 0d && ((InstanceManager.Environemnt[ns].DeviceInfo.ConnectionType == DraleRel.utils.ConnectionType.Cellular && InstanceManager.Environemnt[ns].Config.StreamingConnection != ConfigConnectionType.OTHER) || InstanceManager.Environemnt[ns].DeviceInfo.ConnectionType != DraleRel.utils.ConnectionType.Cellular))
+                       InstanceManager.Environemnt[ns].Config.StreamingReplyWait.TotalMilliseconds > 0d && ((MiscUtils.GetConnectionType() == DraleRel.utils.ConnectionType.Cellular && InstanceManager.Environemnt[ns].Config.StreamingConnection != ConfigConnectionType.OTHER) || MiscUtils.GetConnectionType() != DraleRel.utils.ConnectionType.Cellular))
                    {
                        NetworkRequest req = InstanceManager.Environemnt[ns].NetworkRequest;
                        req.Data.Merge(InstanceManager.Environemnt[ns].DeviceId.AsUrlPost());
@@ -674,8 +679,9 @@ namespace DraleRel
                        {
                            autoCached = false;
                        }
-                       req.Data.Add("request[placement][is_auto_cached]", autoCached.ToString());
-                       req.Data.Add("request[placement][is_incentivized]", config.Incentivized.ToString());
+                       // Booleans go to the server in lowercase, as Constants.APIPARAM_TRUE/FALSE.
+                       req.Data.Add("request[placement][is_auto_cached]", autoCached ? Constants.APIPARAM_TRUE : Constants.APIPARAM_FALSE);
+                       req.Data.Add("request[placement][is_incentivized]", config.Incentivized ? Constants.APIPARAM_TRUE : Constants.APIPARAM_FALSE);
                        req.Url = InstanceManager.Environemnt[ns].Config.EndpointWillPlayAd;
                        req.Method = NetworkRequestMethod.POSTJSON;
                        req.RetryCount = 1;
@@ -1045,6 +1051,12 @@ namespace DraleRel
                             Log.Info($"Raising event OnInitCompleted(ApplyConfig: failure): {e.Data}");
                             onInitCompleted(this, new InitCompletedArgs("400 - bad request - " + e.Data));
                         }
+                    }
+                    else if (!isInitialized && onInitCompleted != null)
+                    {
+                        // Before the first config, init ends as failed, so that calls waiting on it return.
+                        Log.Info($"Raising event OnInitCompleted(config: failure): {e.Data}");
+                        onInitCompleted(this, new InitCompletedArgs("Can't fetch config - " + e.Data));
                     }
                 }
                 // Config updates are scheduled only after initialization

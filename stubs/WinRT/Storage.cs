@@ -1,9 +1,11 @@
 // Stand-in for Windows.Storage and Windows.Storage.Streams, and for the .NET-for-WinRT stream
-// helpers (OpenStreamForReadAsync, AsStreamForWrite ...): real files in real folders.
+// helpers (OpenStreamForReadAsync, AsStreamForWrite ...): real files in real folders, and real settings.
 // ApplicationData's folders live under the user's data folder ($XDG_CONFIG_HOME or ~/.config),
 // in a folder named after the application.
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Text.Json;
 using System.Threading.Tasks;
 using Windows.ApplicationModel;
 using Windows.Foundation;
@@ -47,13 +49,53 @@ namespace Windows.Storage
 
         public StorageFolder RoamingFolder { get; private set; }
         public StorageFolder LocalFolder { get; private set; }
+        public ApplicationDataContainer LocalSettings { get; private set; }
 
         ApplicationData()
         {
             string root = global::System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.Create), Package.Current.Id.Name);
             RoamingFolder = new StorageFolder(global::System.IO.Path.Combine(root, "RoamingState"));
             LocalFolder = new StorageFolder(global::System.IO.Path.Combine(root, "LocalState"));
+            LocalSettings = new ApplicationDataContainer(global::System.IO.Path.Combine(root, "Settings", "settings.json"));
         }
+    }
+
+    /// <summary>Settings kept in a JSON file: strings, booleans and numbers (numbers come back as double).</summary>
+    public sealed class ApplicationDataContainer
+    {
+        public ApplicationDataContainer(string file) { Values = new ApplicationDataContainerSettings(file); }
+
+        public ApplicationDataContainerSettings Values { get; private set; }
+    }
+
+    public sealed class ApplicationDataContainerSettings
+    {
+        readonly string file;
+        readonly Dictionary<string, object> values = new Dictionary<string, object>();
+
+        internal ApplicationDataContainerSettings(string file)
+        {
+            this.file = file;
+            if (File.Exists(file))
+                foreach (KeyValuePair<string, JsonElement> v in JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(file)))
+                    values[v.Key] = v.Value.ValueKind == JsonValueKind.String ? v.Value.GetString() : v.Value.ValueKind == JsonValueKind.Number ? v.Value.GetDouble() : (object)(v.Value.ValueKind == JsonValueKind.True);
+        }
+
+        public object this[string key]
+        {
+            get { lock (values) return values.TryGetValue(key, out object v) ? v : null; }
+            set
+            {
+                lock (values)
+                {
+                    values[key] = value;
+                    Directory.CreateDirectory(global::System.IO.Path.GetDirectoryName(file));
+                    File.WriteAllText(file, JsonSerializer.Serialize(values));
+                }
+            }
+        }
+
+        public bool ContainsKey(string key) { lock (values) return values.ContainsKey(key); }
     }
 
     public sealed class StorageFolder : IStorageFolder

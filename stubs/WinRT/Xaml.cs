@@ -76,6 +76,10 @@ namespace Windows.UI.Xaml
 
         public UIElement Content { get; set; }
         public CoreWindow CoreWindow { get; } = new CoreWindow();
+
+        /// <summary>The window's size, as the content reports it (set by the content, e.g. a game); empty without one.</summary>
+        public Rect Bounds { get { return GetBounds != null ? GetBounds() : new Rect(); } }
+        internal Func<Rect> GetBounds;
         public bool Visible { get; private set; }
 
         /// <summary>The loop that runs the window's content (set by the content, e.g. a game).</summary>
@@ -108,5 +112,8 @@ namespace Windows.UI.Xaml.Controls
 
 namespace Windows.UI.Core
 {
-    public sealed class CoreWindow { }
+    public sealed class CoreWindow
+    {
+        public CoreDispatcher Dispatcher { get; } = new CoreDispatcher();
+    }
 }

@@ -15,6 +15,7 @@ namespace MonoGame.Framework
             // The page fills the window, which the user may resize.
             game.Window.AllowUserResizing = true;
             Window.Current.MainLoop = game.Run;
+            Window.Current.GetBounds = () => new Windows.Foundation.Rect(game.Window.ClientBounds.X, game.Window.ClientBounds.Y, game.Window.ClientBounds.Width, game.Window.ClientBounds.Height);
             return game;
         }
     }

@@ -172,7 +172,8 @@ namespace DraleRel.UI
                 return false;
             }
             initSdk();
-            return m_zenteza_ad.IsAdPlayable(this.Placement);
+            // The client exists only once AppID and Placements are set.
+            return m_zenteza_ad != null && m_zenteza_ad.IsAdPlayable(this.Placement);
         } // IsAdPlayable
 
         /// <summary>
