@@ -1,0 +1,128 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using DraleRel.UI;
+using Windows.Storage;
+using Xunit;
+
+namespace DraleRel.Tests
+{
+    /// <summary>The rules the jobs rest on, each on a client of its own (as AdFactory makes the library's one).</summary>
+    public class ClientTests
+    {
+        [Fact]
+        public async Task The_config_keeps_only_known_placements_once_and_clamps_its_refresh_time()
+        {
+            using (var server = new AdServer(Setup.FreePort()))
+            {
+                server.Placements.Add(new AdServer.ServerPlacement { Id = "3", ReferenceId = "banner" });
+                server.Placements.Add(new AdServer.ServerPlacement { Id = "4", ReferenceId = "rewarded" });
+                server.RefreshTime = 1;
+                var env = Setup.NewEnvironment("parse", server.BaseUrl);
+                var client = new ZentezaAdClient("parse", "rewarded", "interstitial");
+
+                var init = await Setup.InitOf(client);
+
+                Assert.True(init.Initialized);
+                Assert.Equal(new[] { "rewarded", "interstitial" }, init.Placements.Select(p => p.ReferenceId));
+                Assert.Equal(new[] { "1", "2" }, env.Config.Placements.Select(p => p.id));
+                Assert.True(env.Config.Placements[0].isIncentivized);
+                Assert.Equal(TimeSpan.FromSeconds(2), env.Config.ConfigUpdateDelay);
+                Assert.Equal(server.BaseUrl + "/ads", env.Config.EndpointAds);
+                Assert.NotEqual("", ApplicationData.Current.LocalSettings.Values["zenteza_vduid"]);
+                // The config request names its connection type under a whole key.
+                Assert.NotNull(server.Received.First(r => r.Path == "/config").Body["device"]["ext"]["zenteza"]["windows"]["connection_type"]);
+            }
+        }
+
+        [Fact]
+        public async Task A_refused_config_request_ends_init_with_the_servers_answer()
+        {
+            using (var server = new AdServer(Setup.FreePort()))
+            {
+                Setup.NewEnvironment("refused", server.BaseUrl, "");
+                var client = new ZentezaAdClient("refused", "rewarded");
+
+                var init = await Setup.InitOf(client);
+
+                Assert.False(init.Initialized);
+                Assert.Equal("400 - bad request - app[id] is missing", init.ErrorMessage);
+            }
+        }
+
+        [Fact]
+        public async Task With_the_server_stopped_init_reports_the_failure_and_nothing_waits_for_ever()
+        {
+            Setup.NewEnvironment("down", "http://127.0.0.1:" + Setup.FreePort());
+            var client = new ZentezaAdClient("down", "rewarded");
+
+            var init = await Setup.InitOf(client);
+
+            Assert.False(init.Initialized);
+            Assert.StartsWith("Can't fetch config", init.ErrorMessage);
+            Assert.Null(await client.PlayAdAsync(null, "rewarded").AsTask().WaitAsync(Setup.T));
+            Assert.False(client.IsAdPlayable("rewarded"));
+        }
+
+        [Fact]
+        public async Task The_config_of_the_last_run_applies_at_the_next_start_without_the_server()
+        {
+            using (var server = new AdServer(Setup.FreePort()))
+            {
+                Setup.NewEnvironment("again", server.BaseUrl);
+                Assert.True((await Setup.InitOf(new ZentezaAdClient("again", "rewarded"))).Initialized);
+                var env = InstanceManager.Environemnt["again"];
+                await Setup.WaitFor(() => env.NetworkManager.FindActiveRequestsByCidsAsync("again_sdk_config").Result.Count == 1);
+            }
+
+            Setup.NewEnvironment("again", "http://127.0.0.1:1");
+            var next = new ZentezaAdClient("again", "rewarded");
+
+            Assert.True((await Setup.InitOf(next)).Initialized);
+        }
+
+        [Fact]
+        public async Task Short_free_space_stops_init_and_play_returns_at_once()
+        {
+            Setup.NewEnvironment("full", "http://127.0.0.1:1").DeviceInfo.FreeSpc = 1024;
+            var client = new ZentezaAdClient("full", "rewarded");
+
+            Assert.Null(await client.PlayAdAsync(null, "rewarded").AsTask().WaitAsync(Setup.T));
+        }
+
+        [Fact]
+        public void A_control_without_AppID_says_no_ad_is_playable()
+        {
+            Assert.False(new ZentezaAdControl { Placement = "rewarded" }.IsAdPlayable());
+        }
+
+        [Fact]
+        public async Task Ads_go_from_ready_to_seen_or_bad_and_an_auto_cached_placement_fills_again()
+        {
+            using (var server = new AdServer(Setup.FreePort()))
+            {
+                var env = Setup.NewEnvironment("states", server.BaseUrl);
+                env.NetworkManager.Resume();
+                env.CreateAdManager("states", server.BaseUrl, AdManager.AdFetchMode.OneShot, "rewarded");
+                env.CreateAdManager("states", server.BaseUrl, AdManager.AdFetchMode.Infinite, "interstitial");
+                var once = env.AdManagers["rewarded"];
+                var always = env.AdManagers["interstitial"];
+                await Setup.WaitFor(() => once.isAdAvailableAsync().Result && always.isAdAvailableAsync().Result);
+
+                var seen = await once.GetBundleToPlayAsync();
+                var bad = await always.GetBundleToPlayAsync();
+                Assert.Equal(AdBundleState.READY, seen.State);
+                await once.NotifyAdIsSeen(seen.Id);
+                await always.NotifyAdIsBad(bad.Id);
+                once.FireAddAvailabilityChanges();
+                always.FireAddAvailabilityChanges();
+
+                Assert.Equal((AdBundleState.SEEN, AdBundleState.BAD), (seen.State, bad.State));
+                Assert.False(await once.isAdAvailableAsync());
+                Assert.Equal(AdManager.AdFetchMode.None, once.AdFetch);
+                await Setup.WaitFor(() => always.isAdAvailableAsync().Result);
+                Assert.NotEqual(bad.Id, (await always.GetBundleToPlayAsync()).Id);
+            }
+        }
+    }
+}
