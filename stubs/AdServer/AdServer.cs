@@ -69,7 +69,17 @@ public sealed class AdServer : IDisposable
             {
                 return;
             }
-            ThreadPool.QueueUserWorkItem(_ => Answer(context));
+            ThreadPool.QueueUserWorkItem(_ =>
+            {
+                try
+                {
+                    Answer(context);
+                }
+                catch (Exception)
+                {
+                    // The client went away, or the server stopped, while it was answered.
+                }
+            });
         }
     }
 
