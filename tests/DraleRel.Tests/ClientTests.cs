@@ -82,6 +82,26 @@ namespace DraleRel.Tests
         }
 
         [Fact]
+        public async Task A_session_left_unreported_is_reported_at_the_next_start()
+        {
+            using (var server = new AdServer(Setup.FreePort()))
+            {
+                var env = Setup.NewEnvironment("resend", server.BaseUrl);
+                var db = await env.GetDbSafeAsync();
+                var session = new AdSession("rewarded") { AdData = "{}", Incentivized = true };
+                session.PlaysStart.Add(DateTime.Now);
+                session.UserActions[1] = new System.Collections.Generic.Dictionary<DateTime, System.Collections.Generic.KeyValuePair<string, string>> { { DateTime.Now, new System.Collections.Generic.KeyValuePair<string, string>("action", "cta") } };
+                await db.BulkWriteAsync(() => env.GetTableSafe<AdSession>().Save(session));
+
+                Setup.NewEnvironment("resend", server.BaseUrl);
+                new ZentezaAdClient("resend", "rewarded");
+
+                await Setup.WaitFor(() => server.Reports.Any(r => (string)r["request"]["ad_report"]["id"] == session.Id));
+                Assert.Equal("true", (string)server.Reports.First()["request"]["ad_report"]["incentivized"]);
+            }
+        }
+
+        [Fact]
         public async Task Short_free_space_stops_init_and_play_returns_at_once()
         {
             Setup.NewEnvironment("full", "http://127.0.0.1:1").DeviceInfo.FreeSpc = 1024;
