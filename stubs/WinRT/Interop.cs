@@ -50,12 +50,6 @@ namespace System.Runtime.InteropServices.WindowsRuntime
             }
         }
 
-        public void RemoveEventHandler(EventRegistrationToken token)
-        {
-            lock (handlers)
-                handlers.Remove(token.Value);
-        }
-
         /// <summary>Removes the handler added last that equals the given one.</summary>
         public void RemoveEventHandler(T handler)
         {

@@ -12,11 +12,6 @@ namespace Windows.Data.Json
     {
         JsonValueType ValueType { get; }
         string Stringify();
-        string GetString();
-        double GetNumber();
-        bool GetBoolean();
-        JsonArray GetArray();
-        JsonObject GetObject();
     }
 
     public sealed class JsonValue : IJsonValue
@@ -24,15 +19,6 @@ namespace Windows.Data.Json
         internal readonly N.JsonNode Node;
 
         internal JsonValue(N.JsonNode node) { Node = node; }
-
-        internal static IJsonValue Wrap(N.JsonNode node)
-        {
-            if (node is N.JsonObject)
-                return new JsonObject((N.JsonObject)node);
-            if (node is N.JsonArray)
-                return new JsonArray((N.JsonArray)node);
-            return new JsonValue(node);
-        }
 
         internal static N.JsonNode Unwrap(IJsonValue value)
         {
@@ -103,14 +89,12 @@ namespace Windows.Data.Json
         public JsonValueType ValueType { get { return JsonValueType.Object; } }
 
         public void Add(string key, IJsonValue value) { Node.Add(key, JsonValue.Unwrap(value)); }
-        public bool ContainsKey(string key) { return Node.ContainsKey(key); }
-
         /// <summary>The named value; throws when the object has no such name, as WinRT does.</summary>
-        public IJsonValue GetNamedValue(string name)
+        public JsonValue GetNamedValue(string name)
         {
             if (!Node.ContainsKey(name))
                 throw new ArgumentException("No value named " + name);
-            return JsonValue.Wrap(Node[name]);
+            return new JsonValue(Node[name]);
         }
 
         public JsonObject GetNamedObject(string name, JsonObject defaultValue)
@@ -126,11 +110,6 @@ namespace Windows.Data.Json
         }
 
         public string Stringify() { return Node.ToJsonString(); }
-        public string GetString() { throw new InvalidOperationException("Not a string"); }
-        public double GetNumber() { throw new InvalidOperationException("Not a number"); }
-        public bool GetBoolean() { throw new InvalidOperationException("Not a boolean"); }
-        public JsonArray GetArray() { throw new InvalidOperationException("Not an array"); }
-        public JsonObject GetObject() { return this; }
         public override string ToString() { return Stringify(); }
     }
 
@@ -147,16 +126,10 @@ namespace Windows.Data.Json
 
         public void Add(IJsonValue value) { Node.Add(JsonValue.Unwrap(value)); }
         public void RemoveAt(int index) { Node.RemoveAt(index); }
-        public IJsonValue this[int index] { get { return JsonValue.Wrap(Node[index]); } }
         public string GetStringAt(uint index) { return Node[(int)index].GetValue<string>(); }
         public JsonObject GetObjectAt(uint index) { return new JsonObject(Node[(int)index].AsObject()); }
 
         public string Stringify() { return Node.ToJsonString(); }
-        public string GetString() { throw new InvalidOperationException("Not a string"); }
-        public double GetNumber() { throw new InvalidOperationException("Not a number"); }
-        public bool GetBoolean() { throw new InvalidOperationException("Not a boolean"); }
-        public JsonArray GetArray() { return this; }
-        public JsonObject GetObject() { throw new InvalidOperationException("Not an object"); }
         public override string ToString() { return Stringify(); }
     }
 }

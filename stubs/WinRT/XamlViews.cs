@@ -10,14 +10,12 @@ using Windows.UI.Xaml.Navigation;
 
 namespace Windows.UI.Core
 {
-    public enum CoreDispatcherPriority { Idle = -2, Low = -1, Normal = 0, High = 1 }
+    public enum CoreDispatcherPriority { Normal = 0 }
 
     public delegate void DispatchedHandler();
 
     public sealed class CoreDispatcher
     {
-        public bool HasThreadAccess { get { return true; } }
-
         public IAsyncAction RunAsync(CoreDispatcherPriority priority, DispatchedHandler agileCallback)
         {
             return AsyncInfo.Run(() => agileCallback());
@@ -41,10 +39,7 @@ namespace Windows.UI.Xaml.Media
 
 namespace Windows.UI.Xaml.Navigation
 {
-    public sealed class NavigationEventArgs : EventArgs
-    {
-        public Uri Uri { get; internal set; }
-    }
+    public sealed class NavigationEventArgs : EventArgs { }
 }
 
 namespace Windows.UI.ViewManagement
