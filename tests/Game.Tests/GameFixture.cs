@@ -24,6 +24,7 @@ namespace Game.Tests
         readonly Thread thread;
         Exception died;
         public Game1 Game;
+        public AdServer AdServer;
 
         public GameFixture()
         {
@@ -38,6 +39,9 @@ namespace Game.Tests
             Environment.SetEnvironmentVariable("PATH", bin + ":" + Environment.GetEnvironmentVariable("PATH"));
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Home);
             Environment.SetEnvironmentVariable("CWR_LEVEL_SERVER", Environment.GetEnvironmentVariable("CWR_LEVEL_SERVER") ?? "http://127.0.0.1:9/cwr");
+            // The ad server stand-in, as the README starts it for a run.
+            AdServer = new AdServer(OnlineTests.FreePort());
+            Environment.SetEnvironmentVariable("CWR_AD_SERVER", AdServer.BaseUrl);
             thread = new Thread(() =>
             {
                 try
@@ -229,6 +233,7 @@ namespace Game.Tests
                     steps.Enqueue(() => Game.Exit());
                 thread.Join(10000);
             }
+            AdServer.Dispose();
             Directory.Delete(Home, true);
         }
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using DraleRel.UI;
 using Windows.UI.Xaml;
 using Windows.UI.Xaml.Controls;
 
@@ -17,12 +18,26 @@ namespace Croc_s_World_Run
         readonly UserControl adBanner = new UserControl { Visibility = Visibility.Collapsed };
         bool adsEnabled;
 
+        // The video ads (DraleRel); the setting CWR_AD_SERVER points them at the ad server.
+        readonly ZentezaAdControl rewardedAd;
+        readonly ZentezaAdControl interstitialAd;
+
         readonly SwapChainPanel swapChainPanel = new SwapChainPanel();
         readonly UserControl textEdit = new UserControl { Visibility = Visibility.Collapsed };
 
         public GamePage(string launchArguments)
         {
             _game = MonoGame.Framework.XamlGame<Game1>.Create(launchArguments, Window.Current.CoreWindow, swapChainPanel);
+
+            string adServer = Environment.GetEnvironmentVariable("CWR_AD_SERVER") ?? "http://127.0.0.1:8090";
+            rewardedAd = new ZentezaAdControl { Placement = "rewarded", ApiEndpoint = adServer };
+            interstitialAd = new ZentezaAdControl { Placement = "interstitial", ApiEndpoint = adServer };
+            rewardedAd.OnAdPlayableChanged += (sender, e) => ((App)Application.Current).adAvailable = e.AdPlayable;
+            foreach (ZentezaAdControl ad in new[] { rewardedAd, interstitialAd })
+            {
+                ad.AppID = "CrocsWorldRun";
+                ad.Placements = "rewarded,interstitial";
+            }
         }
 
         public Game1 Game { get { return _game; } }
@@ -82,19 +97,22 @@ namespace Croc_s_World_Run
         #region Video ads
         public bool vungleHasAd(int placement)
         {
-            return false;
+            return rewardedAd.IsAdPlayable();
         }
 
         public void fetchRewardedAd()
         {
+            rewardedAd.LoadAd();
         }
 
         public void vunglePlayRewardedAd()
         {
+            rewardedAd.PlayAdAsync();
         }
 
         public void showInterstitial()
         {
+            interstitialAd.PlayAdAsync();
         }
         #endregion
     }
