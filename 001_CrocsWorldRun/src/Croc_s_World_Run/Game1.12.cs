@@ -334,9 +334,9 @@ namespace Croc_s_World_Run
 
         void playSound(int number)
         {
-            // Sound numbers are 1-based and capped at 10 (slots 0 to 9). Anything out of range, or
+            // Sound numbers are 1-based and capped at 11 (slots 0 to 10). Anything out of range, or
             // any call while sound is off, is ignored.
-            if (mSound && number > 0 && number < 11) soundEffect[number - 1].Play();
+            if (mSound && number > 0 && number < 12) soundEffect[number - 1].Play();
         }
 
         /// <summary>
@@ -791,13 +791,12 @@ namespace Croc_s_World_Run
         }
 
         /// <summary>
-        /// Fills the first free cloud slot. The loop bound is taken from the particles array, so
-        /// particleClouds must be at least that long. The size is randomised between 0.5x and 1.5x
-        /// of the sprite width.
+        /// Fills the first free cloud slot; with all slots in use nothing is added. The size is
+        /// randomised between 0.5x and 1.5x of the sprite width.
         /// </summary>
         void newParticleClouds(float particlePositionX, float particlePositionY, float dx, float dy, int typ1, int typ2)
         {
-            for (int i = 0; i < particles.Length; i++)
+            for (int i = 0; i < particleClouds.Length; i++)
             {
                 if (!particleClouds[i].visible)
                 {

@@ -274,7 +274,7 @@ namespace Croc_s_World_Run
             worldOffsetDX = 1f;
             worldOffsetDY = 0.8f;
 
-            lockNumberOfStars = new int[60];
+            lockNumberOfStars = new int[61];
 
             // Saved data and the world map are loaded last, once the arrays they fill exist.
             LoadGameData();

@@ -1305,10 +1305,12 @@ private void checkInput(float delta)
 	                        {
 	                            case 0:
 	                                this.showMessageBox = 0;
+	                                this.buttonPressed = 0;
 	                                break;
 
 	                            case 1:
 	                                this.showMessageBox = 0;
+	                                this.buttonPressed = 0;
 	                                break;
 	                        }
 	                    }
