@@ -1564,6 +1564,10 @@ private void checkInput(float delta)
 	                            }
 	                        }
 	                    }
+	                    else if ((this.buttonPressed != 0) && (this.menustate == 10) && (this.showMessageBox == 4))
+	                    {
+	                        this.showMessageBox = 0;
+	                    }
 	                    else if ((this.buttonPressed != 0) && (this.menustate == 10))
 	                    {
 	                        switch ((this.buttonPressed - 1))
