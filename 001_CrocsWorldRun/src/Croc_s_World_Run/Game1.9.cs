@@ -1305,10 +1305,12 @@ private void checkInput(float delta)
 	                        {
 	                            case 0:
 	                                this.showMessageBox = 0;
+	                                this.buttonPressed = 0;
 	                                break;
 
 	                            case 1:
 	                                this.showMessageBox = 0;
+	                                this.buttonPressed = 0;
 	                                break;
 	                        }
 	                    }
@@ -1561,6 +1563,10 @@ private void checkInput(float delta)
 	                                break;
 	                            }
 	                        }
+	                    }
+	                    else if ((this.buttonPressed != 0) && (this.menustate == 10) && (this.showMessageBox == 4))
+	                    {
+	                        this.showMessageBox = 0;
 	                    }
 	                    else if ((this.buttonPressed != 0) && (this.menustate == 10))
 	                    {
