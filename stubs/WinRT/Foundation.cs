@@ -7,19 +7,12 @@ using Windows.Foundation;
 
 namespace Windows.Foundation
 {
-    public enum AsyncStatus { Started = 0, Completed = 1, Canceled = 2, Error = 3 }
-
-    public interface IAsyncInfo
-    {
-        AsyncStatus Status { get; }
-    }
-
-    public interface IAsyncAction : IAsyncInfo
+    public interface IAsyncAction
     {
         Task AsTask();
     }
 
-    public interface IAsyncOperation<TResult> : IAsyncInfo
+    public interface IAsyncOperation<TResult>
     {
         Task<TResult> AsTask();
     }
@@ -29,11 +22,6 @@ namespace Windows.Foundation
         readonly Task<TResult> task;
 
         public AsyncOperation(Task<TResult> task) { this.task = task; }
-
-        public AsyncStatus Status
-        {
-            get { return task.IsCanceled ? AsyncStatus.Canceled : task.IsFaulted ? AsyncStatus.Error : task.IsCompleted ? AsyncStatus.Completed : AsyncStatus.Started; }
-        }
 
         public Task<TResult> AsTask() { return task; }
 

@@ -14,9 +14,9 @@ using Windows.Storage.Streams;
 
 namespace Windows.Storage
 {
-    public enum CreationCollisionOption { GenerateUniqueName = 0, ReplaceExisting = 1, FailIfExists = 2, OpenIfExists = 3 }
+    public enum CreationCollisionOption { ReplaceExisting = 1, OpenIfExists = 3 }
 
-    public enum NameCollisionOption { GenerateUniqueName = 0, ReplaceExisting = 1, FailIfExists = 2 }
+    public enum NameCollisionOption { ReplaceExisting = 1 }
 
     public enum FileAccessMode { Read = 0, ReadWrite = 1 }
 
@@ -114,17 +114,6 @@ namespace Windows.Storage
             return AsyncInfo.Run(() =>
             {
                 string file = global::System.IO.Path.Combine(Path, desiredName);
-                if (File.Exists(file))
-                {
-                    if (options == CreationCollisionOption.FailIfExists)
-                        throw new IOException("Cannot create a file when that file already exists: " + desiredName);
-                    if (options == CreationCollisionOption.GenerateUniqueName)
-                    {
-                        string stem = global::System.IO.Path.GetFileNameWithoutExtension(desiredName), ext = global::System.IO.Path.GetExtension(desiredName);
-                        for (int n = 2; File.Exists(file); n++)
-                            file = global::System.IO.Path.Combine(Path, stem + " (" + n + ")" + ext);
-                    }
-                }
                 if (options == CreationCollisionOption.ReplaceExisting || !File.Exists(file))
                     File.WriteAllBytes(file, new byte[0]);
                 return new StorageFile(file);

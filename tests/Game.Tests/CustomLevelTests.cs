@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using Microsoft.Xna.Framework;
 using Xunit;
 
@@ -164,7 +163,7 @@ namespace Game.Tests
 
         static object Level(GameFixture f, int i)
         {
-            return ((Array)typeof(Croc_s_World_Run.Game1).GetField("levelSelect", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(f.Game)).GetValue(i);
+            return f.Get<Array>("levelSelect").GetValue(i);
         }
 
         /// <summary>A rectangle of row i as the list hit-tests it (getRect, getRectEdit ...).</summary>
@@ -179,7 +178,7 @@ namespace Game.Tests
 
         public static T Field<T>(GameFixture f, int i, string field)
         {
-            return f.Run(g => { object row = Level(f, i); return (T)row.GetType().GetField(field).GetValue(row); });
+            return f.Run(g => PlayHelpers.Of<T>(Level(f, i), field));
         }
 
         public static string Name(GameFixture f, int i)
@@ -189,7 +188,7 @@ namespace Game.Tests
 
         public static void SetName(GameFixture f, int i, string name)
         {
-            f.Run(g => { object row = Level(f, i); row.GetType().GetField("name").SetValue(row, name); });
+            f.Run(g => PlayHelpers.Put(Level(f, i), "name", name));
         }
 
         /// <summary>Level n's three files, each holding the text.</summary>

@@ -1,9 +1,9 @@
 using System;
 using System.IO;
-using System.Reflection;
 using Croc_s_World_Run;
 using Microsoft.Xna.Framework;
 using Xunit;
+using static Game.Tests.PlayHelpers;
 
 namespace Game.Tests
 {
@@ -41,17 +41,12 @@ namespace Game.Tests
             f.Frames(1);
             f.Tap(f.Run(g =>
             {
-                foreach (object entry in (Array)Member("editorObject").GetValue(g))
+                foreach (object entry in f.Get<Array>("editorObject"))
                     if (Of<int>(entry, "id") == id)
                         return Of<Rectangle>(entry, "rect");
                 throw new Exception("no palette entry " + id);
             }).Center);
             Assert.Equal(id, f.Get<int>("editorSelectedTile"));
-        }
-
-        static FieldInfo Member(string name)
-        {
-            return typeof(Game1).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
         }
 
         /// <summary>The map cell (column, row from the top) that a tap at the point paints.</summary>
@@ -70,16 +65,11 @@ namespace Game.Tests
         {
             return f.Run(g =>
             {
-                foreach (object o in (Array)Member("objects").GetValue(g))
+                foreach (object o in f.Get<Array>("objects"))
                     if (Of<bool>(o, "visible") && Of<int>(o, "typ") == typ)
                         return o;
                 return null;
             });
-        }
-
-        static T Of<T>(object o, string field)
-        {
-            return (T)o.GetType().GetField(field).GetValue(o);
         }
 
         [Fact]
@@ -114,7 +104,7 @@ namespace Game.Tests
 
             TapTool("WorldSelect");
             f.Frames(1);
-            f.Tap(f.Run(g => Of<Rectangle>(((Array)Member("editorObjectWorld").GetValue(g)).GetValue(2), "rect")).Center);
+            f.Tap(f.Run(g => Of<Rectangle>((f.Get<Array>("editorObjectWorld")).GetValue(2), "rect")).Center);
             Assert.Equal(3, f.Get<int>("worldType"));
 
             TapTool("Map");
@@ -188,7 +178,7 @@ namespace Game.Tests
             Assert.Equal(67, Tile(a));
 
             TapTool("Play");
-            f.Run(g => { object croc = Member("imagePlayer").GetValue(g); croc.GetType().GetField("positionx").SetValue(croc, f.Get<int>("mapWidth") - 2f); });
+            f.Run(g => { object croc = f.Get<object>("imagePlayer"); Put(croc, "positionx", f.Get<int>("mapWidth") - 2f); });
             f.Frames(2);
             Assert.Equal(50, f.Get<int>("gamestate"));
             Assert.Equal(67, Tile(a));
@@ -207,7 +197,7 @@ namespace Game.Tests
             });
             Assert.Equal(45, Tile(new Point(10, 28)));
             Assert.Equal(4f, Of<float>(Object(1), "positiony"));
-            Assert.Equal(1f, f.Run(g => Of<float>(Member("editorImagePlayer").GetValue(g), "positiony")));
+            Assert.Equal(1f, f.Run(g => Of<float>(f.Get<object>("editorImagePlayer"), "positiony")));
             f.Call("resizeMap", 60, 30);
             Assert.Equal(0, Tile(new Point(59, 29)));
             Assert.NotEqual(0, Tile(new Point(39, 29)));

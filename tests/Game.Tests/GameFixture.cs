@@ -174,13 +174,24 @@ namespace Game.Tests
         static readonly MethodInfo addTouch = typeof(TouchPanel).GetMethod("AddEvent", BindingFlags.Static | BindingFlags.NonPublic, null, new[] { typeof(int), typeof(TouchLocationState), typeof(Vector2) }, null);
         static int touchId = 1;
 
+        /// <summary>A finger event as the touch panel gets it (call it on the game thread); a new finger takes NewTouchId().</summary>
+        public static void Touch(int id, TouchLocationState state, Vector2 p)
+        {
+            addTouch.Invoke(null, new object[] { id, state, p });
+        }
+
+        public static int NewTouchId()
+        {
+            return Interlocked.Increment(ref touchId);
+        }
+
         /// <summary>
         /// A finger, counted in game frames: pressed at the point (asked for once the game has drawn
         /// its current screen), held for the frames, then released; waits 3 frames more.
         /// </summary>
         public void Tap(Func<Point> at, int holdFrames = 2)
         {
-            int id = Interlocked.Increment(ref touchId);
+            int id = NewTouchId();
             ManualResetEventSlim done = new ManualResetEventSlim();
             Run(g =>
             {
@@ -190,8 +201,8 @@ namespace Game.Tests
                     if (driver.Draws == draws)
                         return false;
                     Vector2 p = at().ToVector2();
-                    addTouch.Invoke(null, new object[] { id, TouchLocationState.Pressed, p });
-                    driver.Later.Add((driver.Frame + holdFrames, () => { addTouch.Invoke(null, new object[] { id, TouchLocationState.Released, p }); return true; }));
+                    Touch(id, TouchLocationState.Pressed, p);
+                    driver.Later.Add((driver.Frame + holdFrames, () => { Touch(id, TouchLocationState.Released, p); return true; }));
                     driver.Later.Add((driver.Frame + holdFrames + 3, () => { done.Set(); return true; }));
                     return true;
                 }));

@@ -4,12 +4,11 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Text;
 using System.Threading;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Input.Touch;
 using Xunit;
+using static Game.Tests.PlayHelpers;
 
 namespace Game.Tests
 {
@@ -83,22 +82,12 @@ namespace Game.Tests
             f.Run(g =>
             {
                 object l = f.Get<object[]>("levelSelect")[n - 1];
-                Set(l, "name", name);
-                Set(l, "guid", null);
-                Set(l, "version", 0);
+                Put(l, "name", name);
+                Put(l, "guid", null);
+                Put(l, "version", 0);
                 f.Set("numberLevels", n);
             });
             return n - 1;
-        }
-
-        static T F<T>(object row, string field)
-        {
-            return (T)row.GetType().GetField(field).GetValue(row);
-        }
-
-        static void Set(object row, string field, object value)
-        {
-            row.GetType().GetField(field).SetValue(row, value);
         }
 
         /// <summary>A part of a list row where it is drawn (getRect, getRectPlay ...).</summary>
@@ -111,14 +100,9 @@ namespace Game.Tests
         {
             int i = CustomLevel(name);
             f.Call("publishAsyncTask", i);
-            Wait(() => f.Get<float>("publishPercentage") >= 100);
+            f.WaitFor(g => f.Get<float>("publishPercentage") >= 100, 30);
             Assert.Equal(100, f.Get<float>("publishPercentage"));
             return f.Get<object[]>("levelSelect")[i];
-        }
-
-        void Wait(Func<bool> condition)
-        {
-            f.WaitFor(g => condition(), 30);
         }
 
         /// <summary>Taps menu button n once a frame has drawn it (a busy machine skips draws).</summary>
@@ -127,27 +111,27 @@ namespace Game.Tests
         {
             f.Run(g => { f.Set("gamestate", 0); f.Set("showMessageBox", 0); f.Set("menustate", 5); });
             f.TapButton(0);
-            Wait(() => f.Get<int>("menustate") == 7 && !f.Get<bool>("showLoadingScreen"));
+            f.WaitFor(g => f.Get<int>("menustate") == 7 && !f.Get<bool>("showLoadingScreen"), 30);
         }
 
         object[] List(int button)
         {
             f.TapButton(button);
-            Wait(() => f.Get<int>("menustate") == 6 && !f.Get<bool>("showLoadingScreen"));
+            f.WaitFor(g => f.Get<int>("menustate") == 6 && !f.Get<bool>("showLoadingScreen"), 30);
             return f.Get<object[]>("levelSelectOnline");
         }
 
         /// <summary>Scrolls the online list to the row and taps the part of it.</summary>
         void TapRow(int row, string part)
         {
-            f.Set("dragOffsetY", (float)F<Rectangle>(f.Get<object[]>("levelSelectOnline")[row], "rect").Y - 150f);
+            f.Set("dragOffsetY", (float)Of<Rectangle>(f.Get<object[]>("levelSelectOnline")[row], "rect").Y - 150f);
             f.Frames(2);
             f.Tap(At(f.Get<object[]>("levelSelectOnline")[row], part, f.Get<float>("dragOffsetY")).Center);
         }
 
         static string[] Guids(object[] list)
         {
-            return list.Take(list.Length - 1).Select(l => F<string>(l, "guid")).ToArray();
+            return list.Take(list.Length - 1).Select(l => Of<string>(l, "guid")).ToArray();
         }
 
         [Fact]
@@ -158,11 +142,11 @@ namespace Game.Tests
             f.Frames(3);
             f.Tap(At(f.Get<object[]>("levelSelect")[i], "getRectPublish", f.Get<float>("dragOffsetY")).Center);
             Assert.Equal(4, f.Get<int>("menustate"));
-            Wait(() => f.Get<float>("publishPercentage") >= 100);
+            f.WaitFor(g => f.Get<float>("publishPercentage") >= 100, 30);
             Assert.Equal(100, f.Get<float>("publishPercentage"));
-            string guid = F<string>(f.Get<object[]>("levelSelect")[i], "guid");
+            string guid = Of<string>(f.Get<object[]>("levelSelect")[i], "guid");
             Assert.Matches("^[0-9a-f-]{36}$", guid);
-            Assert.Equal(1, F<int>(f.Get<object[]>("levelSelect")[i], "version"));
+            Assert.Equal(1, Of<int>(f.Get<object[]>("levelSelect")[i], "version"));
             Assert.Contains("<string>" + guid + "</string>", File.ReadAllText(Path.Combine(f.RoamingFolder, "settings.xml")));
             f.TapButton(0);
             Assert.Equal(3, f.Get<int>("menustate"));
@@ -170,22 +154,22 @@ namespace Game.Tests
             Hub();
             object[] latest = List(4);
             Assert.Equal(5, f.Get<int>("onlineLevelMode"));
-            Assert.Equal(guid, F<string>(latest[0], "guid"));
-            Assert.Equal("Swamp Run", F<string>(latest[0], "name"));
-            Assert.Equal(1, F<int>(latest[0], "version"));
-            Wait(() => F<object>(latest[0], "mapTexture") != null);
-            Assert.Equal(1, F<Microsoft.Xna.Framework.Graphics.Texture2D>(latest[0], "mapTexture").Width);
+            Assert.Equal(guid, Of<string>(latest[0], "guid"));
+            Assert.Equal("Swamp Run", Of<string>(latest[0], "name"));
+            Assert.Equal(1, Of<int>(latest[0], "version"));
+            f.WaitFor(g => Of<object>(latest[0], "mapTexture") != null, 30);
+            Assert.Equal(1, Of<Microsoft.Xna.Framework.Graphics.Texture2D>(latest[0], "mapTexture").Width);
         }
 
         [Fact]
         public void EachListLoadsAndShowMoreOpensTheNextPage()
         {
-            string picked = F<string>(Published("Pick"), "guid");
+            string picked = Of<string>(Published("Pick"), "guid");
             Published("Second");
             Published("Third");
             File.WriteAllText(Path.Combine(server.Folder, "picks.txt"), picked + "\n");
             Hub();
-            Assert.Equal(picked, F<string>(f.Get<object[]>("levelSelectOnline")[0], "guid"));
+            Assert.Equal(picked, Of<string>(f.Get<object[]>("levelSelectOnline")[0], "guid"));
             int[] buttons = { 0, 1, 3, 4, 5 }, modes = { 6, 1, 2, 5, 3 };
             for (int b = 0; b < buttons.Length; b++)
             {
@@ -198,7 +182,7 @@ namespace Game.Tests
             Hub();
             string[] first = Guids(List(4));
             TapRow(2, "getRect");
-            Wait(() => f.Get<int>("menustate") == 6 && !f.Get<bool>("showLoadingScreen"));
+            f.WaitFor(g => f.Get<int>("menustate") == 6 && !f.Get<bool>("showLoadingScreen"), 30);
             Assert.Equal(2, f.Get<int>("onlineLevelIndex"));
             string[] second = Guids(f.Get<object[]>("levelSelectOnline"));
             Assert.NotEmpty(second);
@@ -209,7 +193,7 @@ namespace Game.Tests
         public void SearchFindsALevelByTypedNameAndByMapId()
         {
             string name = "Cave " + Guid.NewGuid().ToString("N").Substring(0, 6);
-            string guid = F<string>(Published(name), "guid");
+            string guid = Of<string>(Published(name), "guid");
             Published("Other");
             foreach (int field in new[] { 0, 1 })
             {
@@ -218,11 +202,11 @@ namespace Game.Tests
                 Assert.Equal(8, f.Get<int>("menustate"));
                 Console.SetIn(new StringReader((field == 0 ? name : guid) + "\n"));
                 f.TapButton(field);
-                Wait(() => f.Get<string>(field == 0 ? "searchStringLevelname" : "searchStringMapID") != "");
+                f.WaitFor(g => f.Get<string>(field == 0 ? "searchStringLevelname" : "searchStringMapID") != "", 30);
                 object[] found = List(3);
                 Assert.Equal(4, f.Get<int>("onlineLevelMode"));
                 Assert.Equal(new[] { guid }, Guids(found));
-                Assert.Equal(name, F<string>(found[0], "name"));
+                Assert.Equal(name, Of<string>(found[0], "name"));
             }
         }
 
@@ -230,11 +214,11 @@ namespace Game.Tests
         public void ADownloadedLevelIsPlayedAndItsRatingShowsInTheList()
         {
             int[] solved = f.Get<int[]>("levelSolved"), jewels = f.Get<int[]>("levelJewelsCollected");
-            string guid = F<string>(Published("Rate me"), "guid");
+            string guid = Of<string>(Published("Rate me"), "guid");
             Hub();
-            Assert.Equal(guid, F<string>(List(4)[0], "guid"));
+            Assert.Equal(guid, Of<string>(List(4)[0], "guid"));
             TapRow(0, "getRectPlay");
-            Wait(() => f.Get<int>("gamestate") == 1);
+            f.WaitFor(g => f.Get<int>("gamestate") == 1, 30);
             Assert.Equal(guid + "1", f.Get<string>("levelObjID"));
             Assert.Equal(25, f.Get<int>("mapWidth"));
             Assert.True(File.Exists(Path.Combine(f.RoamingFolder, "level" + guid + "1.map")));
@@ -244,16 +228,16 @@ namespace Game.Tests
             Assert.Contains(started, File.ReadAllText(analytics));
 
             f.Tap(new Point(400, 240));
-            Wait(() => f.Get<int>("gamestate") == 4);
+            f.WaitFor(g => f.Get<int>("gamestate") == 4, 30);
             f.Set("rectStarContainer", Rectangle.Empty);
-            Wait(() => f.Get<Rectangle>("rectStarContainer") != Rectangle.Empty);
+            f.WaitFor(g => f.Get<Rectangle>("rectStarContainer") != Rectangle.Empty, 30);
             Rectangle strip = f.Get<Rectangle>("rectStarContainer");
             f.Tap(new Point(strip.X + strip.Width * 9 / 10, strip.Center.Y));
             Assert.Equal(5, f.Get<int>("ratingValue"));
             f.Run(g => { f.Set("levelSolved", solved); f.Set("levelJewelsCollected", jewels); });
             Thread.Sleep(300);
             Hub();
-            Assert.Equal(500, F<int>(List(1).First(l => F<string>(l, "guid") == guid), "rating"));
+            Assert.Equal(500, Of<int>(List(1).First(l => Of<string>(l, "guid") == guid), "rating"));
         }
 
         [Fact]
@@ -262,14 +246,14 @@ namespace Game.Tests
             Hub();
             f.Set("urlAWS", "http://127.0.0.1:" + FreePort() + "/cwr");
             f.TapButton(1);
-            Wait(() => f.Get<int>("showMessageBox") == 3);
+            f.WaitFor(g => f.Get<int>("showMessageBox") == 3, 30);
             Assert.Equal(7, f.Get<int>("menustate"));
             f.TapButton(0);
             Assert.Equal(0, f.Get<int>("showMessageBox"));
             Assert.Equal(7, f.Get<int>("menustate"));
 
             f.Call("publishAsyncTask", CustomLevel("Offline"));
-            Wait(() => f.Get<float>("publishPercentage") >= 100);
+            f.WaitFor(g => f.Get<float>("publishPercentage") >= 100, 30);
             Assert.Equal(101, f.Get<float>("publishPercentage"));
             f.Frames(3);
             Assert.Equal(4, f.Get<int>("menustate"));
@@ -316,14 +300,14 @@ namespace Game.Tests
             using (FixedServer fixedServer = new FixedServer("id-a;One;9;2;3;id-b;Two;7;0;1;"))
             {
                 f.Run(g => { f.Set("urlAWS", fixedServer.Url); f.Set("menustate", 5); f.Call("loadMapFromAWSForTextField", 4, 2); });
-                Wait(() => f.Get<int>("menustate") == 6);
+                f.WaitFor(g => f.Get<int>("menustate") == 6, 30);
                 object[] list = f.Get<object[]>("levelSelectOnline");
                 Assert.Equal(3, list.Length);
                 Assert.Equal(new[] { "id-a", "id-b" }, Guids(list));
-                Assert.Equal(new[] { 450, 700 }, list.Take(2).Select(l => F<int>(l, "rating")));
-                Assert.Equal(new[] { 3, 1 }, list.Take(2).Select(l => F<int>(l, "version")));
+                Assert.Equal(new[] { 450, 700 }, list.Take(2).Select(l => Of<int>(l, "rating")));
+                Assert.Equal(new[] { 3, 1 }, list.Take(2).Select(l => Of<int>(l, "version")));
                 Assert.Contains("/cwr/getlevels2.php?i=4&fv=4", fixedServer.Asked);
-                Wait(() => F<object>(list[0], "mapTexture") != null && F<object>(list[1], "mapTexture") != null);
+                f.WaitFor(g => Of<object>(list[0], "mapTexture") != null && Of<object>(list[1], "mapTexture") != null, 30);
                 Thread.Sleep(300);
                 lock (fixedServer.Asked)
                     Assert.Equal(new[] { "/cwr/download.php?file=mapid-a3.png&fv=4", "/cwr/download.php?file=mapid-b1.png&fv=4" }, fixedServer.Asked.Where(a => a.Contains("download")).OrderBy(a => a));
@@ -343,21 +327,21 @@ namespace Game.Tests
             using (FixedServer fixedServer = new FixedServer("id-a;One;9;2;3;"))
             {
                 f.Run(g => { f.Set("urlAWS", fixedServer.Url); f.Set("menustate", 5); f.Call("loadMapFromAWSForTextField", 0, 1); });
-                Wait(() => f.Get<int>("menustate") == 6);
+                f.WaitFor(g => f.Get<int>("menustate") == 6, 30);
             }
             object[] list = f.Get<object[]>("levelSelectOnline");
             object local = f.Get<object[]>("levelSelect")[0];
-            Rectangle row = F<Rectangle>(list[0], "rect"), play = F<Rectangle>(list[0], "rectButtonPlay"), more = F<Rectangle>(list[1], "rect");
+            Rectangle row = Of<Rectangle>(list[0], "rect"), play = Of<Rectangle>(list[0], "rectButtonPlay"), more = Of<Rectangle>(list[1], "rect");
             f.Run(g =>
             {
                 foreach (var (r, field) in new[] { (list[0], "rect"), (list[0], "rectButtonPlay"), (list[1], "rect"), (local, "rect") })
-                    Set(r, field, Rectangle.Empty);
+                    Put(r, field, Rectangle.Empty);
                 f.Call("Window_ClientSizeChanged", null, EventArgs.Empty);
             });
-            Assert.Equal(row, F<Rectangle>(list[0], "rect"));
-            Assert.Equal(play, F<Rectangle>(list[0], "rectButtonPlay"));
-            Assert.Equal(more, F<Rectangle>(list[1], "rect"));
-            Assert.Equal(Rectangle.Empty, F<Rectangle>(local, "rect"));
+            Assert.Equal(row, Of<Rectangle>(list[0], "rect"));
+            Assert.Equal(play, Of<Rectangle>(list[0], "rectButtonPlay"));
+            Assert.Equal(more, Of<Rectangle>(list[1], "rect"));
+            Assert.Equal(Rectangle.Empty, Of<Rectangle>(local, "rect"));
             f.Call("loadLevelSelectScreen");
         }
     }

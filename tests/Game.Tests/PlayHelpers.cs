@@ -11,10 +11,8 @@ namespace Game.Tests
     static class PlayHelpers
     {
         const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-        static readonly MethodInfo addTouch = typeof(TouchPanel).GetMethod("AddEvent", BindingFlags.Static | BindingFlags.NonPublic, null, new[] { typeof(int), typeof(TouchLocationState), typeof(Vector2) }, null);
-        static int touchId = 10000;
 
-        /// <summary>A field of one of the game's sprites (the type is internal to the game).</summary>
+        /// <summary>A field of one of the game's objects (sprites, list rows: their types are internal to the game).</summary>
         public static T Of<T>(object sprite, string field) { return (T)sprite.GetType().GetField(field, All).GetValue(sprite); }
         public static void Put(object sprite, string field, object value) { sprite.GetType().GetField(field, All).SetValue(sprite, value); }
 
@@ -72,8 +70,9 @@ namespace Game.Tests
             f.Frames(3);
         }
 
-        public static void Press(this GameFixture f, Point p) { int id = ++touchId; f.Run(g => addTouch.Invoke(null, new object[] { id, TouchLocationState.Pressed, new Vector2(p.X, p.Y) })); }
-        public static void Release(this GameFixture f, Point p) { int id = touchId; f.Run(g => addTouch.Invoke(null, new object[] { id, TouchLocationState.Released, new Vector2(p.X, p.Y) })); }
+        public static void Press(this GameFixture f, Point p) { int id = lastTouch = GameFixture.NewTouchId(); f.Run(g => GameFixture.Touch(id, TouchLocationState.Pressed, p.ToVector2())); }
+        public static void Release(this GameFixture f, Point p) { int id = lastTouch; f.Run(g => GameFixture.Touch(id, TouchLocationState.Released, p.ToVector2())); }
+        static int lastTouch;
 
         /// <summary>
         /// A player inside the game loop: on every Update it presses a finger once the croc's x reaches
@@ -92,12 +91,12 @@ namespace Game.Tests
                 object p = typeof(Game1).GetField("imagePlayer", All).GetValue(Game);
                 MaxY = Math.Max(MaxY, Of<float>(p, "positiony"));
                 if (held > 0 && --held == 0)
-                    addTouch.Invoke(null, new object[] { id, TouchLocationState.Released, new Vector2(300, 300) });
+                    GameFixture.Touch(id, TouchLocationState.Released, new Vector2(300, 300));
                 else if (held == 0 && plan.Count > 0 && Of<float>(p, "positionx") >= plan.Peek().x)
                 {
                     held = plan.Dequeue().frames;
-                    id = ++touchId;
-                    addTouch.Invoke(null, new object[] { id, TouchLocationState.Pressed, new Vector2(300, 300) });
+                    id = GameFixture.NewTouchId();
+                    GameFixture.Touch(id, TouchLocationState.Pressed, new Vector2(300, 300));
                 }
             }
         }

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Xml.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
@@ -194,7 +193,7 @@ namespace Game.Tests
                 sounds[10] = null;
                 f.Set("mSound", true);
                 try { f.Call("playSound", 11); return false; }
-                catch (TargetInvocationException e) { return e.InnerException is NullReferenceException; }
+                catch (System.Reflection.TargetInvocationException e) { return e.InnerException is NullReferenceException; }
                 finally { sounds[10] = extraLife; f.Set("mSound", sound); }
             }));
 

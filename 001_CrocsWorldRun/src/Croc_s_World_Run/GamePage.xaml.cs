@@ -42,7 +42,6 @@ namespace Croc_s_World_Run
 
         public Game1 Game { get { return _game; } }
         public bool BannerVisible { get { return adBanner.Visibility == Visibility.Visible; } }
-        public bool TextEditVisible { get { return textEdit.Visibility == Visibility.Visible; } }
 
         #region Text box
         /// <summary>
