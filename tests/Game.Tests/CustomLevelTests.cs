@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using Microsoft.Xna.Framework;
 using Xunit;
 
@@ -101,16 +102,24 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AFinishedMarkShowsOnItsLevelsRowOnly()
+        public void AClearedCustomLevelIsMarkedFinishedAndLeavesWorldProgressAlone()
         {
             Custom.OpenEmptyList(f);
             Custom.Click(f, Custom.Row(f, 0, "getRect").Center);
             Custom.Click(f, Custom.Row(f, 1, "getRect").Center);
-            File.Delete(Path.Combine(f.RoamingFolder, "2.txt"));
-            f.Call("setLevelFinished", 2);
-            Assert.Equal("true", File.ReadAllText(Path.Combine(f.RoamingFolder, "2.txt")));
+            Custom.WriteRunLevel(f, 2);
+            f.Run(g => f.Get<int[]>("levelSolved")[1] = -1);
+            string settings = Path.Combine(f.RoamingFolder, "settings.xml"), solved = string.Join(",", f.Get<int[]>("levelSolved"));
+            string saved = Regex.Match(File.ReadAllText(settings), "<levelSolved>.*?</levelSolved>", RegexOptions.Singleline).Value;
+            Custom.Click(f, Custom.Row(f, 1, "getRectPlay").Center);
+            Assert.Equal(1, f.Get<int>("gamestate"));
+            f.Tap(new Point(400, 240));
+            f.WaitFor(g => f.Get<int>("gamestate") == 4, 30);
+            f.WaitFor(g => File.Exists(Path.Combine(f.RoamingFolder, "2.txt")));
+            Assert.Equal(solved, string.Join(",", f.Get<int[]>("levelSolved")));
+            Assert.Equal(saved, Regex.Match(File.ReadAllText(settings), "<levelSolved>.*?</levelSolved>", RegexOptions.Singleline).Value);
             Custom.OpenList(f);
-            Assert.True(Custom.Field<bool>(f, 1, "levelUnlocked"));
+            f.WaitFor(g => Custom.Field<bool>(f, 1, "levelUnlocked"));
             Assert.False(Custom.Field<bool>(f, 0, "levelUnlocked"));
         }
     }
@@ -189,6 +198,20 @@ namespace Game.Tests
         public static void SetName(GameFixture f, int i, string name)
         {
             f.Run(g => PlayHelpers.Put(Level(f, i), "name", name));
+        }
+
+        /// <summary>Level n as the editor leaves it (level{n}.map, map{n}.png): 25 tiles of ground that the croc runs to its end.</summary>
+        public static void WriteRunLevel(GameFixture f, int n)
+        {
+            byte[] ground = new byte[25 * 13 * 4], zero = new byte[25 * 13 * 4];
+            for (int x = 0; x < 25; x++)
+                ground[(x + 12 * 25) * 4] = 1;
+            ground[(2 + 11 * 25) * 4] = 46;
+            string map = "<map width=\"25\" height=\"13\" world=\"1\">";
+            foreach (var layer in new[] { ("Ebene1", ground), ("Ebene2", zero), ("Decoration", zero), ("Platform", zero) })
+                map += "<layer name=\"" + layer.Item1 + "\"><data encoding=\"base64\">" + Convert.ToBase64String(layer.Item2) + "</data></layer>";
+            File.WriteAllText(Path.Combine(f.RoamingFolder, "level" + n + ".map"), map + "</map>");
+            File.WriteAllBytes(Path.Combine(f.RoamingFolder, "map" + n + ".png"), Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4z8AAAAMBAQDJ/pLvAAAAAElFTkSuQmCC"));
         }
 
         /// <summary>Level n's three files, each holding the text.</summary>

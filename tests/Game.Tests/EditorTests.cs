@@ -157,6 +157,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ASpikeballGetsItsHingeAndNoneGoesBetweenAHingeAndItsBall()
+        {
+            EditNewLevel();
+            Choose(28);
+            Point at = new Point(400, 300), cell = Cell(at);
+            f.Tap(at);
+            Assert.Equal(28, Tile(cell));
+            Assert.Equal(29, Tile(new Point(cell.X, cell.Y - 2)));
+            int[,,] before = (int[,,])f.Get<int[,,]>("editorGameField").Clone();
+            Point between = at;
+            while (Cell(between).Y != cell.Y - 1)
+                between.Y -= 4;
+            f.Tap(between);
+            Assert.Equal(before, f.Get<int[,,]>("editorGameField"));
+        }
+
+        [Fact]
         public void PlayTestRunsTheEditedLevelAndComesBackToTheEditor()
         {
             EditNewLevel();

@@ -96,9 +96,20 @@ namespace Game.Tests
                 }
             }
 
+            public Point? Read;
+            public Color? Pixel;
+
+            /// <summary>Runs after the game has drawn its frame, before it is shown.</summary>
             public override void Draw(GameTime gameTime)
             {
                 Draws++;
+                if (Read != null)
+                {
+                    Color[] pixel = new Color[1];
+                    GraphicsDevice.GetBackBufferData(new Rectangle(Read.Value, new Point(1, 1)), pixel, 0, 1);
+                    Pixel = pixel[0];
+                    Read = null;
+                }
             }
         }
 
@@ -149,6 +160,14 @@ namespace Game.Tests
                 if (DateTime.Now > until)
                     throw new TimeoutException("The game did not reach the expected state");
             }
+        }
+
+        /// <summary>The colour the game's next frame has at the point.</summary>
+        public Color PixelAt(Point p)
+        {
+            Run(g => { driver.Pixel = null; driver.Read = p; });
+            WaitFor(g => driver.Pixel != null);
+            return driver.Pixel.Value;
         }
 
         public T Get<T>(string field)

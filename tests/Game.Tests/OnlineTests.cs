@@ -70,15 +70,7 @@ namespace Game.Tests
         int CustomLevel(string name)
         {
             int n = f.Get<int>("numberLevels") + 1;
-            byte[] ground = new byte[25 * 13 * 4], zero = new byte[25 * 13 * 4];
-            for (int x = 0; x < 25; x++)
-                ground[(x + 12 * 25) * 4] = 1;
-            ground[(2 + 11 * 25) * 4] = 46;
-            string map = "<map width=\"25\" height=\"13\" world=\"1\">";
-            foreach (var layer in new[] { ("Ebene1", ground), ("Ebene2", zero), ("Decoration", zero), ("Platform", zero) })
-                map += "<layer name=\"" + layer.Item1 + "\"><data encoding=\"base64\">" + Convert.ToBase64String(layer.Item2) + "</data></layer>";
-            File.WriteAllText(Path.Combine(f.RoamingFolder, "level" + n + ".map"), map + "</map>");
-            File.WriteAllBytes(Path.Combine(f.RoamingFolder, "map" + n + ".png"), Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4z8AAAAMBAQDJ/pLvAAAAAElFTkSuQmCC"));
+            Custom.WriteRunLevel(f, n);
             f.Run(g =>
             {
                 object l = f.Get<object[]>("levelSelect")[n - 1];
@@ -181,7 +173,20 @@ namespace Game.Tests
             }
             Hub();
             string[] first = Guids(List(4));
-            TapRow(2, "getRect");
+            // Every part of a row lies in its row, in this list and in the custom level list.
+            object local = f.Get<object[]>("levelSelect")[0];
+            f.Call("loadLevelSelectScreen");
+            foreach (var (row, parts) in new[] { (f.Get<object[]>("levelSelectOnline")[0], new[] { "getRectPlay", "getRectStarContainer", "getRectButtonCopy", "getRectTextfield", "getRectIDField" }),
+                                                 (local, new[] { "getRectEdit", "getRectPlay", "getRectPublish", "getRectDelete", "getRectTextEdit", "getRectButtonCopy", "getRectTextfield", "getRectIDField" }) })
+                foreach (string part in parts)
+                    Assert.True(At(row, "getRect", 0).Contains(At(row, part, 0)), part);
+            // Dragged past its end, the list stops with SHOW MORE whole on the screen.
+            f.Set("dragOffsetY", 100000f);
+            f.Frames(2);
+            object[] rows = f.Get<object[]>("levelSelectOnline");
+            Rectangle more = At(rows[rows.Length - 1], "getRect", f.Get<float>("dragOffsetY"));
+            Assert.True(more.Top >= 0 && more.Bottom <= f.Get<int>("mCanvasHeight"), more.ToString());
+            f.Tap(more.Center);
             f.WaitFor(g => f.Get<int>("menustate") == 6 && !f.Get<bool>("showLoadingScreen"), 30);
             Assert.Equal(2, f.Get<int>("onlineLevelIndex"));
             string[] second = Guids(f.Get<object[]>("levelSelectOnline"));
@@ -210,10 +215,16 @@ namespace Game.Tests
             }
         }
 
-        [Fact]
-        public void ADownloadedLevelIsPlayedAndItsRatingShowsInTheList()
+        /// <summary>Taps the strip on the level-cleared board, a fifth at a time: 1..5.</summary>
+        void Rate(Rectangle strip, int stars)
         {
-            int[] solved = f.Get<int[]>("levelSolved"), jewels = f.Get<int[]>("levelJewelsCollected");
+            f.Tap(new Point(strip.X + strip.Width * (2 * stars - 1) / 10, strip.Center.Y));
+        }
+
+        [Fact]
+        public void ADownloadedLevelIsPlayedAndRatedOnItsBoardAndNoOtherLevelIs()
+        {
+            string solved = string.Join(",", f.Get<int[]>("levelSolved")), jewels = string.Join(",", f.Get<int[]>("levelJewelsCollected"));
             string guid = Of<string>(Published("Rate me"), "guid");
             Hub();
             Assert.Equal(guid, Of<string>(List(4)[0], "guid"));
@@ -232,12 +243,29 @@ namespace Game.Tests
             f.Set("rectStarContainer", Rectangle.Empty);
             f.WaitFor(g => f.Get<Rectangle>("rectStarContainer") != Rectangle.Empty, 30);
             Rectangle strip = f.Get<Rectangle>("rectStarContainer");
-            f.Tap(new Point(strip.X + strip.Width * 9 / 10, strip.Center.Y));
-            Assert.Equal(5, f.Get<int>("ratingValue"));
-            f.Run(g => { f.Set("levelSolved", solved); f.Set("levelJewelsCollected", jewels); });
+            Rate(strip, 4);
+            Assert.Equal(4, f.Get<int>("ratingValue"));
+            // The board draws the strip: four stars lit (drawn right to left, 0.182 of the strip apart), the fifth not.
+            int star = (int)(36 * f.Get<float>("scaleFactor"));
+            Point fourth = new Point(strip.X + (int)(strip.Width * 0.8f) - (int)(strip.Width * 0.182f) + star / 2, strip.Center.Y);
+            Assert.Equal(new Color(250, 210, 40), f.PixelAt(fourth));
+            Assert.Equal(new Color(140, 140, 140), f.PixelAt(new Point(fourth.X + (int)(strip.Width * 0.182f), fourth.Y)));
+            // An online level keeps no world progress.
+            Assert.Equal(solved, string.Join(",", f.Get<int[]>("levelSolved")));
+            Assert.Equal(jewels, string.Join(",", f.Get<int[]>("levelJewelsCollected")));
+
+            // After a custom level the board has no strip, and a tap there rates nothing.
+            int custom = CustomLevel("Not online");
+            f.Run(g => { f.Set("mLevel", custom + 1); f.Call("loadLevel", custom + 1, ""); f.Set("gamestate", 1); });
+            f.Tap(new Point(400, 240));
+            f.WaitFor(g => f.Get<int>("gamestate") == 4, 30);
+            f.Frames(2);
+            Assert.Equal(Rectangle.Empty, f.Get<Rectangle>("rectStarContainer"));
+            Rate(strip, 1);
+            Assert.Equal(4, f.Get<int>("ratingValue"));
             Thread.Sleep(300);
             Hub();
-            Assert.Equal(500, Of<int>(List(1).First(l => Of<string>(l, "guid") == guid), "rating"));
+            Assert.Equal(400, Of<int>(List(1).First(l => Of<string>(l, "guid") == guid), "rating"));
         }
 
         [Fact]
@@ -251,6 +279,18 @@ namespace Game.Tests
             f.TapButton(0);
             Assert.Equal(0, f.Get<int>("showMessageBox"));
             Assert.Equal(7, f.Get<int>("menustate"));
+
+            // Play in a list once the server has gone: the box, and after OK the hub without its spinner.
+            f.Set("urlAWS", server.Url);
+            Published("Gone");
+            Hub();
+            List(4);
+            f.Set("urlAWS", "http://127.0.0.1:" + FreePort() + "/cwr");
+            TapRow(0, "getRectPlay");
+            f.WaitFor(g => f.Get<int>("showMessageBox") == 3, 30);
+            f.TapButton(0);
+            Assert.Equal(7, f.Get<int>("menustate"));
+            Assert.False(f.Get<bool>("showLoadingScreen"));
 
             f.Call("publishAsyncTask", CustomLevel("Offline"));
             f.WaitFor(g => f.Get<float>("publishPercentage") >= 100, 30);

@@ -297,6 +297,7 @@ namespace Croc_s_World_Run
             if (!IsConnectedToInternet())
             {
                 menustate = 7;
+                showLoadingScreen = false;
                 showNoInternetBox();
                 return;
             }
@@ -319,6 +320,7 @@ namespace Croc_s_World_Run
                 bonus = 0;
                 numberOfSpecialStars = 0;
                 lives = 2;
+                ratingValue = 0;
                 if (loadLevel(-1, guid + version))
                 {
                     hideAds();

@@ -627,16 +627,19 @@ namespace Croc_s_World_Run
                 else
                 {
                     gamestate = 4;
-                    // mLevel counts from 1. Stars and jewels are stored only when they beat the
-                    // saved best, so replaying a level never lowers progress, and data is saved
-                    // only when something changed.
-                    if (levelSolved[mLevel - 1] < numberOfSpecialStars)
+                    // World progress is kept for world levels only (levelObjID "1"); a custom
+                    // level ("") is marked finished in its own file, an online level keeps
+                    // neither. mLevel counts from 1. Stars and jewels are stored only when they
+                    // beat the saved best, so replaying a level never lowers progress, and data is
+                    // saved only when something changed.
+                    if (levelObjID == "") setLevelFinished(mLevel);
+                    if (levelObjID == "1" && levelSolved[mLevel - 1] < numberOfSpecialStars)
                     {
                         levelSolved[mLevel - 1] = numberOfSpecialStars;
                         CalculateTotalNumberOfSpecialStars();
                         saveSettingsData();
                     }
-                    if (levelJewelsCollected[mLevel - 1] < jewelsCollected)
+                    if (levelObjID == "1" && levelJewelsCollected[mLevel - 1] < jewelsCollected)
                     {
                         levelJewelsCollected[mLevel - 1] = jewelsCollected;
                         saveSettingsData();

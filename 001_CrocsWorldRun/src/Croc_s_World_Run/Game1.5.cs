@@ -121,9 +121,13 @@ namespace Croc_s_World_Run
                     Rectangle rect = new Rectangle((int)(mCanvasWidth * 0.5f - mSpriteGUIDisplayboard2.Width * scaleFactor * 0.5f), (int)(mCanvasHeight * 0.5f - mSpriteGUIDisplayboard2.Height * scaleFactor * 0.5f), (int)(mSpriteGUIDisplayboard2.Width * scaleFactor), (int)(mSpriteGUIDisplayboard2.Height * scaleFactor));
                     spriteBatch.Draw(mSpriteGUIDisplayboard2, rect, Color.White); // draw ingame menu box
                     // rectStarContainer is a field, so this position stays available outside Draw.
-                    rectStarContainer = new Rectangle((int)(rect.X + rect.Width * 0.5f - mSpriteStarContainer.Width * 0.5f *scaleFactor), (int)(rect.Y + rect.Height *0.1f), (int)(mSpriteStarContainer.Width * scaleFactor), (int)(mSpriteStarContainer.Height * scaleFactor));
+                    // Only an online level (levelObjID neither "1" nor "") can be rated: for the
+                    // others the strip is empty, neither drawn nor hit.
+                    rectStarContainer = levelObjID == "1" || levelObjID == "" ? Rectangle.Empty : new Rectangle((int)(rect.X + rect.Width * 0.5f - mSpriteStarContainer.Width * 0.5f *scaleFactor), (int)(rect.Y + rect.Height *0.1f), (int)(mSpriteStarContainer.Width * scaleFactor), (int)(mSpriteStarContainer.Height * scaleFactor));
 
                     drawText(loaderGetString("levelcleared") + " " + loaderGetString("levelcleared2"), rect.Center.X, (int)(rect.Y + rect.Height * 0.15f), Color.White, Font2, 1.0f * scaleFactor, (int)(rect.Width * 0.9f));
+                    // The strip is drawn over the title so that all of it shows.
+                    if (!rectStarContainer.IsEmpty) drawStarContainer(rectStarContainer, ratingValue * 100);
                     
                     // The special-star boxes use the sprite's width for their height as well, so
                     // they are drawn square.
@@ -551,35 +555,7 @@ namespace Croc_s_World_Run
                         {
                             spriteBatch.Draw(mSpriteLevelSelectBackground, levelSelectOnline[i].getRect(dragOffsetY), Color.White); //row
                             spriteBatch.Draw(mSpriteLevelSelectButtonBig, levelSelectOnline[i].getRectPlay(dragOffsetY), Color.White);
-                            spriteBatch.Draw(mSpriteStarContainer, levelSelectOnline[i].getRectStarContainer(dragOffsetY), Color.White);
-                                var ratingtodraw = levelSelectOnline[i].rating;
-                                Texture2D texturetodraw = mSpriteStarActive;
-                                Rectangle rettodraw = new Rectangle((int)(levelSelectOnline[i].getRectStarContainer(dragOffsetY).X + levelSelectOnline[i].getRectStarContainer(dragOffsetY).Width * 0.8f), (int)(levelSelectOnline[i].getRectStarContainer(dragOffsetY).Y + levelSelectOnline[i].getRectStarContainer(dragOffsetY).Height * 0.5f - texturetodraw.Height*0.5f*scaleFactor), (int)(texturetodraw.Width*scaleFactor), (int)(texturetodraw.Height*scaleFactor));
-                                // 400 is the threshold of the rightmost star, which is full only
-                                // above 475.
-                                var currentCounter = 400;
-                                // Stars are drawn from right to left. Each star is shifted 0.182
-                                // of the container width, and its threshold drops by 100. A star
-                                // is full above threshold+75 and half above threshold+25. For
-                                // example, a rating of 260 gives, from left to right, full, full,
-                                // half, empty, empty.
-                                for (int k = 0; k < 5; k++)
-                                {
-                                    if (ratingtodraw > currentCounter + 75) {
-                                        texturetodraw = mSpriteStarActive;
-                                    }
-                                    else if (ratingtodraw > currentCounter + 25)
-                                    {
-                                        texturetodraw = mSpriteStarHalf;
-                                    }
-                                    else
-                                    {
-                                        texturetodraw = mSpriteStarInactive;
-                                    }
-                                    spriteBatch.Draw(texturetodraw, rettodraw, Color.White);
-                                    currentCounter -= 100;
-                                    rettodraw = new Rectangle((int)(rettodraw.X -  levelSelectOnline[i].getRectStarContainer(dragOffsetY).Width * 0.182f), rettodraw.Y, rettodraw.Width, rettodraw.Height);
-                                }
+                            drawStarContainer(levelSelectOnline[i].getRectStarContainer(dragOffsetY), levelSelectOnline[i].rating);
                             spriteBatch.Draw(mSpriteLevelButtonTextfieldCopy, levelSelectOnline[i].getRectButtonCopy(dragOffsetY), Color.White);
                             spriteBatch.Draw(mSpriteLevelTextbox, levelSelectOnline[i].getRectTextfield(dragOffsetY), Color.White);
                             spriteBatch.Draw(mSpriteLevelTextbox, levelSelectOnline[i].getRectIDField(dragOffsetY), Color.White);
@@ -887,6 +863,43 @@ namespace Croc_s_World_Run
 
             // base.Draw runs after every batch has ended.
             base.Draw(gameTime);
+        }
+
+        /// <summary>
+        /// Draws a star strip with the rating in hundreds (500 = five stars), as the online list
+        /// shows each level's rating and the level-cleared board the player's own.
+        /// </summary>
+        void drawStarContainer(Rectangle container, int rating)
+        {
+            spriteBatch.Draw(mSpriteStarContainer, container, Color.White);
+            var ratingtodraw = rating;
+            Texture2D texturetodraw = mSpriteStarActive;
+            Rectangle rettodraw = new Rectangle((int)(container.X + container.Width * 0.8f), (int)(container.Y + container.Height * 0.5f - texturetodraw.Height*0.5f*scaleFactor), (int)(texturetodraw.Width*scaleFactor), (int)(texturetodraw.Height*scaleFactor));
+            // 400 is the threshold of the rightmost star, which is full only
+            // above 475.
+            var currentCounter = 400;
+            // Stars are drawn from right to left. Each star is shifted 0.182
+            // of the container width, and its threshold drops by 100. A star
+            // is full above threshold+75 and half above threshold+25. For
+            // example, a rating of 260 gives, from left to right, full, full,
+            // half, empty, empty.
+            for (int k = 0; k < 5; k++)
+            {
+                if (ratingtodraw > currentCounter + 75) {
+                    texturetodraw = mSpriteStarActive;
+                }
+                else if (ratingtodraw > currentCounter + 25)
+                {
+                    texturetodraw = mSpriteStarHalf;
+                }
+                else
+                {
+                    texturetodraw = mSpriteStarInactive;
+                }
+                spriteBatch.Draw(texturetodraw, rettodraw, Color.White);
+                currentCounter -= 100;
+                rettodraw = new Rectangle((int)(rettodraw.X -  container.Width * 0.182f), rettodraw.Y, rettodraw.Width, rettodraw.Height);
+            }
         }
     }
 }

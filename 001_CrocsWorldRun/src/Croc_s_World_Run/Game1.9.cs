@@ -878,8 +878,9 @@ private void checkInput(float delta)
 	                                    this.editorCreateObjects();
 	                                }
 	                                // This is a separate if, not part of the chain above, so info
-	                                // 2 and info 3 objects are also written again by the else
-	                                // branch. info 4 objects get the default length 4, direction 1
+	                                // 2 objects are also written again by the else branch; a
+	                                // spikeball (info 3) is written only above, where its hinge
+	                                // fits. info 4 objects get the default length 4, direction 1
 	                                // and angle 0 in layerObjectData.
 	                                if (this.editorObject[this.editorSelectedTileIndex].info == 4)
 	                                {
@@ -889,7 +890,7 @@ private void checkInput(float delta)
 	                                    this.layerObjectData[tileX, tileY].degrees = 0;
 	                                    this.editorCreateObjects();
 	                                }
-	                                else
+	                                else if (this.editorObject[this.editorSelectedTileIndex].info != 3)
 	                                {
 	                                    this.setEditorGID(tileX, tileY, 1, this.editorSelectedTile);
 	                                    this.editorCreateObjects();
@@ -988,10 +989,12 @@ private void checkInput(float delta)
 	                                this.showRewardedAd();
 	                                this.levelFinishedWithVideo = true;
 	                                // The star count is reset to 0 just before the comparison, so
-	                                // levelSolved can never be lowered here and this branch never
-	                                // saves.
+	                                // a skipped world level counts as solved without stars and
+	                                // levelSolved is never lowered; a skipped custom level is marked
+	                                // finished, an online one keeps nothing.
 	                                this.numberOfSpecialStars = 0;
-	                                if (this.levelSolved[this.mLevel - 1] < this.numberOfSpecialStars)
+	                                if (this.levelObjID == "") this.setLevelFinished(this.mLevel);
+	                                if (this.levelObjID == "1" && this.levelSolved[this.mLevel - 1] < this.numberOfSpecialStars)
 	                                {
 	                                    this.levelSolved[this.mLevel - 1] = this.numberOfSpecialStars;
 	                                    this.CalculateTotalNumberOfSpecialStars();
@@ -1004,7 +1007,8 @@ private void checkInput(float delta)
 	                                this.showRewardedAd();
 	                                this.levelFinishedWithVideo = true;
 	                                this.numberOfSpecialStars = 0;
-	                                if (this.levelSolved[this.mLevel - 1] < this.numberOfSpecialStars)
+	                                if (this.levelObjID == "") this.setLevelFinished(this.mLevel);
+	                                if (this.levelObjID == "1" && this.levelSolved[this.mLevel - 1] < this.numberOfSpecialStars)
 	                                {
 	                                    this.levelSolved[this.mLevel - 1] = this.numberOfSpecialStars;
 	                                    this.CalculateTotalNumberOfSpecialStars();
@@ -1077,7 +1081,7 @@ private void checkInput(float delta)
 	                            case 1:
 	                                this.showRewardedAd();
 	                                this.numberOfSpecialStars++;
-	                                if (this.levelSolved[this.mLevel - 1] < this.numberOfSpecialStars)
+	                                if (this.levelObjID == "1" && this.levelSolved[this.mLevel - 1] < this.numberOfSpecialStars)
 	                                {
 	                                    this.levelSolved[this.mLevel - 1] = this.numberOfSpecialStars;
 	                                    this.CalculateTotalNumberOfSpecialStars();
@@ -1089,7 +1093,7 @@ private void checkInput(float delta)
 	                            case 2:
 	                                this.showRewardedAd();
 	                                this.numberOfSpecialStars++;
-	                                if (this.levelSolved[this.mLevel - 1] < this.numberOfSpecialStars)
+	                                if (this.levelObjID == "1" && this.levelSolved[this.mLevel - 1] < this.numberOfSpecialStars)
 	                                {
 	                                    this.levelSolved[this.mLevel - 1] = this.numberOfSpecialStars;
 	                                    this.CalculateTotalNumberOfSpecialStars();
