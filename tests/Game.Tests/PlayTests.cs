@@ -10,10 +10,11 @@ using static Game.Tests.PlayHelpers;
 namespace Game.Tests
 {
     /// <summary>
-    /// [B] Playing Level/level1-3.map (40x13, ground at y = 3): level 1 has jewels at x 4-6, a gap at
+    /// [B] Playing Level/level1-3.map (13 high, ground at y = 3): level 1 has jewels at x 4-6, a gap at
     /// 10-12 with a star above it, water at 15-18, star blocks at 21-22, stars at 24 and 37, a snail
-    /// (28), the clock (31) and fire (34); level 2 a hedgehog; level 3 the boss door (26), the boss and
-    /// a wall of doors (37).
+    /// (28), the clock (31) and fire (34); level 2 a hedgehog; level 3 the boss door (26), ledges at
+    /// 29-32 (4 above the ground) and 34-35 (7 above) held by a wall at 36, the boss (43) and a wall of
+    /// doors (45).
     /// </summary>
     [Collection("game")]
     public class PlayTests : IDisposable
@@ -150,7 +151,7 @@ namespace Game.Tests
         {
             // wall sliding against the wall of doors of level 3 raises dust clouds
             f.StartLevel(3);
-            f.PlacePlayer(35.4f, 7);
+            f.PlacePlayer(43.4f, 7);
             f.WaitFor(g => f.Get<bool>("wallJumpPossible") && f.Get<Array>("particleClouds").Cast<object>().Any(c => Of<bool>(c, "visible")));
             f.Press(new Point(300, 300));
             f.Frames(2);
@@ -242,31 +243,30 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheBossDoorClosesTheArenaStopsTheClockAndTheBeatenBossOpensIt()
+        public void TheBossDoorClosesTheArenaAndTheBossAtFullEnergyIsStompedFromTheTopLedge()
         {
             f.StartLevel(3);
-            f.PlacePlayer(24, 3);
+            f.PlacePlayer(22, 3);
+            // the player's clicks: onto the first ledge just past the door, onto the top ledge from its end
+            f.Jumps((26.6f, 40), (31.2f, 40));
             f.WaitFor(g => f.Get<bool>("endbossActive"));
             f.WaitFor(g => f.Tile(26, 7) == 43 && f.Tile(26, 9) == 43);
             float time = f.Get<float>("leveltime");
             f.Frames(10);
             Assert.Equal(time, f.Get<float>("leveltime"));
             object boss = f.Objects(24)[0];
-            // the boss is stomped from above as it jumps off the ground
-            f.Run(g =>
-            {
-                Put(boss, "energy", 1f);
-                Put(boss, "status", 2);
-                Put(boss, "positiony", Of<float>(boss, "startPosY"));
-                Put(boss, "dy", 0f);
-                f.PlacePlayer(Of<float>(boss, "positionx") + 1, 7.5f);
-            });
-            f.WaitFor(g => Of<bool>(boss, "hit"));
+            f.WaitFor(g => Of<float>(boss, "energy") < 7, 30);
+            Assert.True(f.Player<float>("positiony") >= 10f);
+            Assert.False(f.Player<bool>("hit"));
+            f.Run(g => Put(boss, "energy", 1f));
+            f.WaitFor(g => Of<bool>(boss, "hit"), 30);
             Assert.False(f.Player<bool>("hit"));
             Assert.False(f.Get<bool>("endbossActive"));
             Assert.Equal(0, f.Tile(26, 8));
-            Assert.Equal(0, f.Tile(37, 8));
-            f.WaitFor(g => f.Get<int>("gamestate") == 4);
+            Assert.Equal(0, f.Tile(45, 8));
+            f.WaitFor(g => f.Player<float>("dy") == 0);
+            f.Tap(new Point(300, 300), 20);
+            f.WaitFor(g => f.Get<int>("gamestate") == 4, 20);
         }
 
         [Fact]
