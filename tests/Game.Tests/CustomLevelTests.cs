@@ -61,6 +61,7 @@ namespace Game.Tests
             Assert.Equal(1, f.Get<int>("numberLevels"));
             Assert.Equal("B", Custom.Name(f, 0));
             Assert.Null(Custom.Files(f, 2));
+            Assert.Null(Custom.Files(f, 1));
         }
 
         [Fact]

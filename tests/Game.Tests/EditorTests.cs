@@ -94,6 +94,9 @@ namespace Game.Tests
             Choose(5);
             f.Tap(new Point(420, 300));
             f.Frames(1);
+            // the platform is an object: its tile is not left in the play grid
+            Point platform = Cell(new Point(420, 300));
+            Assert.Equal(0, f.Get<int[,,]>("gameField")[platform.X, platform.Y, 0]);
             f.Tap(Of<Rectangle>(Object(9), "rectAdjustRight").Center);
             Assert.Equal(1f, Of<float>(Object(9), "limitX1"));
             Choose(88);

@@ -142,10 +142,8 @@ namespace Game.Tests
             f.Set("menustate", 5);
             f.Frames(2);
             f.TapButton(0);
-            Assert.Equal(7, f.Get<int>("menustate"));
-            Assert.True(f.Get<bool>("showLoadingScreen"));
-            f.Frames(60);
-            Assert.Equal(7, f.Get<int>("menustate"));
+            // the hub's featured level cannot be fetched: back to the main menu, without the spinner
+            f.WaitFor(g => f.Get<int>("menustate") == 0 && !f.Get<bool>("showLoadingScreen"), 30);
         }
     }
 }

@@ -60,6 +60,11 @@ namespace Game.Tests
             // a tap on an open path tile takes the croc there, one on a closed path does nothing
             f.Tap(Tile(9, 4));
             Assert.Equal(new Vector2(7, 8), Croc());
+            // two spot tiles side by side, with no path beside them, are no path either
+            f.Run(g => { int[,,] map = f.Get<int[,,]>("worldMapField"); map[14, 2, 1] = 36; map[15, 2, 1] = 36; });
+            f.Tap(Tile(14, 10));
+            f.Run(g => { int[,,] map = f.Get<int[,,]>("worldMapField"); map[14, 2, 1] = 0; map[15, 2, 1] = 0; });
+            Assert.Equal(new Vector2(7, 8), Croc());
             f.Tap(Tile(3, 8));
             Assert.Equal(new Vector2(3, 8), Croc());
 

@@ -53,8 +53,9 @@ namespace Croc_s_World_Run
 					return;
 				}
 				var requestMessage = new HttpRequestMessage(HttpMethod.Get, urlAWS + "/publishlevel.php?mapid=" + objId + "&version=" + version + "&name=" + Uri.EscapeDataString(levelSelect[i].name ?? "") + "&user=" + userID + "&fv=4");
-				requestMessage.Headers.Add("UserAgent", "Crocs World app client");
-				HttpResponseMessage response = await new HttpClient().SendAsync(requestMessage);
+				requestMessage.Headers.Add("User-Agent", "Crocs World app client");
+				using HttpClient httpClient = new HttpClient();
+				using HttpResponseMessage response = await httpClient.SendAsync(requestMessage);
 				if ((int)response.StatusCode != 200)
 				{
 					publishPercentage = 103;

@@ -186,17 +186,26 @@ namespace Croc_s_World_Run
 		{
 			// A layer-2 tile whose value after subtracting 17 is 19 to 26 is not a path by itself.
 			// It counts as walkable only when one of its four neighbours is a path, which is found
-			// by recursing into that neighbour.
+			// by recursing into that neighbour. A tile whose neighbours are already being looked
+			// at counts as no path, so two such tiles side by side do not recurse without end.
 			if (getWorldTileGID2(tileX,worldHeight - tileY,2) - 17 >= 19
 			    && getWorldTileGID2(tileX,worldHeight - tileY,2) - 17 <= 26)
 			{
+				Point tile = new Point((int)tileX, (int)(worldHeight - tileY));
+				if (!worldPathTilesChecked.Add(tile)) {return 0;}
+				try
+				{
+					if (isTileAPath (tileX, tileY + 1) != 0) {return 1;}
+					if (isTileAPath (tileX, tileY - 1) != 0) {return 1;}
+					if (isTileAPath (tileX + 1, tileY) != 0) {return 1;}
+					if (isTileAPath (tileX - 1, tileY) != 0) {return 1;}
 
-				if (isTileAPath (tileX, tileY + 1) != 0) {return 1;}
-				if (isTileAPath (tileX, tileY - 1) != 0) {return 1;}
-				if (isTileAPath (tileX + 1, tileY) != 0) {return 1;}
-				if (isTileAPath (tileX - 1, tileY) != 0) {return 1;}
-
-				return 0;
+					return 0;
+				}
+				finally
+				{
+					worldPathTilesChecked.Remove(tile);
+				}
 			}
 
 			// Layer 4 holds the level spot, so its tile value minus 80 is a 1-based level number.

@@ -1204,9 +1204,9 @@ namespace Croc_s_World_Run
                             {
                                 // fish -> throw bullets
                                 objects[a].dx -= delta;
-                                // dx serves as a reload timer. The distance test has no absolute
-                                // value, so a player anywhere to the right also passes.
-                                if (objects[a].positionx - imagePlayer.positionx < 15.0f && objects[a].dx < 0)
+                                // dx serves as a reload timer. The fish shoots while the player is
+                                // within 15 tiles on either side.
+                                if (Math.Abs(objects[a].positionx - imagePlayer.positionx) < 15.0f && objects[a].dx < 0)
                                 {
                                     // throw bullet...
                                     newObject(34, objects[a].positionx, objects[a].positiony - 0.2f);

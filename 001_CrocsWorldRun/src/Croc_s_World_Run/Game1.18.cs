@@ -18,10 +18,11 @@ namespace Croc_s_World_Run
 		/// </summary>
 		private async void saveSpriteFile(string file)
 		{
-			Stream stream = await ApplicationData.Current.RoamingFolder.OpenStreamForWriteAsync(file, CreationCollisionOption.ReplaceExisting);
-			this.mSpriteMap.SaveAsPng(stream, this.mSpriteMap.Width, this.mSpriteMap.Height);
-			// Dispose is not reached if SaveAsPng throws, because no using block wraps the stream.
-			stream.Dispose();
+			// The using block disposes the stream even if SaveAsPng throws.
+			using (Stream stream = await ApplicationData.Current.RoamingFolder.OpenStreamForWriteAsync(file, CreationCollisionOption.ReplaceExisting))
+			{
+				this.mSpriteMap.SaveAsPng(stream, this.mSpriteMap.Width, this.mSpriteMap.Height);
+			}
 		}
 
 		private async void saveSettingsData()
@@ -195,6 +196,8 @@ namespace Croc_s_World_Run
                 }
 
                 this.levelCrocPosition = 1;
+                this.numberLevels = 0;
+                this.levelJewelsCollected = new int[this.levelJewelsCollected.Length];
             }
             // This runs after both the loaded path and the default path, so the star total always
             // reflects the final state.

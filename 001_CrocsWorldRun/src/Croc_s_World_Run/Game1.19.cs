@@ -164,16 +164,17 @@ namespace Croc_s_World_Run
             {
                 string url = urlAWS + "/getlevelsspotlight.php?fv=4";
                 var request = new HttpRequestMessage(HttpMethod.Get, url);
-                request.Headers.Add("UserAgent", "Crocs World app client");
-                var httpClient = new System.Net.Http.HttpClient();
+                request.Headers.Add("User-Agent", "Crocs World app client");
+                using var httpClient = new System.Net.Http.HttpClient();
 
-                var response = await httpClient.SendAsync(request, HttpCompletionOption.ResponseHeadersRead);
+                using var response = await httpClient.SendAsync(request, HttpCompletionOption.ResponseHeadersRead);
 
                 if (response.StatusCode != HttpStatusCode.OK)
                 {
                     // A non-OK status sends the menu back to state 0 without touching
-                    // levelSelectOnline.
+                    // levelSelectOnline, and without the loading screen.
                     menustate = 0;
+                    showLoadingScreen = false;
                     return;
                 }
 
@@ -193,7 +194,7 @@ namespace Croc_s_World_Run
                     levelSelectOnline[i].name = temp[i * 5 + 1];
                     levelSelectOnline[i].guid = temp[i * 5 + 0];
                     // Int32.Parse throws on a malformed field; the outer catch then leaves
-                    // levelSelectOnline partly filled and the loading screen still showing.
+                    // levelSelectOnline partly filled and goes back to the main menu.
                     int g1 = Int32.Parse(temp[i * 5 + 2]);
                     int g2 = Int32.Parse(temp[i * 5 + 3]);
                     // A zero divisor is treated as 1, so the rating becomes g1*100 instead of
@@ -240,7 +241,10 @@ namespace Croc_s_World_Run
               }
             catch (Exception e)
             {
-
+                // A failed request or a malformed reply goes back to the main menu, as a non-OK
+                // status does.
+                menustate = 0;
+                showLoadingScreen = false;
             }
         }
 

@@ -49,9 +49,9 @@ namespace Croc_s_World_Run
                     {
                         string searchmapID = searchStringMapID;
                         string searchname = searchStringLevelname;
-                        // The search strings go into the query unencoded, so spaces, '&' or '#' in
-                        // them change the query the server sees.
-                        str = urlAWS + "/searchlevels.php?mapid=" + searchmapID + "&name=" + searchname + "&i=" + index + "&fv=4";
+                        // The search strings are escaped, so spaces, '&' or '#' in them stay part of
+                        // the text the server sees.
+                        str = urlAWS + "/searchlevels.php?mapid=" + Uri.EscapeDataString(searchmapID) + "&name=" + Uri.EscapeDataString(searchname) + "&i=" + index + "&fv=4";
                     }           
                     if( mode == 5 ) 
                     {
@@ -63,12 +63,12 @@ namespace Croc_s_World_Run
                     }
 
                     var requestMessage = new HttpRequestMessage(HttpMethod.Get, str);
-                    requestMessage.Headers.Add("UserAgent", "Crocs World app client");
-                    HttpClient httpCLient = new HttpClient();
+                    requestMessage.Headers.Add("User-Agent", "Crocs World app client");
+                    using HttpClient httpCLient = new HttpClient();
             
                     // With ResponseHeadersRead, the call returns once the headers arrive. The body
                     // is read separately below, only on a 200.
-                    HttpResponseMessage response = await httpCLient.SendAsync(requestMessage, HttpCompletionOption.ResponseHeadersRead);
+                    using HttpResponseMessage response = await httpCLient.SendAsync(requestMessage, HttpCompletionOption.ResponseHeadersRead);
 
                     // Any status other than 200 sends the menu back to state 0 without touching
                     // the current list.
@@ -124,6 +124,7 @@ namespace Croc_s_World_Run
                     else
                     {
                         menustate = 0;
+                        showLoadingScreen = false;
                     }
                 
                 }
@@ -228,8 +229,9 @@ namespace Croc_s_World_Run
                 if (!File.Exists(Path.Combine(path, filename)))
                 {
                     var requestMessage = new HttpRequestMessage(HttpMethod.Get, urlAWS + "/download.php?file=" + filenamerelative + "&fv=4");
-                    requestMessage.Headers.Add("UserAgent", "Crocs World app client");
-                    HttpResponseMessage response = await new HttpClient().SendAsync(requestMessage);
+                    requestMessage.Headers.Add("User-Agent", "Crocs World app client");
+                    using HttpClient httpClient = new HttpClient();
+                    using HttpResponseMessage response = await httpClient.SendAsync(requestMessage);
                     response.EnsureSuccessStatusCode();
                     using (Stream stream = await ApplicationData.Current.RoamingFolder.OpenStreamForWriteAsync(filename, CreationCollisionOption.ReplaceExisting))
                         await response.Content.CopyToAsync(stream);
@@ -272,9 +274,10 @@ namespace Croc_s_World_Run
                     if (name != filename && !File.Exists(file))
                         continue;
                     var requestMessage = new HttpRequestMessage(HttpMethod.Post, urlAWS + "/upload.php?file=" + name + "&fv=4");
-                    requestMessage.Headers.Add("UserAgent", "Crocs World app client");
+                    requestMessage.Headers.Add("User-Agent", "Crocs World app client");
                     requestMessage.Content = new ByteArrayContent(File.ReadAllBytes(file));
-                    HttpResponseMessage response = await new HttpClient().SendAsync(requestMessage);
+                    using HttpClient httpClient = new HttpClient();
+                    using HttpResponseMessage response = await httpClient.SendAsync(requestMessage);
                     if ((int)response.StatusCode != 200)
                         return false;
                     publishPercentage += 30;
@@ -305,8 +308,9 @@ namespace Croc_s_World_Run
             try
             {
                 var requestMessage = new HttpRequestMessage(HttpMethod.Get, urlAWS + "/download.php?file=" + filename + "&fv=4");
-                requestMessage.Headers.Add("UserAgent", "Crocs World app client");
-                HttpResponseMessage response = await new HttpClient().SendAsync(requestMessage);
+                requestMessage.Headers.Add("User-Agent", "Crocs World app client");
+                using HttpClient httpClient = new HttpClient();
+                using HttpResponseMessage response = await httpClient.SendAsync(requestMessage);
                 response.EnsureSuccessStatusCode();
                 using (Stream stream = await ApplicationData.Current.RoamingFolder.OpenStreamForWriteAsync(filename, CreationCollisionOption.ReplaceExisting))
                     await response.Content.CopyToAsync(stream);
@@ -342,8 +346,9 @@ namespace Croc_s_World_Run
             try
             {
                 var requestMessage = new HttpRequestMessage(HttpMethod.Get, urlAWS + "/ratelevel.php?mapid=" + guid + "&rating=" + rating + "&user=" + userID + "&fv=4");
-                requestMessage.Headers.Add("UserAgent", "Crocs World app client");
-                await new HttpClient().SendAsync(requestMessage);
+                requestMessage.Headers.Add("User-Agent", "Crocs World app client");
+                using HttpClient httpClient = new HttpClient();
+                using HttpResponseMessage response = await httpClient.SendAsync(requestMessage);
             }
             catch (Exception)
             {
@@ -373,10 +378,10 @@ namespace Croc_s_World_Run
 
             string str = urlAWS + "/analytics_cwr.php?id=" + mLevel + "&value=" + value + "&user=" + userID + "&sys=5&sysrev=N/A";
             var requestMessage = new HttpRequestMessage(HttpMethod.Get, str);
-            requestMessage.Headers.Add("UserAgent", "Crocs World app client");
-            HttpClient httpCLient = new HttpClient();
+            requestMessage.Headers.Add("User-Agent", "Crocs World app client");
+            using HttpClient httpCLient = new HttpClient();
             
-            HttpResponseMessage response = await httpCLient.SendAsync(requestMessage, HttpCompletionOption.ResponseHeadersRead);
+            using HttpResponseMessage response = await httpCLient.SendAsync(requestMessage, HttpCompletionOption.ResponseHeadersRead);
             if((int)response.StatusCode == 200) //Success
             {
                 return true;

@@ -231,8 +231,8 @@ namespace Croc_s_World_Run
             spriteBatch.Draw(mSpriteGUISpecialStar, 
                 new Microsoft.Xna.Framework.Rectangle((int)(mCanvasWidth - mSpriteGUILives.Width * scaleFactor * 3.3f),
                 (int)(mSpriteGUILives.Width * scaleFactor * 0.05f),
-                (int)(mSpriteGUIStone.Width * scaleFactor),
-                (int)(mSpriteGUIStone.Height * scaleFactor)), Microsoft.Xna.Framework.Color.White);
+                (int)(mSpriteGUISpecialStar.Width * scaleFactor),
+                (int)(mSpriteGUISpecialStar.Height * scaleFactor)), Microsoft.Xna.Framework.Color.White);
 
             // diamonds 
             spriteBatch.Draw(mSpriteGUIDiamond, 

@@ -272,10 +272,7 @@ namespace Croc_s_World_Run
             RenderTarget2D renderTarget1 = new RenderTarget2D(GraphicsDevice, (int)(imageSize1 * mapWidth), (int)(imageSize1 * mapHeight), false, GraphicsDevice.PresentationParameters.BackBufferFormat, DepthFormat.Depth24);
 
             GraphicsDevice.SetRenderTarget(renderTarget1);
-            GraphicsDevice.DepthStencilState = new DepthStencilState()
-            {
-                DepthBufferEnable = true
-            };
+            GraphicsDevice.DepthStencilState = DepthStencilState.Default;
 
             try
             {
@@ -356,7 +353,7 @@ namespace Croc_s_World_Run
 
                             if ((tileID == const_IDWater) || ((tileID >= const_firstWater) && (tileID <= const_lastWater)))
                             {
-                                spriteBatch.Draw(mSpriteTiles[0], new Rectangle((int)(i * imageSize1 - offsetX % imageSize1), (int)(j * imageSize1 - (imageSize1 - offsetY % imageSize1)), (int)imageSize1, (int)imageSize1), src, mapColor);
+                                spriteBatch.Draw(mSpriteTiles[0], new Rectangle((int)(dx1 + i * imageSize1), (int)(dy1 + j * imageSize1 - imageSize1), (int)imageSize1, (int)imageSize1), src, mapColor);
                             }
                             else
                                 spriteBatch.Draw(mSpriteTiles[0], new Rectangle((int)(dx1 + i * imageSize1), (int)(dy1 + j * imageSize1), (int)imageSize1 + 1, (int)imageSize1 + 1), src, Color.White);
@@ -985,7 +982,7 @@ namespace Croc_s_World_Run
                         }
 
 
-                        setTileGID(i, j, 4, 0);
+                        setTileGID(i, j, 1, 0);
                     }
 
                     if (editorTileID == const_IDFireball)

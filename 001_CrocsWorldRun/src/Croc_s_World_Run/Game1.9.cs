@@ -420,7 +420,7 @@ private void checkInput(float delta)
 	                        this.mapWidthMapScreen = this.mapWidth;
 	                        this.mapHeightMapScreen = this.mapHeight;
 	                    }
-	                    if (((this.mouseButtonPressed == 0) && (location[0].State == TouchLocationState.Released)) && (this.buttonResizeMapClicked != false))
+	                    if (((this.mouseButtonPressed == 0) && (location[0].State != TouchLocationState.Pressed) && (location[0].State != TouchLocationState.Moved)) && (this.buttonResizeMapClicked != false))
 	                    {
 	                        this.buttonResizeMapClicked = false;
 	                    }

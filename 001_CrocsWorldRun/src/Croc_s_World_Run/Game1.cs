@@ -551,6 +551,8 @@ namespace Croc_s_World_Run
 		/// </summary>
 		int[,,] worldMapField;
 		int[,] worldMapPath;
+		// The cells isTileAPath is looking at the neighbours of.
+		System.Collections.Generic.HashSet<Point> worldPathTilesChecked = new System.Collections.Generic.HashSet<Point>();
 
 		float worldOffsetX;
 		float worldOffsetY;
