@@ -111,8 +111,9 @@ namespace DraleRel
         {
             get
             {
-                // Tests the formatted value, not the raw advertising id.
-                return !string.IsNullOrEmpty(AdvertisingId);
+                // Tests the raw advertising id: the formatted value is never empty, as a fake id
+                // takes the place of one the user turned off.
+                return !string.IsNullOrEmpty(advertisingId);
             }
         }
         

@@ -290,7 +290,8 @@ namespace DraleRel
                     }
                     catch(Exception)
                     {
-                        hardwareId = AdvertisingId;
+                        // The raw advertising id, as in DeviceId: AdvertisingId itself reads HardwareId.
+                        hardwareId = Windows.System.UserProfile.AdvertisingManager.AdvertisingId;
                     }
 
                 }

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using DraleRel.UI;
+using DraleRel.utils;
 using Windows.Storage;
 using Xunit;
 
@@ -32,6 +33,26 @@ namespace DraleRel.Tests
                 Assert.NotEqual("", ApplicationData.Current.LocalSettings.Values["zenteza_vduid"]);
                 // The config request names its connection type under a whole key.
                 Assert.NotNull(server.Received.First(r => r.Path == "/config").Body["device"]["ext"]["zenteza"]["windows"]["connection_type"]);
+            }
+        }
+
+        [Fact]
+        public void With_the_advertising_id_off_and_no_hardware_id_tracking_is_reported_limited()
+        {
+            // This machine's advertising id is off (empty); here it has no machine id either.
+            var files = MiscUtils.MachineIdFiles;
+            MiscUtils.MachineIdFiles = new[] { "/no/machine-id", "/no/machine-id" };
+            try
+            {
+                var device = new DeviceInfo().AsUrlPost();
+
+                Assert.Equal("1", device["device[lmt]"]);
+                Assert.Equal(36, device["device[ifa]"].Length);
+                Assert.False(new DeviceId().AdTrackingEnabled);
+            }
+            finally
+            {
+                MiscUtils.MachineIdFiles = files;
             }
         }
 

@@ -26,11 +26,16 @@ namespace DraleRel.utils
     internal static class MiscUtils
     {
         /// <summary>
+        /// Where this machine's id is kept: the first file, else the second; a machine may have neither.
+        /// </summary>
+        internal static string[] MachineIdFiles = { "/etc/machine-id", "/var/lib/dbus/machine-id" };
+
+        /// <summary>
         /// This machine's id (MD5 of its machine-id); throws when it has none.
         /// </summary>
         public static string getHardwareId()
         {
-            return GetStringMD5(File.ReadAllText(File.Exists("/etc/machine-id") ? "/etc/machine-id" : "/var/lib/dbus/machine-id").Trim());
+            return GetStringMD5(File.ReadAllText(File.Exists(MachineIdFiles[0]) ? MachineIdFiles[0] : MachineIdFiles[1]).Trim());
         }
 
         /// <summary>
