@@ -1345,8 +1345,13 @@ namespace DraleRel
 
             Task.Run(async () =>
             {
+                // After a failed startup there is nothing to pause or flush, but the app may still suspend.
                 if (!await ready.Task)
+                {
+                    if (deferal != null)
+                        deferal.Complete();
                     return;
+                }
 
                 // The pause is skipped if a resume arrived while the task was waiting for ready.
                 // The 300 ms wait gives in-flight network work time to stop before the database is

@@ -54,9 +54,15 @@ namespace Windows.ApplicationModel
     {
         public DateTimeOffset Deadline { get; } = DateTimeOffset.Now.AddSeconds(5);
 
+        /// <summary>The deferrals handed out, as the host keeps them to know when it may suspend.</summary>
+        public List<SuspendingDeferral> Deferrals { get; } = new List<SuspendingDeferral>();
+
         public SuspendingDeferral GetDeferral()
         {
-            return new SuspendingDeferral();
+            SuspendingDeferral deferral = new SuspendingDeferral();
+            lock (Deferrals)
+                Deferrals.Add(deferral);
+            return deferral;
         }
     }
 

@@ -1,8 +1,10 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using DraleRel.UI;
 using DraleRel.utils;
+using Windows.ApplicationModel;
 using Windows.Storage;
 using Xunit;
 
@@ -123,12 +125,16 @@ namespace DraleRel.Tests
         }
 
         [Fact]
-        public async Task Short_free_space_stops_init_and_play_returns_at_once()
+        public async Task Short_free_space_stops_init_and_play_returns_at_once_and_suspend_completes()
         {
-            Setup.NewEnvironment("full", "http://127.0.0.1:1").DeviceInfo.FreeSpc = 1024;
+            var env = Setup.NewEnvironment("full", "http://127.0.0.1:1");
+            env.DeviceInfo.FreeSpc = 1024;
             var client = new ZentezaAdClient("full", "rewarded");
 
             Assert.Null(await client.PlayAdAsync(null, "rewarded").AsTask().WaitAsync(Setup.T));
+            var suspending = new SuspendingEventArgs();
+            ((EventHandler<SuspendingEventArgs>)typeof(StandardEnvironment).GetField("Suspending", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(env))(env, suspending);
+            await Setup.WaitFor(() => suspending.SuspendingOperation.Deferrals.Single().IsCompleted);
         }
 
         [Fact]
