@@ -591,6 +591,7 @@ namespace DraleRel
                 var ad = await (new Func<Task<AdBundle>>(async () =>
                {
                    var beginShowAd = new TaskCompletionSource<AdBundle>();
+                   var started = false;
                    AdBundle cachedAd = null;
                    var session = new AdSession(placement);
 
@@ -626,6 +627,12 @@ namespace DraleRel
 
                    player.OnStartEnd += async (sender, arg) =>
                     {
+                        // An ad that ends before it started has no saved session, so its entry goes
+                        // and OnStateChanged does not wait for one.
+                        started |= !arg.IsEnd;
+                        if (!started)
+                            lock (SessionToAd)
+                                SessionToAd.Remove(player.Ad.Id);
                         var c = await OnStateChanged(sender, arg, placement);
                         if (arg.IsEnd)
                         {

@@ -2,10 +2,13 @@ using System;
 using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
+using DraleRel.adplay;
 using DraleRel.UI;
 using DraleRel.utils;
 using Windows.ApplicationModel;
 using Windows.Storage;
+using Windows.UI.Xaml;
+using Windows.UI.Xaml.Controls;
 using Xunit;
 
 namespace DraleRel.Tests
@@ -135,6 +138,44 @@ namespace DraleRel.Tests
             var suspending = new SuspendingEventArgs();
             ((EventHandler<SuspendingEventArgs>)typeof(StandardEnvironment).GetField("Suspending", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(env))(env, suspending);
             await Setup.WaitFor(() => suspending.SuspendingOperation.Deferrals.Single().IsCompleted);
+        }
+
+        /// <summary>A player that ends as soon as it is told to play, before it ever started.</summary>
+        sealed class EndsBeforeStart : UserControl, IAdViewPlay
+        {
+            public AdBundle Ad { get; private set; }
+            public AdContext AdContext { get; private set; }
+            public bool EndUnexpectedly => false;
+            public bool IsStreaming => false;
+            public event EventHandler<StartEndEvent> OnStartEnd;
+            public void Initialize(AdConfig config, UIElement content) { AdContext = new AdContext { AdConfig = config, Content = content }; }
+            public Task<bool> LoadAdAsync(AdBundle ad, AdSession session) { Ad = ad; return Task.FromResult(true); }
+            public Task<bool> LoadAdAsync(AdBundle ad, AdSession session, TimeSpan bufferTime) => Task.FromResult(false);
+            public void PlayAd() { Task.Run(() => OnStartEnd(this, new StartEndEvent(true))); }
+            public void Dispose() { }
+        }
+
+        /// <summary>An environment whose players end before they start.</summary>
+        public class WithEndsBeforeStart : DispatchProxy
+        {
+            internal IEnvironment Env;
+            protected override object Invoke(MethodInfo m, object[] args) => m.Name == "get_AdPlayer" ? new EndsBeforeStart() : m.Invoke(Env, args);
+        }
+
+        [Fact]
+        public async Task A_play_whose_ad_ends_before_it_starts_returns_and_frees_the_placement()
+        {
+            using (var server = new AdServer(Setup.FreePort()))
+            {
+                var env = DispatchProxy.Create<IEnvironment, WithEndsBeforeStart>();
+                ((WithEndsBeforeStart)env).Env = Setup.NewEnvironment("early", server.BaseUrl);
+                InstanceManager.Environemnt["early"] = env;
+                var client = new ZentezaAdClient("early", "interstitial");
+                await Setup.WaitFor(() => client.IsAdPlayable("interstitial"));
+
+                Assert.Null(await client.PlayAdAsync(new AdConfig { AdContainer = new UserControl() }, "interstitial").AsTask().WaitAsync(Setup.T));
+                Assert.False(client.IsPlaying("interstitial"));
+            }
         }
 
         [Fact]
