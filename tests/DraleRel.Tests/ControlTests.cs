@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Text.Json.Nodes;
 using System.Threading.Tasks;
 using DraleRel.UI;
@@ -130,6 +131,27 @@ namespace DraleRel.Tests
             await f.Init.Task.WaitAsync(Setup.T);
 
             await Setup.WaitFor(() => { lock (f.Diagnostics) return f.Diagnostics.Any(e => e.Message.Contains("OnInitCompleted")); });
+        }
+
+        int DiagnosticHandlers() => InstanceManager.Environemnt["DraleRel"].Diagnostic.InvocationList.GetInvocationList().Length;
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        WeakReference NewControlOnTheSharedClient()
+        {
+            var c = new ZentezaAdControl { Placement = "rewarded", ApiEndpoint = f.Server.BaseUrl, AppID = "croc-app", Placements = "rewarded,interstitial" };
+            c.IsAdPlayable();
+            return new WeakReference(c);
+        }
+
+        [Fact]
+        public async Task A_control_dropped_from_its_page_is_finalized_and_lets_go_of_the_shared_client()
+        {
+            await f.Init.Task.WaitAsync(Setup.T);
+            int handlers = DiagnosticHandlers();
+
+            var dropped = NewControlOnTheSharedClient();
+
+            await Setup.WaitFor(() => { GC.Collect(); GC.WaitForPendingFinalizers(); return !dropped.IsAlive && DiagnosticHandlers() == handlers; });
         }
 
         [Fact]

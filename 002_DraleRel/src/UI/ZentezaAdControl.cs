@@ -21,6 +21,12 @@ namespace DraleRel.UI
         private String appId;
         private String placements;
         UIElement originalContent;
+        // The handlers the shared client holds: they reach this control only through a weak reference.
+        private EventHandler<AdPlayableEventArgs> onAdPlayableChanged;
+        private EventHandler<AdEventArgs> onAdStart;
+        private EventHandler<AdEndEventArgs> onAdEnd;
+        private EventHandler<InitCompletedArgs> onInitCompleted;
+        private EventHandler<DiagnosticLogEvent> onDiagnostic;
 
         public event EventHandler<AdPlayableEventArgs> OnAdPlayableChanged;
 
@@ -73,11 +79,11 @@ namespace DraleRel.UI
                     // "p2"].
                     m_zenteza_ad = AdFactory.GetInstance(AppID, ZentezaInitSetting, Placements.Split(','));
                     // Regist Event
-                    m_zenteza_ad.OnAdPlayableChanged += M_zenteza_ad_OnAdPlayableChanged;
-                    m_zenteza_ad.OnAdStart += M_zenteza_ad_OnAdStart;
-                    m_zenteza_ad.OnAdEnd += M_zenteza_ad_OnAdEnd;
-                    m_zenteza_ad.OnInitCompleted += M_zenteza_ad_OnInitCompleted;
-                    m_zenteza_ad.Diagnostic += M_zenteza_ad_Diagnostic;
+                    m_zenteza_ad.OnAdPlayableChanged += onAdPlayableChanged = Weak<AdPlayableEventArgs>((c, s, e) => c.M_zenteza_ad_OnAdPlayableChanged(s, e));
+                    m_zenteza_ad.OnAdStart += onAdStart = Weak<AdEventArgs>((c, s, e) => c.M_zenteza_ad_OnAdStart(s, e));
+                    m_zenteza_ad.OnAdEnd += onAdEnd = Weak<AdEndEventArgs>((c, s, e) => c.M_zenteza_ad_OnAdEnd(s, e));
+                    m_zenteza_ad.OnInitCompleted += onInitCompleted = Weak<InitCompletedArgs>((c, s, e) => c.M_zenteza_ad_OnInitCompleted(s, e));
+                    m_zenteza_ad.Diagnostic += onDiagnostic = Weak<DiagnosticLogEvent>((c, s, e) => c.M_zenteza_ad_Diagnostic(s, e));
 
                     // Expose player contact
                     config.AdContainer = this;
@@ -89,6 +95,20 @@ namespace DraleRel.UI
             // itself initialized.
             return await initCompleted.Task;
         } // initSdk
+
+        /// <summary>
+        /// A handler that hands the event on to this control while it lives, so that the shared client does
+        /// not keep a control that was removed from its page (its finalizer then unsubscribes).
+        /// </summary>
+        private EventHandler<T> Weak<T>(Action<ZentezaAdControl, Object, T> handler)
+        {
+            WeakReference<ZentezaAdControl> control = new WeakReference<ZentezaAdControl>(this);
+            return (s, e) =>
+            {
+                ZentezaAdControl c;
+                if (control.TryGetTarget(out c)) handler(c, s, e);
+            };
+        }
 
         /// <summary>
         /// Property AppID
@@ -306,11 +326,11 @@ namespace DraleRel.UI
         {
             config.AdContainer = null;
             if (m_zenteza_ad == null) return;
-            m_zenteza_ad.OnAdPlayableChanged -= M_zenteza_ad_OnAdPlayableChanged;
-            m_zenteza_ad.OnAdStart -= M_zenteza_ad_OnAdStart;
-            m_zenteza_ad.OnAdEnd -= M_zenteza_ad_OnAdEnd;
-            m_zenteza_ad.OnInitCompleted -= M_zenteza_ad_OnInitCompleted;
-            m_zenteza_ad.Diagnostic -= M_zenteza_ad_Diagnostic;
+            m_zenteza_ad.OnAdPlayableChanged -= onAdPlayableChanged;
+            m_zenteza_ad.OnAdStart -= onAdStart;
+            m_zenteza_ad.OnAdEnd -= onAdEnd;
+            m_zenteza_ad.OnInitCompleted -= onInitCompleted;
+            m_zenteza_ad.Diagnostic -= onDiagnostic;
         }
     }
 }
