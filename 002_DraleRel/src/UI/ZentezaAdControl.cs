@@ -12,6 +12,7 @@ namespace DraleRel.UI
     public sealed partial class ZentezaAdControl : UserControl, IZentezaAdControlClass
     {
         private static Object zentezaInstanceLock = new Object();
+        private Object playingLock = new Object();
         private ZentezaAdClient m_zenteza_ad;
         private AdConfig config = new AdConfig();
         private String targetPlacement = "";
@@ -265,7 +266,7 @@ namespace DraleRel.UI
             // Start events from other placements are ignored; only the placement this control
             // asked to play is marked as playing.
             if (!e.Placement.Equals(targetPlacement)) return;
-            lock (playingPlacement)
+            lock (playingLock)
             {
                 playingPlacement = e.Placement;
             }
@@ -276,7 +277,7 @@ namespace DraleRel.UI
         {
             // An end event counts only for the placement this control is currently playing.
             if (!e.Placement.Equals(playingPlacement)) return;
-            lock (playingPlacement)
+            lock (playingLock)
             {
                 playingPlacement = "";
                 // The target is cleared only if it still names the ad that ended, because a newer
