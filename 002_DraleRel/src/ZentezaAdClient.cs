@@ -1170,7 +1170,7 @@ namespace DraleRel
                 // Placements information
                 JsonArray placements = jObj.GetNamedArray("placements", null);
 
-                AdPlacementConfig[] adInit = null;
+                AdPlacementConfig[] adInit = new AdPlacementConfig[0];
 
                 if (placements != null)
                 {
