@@ -26,7 +26,8 @@ namespace DraleRel
     {
         internal bool IsPlaying(string placement )
         {
-            return placement != null && isPlaying.ContainsKey(placement) && isPlaying[placement] != PlayState.None;
+            lock (isPlaying)
+                return placement != null && isPlaying.ContainsKey(placement) && isPlaying[placement] != PlayState.None;
         }
 
         private Dictionary<string, UIElement> previews = new Dictionary<string, UIElement>();
@@ -585,7 +586,8 @@ namespace DraleRel
                     // The placement is released here on every ad end and on every failed load.
                     // Without this, IsPlaying would stay true and all later plays for the
                     // placement would be refused.
-                    isPlaying[placement] = PlayState.None;
+                    lock (isPlaying)
+                        isPlaying[placement] = PlayState.None;
                 };
                 var am = InstanceManager.Environemnt[ns].AdManagers[placement];
                 var ad = await (new Func<Task<AdBundle>>(async () =>
@@ -822,7 +824,8 @@ namespace DraleRel
                     return ad.Id;
                 }
 
-                isPlaying[placement] = PlayState.None;
+                lock (isPlaying)
+                    isPlaying[placement] = PlayState.None;
                 return null;
             }
 
@@ -834,7 +837,8 @@ namespace DraleRel
             //
             // On Exception
             //
-            isPlaying[placement] = PlayState.None;
+            lock (isPlaying)
+                isPlaying[placement] = PlayState.None;
 
             return null;
         }
