@@ -208,7 +208,8 @@ namespace DraleRel
             result.Add("networkManager", networkDump);
             if (placements != null)
             {
-                foreach (var s in placements)
+                // A placement has an AdManager only once a config that lists it has applied.
+                foreach (var s in placements.Where(adManager.ContainsKey))
                 {
                     adManagerDump = adManager[s].DumpContent();
                     result.Add("adManager_" + s, adManagerDump);
