@@ -395,8 +395,10 @@ namespace DraleRel
                             Log.Trace($"Error applying previos config, reschedulling config to now");
                             // Rescheduling the stored config request to now makes the network
                             // manager fetch a replacement soon, instead of leaving the failed
-                            // config in place until its normal update time.
+                            // config in place until its normal update time; the manager still
+                            // waits paused from its start, so it is resumed to send it.
                             await netManager.RescheduleRequestAsync(cids[0], DateTime.Now);
+                            InstanceManager.Environemnt[appId].NetworkManager.Resume();
                         }
                         r = null;
                     }

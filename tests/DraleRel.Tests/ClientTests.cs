@@ -108,6 +108,22 @@ namespace DraleRel.Tests
         }
 
         [Fact]
+        public async Task A_config_request_left_queued_before_any_config_is_sent_at_the_next_start()
+        {
+            int port = Setup.FreePort();
+            var env = Setup.NewEnvironment("cut", "http://127.0.0.1:" + port);
+            env.DelayForSoftError = TimeSpan.FromHours(1);
+            new ZentezaAdClient("cut", "rewarded");
+            await Setup.WaitFor(() => env.NetworkManager.FindActiveRequestsByCidsAsync("cut_sdk_config").Result.Count == 1);
+
+            using (var server = new AdServer(port))
+            {
+                Setup.NewEnvironment("cut", server.BaseUrl);
+                Assert.True((await Setup.InitOf(new ZentezaAdClient("cut", "rewarded"))).Initialized);
+            }
+        }
+
+        [Fact]
         public async Task A_session_left_unreported_is_reported_at_the_next_start()
         {
             using (var server = new AdServer(Setup.FreePort()))
