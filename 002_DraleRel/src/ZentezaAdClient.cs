@@ -26,7 +26,8 @@ namespace DraleRel
     {
         internal bool IsPlaying(string placement )
         {
-            return placement != null && isPlaying.ContainsKey(placement) && isPlaying[placement] != PlayState.None;
+            lock (isPlaying)
+                return placement != null && isPlaying.ContainsKey(placement) && isPlaying[placement] != PlayState.None;
         }
 
         private Dictionary<string, UIElement> previews = new Dictionary<string, UIElement>();
@@ -207,7 +208,8 @@ namespace DraleRel
             result.Add("networkManager", networkDump);
             if (placements != null)
             {
-                foreach (var s in placements)
+                // A placement has an AdManager only once a config that lists it has applied.
+                foreach (var s in placements.Where(adManager.ContainsKey))
                 {
                     adManagerDump = adManager[s].DumpContent();
                     result.Add("adManager_" + s, adManagerDump);
@@ -393,8 +395,10 @@ namespace DraleRel
                             Log.Trace($"Error applying previos config, reschedulling config to now");
                             // Rescheduling the stored config request to now makes the network
                             // manager fetch a replacement soon, instead of leaving the failed
-                            // config in place until its normal update time.
+                            // config in place until its normal update time; the manager still
+                            // waits paused from its start, so it is resumed to send it.
                             await netManager.RescheduleRequestAsync(cids[0], DateTime.Now);
+                            InstanceManager.Environemnt[appId].NetworkManager.Resume();
                         }
                         r = null;
                     }
@@ -585,12 +589,14 @@ namespace DraleRel
                     // The placement is released here on every ad end and on every failed load.
                     // Without this, IsPlaying would stay true and all later plays for the
                     // placement would be refused.
-                    isPlaying[placement] = PlayState.None;
+                    lock (isPlaying)
+                        isPlaying[placement] = PlayState.None;
                 };
                 var am = InstanceManager.Environemnt[ns].AdManagers[placement];
                 var ad = await (new Func<Task<AdBundle>>(async () =>
                {
                    var beginShowAd = new TaskCompletionSource<AdBundle>();
+                   var started = false;
                    AdBundle cachedAd = null;
                    var session = new AdSession(placement);
 
@@ -626,6 +632,12 @@ namespace DraleRel
 
                    player.OnStartEnd += async (sender, arg) =>
                     {
+                        // An ad that ends before it started has no saved session, so its entry goes
+                        // and OnStateChanged does not wait for one.
+                        started |= !arg.IsEnd;
+                        if (!started)
+                            lock (SessionToAd)
+                                SessionToAd.Remove(player.Ad.Id);
                         var c = await OnStateChanged(sender, arg, placement);
                         if (arg.IsEnd)
                         {
@@ -815,7 +827,8 @@ namespace DraleRel
                     return ad.Id;
                 }
 
-                isPlaying[placement] = PlayState.None;
+                lock (isPlaying)
+                    isPlaying[placement] = PlayState.None;
                 return null;
             }
 
@@ -827,7 +840,8 @@ namespace DraleRel
             //
             // On Exception
             //
-            isPlaying[placement] = PlayState.None;
+            lock (isPlaying)
+                isPlaying[placement] = PlayState.None;
 
             return null;
         }
@@ -1163,7 +1177,7 @@ namespace DraleRel
                 // Placements information
                 JsonArray placements = jObj.GetNamedArray("placements", null);
 
-                AdPlacementConfig[] adInit = null;
+                AdPlacementConfig[] adInit = new AdPlacementConfig[0];
 
                 if (placements != null)
                 {
@@ -1345,8 +1359,13 @@ namespace DraleRel
 
             Task.Run(async () =>
             {
+                // After a failed startup there is nothing to pause or flush, but the app may still suspend.
                 if (!await ready.Task)
+                {
+                    if (deferal != null)
+                        deferal.Complete();
                     return;
+                }
 
                 // The pause is skipped if a resume arrived while the task was waiting for ready.
                 // The 300 ms wait gives in-flight network work time to stop before the database is

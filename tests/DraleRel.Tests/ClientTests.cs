@@ -1,8 +1,14 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
+using DraleRel.adplay;
 using DraleRel.UI;
+using DraleRel.utils;
+using Windows.ApplicationModel;
 using Windows.Storage;
+using Windows.UI.Xaml;
+using Windows.UI.Xaml.Controls;
 using Xunit;
 
 namespace DraleRel.Tests
@@ -32,6 +38,26 @@ namespace DraleRel.Tests
                 Assert.NotEqual("", ApplicationData.Current.LocalSettings.Values["zenteza_vduid"]);
                 // The config request names its connection type under a whole key.
                 Assert.NotNull(server.Received.First(r => r.Path == "/config").Body["device"]["ext"]["zenteza"]["windows"]["connection_type"]);
+            }
+        }
+
+        [Fact]
+        public void With_the_advertising_id_off_and_no_hardware_id_tracking_is_reported_limited()
+        {
+            // This machine's advertising id is off (empty); here it has no machine id either.
+            var files = MiscUtils.MachineIdFiles;
+            MiscUtils.MachineIdFiles = new[] { "/no/machine-id", "/no/machine-id" };
+            try
+            {
+                var device = new DeviceInfo().AsUrlPost();
+
+                Assert.Equal("1", device["device[lmt]"]);
+                Assert.Equal(36, device["device[ifa]"].Length);
+                Assert.False(new DeviceId().AdTrackingEnabled);
+            }
+            finally
+            {
+                MiscUtils.MachineIdFiles = files;
             }
         }
 
@@ -82,6 +108,22 @@ namespace DraleRel.Tests
         }
 
         [Fact]
+        public async Task A_config_request_left_queued_before_any_config_is_sent_at_the_next_start()
+        {
+            int port = Setup.FreePort();
+            var env = Setup.NewEnvironment("cut", "http://127.0.0.1:" + port);
+            env.DelayForSoftError = TimeSpan.FromHours(1);
+            new ZentezaAdClient("cut", "rewarded");
+            await Setup.WaitFor(() => env.NetworkManager.FindActiveRequestsByCidsAsync("cut_sdk_config").Result.Count == 1);
+
+            using (var server = new AdServer(port))
+            {
+                Setup.NewEnvironment("cut", server.BaseUrl);
+                Assert.True((await Setup.InitOf(new ZentezaAdClient("cut", "rewarded"))).Initialized);
+            }
+        }
+
+        [Fact]
         public async Task A_session_left_unreported_is_reported_at_the_next_start()
         {
             using (var server = new AdServer(Setup.FreePort()))
@@ -102,12 +144,54 @@ namespace DraleRel.Tests
         }
 
         [Fact]
-        public async Task Short_free_space_stops_init_and_play_returns_at_once()
+        public async Task Short_free_space_stops_init_and_play_returns_at_once_and_suspend_completes()
         {
-            Setup.NewEnvironment("full", "http://127.0.0.1:1").DeviceInfo.FreeSpc = 1024;
+            var env = Setup.NewEnvironment("full", "http://127.0.0.1:1");
+            env.DeviceInfo.FreeSpc = 1024;
             var client = new ZentezaAdClient("full", "rewarded");
 
             Assert.Null(await client.PlayAdAsync(null, "rewarded").AsTask().WaitAsync(Setup.T));
+            var suspending = new SuspendingEventArgs();
+            ((EventHandler<SuspendingEventArgs>)typeof(StandardEnvironment).GetField("Suspending", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(env))(env, suspending);
+            await Setup.WaitFor(() => suspending.SuspendingOperation.Deferrals.Single().IsCompleted);
+        }
+
+        /// <summary>A player that ends as soon as it is told to play, before it ever started.</summary>
+        sealed class EndsBeforeStart : UserControl, IAdViewPlay
+        {
+            public AdBundle Ad { get; private set; }
+            public AdContext AdContext { get; private set; }
+            public bool EndUnexpectedly => false;
+            public bool IsStreaming => false;
+            public event EventHandler<StartEndEvent> OnStartEnd;
+            public void Initialize(AdConfig config, UIElement content) { AdContext = new AdContext { AdConfig = config, Content = content }; }
+            public Task<bool> LoadAdAsync(AdBundle ad, AdSession session) { Ad = ad; return Task.FromResult(true); }
+            public Task<bool> LoadAdAsync(AdBundle ad, AdSession session, TimeSpan bufferTime) => Task.FromResult(false);
+            public void PlayAd() { Task.Run(() => OnStartEnd(this, new StartEndEvent(true))); }
+            public void Dispose() { }
+        }
+
+        /// <summary>An environment whose players end before they start.</summary>
+        public class WithEndsBeforeStart : DispatchProxy
+        {
+            internal IEnvironment Env;
+            protected override object Invoke(MethodInfo m, object[] args) => m.Name == "get_AdPlayer" ? new EndsBeforeStart() : m.Invoke(Env, args);
+        }
+
+        [Fact]
+        public async Task A_play_whose_ad_ends_before_it_starts_returns_and_frees_the_placement()
+        {
+            using (var server = new AdServer(Setup.FreePort()))
+            {
+                var env = DispatchProxy.Create<IEnvironment, WithEndsBeforeStart>();
+                ((WithEndsBeforeStart)env).Env = Setup.NewEnvironment("early", server.BaseUrl);
+                InstanceManager.Environemnt["early"] = env;
+                var client = new ZentezaAdClient("early", "interstitial");
+                await Setup.WaitFor(() => client.IsAdPlayable("interstitial"));
+
+                Assert.Null(await client.PlayAdAsync(new AdConfig { AdContainer = new UserControl() }, "interstitial").AsTask().WaitAsync(Setup.T));
+                Assert.False(client.IsPlaying("interstitial"));
+            }
         }
 
         [Fact]
