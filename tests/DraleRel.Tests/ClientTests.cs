@@ -114,7 +114,11 @@ namespace DraleRel.Tests
             var env = Setup.NewEnvironment("cut", "http://127.0.0.1:" + port);
             env.DelayForSoftError = TimeSpan.FromHours(1);
             new ZentezaAdClient("cut", "rewarded");
-            await Setup.WaitFor(() => env.NetworkManager.FindActiveRequestsByCidsAsync("cut_sdk_config").Result.Count == 1);
+            // The first run is over once its one try has failed and waits an hour; a try still on its
+            // way could reach the server below and apply its config to the next run's environment.
+            await Setup.WaitFor(() => env.NetworkManager.FindActiveRequestsByCidsAsync("cut_sdk_config").Result
+                .Select(cid => env.NetworkManager.GetRequestAsync(cid).Result)
+                .Any(r => r.Attempts == 1 && r.State == NetworkRequestState.NEW));
 
             using (var server = new AdServer(port))
             {
