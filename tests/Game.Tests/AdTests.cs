@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>[F] The game's ads through DraleRel, against the ad server stand-in.</summary>
+    /// <summary>The game's ads through DraleRel, against the ad server stand-in.</summary>
     [Collection("game")]
     public class AdTests : IDisposable
     {

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>[C] The custom level list (menustate 3): add, rename, play, delete.</summary>
+    /// <summary>The custom level list (menustate 3): add, rename, play, delete.</summary>
     [Collection("game")]
     public class CustomLevelTests
     {
@@ -125,7 +125,7 @@ namespace Game.Tests
         }
     }
 
-    /// <summary>Steps on the custom level list shared by the [C] tests.</summary>
+    /// <summary>Steps on the custom level list shared by the custom level tests.</summary>
     static class Custom
     {
         /// <summary>The list as the world map's "make new level" button opens it.</summary>

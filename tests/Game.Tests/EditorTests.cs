@@ -7,7 +7,7 @@ using static Game.Tests.PlayHelpers;
 
 namespace Game.Tests
 {
-    /// <summary>[C] The level editor (gamestates 50, 51, 52) and its play test.</summary>
+    /// <summary>The level editor (gamestates 50, 51, 52) and its play test.</summary>
     [Collection("game")]
     public class EditorTests
     {

@@ -34,7 +34,7 @@ namespace Game.Tests
         }
     }
 
-    /// <summary>[D] Online levels: publish, lists, paging, search, download and play, rating, offline.</summary>
+    /// <summary>Online levels: publish, lists, paging, search, download and play, rating, offline.</summary>
     [Collection("game")]
     public class OnlineTests : IClassFixture<LevelServerFixture>, IDisposable
     {

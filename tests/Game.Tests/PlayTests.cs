@@ -10,7 +10,7 @@ using static Game.Tests.PlayHelpers;
 namespace Game.Tests
 {
     /// <summary>
-    /// [B] Playing Level/level1-3.map (13 high, ground at y = 3): level 1 has jewels at x 4-6, a gap at
+    /// Playing Level/level1-3.map (13 high, ground at y = 3): level 1 has jewels at x 4-6, a gap at
     /// 10-12 with a star above it, water at 15-18, star blocks at 21-22, stars at 24 and 37, a snail
     /// (28), the clock (31) and fire (34); level 2 a hedgehog; level 3 the boss door (26), ledges at
     /// 29-32 (4 above the ground) and 34-35 (7 above) held by a wall at 36, the boss (43) and a wall of

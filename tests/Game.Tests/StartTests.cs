@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>[A] The start, the main menu, credits, settings, links, the rating prompt.</summary>
+    /// <summary>The start, the main menu, credits, settings, links, the rating prompt.</summary>
     [Collection("game")]
     public class StartTests
     {

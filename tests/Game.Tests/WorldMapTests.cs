@@ -6,7 +6,7 @@ using static Game.Tests.PlayHelpers;
 
 namespace Game.Tests
 {
-    /// <summary>[B] The world map (Level/worldmap.tmx): spots 1 (3,8) and 2 (7,8) on a row, 3 (7,4) below 2, 4 (11,4) right of 3 behind the 25-star lock.</summary>
+    /// <summary>The world map (Level/worldmap.tmx): spots 1 (3,8) and 2 (7,8) on a row, 3 (7,4) below 2, 4 (11,4) right of 3 behind the 25-star lock.</summary>
     [Collection("game")]
     public class WorldMapTests : IDisposable
     {
