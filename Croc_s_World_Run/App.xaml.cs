@@ -48,16 +48,16 @@ namespace Croc_s_World_Run
         /// </summary>
         protected override void OnLaunched(LaunchActivatedEventArgs args)
         {
-            GamePage rootFrame = Window.Current.Content as GamePage;
+            GamePage page = Window.Current.Content as GamePage;
 
-            if (rootFrame == null)
+            if (page == null)
             {
                 // The launch arguments are passed on to the page.
-                rootFrame = new GamePage(args.Arguments);
+                page = new GamePage(args.Arguments);
 
-                Window.Current.Content = rootFrame;
+                Window.Current.Content = page;
             }
-            gamePage = rootFrame;
+            gamePage = page;
     
             // Activate must run on every launch, including when the page is reused, or the window
             // stays hidden.

@@ -35,8 +35,8 @@ namespace Croc_s_World_Run
         {
             // Builds a string of the form major.minor.build.revision from the app package
             // identity.
-            PackageVersion v = Package.Current.Id.Version;
-            return String.Format("{0}.{1}.{2}.{3}", v.Major, v.Minor, v.Build, v.Revision);
+            PackageVersion version = Package.Current.Id.Version;
+            return String.Format("{0}.{1}.{2}.{3}", version.Major, version.Minor, version.Build, version.Revision);
         }
 
         /// <summary>
@@ -86,10 +86,10 @@ namespace Croc_s_World_Run
             ((App)Windows.UI.Xaml.Application.Current).gamePage.hideBanner();
             // If no track was playing before, none is restored afterwards. Otherwise the previous
             // track name comes back.
-            bool startsound = false;
+            bool wasSilent = false;
             if (backgroundaudio == "")
             {
-                startsound = true;
+                wasSilent = true;
             }
             // Clearing the track name stops the background loop while the ad is showing.
             backgroundaudio = "";
@@ -99,7 +99,7 @@ namespace Croc_s_World_Run
                         
             // Continue playing all game audio
             VolumeMusic = 1.0f;
-            if (!startsound)
+            if (!wasSilent)
             {
                 backgroundaudio = lastbackgroundaudio;
             }
@@ -183,19 +183,19 @@ namespace Croc_s_World_Run
                 // larger and shifted back by 5% on each side so it stays centred.
                 if (buttonPressed != 0 && i == buttonPressed - 1)
                 {
-                    Microsoft.Xna.Framework.Rectangle r = new Microsoft.Xna.Framework.Rectangle((int)(rectButton[i].X - rectButton[i].Width * 0.05f),
+                    Microsoft.Xna.Framework.Rectangle pressedRect = new Microsoft.Xna.Framework.Rectangle((int)(rectButton[i].X - rectButton[i].Width * 0.05f),
                                 (int)(rectButton[i].Y - rectButton[i].Height * 0.05f), (int)(rectButton[i].Width * 1.1f), (int)(rectButton[i].Height * 1.1f));
                     spriteBatch.Draw(mSpriteMenuButtons[i],
-                        r, Microsoft.Xna.Framework.Color.White);
+                        pressedRect, Microsoft.Xna.Framework.Color.White);
                     // An icon X of 0 is treated as "no icon", so an icon placed exactly at X 0
                     // would never be drawn.
                     if (withObjects == true && rectIcon[i].X != 0)
                     {
-                        Microsoft.Xna.Framework.Rectangle rr = new Microsoft.Xna.Framework.Rectangle(
+                        Microsoft.Xna.Framework.Rectangle pressedIconRect = new Microsoft.Xna.Framework.Rectangle(
                            (int)(rectIcon[i].X - rectIcon[i].Width * 0.05f),
                                    (int)(rectIcon[i].Y - rectIcon[i].Height * 0.05f), (int)(rectIcon[i].Width * 1.1f), (int)(rectIcon[i].Height * 1.1f));
                         spriteBatch.Draw(mSpriteMenuIcons[i],
-                            rr,
+                            pressedIconRect,
                             Microsoft.Xna.Framework.Color.White);
                     }
                 }
@@ -257,15 +257,15 @@ namespace Croc_s_World_Run
             {
                 // The shield sits above the player at 1.5 times the scaled height of the first
                 // idle frame, measured from the player's screen Y.
-                Microsoft.Xna.Framework.Rectangle r = new Microsoft.Xna.Framework.Rectangle((int)(imagePlayer.positionx * tileWidthNew - offsetX),
+                Microsoft.Xna.Framework.Rectangle shieldRect = new Microsoft.Xna.Framework.Rectangle((int)(imagePlayer.positionx * tileWidthNew - offsetX),
                     (int)(mCanvasHeight - imagePlayer.positiony * tileWidthNew + offsetY - mSpritePlayerIdle[0].Height * 1.5f * scaleFactor),
                     (int)(mSpriteGUIShield.Width * scaleFactor),
                     (int)(mSpriteGUIShield.Height * scaleFactor));
 
-                spriteBatch.Draw(mSpriteGUIShield, r, Microsoft.Xna.Framework.Color.White);
+                spriteBatch.Draw(mSpriteGUIShield, shieldRect, Microsoft.Xna.Framework.Color.White);
 
                 // shield time
-                drawText(((int)imagePlayer.invincibleTimer).ToString(), (int)(r.X + r.Width * 0.5f), (int)(r.Y + r.Height * 0.5f), textColor1, Font1, 1.0f * scaleFactor, 0);
+                drawText(((int)imagePlayer.invincibleTimer).ToString(), (int)(shieldRect.X + shieldRect.Width * 0.5f), (int)(shieldRect.Y + shieldRect.Height * 0.5f), textColor1, Font1, 1.0f * scaleFactor, 0);
             }
             
             // number of lives
@@ -320,7 +320,7 @@ namespace Croc_s_World_Run
         }
         void drawPlayer(GameTime gameTime)
         {
-            Microsoft.Xna.Framework.Graphics.Texture2D currentFrameSprite1 = mSpritePlayerIdle[0];
+            Microsoft.Xna.Framework.Graphics.Texture2D currentFrameSprite = mSpritePlayerIdle[0];
 
             int offset = 0;
 
@@ -336,7 +336,7 @@ namespace Croc_s_World_Run
             }
             if (imagePlayer.hit)
             {
-                currentFrameSprite1 = mSpritePlayerDead;
+                currentFrameSprite = mSpritePlayerDead;
             }
             else
             {
@@ -348,34 +348,34 @@ namespace Croc_s_World_Run
                     {
                         if (imagePlayer.dy < 0)
                         {
-                            currentFrameSprite1 = mSpritePlayerJump[1 + offset * imagePlayer.numberFramesJump];
+                            currentFrameSprite = mSpritePlayerJump[1 + offset * imagePlayer.numberFramesJump];
                         }
                         else
                         {
-                            currentFrameSprite1 = mSpritePlayerJump[0 + offset * imagePlayer.numberFramesJump];
+                            currentFrameSprite = mSpritePlayerJump[0 + offset * imagePlayer.numberFramesJump];
                         }
                     }
                     else if (imagePlayer.dx == 0 && imagePlayer.dy == 0)
                     {
-                        currentFrameSprite1 = mSpritePlayerIdle[(int)imagePlayer.animFrame + offset * imagePlayer.numberFramesIdle];
+                        currentFrameSprite = mSpritePlayerIdle[(int)imagePlayer.animFrame + offset * imagePlayer.numberFramesIdle];
                     }
                     else if (imagePlayer.dx != 0)
                     {
-                        currentFrameSprite1 = mSpritePlayerWalk[(int)imagePlayer.animFrame + offset * imagePlayer.numberFramesWalk];
+                        currentFrameSprite = mSpritePlayerWalk[(int)imagePlayer.animFrame + offset * imagePlayer.numberFramesWalk];
                        
                     }
                 }
                 else
                 {
-                    currentFrameSprite1 = mSpritePlayerSwim[(int)imagePlayer.animFrame + offset * imagePlayer.numberFramesSwim];
+                    currentFrameSprite = mSpritePlayerSwim[(int)imagePlayer.animFrame + offset * imagePlayer.numberFramesSwim];
                 }
             }
 
             // The collision size is derived from the current frame, so it changes per frame.
             // Height is cut to 90% and capped at 2.2 tiles so tall frames do not inflate the
             // hitbox.
-            imagePlayer.width = currentFrameSprite1.Width * scaleFactor / tileWidthNew;
-            imagePlayer.height = currentFrameSprite1.Height * scaleFactor * 0.9f / tileWidthNew;
+            imagePlayer.width = currentFrameSprite.Width * scaleFactor / tileWidthNew;
+            imagePlayer.height = currentFrameSprite.Height * scaleFactor * 0.9f / tileWidthNew;
             if (imagePlayer.height > 2.2f)
             {
                 imagePlayer.height = 2.2f;
@@ -391,13 +391,13 @@ namespace Croc_s_World_Run
             }
             
             float extraY;
-            float extraY2;
+            float extraX;
             if (imagePlayer.invincibleTimer > 0)
             {
                 // While invincible, a random grey and alpha value each frame makes the sprite
                 // flicker.
-                int currentFrame2 = generator.Next(255);
-                animatedColor = new Microsoft.Xna.Framework.Color(currentFrame2, currentFrame2, currentFrame2, currentFrame2);
+                int flickerValue = generator.Next(255);
+                animatedColor = new Microsoft.Xna.Framework.Color(flickerValue, flickerValue, flickerValue, flickerValue);
             }
 
             
@@ -407,33 +407,33 @@ namespace Croc_s_World_Run
                 extraY = 0.15f;
             }
 
-            // extraY2 shifts the sprite left in tiles and extraY lowers it on slopes. Character 2
+            // extraX shifts the sprite left in tiles and extraY lowers it on slopes. Character 2
             // gets its own offsets, which depend on facing because its art is not centred.
-            extraY2 = 0.1f;
+            extraX = 0.1f;
             if (characterLoaded == 2) // police
             {
                 extraY += 0.05f;
-                extraY2 = -0.1f;
+                extraX = -0.1f;
                 if (imagePlayer.flipX)
                 {
-                    extraY2 = 0.3f;
+                    extraX = 0.3f;
                 }
             }
 
-            spriteBatch.Draw(currentFrameSprite1,
-                new Microsoft.Xna.Framework.Rectangle((int)((imagePlayer.positionx - extraY2) * tileWidthNew - offsetX),
-                (int)(mCanvasHeight - (imagePlayer.positiony - extraY) * tileWidthNew + offsetY - currentFrameSprite1.Height * scaleFactor),
-                (int)(currentFrameSprite1.Width * scaleFactor),
-                (int)(currentFrameSprite1.Height * scaleFactor)), null,
+            spriteBatch.Draw(currentFrameSprite,
+                new Microsoft.Xna.Framework.Rectangle((int)((imagePlayer.positionx - extraX) * tileWidthNew - offsetX),
+                (int)(mCanvasHeight - (imagePlayer.positiony - extraY) * tileWidthNew + offsetY - currentFrameSprite.Height * scaleFactor),
+                (int)(currentFrameSprite.Width * scaleFactor),
+                (int)(currentFrameSprite.Height * scaleFactor)), null,
                 animatedColor,
-                (float)0.0f, new Microsoft.Xna.Framework.Vector2(0, 0), spriteEffect, 0);
+                0.0f, new Microsoft.Xna.Framework.Vector2(0, 0), spriteEffect, 0);
             // A gamestate of 50 or higher is the editor range, where a direction marker is drawn
             // next to the player.
             if (gamestate >= 50)
             {
                 spriteBatch.Draw(mSpriteEditorDirectionalArrow,
-                new Microsoft.Xna.Framework.Rectangle((int)((imagePlayer.positionx + 1 - extraY2) * tileWidthNew - offsetX),
-                (int)(mCanvasHeight - (imagePlayer.positiony - 1 - extraY) * tileWidthNew + offsetY - currentFrameSprite1.Height * scaleFactor),
+                new Microsoft.Xna.Framework.Rectangle((int)((imagePlayer.positionx + 1 - extraX) * tileWidthNew - offsetX),
+                (int)(mCanvasHeight - (imagePlayer.positiony - 1 - extraY) * tileWidthNew + offsetY - currentFrameSprite.Height * scaleFactor),
                 (int)(100 * scaleFactor),
                 (int)(100 * scaleFactor)),
                  Microsoft.Xna.Framework.Color.White);                
@@ -449,15 +449,15 @@ namespace Croc_s_World_Run
                 {                    
                     // Ropes (type 40) pass on every layer. The anchor is drawn on layer 2, and the
                     // segments are drawn on layer 3.
-                    if (objects[i].layer == layer || objects[i].typ == 40) // draw on right layer only
+                    if (objects[i].layer == layer || objects[i].typ == const_typeFireball) // draw on right layer only
                     {
                         int moreFrames = 0;
                         
-                        if (objects[i].isEndBoss != true && objects[i].typ == 24)
+                        if (objects[i].isEndBoss != true && objects[i].typ == const_typeEndBoss)
                         {
                             // do nothing, single door
                         }
-                        else if (objects[i].isEndBoss == true && (objects[i].typ == 25))
+                        else if (objects[i].isEndBoss == true && (objects[i].typ == const_typeEndBoss2))
                         {
                             // local boss door is now 8 frames (1-2-3-4-5-6-1-2)
                             if (objects[i].status == 10)
@@ -496,7 +496,7 @@ namespace Croc_s_World_Run
                         Microsoft.Xna.Framework.Graphics.SpriteEffects spriteEffect = Microsoft.Xna.Framework.Graphics.SpriteEffects.None;
                         // Types 9 and 10 never mirror. Others face their direction of travel, and
                         // a dx of 0 keeps the last facing.
-                        if (objects[i].typ == 10 || objects[i].typ == 9)
+                        if (objects[i].typ == const_typeSpikeball || objects[i].typ == const_typePlatform)
                         {
                             objects[i].flipX = false;
                         }
@@ -545,7 +545,7 @@ namespace Croc_s_World_Run
                                 objects[i].anchorPointy * currentSprite.Height),
                                 spriteEffect, 0);
                         }
-                        else if (objects[i].typ == 40) // Rope
+                        else if (objects[i].typ == const_typeFireball) // Rope
                         {
                             // Rope Anchor
                             if (layer == 2)
@@ -558,21 +558,17 @@ namespace Croc_s_World_Run
                                     (int)(objects[i].height * tileWidthNew)),
                                     null,
                                     opacity,
-                                    (float)0.0f,
+                                    0.0f,
                                     new Microsoft.Xna.Framework.Vector2(objects[i].anchorPointx * currentSprite.Width,
                                     objects[i].anchorPointy * currentSprite.Height),
                                     spriteEffect, 0);
                             }
 
-                            double x = 0;
-                            double y = 0;
-
-                            
-                            x = objects[i].positionx * tileWidthNew + tileWidthNew * 0.5f - offsetX;
+                            double x = objects[i].positionx * tileWidthNew + tileWidthNew * 0.5f - offsetX;
                             // Starts at the centre of the anchor tile. Each segment then steps
                             // 0.65 tiles along the rope angle, with 0 degrees pointing straight up
                             // on screen.
-                            y = mCanvasHeight - objects[i].positiony * tileWidthNew - tileWidthNew* 0.5f + offsetY;
+                            double y = mCanvasHeight - objects[i].positiony * tileWidthNew - tileWidthNew* 0.5f + offsetY;
 
                             // The rotate handle sits halfway along the rope. For length 5 that is
                             // 2 steps of 0.65 tiles from the anchor.
@@ -603,8 +599,8 @@ namespace Croc_s_World_Run
                                         null,
                                         opacity,
                                         (float)DegreesToRadians(objects[i].degrees),
-                                        new Microsoft.Xna.Framework.Vector2((float)(mSpriteObjects[38, 0].Width * 0.5f),
-                                        (float)(mSpriteObjects[38, 0].Height * 0.5f)),
+                                        new Microsoft.Xna.Framework.Vector2(mSpriteObjects[38, 0].Width * 0.5f,
+                                        mSpriteObjects[38, 0].Height * 0.5f),
                                         spriteEffect, 0);
                                     x += Math.Sin(DegreesToRadians(objects[i].degrees)) * tileWidthNew * 0.65f;
                                     y -= Math.Cos(DegreesToRadians(objects[i].degrees)) * tileWidthNew * 0.65f;
@@ -617,8 +613,8 @@ namespace Croc_s_World_Run
                                         null,
                                         opacity,
                                         (float)DegreesToRadians(objects[i].degrees),
-                                        new Microsoft.Xna.Framework.Vector2((float)(mSpriteEditorAdjustArrowUp.Width * 0.5f),
-                                        (float)(mSpriteEditorAdjustArrowUp.Height * 0.5f)),
+                                        new Microsoft.Xna.Framework.Vector2(mSpriteEditorAdjustArrowUp.Width * 0.5f,
+                                        mSpriteEditorAdjustArrowUp.Height * 0.5f),
                                         spriteEffect, 0);
 
                                     // The stored handle rectangles are moved back half a tile
@@ -635,9 +631,9 @@ namespace Croc_s_World_Run
                                         objects[i].rectAdjustOption,
                                         null,
                                         opacity,
-                                        (float)0.0f,
-                                        new Microsoft.Xna.Framework.Vector2((float)(mSpriteEditorAdjustArrowUp.Width * 0.5f),
-                                        (float)(mSpriteEditorAdjustArrowUp.Height * 0.5f)),
+                                        0.0f,
+                                        new Microsoft.Xna.Framework.Vector2(mSpriteEditorAdjustArrowUp.Width * 0.5f,
+                                        mSpriteEditorAdjustArrowUp.Height * 0.5f),
                                         spriteEffect, 0);
                                     objects[i].rectAdjustOption = new Microsoft.Xna.Framework.Rectangle(
                                         (int)(objects[i].rectAdjustOption.X - tileWidthNew * 0.5f),
@@ -685,7 +681,7 @@ namespace Croc_s_World_Run
                                         (int)(mSpriteEnergybar2.Width * energyscale), mSpriteEnergybar2.Height),
                                     Microsoft.Xna.Framework.Color.White,
                                     0f,
-                                    new Microsoft.Xna.Framework.Vector2((float)(mSpriteEnergybar2.Width * 0.5f), (float)(mSpriteEnergybar2.Height * 0.5f)),
+                                    new Microsoft.Xna.Framework.Vector2(mSpriteEnergybar2.Width * 0.5f, mSpriteEnergybar2.Height * 0.5f),
                                         Microsoft.Xna.Framework.Graphics.SpriteEffects.None, 1.0f);
                                 spriteBatch.Draw(mSpriteEnergybar1,
                                     new Microsoft.Xna.Framework.Rectangle(
@@ -696,7 +692,7 @@ namespace Croc_s_World_Run
                                     null,
                                     Microsoft.Xna.Framework.Color.White,
                                     0f,
-                                    new Microsoft.Xna.Framework.Vector2((float)(mSpriteEnergybar2.Width * 0.5f), (float)(mSpriteEnergybar2.Height * 0.5f)),
+                                    new Microsoft.Xna.Framework.Vector2(mSpriteEnergybar2.Width * 0.5f, mSpriteEnergybar2.Height * 0.5f),
                                         Microsoft.Xna.Framework.Graphics.SpriteEffects.None, 1.0f);
                             }
                         }
@@ -714,7 +710,7 @@ namespace Croc_s_World_Run
                     // animTimer runs from 1 down to 0 and drives both fade and size. Width goes
                     // from full down to a third. For example, at a timer of 0.25 the width is w -
                     // 0.75 / 1.5 * w, which is 0.5w.
-                    Microsoft.Xna.Framework.Color textColor = new Microsoft.Xna.Framework.Color(particleClouds[i].animTimer / 1.0f, particleClouds[i].animTimer / 1.0f, particleClouds[i].animTimer, particleClouds[i].animTimer/1.0f);
+                    Microsoft.Xna.Framework.Color fadeColor = new Microsoft.Xna.Framework.Color(particleClouds[i].animTimer / 1.0f, particleClouds[i].animTimer / 1.0f, particleClouds[i].animTimer, particleClouds[i].animTimer/1.0f);
                     float width = particleClouds[i].width - (1.0f - particleClouds[i].animTimer) / 1.5f * particleClouds[i].width;
                     spriteBatch.Draw(mSpriteParticleCloud,
                         new Microsoft.Xna.Framework.Rectangle((int)(particleClouds[i].positionx * tileWidthNew - offsetX),
@@ -722,7 +718,7 @@ namespace Croc_s_World_Run
                         (int)width,
                         (int)width),
                         null,
-                        textColor,
+                        fadeColor,
                         (float)DegreesToRadians(particleClouds[i].degrees), new Microsoft.Xna.Framework.Vector2(mSpriteParticleCloud.Width *0.5f, mSpriteParticleCloud.Height*0.5f),
                         Microsoft.Xna.Framework.Graphics.SpriteEffects.None, 0);
                 }
@@ -774,7 +770,7 @@ namespace Croc_s_World_Run
                     particles[i].width = currentSprite.Width * scaleFactor;
                     particles[i].height = currentSprite.Height * scaleFactor;
 
-                    Microsoft.Xna.Framework.Color textColor = Microsoft.Xna.Framework.Color.White;
+                    Microsoft.Xna.Framework.Color tint = Microsoft.Xna.Framework.Color.White;
 
                     spriteBatch.Draw(currentSprite,
                         new Microsoft.Xna.Framework.Rectangle((int)(particles[i].positionx * tileWidthNew - offsetX),
@@ -782,7 +778,7 @@ namespace Croc_s_World_Run
                         (int)particles[i].width,
                         (int)particles[i].height),
                         null,
-                        textColor,
+                        tint,
                         (float)DegreesToRadians(particles[i].degrees), new Microsoft.Xna.Framework.Vector2(currentSprite.Width * 0.5f, currentSprite.Height * 0.5f),
                         Microsoft.Xna.Framework.Graphics.SpriteEffects.None, 0);
                 }
@@ -805,7 +801,7 @@ namespace Croc_s_World_Run
 
                     Microsoft.Xna.Framework.Graphics.SpriteEffects spriteEffect = Microsoft.Xna.Framework.Graphics.SpriteEffects.None;
 
-                    Microsoft.Xna.Framework.Color textColor = Microsoft.Xna.Framework.Color.White;
+                    Microsoft.Xna.Framework.Color tint = Microsoft.Xna.Framework.Color.White;
 
                     // The Y position subtracts the height in tiles rather than pixels. The origin
                     // always comes from mSpriteStone, even when mSpriteStone2 is drawn.
@@ -815,7 +811,7 @@ namespace Croc_s_World_Run
                         (int)(shot[i].width*tileWidthNew),
                         (int)(shot[i].height*tileWidthNew)),
                         null,
-                        textColor,
+                        tint,
                         (float)DegreesToRadians(shot[i].degrees), new Microsoft.Xna.Framework.Vector2(mSpriteStone.Width * 0.5f, mSpriteStone.Height * 0.5f),
                         spriteEffect, 0);
                 }
@@ -880,8 +876,8 @@ namespace Croc_s_World_Run
             Microsoft.Xna.Framework.Graphics.Texture2D currentSprite;
 
             // Parallax layer 1a: clouds
-            int x = (int)(cloudPosX + offsetX/ 7.5f);
-            int y = (int)(-mCanvasHeight*0.1f + offsetY / 10.0f);
+            int cloudScroll = (int)(cloudPosX + offsetX/ 7.5f);
+            int cloudY = (int)(-mCanvasHeight*0.1f + offsetY / 10.0f);
 
             // Sums the unscaled widths with spacing to get the wrap period of the cloud band. If
             // all widths were 0, the modulo below would be a float NaN and drawing would break.
@@ -893,14 +889,14 @@ namespace Croc_s_World_Run
 
             // The cloud strip repeats every five clouds. The cycle length is the sum of the five
             // unscaled widths times 1.2, so the 20% gap is built into each cycle. The modulo
-            // result is taken before scaling, and a negative x gives a positive start.
-            cloudPos = 0 - (int)(x % (cloudPos)) * scaleFactor;
+            // result is taken before scaling, and a negative cloudScroll gives a positive start.
+            cloudPos = 0 - (int)(cloudScroll % (cloudPos)) * scaleFactor;
             int cloudCounter = 0;
             do
             {
                 currentSprite = mSpriteClouds[cloudCounter];
                 spriteBatch.Draw(currentSprite,
-                    new Microsoft.Xna.Framework.Rectangle((int)(cloudPos), (int)(y),
+                    new Microsoft.Xna.Framework.Rectangle((int)(cloudPos), cloudY,
                     (int)(currentSprite.Width * scaleFactor),
                     (int)(currentSprite.Height * scaleFactor)),
                     Microsoft.Xna.Framework.Color.White);

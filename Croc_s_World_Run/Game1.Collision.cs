@@ -22,25 +22,25 @@ namespace Croc_s_World_Run
         {
             // By default the hitbox trims 5 % off each side horizontally. For example, width 1 and
             // tileWidthNew 64 gives an x offset of 3.2 px and a width of (int)57.6, which is 57.
-            Rectangle obj = new Rectangle((int)((objects[index].positionx + objects[index].width * 0.05f) * tileWidthNew), (int)((objects[index].positiony) * tileWidthNew), (int)(objects[index].width * 0.9f * tileWidthNew), (int)(objects[index].height * tileWidthNew));
+            Rectangle hitbox = new Rectangle((int)((objects[index].positionx + objects[index].width * 0.05f) * tileWidthNew), (int)((objects[index].positiony) * tileWidthNew), (int)(objects[index].width * 0.9f * tileWidthNew), (int)(objects[index].height * tileWidthNew));
 
             if (objects[index].typ == 2)
             {
                 //Wasp
-                obj = new Rectangle((int)((objects[index].positionx + objects[index].width * 0.3f) * tileWidthNew), (int)((objects[index].positiony) * tileWidthNew), (int)(objects[index].width * tileWidthNew * 0.7f), (int)(objects[index].height * tileWidthNew * 0.9f));
+                hitbox = new Rectangle((int)((objects[index].positionx + objects[index].width * 0.3f) * tileWidthNew), (int)((objects[index].positiony) * tileWidthNew), (int)(objects[index].width * tileWidthNew * 0.7f), (int)(objects[index].height * tileWidthNew * 0.9f));
 
                 // A flipped wasp keeps its 70 % hitbox on the left edge. An unflipped wasp is
                 // shifted right by 30 %.
                 if (objects[index].flipX)
                 {
-                    obj = new Rectangle((int)((objects[index].positionx) * tileWidthNew), (int)((objects[index].positiony) * tileWidthNew), (int)(objects[index].width * tileWidthNew * 0.7f), (int)(objects[index].height * tileWidthNew * 0.9f));
+                    hitbox = new Rectangle((int)((objects[index].positionx) * tileWidthNew), (int)((objects[index].positiony) * tileWidthNew), (int)(objects[index].width * tileWidthNew * 0.7f), (int)(objects[index].height * tileWidthNew * 0.9f));
                 }
             }
 
             if (objects[index].typ == 9)
             {
                 //Platform
-                obj = new Rectangle((int)((objects[index].positionx) * tileWidthNew), (int)((objects[index].positiony) * tileWidthNew + objects[index].height * 0.25f), (int)(objects[index].width * tileWidthNew * 1.02f), (int)(objects[index].height * tileWidthNew * 0.9f));
+                hitbox = new Rectangle((int)((objects[index].positionx) * tileWidthNew), (int)((objects[index].positiony) * tileWidthNew + objects[index].height * 0.25f), (int)(objects[index].width * tileWidthNew * 1.02f), (int)(objects[index].height * tileWidthNew * 0.9f));
             }
 
             // For a coconut, the position is treated as the horizontal centre. The box extends
@@ -48,13 +48,13 @@ namespace Croc_s_World_Run
             if (objects[index].typ == 10)
             {
                 //Coconut
-                obj = new Rectangle((int)((objects[index].positionx) * tileWidthNew - objects[index].width * tileWidthNew * 0.35f), (int)((objects[index].positiony) * tileWidthNew - objects[index].height * tileWidthNew * 0.4f), (int)(objects[index].width * tileWidthNew * 0.7f), (int)(objects[index].height * tileWidthNew * 0.6f));
+                hitbox = new Rectangle((int)((objects[index].positionx) * tileWidthNew - objects[index].width * tileWidthNew * 0.35f), (int)((objects[index].positiony) * tileWidthNew - objects[index].height * tileWidthNew * 0.4f), (int)(objects[index].width * tileWidthNew * 0.7f), (int)(objects[index].height * tileWidthNew * 0.6f));
             }
 
             if (objects[index].typ == 18)
             {
                 //firefly
-                obj = new Rectangle((int)((objects[index].positionx + objects[index].width * 0.2f) * tileWidthNew), (int)((objects[index].positiony + objects[index].height * 0.0f) * tileWidthNew), (int)(objects[index].width * tileWidthNew * 0.6f), (int)(objects[index].height * tileWidthNew * 1.0f));
+                hitbox = new Rectangle((int)((objects[index].positionx + objects[index].width * 0.2f) * tileWidthNew), (int)((objects[index].positiony + objects[index].height * 0.0f) * tileWidthNew), (int)(objects[index].width * tileWidthNew * 0.6f), (int)(objects[index].height * tileWidthNew * 1.0f));
             }
 
             // This hitbox ignores the object's width and height. It is a one-tile strip 0.25 tiles
@@ -62,22 +62,22 @@ namespace Croc_s_World_Run
             if (objects[index].typ == 19)
             {
                 //Platform that disappears
-                obj = new Rectangle((int)((objects[index].positionx + 0.025) * tileWidthNew), (int)((objects[index].positiony + 0.9f) * tileWidthNew), (int)(tileWidthNew * 0.95f), (int)(0.25f * tileWidthNew));
+                hitbox = new Rectangle((int)((objects[index].positionx + 0.025) * tileWidthNew), (int)((objects[index].positiony + 0.9f) * tileWidthNew), (int)(tileWidthNew * 0.95f), (int)(0.25f * tileWidthNew));
             }
 
             if (objects[index].typ == 27)
             {
                 //Snail
-                obj = new Rectangle((int)((objects[index].positionx + objects[index].width * 0.2f) * tileWidthNew), (int)((objects[index].positiony) * tileWidthNew), (int)(objects[index].width * tileWidthNew * 0.6f), (int)(objects[index].height * tileWidthNew));
+                hitbox = new Rectangle((int)((objects[index].positionx + objects[index].width * 0.2f) * tileWidthNew), (int)((objects[index].positiony) * tileWidthNew), (int)(objects[index].width * tileWidthNew * 0.6f), (int)(objects[index].height * tileWidthNew));
             }
 
             if (objects[index].typ == 32)
             {
                 //Turtle
-                obj = new Rectangle((int)((objects[index].positionx + objects[index].width * 0.1f) * tileWidthNew), (int)((objects[index].positiony + objects[index].height * 0.1f) * tileWidthNew), (int)(objects[index].width * tileWidthNew * 0.8f), (int)(objects[index].height * tileWidthNew * 0.8f));
+                hitbox = new Rectangle((int)((objects[index].positionx + objects[index].width * 0.1f) * tileWidthNew), (int)((objects[index].positiony + objects[index].height * 0.1f) * tileWidthNew), (int)(objects[index].width * tileWidthNew * 0.8f), (int)(objects[index].height * tileWidthNew * 0.8f));
             }
 
-            return obj;
+            return hitbox;
         }
 
         bool CircleIntersectsRect(float circleX, float circleY, float circleRadius, Rectangle rect)
@@ -97,8 +97,8 @@ namespace Croc_s_World_Run
 
             // Get the absolute position the distance between 
             // the circle center and the rect
-            float cdx = Math.Abs(circleX - rect.Center.X);
-            float cdy = Math.Abs(circleY - rect.Center.Y);
+            float distX = Math.Abs(circleX - rect.Center.X);
+            float distY = Math.Abs(circleY - rect.Center.Y);
 
 
             // This is a standard circle-rectangle test on centre distances. The first two checks
@@ -106,25 +106,25 @@ namespace Croc_s_World_Run
             // centre that lies within the rectangle's span on one axis. The last check tests the
             // distance to the nearest corner. Width/2 uses integer division, so for a width of 57
             // the half width is 28.
-            if (cdx > rect.Width / 2 + circleRadius)
+            if (distX > rect.Width / 2 + circleRadius)
             {
                 return false;
             }
-            if (cdy > rect.Height / 2 + circleRadius)
+            if (distY > rect.Height / 2 + circleRadius)
             {
                 return false;
             }
 
-            if (cdx <= (rect.Width / 2))
+            if (distX <= (rect.Width / 2))
             {
                 return true;
             }
-            if (cdy <= (rect.Height / 2))
+            if (distY <= (rect.Height / 2))
             {
                 return true;
             }
 
-            if ((cdx - rect.Width / 2) * (cdx - rect.Width / 2) + (cdy - rect.Height / 2) * (cdy - rect.Height / 2) <= circleRadius * circleRadius)
+            if ((distX - rect.Width / 2) * (distX - rect.Width / 2) + (distY - rect.Height / 2) * (distY - rect.Height / 2) <= circleRadius * circleRadius)
             {
                 return true;
             }
@@ -156,7 +156,7 @@ namespace Croc_s_World_Run
             Rectangle playerRect = getPlayerRect();
 
 
-            bool endBossIsStomp = false;
+            bool stompBounce = false;
 
             for (int i = 0; i < objects.Length; i++)
             {
@@ -175,15 +175,15 @@ namespace Croc_s_World_Run
                     {
                         double px = objects[i].positionx * tileWidthNew + tileWidthNew * 0.2f;
                         double py = objects[i].positiony * tileWidthNew + tileWidthNew * 0.2f;
-                        for (int num = 0; num < objects[i].length; num++)
+                        for (int segment = 0; segment < objects[i].length; segment++)
                         {
                             Rectangle endBossRect = new Rectangle((int)px, (int)py, (int)(tileWidthNew * 0.6f), (int)(tileWidthNew * 0.6f));
                             if (playerRect.Intersects(endBossRect))
                             {
                                 endBossCollision = true;
-                                // Setting num to length ends the scan at the first touching
+                                // Setting segment to length ends the scan at the first touching
                                 // segment.
-                                num = (int)objects[i].length;
+                                segment = (int)objects[i].length;
                             }
                             px += Math.Sin(DegreesToRadians(objects[i].degrees)) * tileWidthNew * 0.65f;
                             py += Math.Cos(DegreesToRadians(objects[i].degrees)) * tileWidthNew * 0.65f;
@@ -194,13 +194,13 @@ namespace Croc_s_World_Run
 
                     // Up to 10 shot slots are checked against each object. A shot that hits a boss
                     // is used up but does no damage.
-                    for (int shots = 0; shots < 10; shots++)
+                    for (int shotIndex = 0; shotIndex < 10; shotIndex++)
                     {
-                        if (shot[shots].visible == true && shot[shots].hit == false)
+                        if (shot[shotIndex].visible == true && shot[shotIndex].hit == false)
                         {
                             if (objects[i].canBeShot)
                             {
-                                Rectangle shotRect = new Rectangle((int)(shot[shots].positionx * tileWidthNew), (int)(shot[shots].positiony * tileWidthNew), (int)(shot[shots].width * tileWidthNew), (int)(shot[shots].height * tileWidthNew));
+                                Rectangle shotRect = new Rectangle((int)(shot[shotIndex].positionx * tileWidthNew), (int)(shot[shotIndex].positiony * tileWidthNew), (int)(shot[shotIndex].width * tileWidthNew), (int)(shot[shotIndex].height * tileWidthNew));
 
                                 if (objectRect.Intersects(shotRect))
                                 {
@@ -212,15 +212,15 @@ namespace Croc_s_World_Run
                                         {
                                             objects[i].animTimer = 3;
                                         }
-                                        shot[shots].hit = true;
-                                        shot[shots].dy = 0;
+                                        shot[shotIndex].hit = true;
+                                        shot[shotIndex].dy = 0;
                                         score += 30;
                                         enemiesKilled++;
                                     }
                                     else
                                     {
-                                        shot[shots].hit = true;
-                                        shot[shots].dy = 0;
+                                        shot[shotIndex].hit = true;
+                                        shot[shotIndex].dy = 0;
                                     }
                                 }
                             }
@@ -318,13 +318,12 @@ namespace Croc_s_World_Run
                             }
 
 
-                            float td1 = 0;
-                            td1 = objects[i].disappearTimer;
+                            float timer = objects[i].disappearTimer;
                             // Spawns a particle each time the timer crosses a tenth of a second,
                             // so roughly one per 0.1 s of contact. For example, with delta 0.03
                             // and a timer of 0.31, (int)3.1 is 3 and (int)2.8 is 2, so a particle
                             // appears.
-                            if ((int)(td1 * 10) != (int)((td1-delta) * 10))
+                            if ((int)(timer * 10) != (int)((timer-delta) * 10))
                             {
                                 newParticle(objects[i].positionx + (float)(generator.NextDouble()), objects[i].positiony + (float)generator.NextDouble(), 0, 0, 7, generator.Next(3) + 1);
                             }
@@ -361,7 +360,7 @@ namespace Croc_s_World_Run
                                     }
                                     // This flag is set for ordinary stomps as well, so any stomp
                                     // this frame causes one bounce after the loop.
-                                    endBossIsStomp = true;
+                                    stompBounce = true;
                                     continue;
                                 }
                                 else if(objects[i].isEndBoss == true)
@@ -387,7 +386,7 @@ namespace Croc_s_World_Run
                                             destroyDoors();
                                         }
                                     }
-                                    endBossIsStomp = true;
+                                    stompBounce = true;
                                     continue;
                                 }
                             }
@@ -509,7 +508,7 @@ namespace Croc_s_World_Run
                 }
             }
             // The bounce runs once per frame, however many enemies were stomped.
-            if (endBossIsStomp)
+            if (stompBounce)
             {
                 bumpOffEnemy();                
             }

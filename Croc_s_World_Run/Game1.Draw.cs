@@ -332,7 +332,7 @@ namespace Croc_s_World_Run
 
                     var baseCredits = (int)((mCanvasHeight * 0.5f) - (mSpriteGUIButtonCredits.Height * scaleFactor * 2.0f));
                     
-                    drawText(loaderGetString("credits1"), (int)(mCanvasWidth * 0.5f), (int)(baseCredits), textColor1, Font1, 1.0f * scaleFactor, 0);
+                    drawText(loaderGetString("credits1"), (int)(mCanvasWidth * 0.5f), baseCredits, textColor1, Font1, 1.0f * scaleFactor, 0);
                     drawText(loaderGetString("credits2"), (int)(mCanvasWidth * 0.5f), (int)(baseCredits + mSpriteGUIButtonCredits.Height * scaleFactor * 0.7f), textColor1, Font1, 1.0f * scaleFactor, 0);
                     drawText(loaderGetString("credits3"), (int)(mCanvasWidth * 0.5f), (int)(baseCredits + mSpriteGUIButtonCredits.Height * scaleFactor * 1.4f), textColor1, Font1, 1.0f * scaleFactor, 0);
                     drawText(loaderGetString("credits4"), (int)(mCanvasWidth * 0.5f), (int)(baseCredits + mSpriteGUIButtonCredits.Height * scaleFactor * 2.1f), textColor1, Font1, 1.0f * scaleFactor, 0);
@@ -353,14 +353,14 @@ namespace Croc_s_World_Run
                     spriteBatch.Draw(pixel, new Rectangle(0, 0, mCanvasWidth, mCanvasHeight), new Color(0, 0, 0, 120));
 
 
-                    var baseCredits = (int)(mCanvasHeight *0.4f);
+                    var baseSettings = (int)(mCanvasHeight *0.4f);
 
-                    drawText(loaderGetString("settings"), (int)(mCanvasWidth * 0.5f), (int)(baseCredits - mSpriteGUIButtonOn.Height * 1.6f * scaleFactor), textColor2, Font2, 1.0f * scaleFactor, 0);
+                    drawText(loaderGetString("settings"), (int)(mCanvasWidth * 0.5f), (int)(baseSettings - mSpriteGUIButtonOn.Height * 1.6f * scaleFactor), textColor2, Font2, 1.0f * scaleFactor, 0);
 
                     //draw buttons for sound / music
-                    rectButton[0] = new Rectangle((int)(mCanvasWidth * 0.5f - mSpriteGUIButtonOn.Width * 0.5f * scaleFactor), (int)(baseCredits - mSpriteGUIButtonOn.Height * 1.0f * scaleFactor), (int)(mSpriteGUIButtonOn.Width * scaleFactor), (int)(mSpriteGUIButtonOn.Height * scaleFactor));
+                    rectButton[0] = new Rectangle((int)(mCanvasWidth * 0.5f - mSpriteGUIButtonOn.Width * 0.5f * scaleFactor), (int)(baseSettings - mSpriteGUIButtonOn.Height * 1.0f * scaleFactor), (int)(mSpriteGUIButtonOn.Width * scaleFactor), (int)(mSpriteGUIButtonOn.Height * scaleFactor));
                     mSpriteMenuButtons[0] = mSpriteGUIButtonOn;
-                    rectButton[1] = new Rectangle((int)(mCanvasWidth * 0.5f - mSpriteGUIButtonOn.Width * 0.5f * scaleFactor), (int)(baseCredits + mSpriteGUIButtonOn.Height * 0.2f * scaleFactor), (int)(mSpriteGUIButtonOn.Width * scaleFactor), (int)(mSpriteGUIButtonOn.Height * scaleFactor));
+                    rectButton[1] = new Rectangle((int)(mCanvasWidth * 0.5f - mSpriteGUIButtonOn.Width * 0.5f * scaleFactor), (int)(baseSettings + mSpriteGUIButtonOn.Height * 0.2f * scaleFactor), (int)(mSpriteGUIButtonOn.Width * scaleFactor), (int)(mSpriteGUIButtonOn.Height * scaleFactor));
                     mSpriteMenuButtons[1] = mSpriteGUIButtonOn;
 
                     var soundtext = loaderGetString("soundon");
@@ -378,7 +378,7 @@ namespace Croc_s_World_Run
 
                     // The touch toggle's X is negative, which puts it to the left of the visible
                     // screen.
-                    rectButton[3] = new Rectangle((int)(-mCanvasWidth * 0.5f - mSpriteGUIButtonOn.Width * 0.5f * scaleFactor), (int)(baseCredits + mSpriteGUIButtonOn.Height * 1.4f * scaleFactor), (int)(mSpriteGUIButtonOn.Width * scaleFactor), (int)(mSpriteGUIButtonOn.Height * scaleFactor));
+                    rectButton[3] = new Rectangle((int)(-mCanvasWidth * 0.5f - mSpriteGUIButtonOn.Width * 0.5f * scaleFactor), (int)(baseSettings + mSpriteGUIButtonOn.Height * 1.4f * scaleFactor), (int)(mSpriteGUIButtonOn.Width * scaleFactor), (int)(mSpriteGUIButtonOn.Height * scaleFactor));
                     mSpriteMenuButtons[3] = mSpriteGUIButtonOn;
 
 
@@ -389,7 +389,7 @@ namespace Croc_s_World_Run
                         touchtext = loaderGetString("touchoff");
                     }
 
-                    rectButton[4] = new Rectangle((int)(mCanvasWidth * 0.5f - mSpriteGUIButtonOn.Width * 0.5f * scaleFactor), (int)(baseCredits + mSpriteGUIButtonOn.Height * 2.6f * scaleFactor), (int)(mSpriteGUIButtonOn.Width * scaleFactor), (int)(mSpriteGUIButtonOn.Height * scaleFactor));
+                    rectButton[4] = new Rectangle((int)(mCanvasWidth * 0.5f - mSpriteGUIButtonOn.Width * 0.5f * scaleFactor), (int)(baseSettings + mSpriteGUIButtonOn.Height * 2.6f * scaleFactor), (int)(mSpriteGUIButtonOn.Width * scaleFactor), (int)(mSpriteGUIButtonOn.Height * scaleFactor));
                     mSpriteMenuButtons[4] = mSpriteGUIButtonOn;
                     var languagetext = "Language:" + Crocs_World_Run.LanguageList.getCurrentLanguage();
 
@@ -441,28 +441,28 @@ namespace Croc_s_World_Run
                         }
                         // The value returned by drawText is used as an x coordinate, and the icon
                         // is placed 1.1 icon widths to the left of it.
-                        var textwidth = drawText(loader.GetString("EDIT"), (int)(levelSelect[i].getRectEdit(dragOffsetY).X + levelSelect[i].getRectEdit(dragOffsetY).Width * 0.6f), (int)    (levelSelect[i].getRectEdit(dragOffsetY).Y + levelSelect[i].getRectEdit(dragOffsetY).Height * 0.5f), Color.White, Font3, 1.5f * scaleFactor, (int)    (mSpriteLevelSelectButton.Width * scaleFactor* 0.75f));
-                        spriteBatch.Draw(mSpriteIconEdit,new Rectangle((int)(textwidth - mSpriteIconEdit.Width*scaleFactor * 1.1f), (int)(levelSelect[i].getRectEdit(dragOffsetY).Y + levelSelect[i].getRectEdit(dragOffsetY).Height * 0.5f - mSpriteIconEdit.Height*scaleFactor * 0.5f), (int)(mSpriteIconEdit.Width * scaleFactor), (int)(mSpriteIconEdit.Height * scaleFactor)), Color.White);
-                        textwidth = drawText(loader.GetString("PLAYCAPS"), (int)(levelSelect[i].getRectPlay(dragOffsetY).X + levelSelect[i].getRectPlay(dragOffsetY).Width * 0.6f), (int)(levelSelect[i].getRectPlay(dragOffsetY).Y + levelSelect[i].getRectPlay(dragOffsetY).Height * 0.5f), Color.White, Font3, 1.5f * scaleFactor, (int)(mSpriteLevelSelectButton.Width * scaleFactor* 0.75f));
-                        spriteBatch.Draw(mSpriteIconPlay,new Rectangle((int)(textwidth - mSpriteIconPlay.Width*scaleFactor * 1.1f), (int)(levelSelect[i].getRectPlay(dragOffsetY).Y + levelSelect[i].getRectPlay(dragOffsetY).Height * 0.5f - mSpriteIconPlay.Height*scaleFactor * 0.5f), (int)(mSpriteIconPlay.Width * scaleFactor), (int)(mSpriteIconPlay.Height * scaleFactor)), Color.White);
-                        textwidth = drawText(Regex.Unescape(loader.GetString("PUBLISH")), (int)(levelSelect[i].getRectPublish(dragOffsetY).X + levelSelect[i].getRectPublish(dragOffsetY).Width * 0.6f), (int)(levelSelect[i].getRectPublish(dragOffsetY).Y + levelSelect[i].getRectPublish(dragOffsetY).Height * 0.5f), Color.White, Font3, 1.5f * scaleFactor, (int)(mSpriteLevelSelectButton.Width * scaleFactor* 0.75f));
-                        spriteBatch.Draw(mSpriteIconPublish,new Rectangle((int)(textwidth - mSpriteIconPublish.Width*scaleFactor * 1.1f), (int)(levelSelect[i].getRectPublish(dragOffsetY).Y + levelSelect[i].getRectPublish(dragOffsetY).Height * 0.5f - mSpriteIconPublish.Height*scaleFactor * 0.5f), (int)(mSpriteIconPublish.Width * scaleFactor), (int)(mSpriteIconPublish.Height * scaleFactor)), Color.White);
-                        textwidth = drawText(loader.GetString("DELETE"), (int)(levelSelect[i].getRectDelete(dragOffsetY).X + levelSelect[i].getRectDelete(dragOffsetY).Width * 0.6f), (int)(levelSelect[i].getRectDelete(dragOffsetY).Y + levelSelect[i].getRectDelete(dragOffsetY).Height * 0.5f), Color.White, Font3, 1.5f * scaleFactor, (int)(mSpriteLevelSelectButton.Width * scaleFactor* 0.75f));
-                        spriteBatch.Draw(mSpriteIconDelete,new Rectangle((int)(textwidth - mSpriteIconDelete.Width*scaleFactor * 1.1f), (int)(levelSelect[i].getRectDelete(dragOffsetY).Y + levelSelect[i].getRectDelete(dragOffsetY).Height * 0.5f - mSpriteIconDelete.Height*scaleFactor * 0.5f), (int)(mSpriteIconDelete.Width * scaleFactor), (int)(mSpriteIconDelete.Height * scaleFactor)), Color.White);
+                        var textLeftX = drawText(loader.GetString("EDIT"), (int)(levelSelect[i].getRectEdit(dragOffsetY).X + levelSelect[i].getRectEdit(dragOffsetY).Width * 0.6f), (int)    (levelSelect[i].getRectEdit(dragOffsetY).Y + levelSelect[i].getRectEdit(dragOffsetY).Height * 0.5f), Color.White, Font3, 1.5f * scaleFactor, (int)    (mSpriteLevelSelectButton.Width * scaleFactor* 0.75f));
+                        spriteBatch.Draw(mSpriteIconEdit,new Rectangle((int)(textLeftX - mSpriteIconEdit.Width*scaleFactor * 1.1f), (int)(levelSelect[i].getRectEdit(dragOffsetY).Y + levelSelect[i].getRectEdit(dragOffsetY).Height * 0.5f - mSpriteIconEdit.Height*scaleFactor * 0.5f), (int)(mSpriteIconEdit.Width * scaleFactor), (int)(mSpriteIconEdit.Height * scaleFactor)), Color.White);
+                        textLeftX = drawText(loader.GetString("PLAYCAPS"), (int)(levelSelect[i].getRectPlay(dragOffsetY).X + levelSelect[i].getRectPlay(dragOffsetY).Width * 0.6f), (int)(levelSelect[i].getRectPlay(dragOffsetY).Y + levelSelect[i].getRectPlay(dragOffsetY).Height * 0.5f), Color.White, Font3, 1.5f * scaleFactor, (int)(mSpriteLevelSelectButton.Width * scaleFactor* 0.75f));
+                        spriteBatch.Draw(mSpriteIconPlay,new Rectangle((int)(textLeftX - mSpriteIconPlay.Width*scaleFactor * 1.1f), (int)(levelSelect[i].getRectPlay(dragOffsetY).Y + levelSelect[i].getRectPlay(dragOffsetY).Height * 0.5f - mSpriteIconPlay.Height*scaleFactor * 0.5f), (int)(mSpriteIconPlay.Width * scaleFactor), (int)(mSpriteIconPlay.Height * scaleFactor)), Color.White);
+                        textLeftX = drawText(Regex.Unescape(loader.GetString("PUBLISH")), (int)(levelSelect[i].getRectPublish(dragOffsetY).X + levelSelect[i].getRectPublish(dragOffsetY).Width * 0.6f), (int)(levelSelect[i].getRectPublish(dragOffsetY).Y + levelSelect[i].getRectPublish(dragOffsetY).Height * 0.5f), Color.White, Font3, 1.5f * scaleFactor, (int)(mSpriteLevelSelectButton.Width * scaleFactor* 0.75f));
+                        spriteBatch.Draw(mSpriteIconPublish,new Rectangle((int)(textLeftX - mSpriteIconPublish.Width*scaleFactor * 1.1f), (int)(levelSelect[i].getRectPublish(dragOffsetY).Y + levelSelect[i].getRectPublish(dragOffsetY).Height * 0.5f - mSpriteIconPublish.Height*scaleFactor * 0.5f), (int)(mSpriteIconPublish.Width * scaleFactor), (int)(mSpriteIconPublish.Height * scaleFactor)), Color.White);
+                        textLeftX = drawText(loader.GetString("DELETE"), (int)(levelSelect[i].getRectDelete(dragOffsetY).X + levelSelect[i].getRectDelete(dragOffsetY).Width * 0.6f), (int)(levelSelect[i].getRectDelete(dragOffsetY).Y + levelSelect[i].getRectDelete(dragOffsetY).Height * 0.5f), Color.White, Font3, 1.5f * scaleFactor, (int)(mSpriteLevelSelectButton.Width * scaleFactor* 0.75f));
+                        spriteBatch.Draw(mSpriteIconDelete,new Rectangle((int)(textLeftX - mSpriteIconDelete.Width*scaleFactor * 1.1f), (int)(levelSelect[i].getRectDelete(dragOffsetY).Y + levelSelect[i].getRectDelete(dragOffsetY).Height * 0.5f - mSpriteIconDelete.Height*scaleFactor * 0.5f), (int)(mSpriteIconDelete.Width * scaleFactor), (int)(mSpriteIconDelete.Height * scaleFactor)), Color.White);
 
                         //zeichne die auswahl karten
                         if (levelSelect[i].mapTexture != null)
                         {
-                            // The thumbnail scale c is the smaller of the two fits: half the row
+                            // The thumbnail scale thumbScale is the smaller of the two fits: half the row
                             // width and 45% of the row height. For example, a 400×100 map in an
-                            // 800×200 row gives a = 1 and b = 0.9, so it is drawn at 360×90.
-                            float x = levelSelect[i].mapTexture.Width; float y = levelSelect[i].mapTexture.Height;
-                            float a = (levelSelect[i].getRect(dragOffsetY).Width * 0.5f / x); float b = (levelSelect[i].getRect(dragOffsetY).Height * 0.45f / y);
-                            float c = a;
-                            if (c > b) { c = b; }
-                            Rectangle rect = new Rectangle(levelSelect[i].getRectTextfield(dragOffsetY).X, (int)(levelSelect[i].getRect(dragOffsetY).Y + levelSelect[i].getRect(dragOffsetY).Height * 0.5f - levelSelect[i].mapTexture.Height * c * 0.5f), (int)(levelSelect[i].mapTexture.Width * c), (int)(levelSelect[i].mapTexture.Height * c));
+                            // 800×200 row gives widthScale = 1 and heightScale = 0.9, so it is drawn at 360×90.
+                            float textureWidth = levelSelect[i].mapTexture.Width; float textureHeight = levelSelect[i].mapTexture.Height;
+                            float widthScale = (levelSelect[i].getRect(dragOffsetY).Width * 0.5f / textureWidth); float heightScale = (levelSelect[i].getRect(dragOffsetY).Height * 0.45f / textureHeight);
+                            float thumbScale = widthScale;
+                            if (thumbScale > heightScale) { thumbScale = heightScale; }
+                            Rectangle rect = new Rectangle(levelSelect[i].getRectTextfield(dragOffsetY).X, (int)(levelSelect[i].getRect(dragOffsetY).Y + levelSelect[i].getRect(dragOffsetY).Height * 0.5f - levelSelect[i].mapTexture.Height * thumbScale * 0.5f), (int)(levelSelect[i].mapTexture.Width * thumbScale), (int)(levelSelect[i].mapTexture.Height * thumbScale));
                             spriteBatch.Draw(levelSelect[i].mapTexture, rect, Color.White);
-                            drawBox(new Rectangle((int)(levelSelect[i].getRectTextfield(dragOffsetY).X - 2 * scaleFactor), (int)(levelSelect[i].getRect(dragOffsetY).Y + levelSelect[i].getRect(dragOffsetY).Height * 0.5f - levelSelect[i].mapTexture.Height * c * 0.5f - 2 * scaleFactor), (int)(levelSelect[i].mapTexture.Width * c + 5 * scaleFactor), (int)(levelSelect[i].mapTexture.Height * c + 5 * scaleFactor)));
+                            drawBox(new Rectangle((int)(levelSelect[i].getRectTextfield(dragOffsetY).X - 2 * scaleFactor), (int)(levelSelect[i].getRect(dragOffsetY).Y + levelSelect[i].getRect(dragOffsetY).Height * 0.5f - levelSelect[i].mapTexture.Height * thumbScale * 0.5f - 2 * scaleFactor), (int)(levelSelect[i].mapTexture.Width * thumbScale + 5 * scaleFactor), (int)(levelSelect[i].mapTexture.Height * thumbScale + 5 * scaleFactor)));
 
                             Texture2D textureButton = mSpriteNotCompleted;
                             if (levelSelect[i].levelUnlocked) { textureButton = mSpriteCompleted; }
@@ -471,10 +471,10 @@ namespace Croc_s_World_Run
                     }
 
                     //rest are buttons what are always shown
-                    var r = levelSelect[numberLevels].getRect(dragOffsetY);
-                    spriteBatch.Draw(mSpriteLevelSelectButtonBig, r, Color.White);
-                    var l = drawText(loader.GetString("ADD LEVEL"), (int)(r.X + r.Width * 0.55f), (int)(r.Y + r.Height * 0.5f), Color.White, Font3, 1.5f * scaleFactor, (int)(mSpriteLevelSelectButtonBig.Width * scaleFactor * 0.8f));
-                    spriteBatch.Draw(mSpriteIconPlus,new Rectangle((int)(l - mSpriteIconPlus.Width*scaleFactor * 1.1f), (int)(r.Y + r.Height * 0.5f - mSpriteIconPlus.Height*scaleFactor * 0.5f), (int)(mSpriteIconPlus.Width * scaleFactor), (int)(mSpriteIconPlus.Height * scaleFactor)), Color.White);
+                    var buttonRect = levelSelect[numberLevels].getRect(dragOffsetY);
+                    spriteBatch.Draw(mSpriteLevelSelectButtonBig, buttonRect, Color.White);
+                    var labelLeftX = drawText(loader.GetString("ADD LEVEL"), (int)(buttonRect.X + buttonRect.Width * 0.55f), (int)(buttonRect.Y + buttonRect.Height * 0.5f), Color.White, Font3, 1.5f * scaleFactor, (int)(mSpriteLevelSelectButtonBig.Width * scaleFactor * 0.8f));
+                    spriteBatch.Draw(mSpriteIconPlus,new Rectangle((int)(labelLeftX - mSpriteIconPlus.Width*scaleFactor * 1.1f), (int)(buttonRect.Y + buttonRect.Height * 0.5f - mSpriteIconPlus.Height*scaleFactor * 0.5f), (int)(mSpriteIconPlus.Width * scaleFactor), (int)(mSpriteIconPlus.Height * scaleFactor)), Color.White);
                     
                 }
                 else if (menustate == 4) //...uploading a level
@@ -497,12 +497,12 @@ namespace Croc_s_World_Run
                         // Reaching 100 or more turns off the shared loading wheel drawn at the end
                         // of the menu branch.
                         showLoadingScreen = false;
-                        var tt = loader.GetString("Level published");
+                        var resultText = loader.GetString("Level published");
                         if (publishPercentage > 100)
                         {
-                            tt = Regex.Unescape(loader.GetString("Error occured Error")) + (publishPercentage - 100);
+                            resultText = Regex.Unescape(loader.GetString("Error occured Error")) + (publishPercentage - 100);
                         }
-                        drawText(tt, (int)(mCanvasWidth * 0.5f), (int)(mCanvasHeight * 0.5f), Color.White, Font2, 0.5f, (int)(rectIngameMenu.Width * 0.9f));
+                        drawText(resultText, (int)(mCanvasWidth * 0.5f), (int)(mCanvasHeight * 0.5f), Color.White, Font2, 0.5f, (int)(rectIngameMenu.Width * 0.9f));
                         rectButton[0] = new Rectangle((int)(mCanvasWidth * 0.5f - mSpriteGUIButtonOn.Width * 0.5f * scaleFactor), (int)(rectIngameMenu.Y + rectIngameMenu.Height * 0.7f), (int)(mSpriteGUIButtonOn.Width * scaleFactor), (int)(mSpriteGUIButtonOn.Height * scaleFactor));
                         mSpriteMenuButtons[0] = mSpriteGUIButtonOn;
 
@@ -569,9 +569,8 @@ namespace Croc_s_World_Run
                             {
                                 drawTextLeftAligned(loader.GetString("ID Not published yet"), (int)(levelSelectOnline[i].getRectIDField(dragOffsetY).X + 10 * scaleFactor), (int)     (levelSelectOnline[i].getRectIDField(dragOffsetY).Y + levelSelectOnline[i].getRectIDField(dragOffsetY).Height *0.5f), Color.White, Font3, 1.5f * scaleFactor, (int)(levelSelectOnline[i].getRectIDField(dragOffsetY).Width * 0.95f));
                             }
-                            var textwidth = 0;
-                            textwidth = drawText(loader.GetString("PLAYCAPS"), (int)(levelSelectOnline[i].getRectPlay(dragOffsetY).X + levelSelectOnline[i].getRectPlay(dragOffsetY).Width * 0.55f), (int)(levelSelectOnline[i].getRectPlay(dragOffsetY).Y + levelSelectOnline[i].getRectPlay(dragOffsetY).Height * 0.5f), Color.White, Font3, 1.5f * scaleFactor, (int)(mSpriteLevelSelectButtonBig.Width * scaleFactor* 0.75f));
-                            spriteBatch.Draw(mSpriteIconPlay,new Rectangle((int)(textwidth - mSpriteIconPlay.Width*scaleFactor * 1.1f), (int)(levelSelectOnline[i].getRectPlay(dragOffsetY).Y + levelSelectOnline[i].getRectPlay(dragOffsetY).Height * 0.5f - mSpriteIconPlay.Height*scaleFactor * 0.5f), (int)(mSpriteIconPlay.Width * scaleFactor), (int)(mSpriteIconPlay.Height * scaleFactor)), Color.White);
+                            var textLeftX = drawText(loader.GetString("PLAYCAPS"), (int)(levelSelectOnline[i].getRectPlay(dragOffsetY).X + levelSelectOnline[i].getRectPlay(dragOffsetY).Width * 0.55f), (int)(levelSelectOnline[i].getRectPlay(dragOffsetY).Y + levelSelectOnline[i].getRectPlay(dragOffsetY).Height * 0.5f), Color.White, Font3, 1.5f * scaleFactor, (int)(mSpriteLevelSelectButtonBig.Width * scaleFactor* 0.75f));
+                            spriteBatch.Draw(mSpriteIconPlay,new Rectangle((int)(textLeftX - mSpriteIconPlay.Width*scaleFactor * 1.1f), (int)(levelSelectOnline[i].getRectPlay(dragOffsetY).Y + levelSelectOnline[i].getRectPlay(dragOffsetY).Height * 0.5f - mSpriteIconPlay.Height*scaleFactor * 0.5f), (int)(mSpriteIconPlay.Width * scaleFactor), (int)(mSpriteIconPlay.Height * scaleFactor)), Color.White);
 
                             //zeichne die auswahl karten
                             if (levelSelectOnline[i].mapTexture != null)
@@ -579,42 +578,42 @@ namespace Croc_s_World_Run
                                 // Same fit as the local list: the smaller of half the row width
                                 // and 45% of the row height. The result is kept in rectMap, a
                                 // field, rather than in a local.
-                                float x = levelSelectOnline[i].mapTexture.Width; float y = levelSelectOnline[i].mapTexture.Height;
-                                float a = (levelSelectOnline[i].getRect(dragOffsetY).Width * 0.5f / x); float b = (levelSelectOnline[i].getRect(dragOffsetY).Height * 0.45f / y);
-                                float c = a;
-                                if (c > b) { c = b; }
-                                rectMap = new Rectangle(levelSelectOnline[i].getRectTextfield(dragOffsetY).X, (int)(levelSelectOnline[i].getRect(dragOffsetY).Y + levelSelectOnline[i].getRect(dragOffsetY).Height * 0.5f - levelSelectOnline[i].mapTexture.Height * c * 0.5f), (int)(levelSelectOnline[i].mapTexture.Width * c), (int)(levelSelectOnline[i].mapTexture.Height * c));
+                                float textureWidth = levelSelectOnline[i].mapTexture.Width; float textureHeight = levelSelectOnline[i].mapTexture.Height;
+                                float widthScale = (levelSelectOnline[i].getRect(dragOffsetY).Width * 0.5f / textureWidth); float heightScale = (levelSelectOnline[i].getRect(dragOffsetY).Height * 0.45f / textureHeight);
+                                float thumbScale = widthScale;
+                                if (thumbScale > heightScale) { thumbScale = heightScale; }
+                                rectMap = new Rectangle(levelSelectOnline[i].getRectTextfield(dragOffsetY).X, (int)(levelSelectOnline[i].getRect(dragOffsetY).Y + levelSelectOnline[i].getRect(dragOffsetY).Height * 0.5f - levelSelectOnline[i].mapTexture.Height * thumbScale * 0.5f), (int)(levelSelectOnline[i].mapTexture.Width * thumbScale), (int)(levelSelectOnline[i].mapTexture.Height * thumbScale));
                                 spriteBatch.Draw(levelSelectOnline[i].mapTexture, rectMap, Color.White);
                                 drawBox(new Rectangle((int)(rectMap.X -3 * scaleFactor), (int)(rectMap.Y - 3 * scaleFactor), (int)(rectMap.Width + 6 * scaleFactor), (int)(rectMap.Height + 6 * scaleFactor)));
                             }
                             else //map is not yet loaded we show a wheel icon and put in message that we are just loading the level
                             {
-                                var rectangleThere = new Rectangle(levelSelectOnline[i].getRectTextfield(dragOffsetY).Center.X, levelSelectOnline[i].getRect(dragOffsetY).Center.Y, (int)(mSpriteEditorWheel.Width * scaleFactor * 0.25f), (int)(mSpriteEditorWheel.Height * scaleFactor * 0.25f));
+                                var wheelRect = new Rectangle(levelSelectOnline[i].getRectTextfield(dragOffsetY).Center.X, levelSelectOnline[i].getRect(dragOffsetY).Center.Y, (int)(mSpriteEditorWheel.Width * scaleFactor * 0.25f), (int)(mSpriteEditorWheel.Height * scaleFactor * 0.25f));
                                 // The walk cycle advances one frame every 100 ms through 7 frames,
                                 // so mSpritePlayerWalk must hold at least 7 textures.
-                                var t = (int)(gameTime.TotalGameTime.TotalMilliseconds / 100) % 7;
-                                spriteBatch.Draw(mSpritePlayerWalk[t], new Rectangle((int)(rectangleThere.X - mSpritePlayerWalk[0].Width * scaleFactor * 0.125f), (int)(rectangleThere.Y + rectangleThere.Height * 0.1f - mSpritePlayerWalk[0].Height * 0.125f * scaleFactor), (int)(mSpritePlayerWalk[0].Width * 0.25f * scaleFactor), (int)(mSpritePlayerWalk[0].Height * 0.25f * scaleFactor)), Color.White);
+                                var walkFrame = (int)(gameTime.TotalGameTime.TotalMilliseconds / 100) % 7;
+                                spriteBatch.Draw(mSpritePlayerWalk[walkFrame], new Rectangle((int)(wheelRect.X - mSpritePlayerWalk[0].Width * scaleFactor * 0.125f), (int)(wheelRect.Y + wheelRect.Height * 0.1f - mSpritePlayerWalk[0].Height * 0.125f * scaleFactor), (int)(mSpritePlayerWalk[0].Width * 0.25f * scaleFactor), (int)(mSpritePlayerWalk[0].Height * 0.25f * scaleFactor)), Color.White);
                                 // The wheel turns by elapsed milliseconds / 300 radians around its
-                                // own centre. Because of that origin, rectangleThere's X and Y
+                                // own centre. Because of that origin, wheelRect's X and Y
                                 // mark the wheel's centre, not its top-left corner.
-                                spriteBatch.Draw(mSpriteEditorWheel, rectangleThere, null, Color.White, (float)gameTime.TotalGameTime.TotalMilliseconds / 300, new Vector2(mSpriteEditorWheel.Width * 0.5f, mSpriteEditorWheel.Height * 0.5f), SpriteEffects.None, 0);
+                                spriteBatch.Draw(mSpriteEditorWheel, wheelRect, null, Color.White, (float)gameTime.TotalGameTime.TotalMilliseconds / 300, new Vector2(mSpriteEditorWheel.Width * 0.5f, mSpriteEditorWheel.Height * 0.5f), SpriteEffects.None, 0);
                             }
                         }
 
                         //rest are buttons what are always shown
-                        var r = levelSelectOnline[levelSelectOnline.Length - 1].getRect(dragOffsetY);
-                        spriteBatch.Draw(mSpriteLevelSelectButtonBig, r, Color.White);
-                        var l = drawText(loader.GetString("SHOW MORE"), (int)(r.X + r.Width * 0.55f), (int)(r.Y + r.Height * 0.5f), Color.White, Font3, 1.5f * scaleFactor, (int)(mSpriteLevelSelectButtonBig.Width * scaleFactor * 0.8f));
-                        spriteBatch.Draw(mSpriteIconPlus,new Rectangle((int)(l - mSpriteIconPlus.Width*scaleFactor * 1.1f), (int)(r.Y + r.Height * 0.5f - mSpriteIconPlus.Height*scaleFactor * 0.5f), (int)(mSpriteIconPlus.Width * scaleFactor), (int)(mSpriteIconPlus.Height * scaleFactor)), Color.White);
+                        var buttonRect = levelSelectOnline[levelSelectOnline.Length - 1].getRect(dragOffsetY);
+                        spriteBatch.Draw(mSpriteLevelSelectButtonBig, buttonRect, Color.White);
+                        var labelLeftX = drawText(loader.GetString("SHOW MORE"), (int)(buttonRect.X + buttonRect.Width * 0.55f), (int)(buttonRect.Y + buttonRect.Height * 0.5f), Color.White, Font3, 1.5f * scaleFactor, (int)(mSpriteLevelSelectButtonBig.Width * scaleFactor * 0.8f));
+                        spriteBatch.Draw(mSpriteIconPlus,new Rectangle((int)(labelLeftX - mSpriteIconPlus.Width*scaleFactor * 1.1f), (int)(buttonRect.Y + buttonRect.Height * 0.5f - mSpriteIconPlus.Height*scaleFactor * 0.5f), (int)(mSpriteIconPlus.Width * scaleFactor), (int)(mSpriteIconPlus.Height * scaleFactor)), Color.White);
                     }
                     else
                     {
                         //drawing simple loading screen
-                        Rectangle rectangleThere = new Rectangle((int)(mCanvasWidth * 0.5f ), (int)(mCanvasHeight * 0.5f), (int)(mSpriteEditorWheel.Width * scaleFactor), (int)(mSpriteEditorWheel.Height * scaleFactor));
-                        var t = (int)(gameTime.TotalGameTime.TotalMilliseconds / 100) % 7;
-                        spriteBatch.Draw(mSpritePlayerWalk[t], new Rectangle((int)(rectangleThere.X - mSpritePlayerWalk[0].Width * scaleFactor * 0.5f), (int)(rectangleThere.Y + rectangleThere.Height * 0.1f - mSpritePlayerWalk[0].Height * 0.5f * scaleFactor), (int)(mSpritePlayerWalk[0].Width  * scaleFactor),  (int)(mSpritePlayerWalk[0].Height* scaleFactor)), Color.White);
-                        spriteBatch.Draw(mSpriteEditorWheel, rectangleThere, null, Color.White, (float)gameTime.TotalGameTime.TotalMilliseconds / 300, new Vector2(mSpriteEditorWheel.Width * 0.5f, mSpriteEditorWheel.Height * 0.5f), SpriteEffects.None, 0);
-                        drawText(textLoadingScreen, rectangleThere.X, (int)(rectangleThere.Y - rectangleThere.Height *0.6f), Color.White, Font2, 1.0f, (int)(rectangleThere.Width * 1.2f )); 
+                        Rectangle wheelRect = new Rectangle((int)(mCanvasWidth * 0.5f ), (int)(mCanvasHeight * 0.5f), (int)(mSpriteEditorWheel.Width * scaleFactor), (int)(mSpriteEditorWheel.Height * scaleFactor));
+                        var walkFrame = (int)(gameTime.TotalGameTime.TotalMilliseconds / 100) % 7;
+                        spriteBatch.Draw(mSpritePlayerWalk[walkFrame], new Rectangle((int)(wheelRect.X - mSpritePlayerWalk[0].Width * scaleFactor * 0.5f), (int)(wheelRect.Y + wheelRect.Height * 0.1f - mSpritePlayerWalk[0].Height * 0.5f * scaleFactor), (int)(mSpritePlayerWalk[0].Width  * scaleFactor),  (int)(mSpritePlayerWalk[0].Height* scaleFactor)), Color.White);
+                        spriteBatch.Draw(mSpriteEditorWheel, wheelRect, null, Color.White, (float)gameTime.TotalGameTime.TotalMilliseconds / 300, new Vector2(mSpriteEditorWheel.Width * 0.5f, mSpriteEditorWheel.Height * 0.5f), SpriteEffects.None, 0);
+                        drawText(textLoadingScreen, wheelRect.X, (int)(wheelRect.Y - wheelRect.Height *0.6f), Color.White, Font2, 1.0f, (int)(wheelRect.Width * 1.2f )); 
                     }
                 }
                 else if (menustate == 7) //...online level selction (NEW)
@@ -639,12 +638,12 @@ namespace Croc_s_World_Run
                         mSpriteMenuIcons[1] = mSpriteOnlineModeIconRated;
                         rectIcon[1] = new Rectangle((int)(rectButton[1].X + rectButton[1].Width * 0.15f - mSpriteMenuIcons[1].Width * 0.5f * scaleFactor), (int)(rectButton[1].Y + rectButton[1].Height * 0.5f - mSpriteMenuIcons[1].Height * 0.5f * scaleFactor), (int)(mSpriteMenuIcons[1].Width * scaleFactor), (int)(mSpriteMenuIcons[1].Height * scaleFactor));
 
-                        rectButton[3] = new Rectangle((int)(rectButton[0].X + mSpriteOnlineModeButton.Width * scaleFactor*1.05f), (int)(rectButton[0].Y), (int)(mSpriteOnlineModeButton.Width * scaleFactor), (int)(mSpriteOnlineModeButton.Height * scaleFactor));
+                        rectButton[3] = new Rectangle((int)(rectButton[0].X + mSpriteOnlineModeButton.Width * scaleFactor*1.05f), rectButton[0].Y, (int)(mSpriteOnlineModeButton.Width * scaleFactor), (int)(mSpriteOnlineModeButton.Height * scaleFactor));
                         mSpriteMenuButtons[3] = mSpriteOnlineModeButton;
                         mSpriteMenuIcons[3] = mSpriteOnlineModeIconPopular;
                         rectIcon[3] = new Rectangle((int)(rectButton[3].X + rectButton[3].Width * 0.15f - mSpriteMenuIcons[3].Width * 0.5f * scaleFactor), (int)(rectButton[3].Y + rectButton[3].Height * 0.5f - mSpriteMenuIcons[3].Height * 0.5f * scaleFactor), (int)(mSpriteMenuIcons[3].Width * scaleFactor), (int)(mSpriteMenuIcons[3].Height * scaleFactor));
 
-                        rectButton[4] = new Rectangle((int)(rectButton[3].X), (int)(rectButton[1].Y), (int)(mSpriteOnlineModeButton.Width * scaleFactor), (int)(mSpriteOnlineModeButton.Height * scaleFactor));
+                        rectButton[4] = new Rectangle(rectButton[3].X, rectButton[1].Y, (int)(mSpriteOnlineModeButton.Width * scaleFactor), (int)(mSpriteOnlineModeButton.Height * scaleFactor));
                         mSpriteMenuButtons[4] = mSpriteOnlineModeButton;
                         mSpriteMenuIcons[4] = mSpriteOnlineModeIconLatest;
                         rectIcon[4] = new Rectangle((int)(rectButton[4].X + rectButton[4].Width * 0.15f - mSpriteMenuIcons[4].Width * 0.5f * scaleFactor), (int)(rectButton[4].Y + rectButton[4].Height * 0.5f - mSpriteMenuIcons[4].Height * 0.5f * scaleFactor), (int)(mSpriteMenuIcons[4].Width * scaleFactor), (int)(mSpriteMenuIcons[4].Height * scaleFactor));
@@ -674,11 +673,11 @@ namespace Croc_s_World_Run
                             levelSelectOnline[0].rect = new Rectangle((int)(rectInfoBox.X + rectInfoBox.Width * 0.03f), (int)(rectInfoBox.Y + rectInfoBox.Height * 0.06f), (int)(rectInfoBox.Width * 0.79f), (int)(rectInfoBox.Height * 0.32f));
 
                             //scale to picture to fit space
-                            float x = levelSelectOnline[0].mapTexture.Width; float y = levelSelectOnline[0].mapTexture.Height;
-                            float a = (levelSelectOnline[0].rect.Width * 1.0f / x); float b = (levelSelectOnline[0].rect.Height * 1.0f / y);
-                            float c = a;
-                            if (c > b) { c = b; }
-                            Rectangle picrect = new Rectangle((int)(levelSelectOnline[0].rect.Center.X - levelSelectOnline[0].mapTexture.Width * c * 0.5f), (int)(levelSelectOnline[0].rect.Center.Y  - levelSelectOnline[0].mapTexture.Height * c *0.5f), (int)(levelSelectOnline[0].mapTexture.Width * c), (int)(levelSelectOnline[0].mapTexture.Height * c));
+                            float textureWidth = levelSelectOnline[0].mapTexture.Width; float textureHeight = levelSelectOnline[0].mapTexture.Height;
+                            float widthScale = (levelSelectOnline[0].rect.Width * 1.0f / textureWidth); float heightScale = (levelSelectOnline[0].rect.Height * 1.0f / textureHeight);
+                            float thumbScale = widthScale;
+                            if (thumbScale > heightScale) { thumbScale = heightScale; }
+                            Rectangle picrect = new Rectangle((int)(levelSelectOnline[0].rect.Center.X - levelSelectOnline[0].mapTexture.Width * thumbScale * 0.5f), (int)(levelSelectOnline[0].rect.Center.Y  - levelSelectOnline[0].mapTexture.Height * thumbScale *0.5f), (int)(levelSelectOnline[0].mapTexture.Width * thumbScale), (int)(levelSelectOnline[0].mapTexture.Height * thumbScale));
                             
                             spriteBatch.Draw(levelSelectOnline[0].mapTexture, picrect, Color.White);
                             drawBox(new Rectangle((int)(picrect.X -2 * scaleFactor), (int)(picrect.Y - 2 * scaleFactor), (int)(picrect.Width + 3 * scaleFactor), (int)(picrect.Height + 3 * scaleFactor)));
@@ -698,10 +697,10 @@ namespace Croc_s_World_Run
                         {
                             // While the featured map is not loaded, this spinner uses
                             // levelSelectOnline[0].rect as left from an earlier frame.
-                            var rectangleThere = new Rectangle(levelSelectOnline[0].rect.Center.X, levelSelectOnline[0].rect.Center.Y, (int)(mSpriteEditorWheel.Width * scaleFactor * 0.25f), (int)(mSpriteEditorWheel.Height * scaleFactor * 0.25f));
-                            var t = (int)(gameTime.TotalGameTime.TotalMilliseconds / 100) % 7;
-                            spriteBatch.Draw(mSpritePlayerWalk[t], new Rectangle((int)(rectangleThere.X - mSpritePlayerWalk[0].Width * scaleFactor * 0.125f), (int)(rectangleThere.Y + rectangleThere.Height * 0.1f - mSpritePlayerWalk[0].Height * 0.125f * scaleFactor), (int)(mSpritePlayerWalk[0].Width * 0.25f * scaleFactor), (int)(mSpritePlayerWalk[0].Height * 0.25f * scaleFactor)), Color.White);
-                            spriteBatch.Draw(mSpriteEditorWheel, rectangleThere, null, Color.White, (float)gameTime.TotalGameTime.TotalMilliseconds / 300, new Vector2(mSpriteEditorWheel.Width * 0.5f, mSpriteEditorWheel.Height * 0.5f), SpriteEffects.None, 0);
+                            var wheelRect = new Rectangle(levelSelectOnline[0].rect.Center.X, levelSelectOnline[0].rect.Center.Y, (int)(mSpriteEditorWheel.Width * scaleFactor * 0.25f), (int)(mSpriteEditorWheel.Height * scaleFactor * 0.25f));
+                            var walkFrame = (int)(gameTime.TotalGameTime.TotalMilliseconds / 100) % 7;
+                            spriteBatch.Draw(mSpritePlayerWalk[walkFrame], new Rectangle((int)(wheelRect.X - mSpritePlayerWalk[0].Width * scaleFactor * 0.125f), (int)(wheelRect.Y + wheelRect.Height * 0.1f - mSpritePlayerWalk[0].Height * 0.125f * scaleFactor), (int)(mSpritePlayerWalk[0].Width * 0.25f * scaleFactor), (int)(mSpritePlayerWalk[0].Height * 0.25f * scaleFactor)), Color.White);
+                            spriteBatch.Draw(mSpriteEditorWheel, wheelRect, null, Color.White, (float)gameTime.TotalGameTime.TotalMilliseconds / 300, new Vector2(mSpriteEditorWheel.Width * 0.5f, mSpriteEditorWheel.Height * 0.5f), SpriteEffects.None, 0);
                             // Without a loaded map, only slots 0 to 6 are drawn, so the play
                             // button in slot 7 stays hidden.
                             drawMenu(7, true);
@@ -766,20 +765,20 @@ namespace Croc_s_World_Run
                     drawMenu(6, false);
 
 
-                    drawTextLeftAligned(searchStringLevelname, (int)(rectButton[4].X + rectButton[4].Width * 0.05f), (int)(rectButton[4].Y + rectButton[4].Height * 0.5f), textColor1, Font1, 1.0f * scaleFactor, (int)(rectButton[4].Width));
-                    drawTextLeftAligned(searchStringMapID, (int)(rectButton[5].X + rectButton[5].Width * 0.05f), (int)(rectButton[5].Y + rectButton[5].Height * 0.5f), textColor1, Font1, 1.0f * scaleFactor, (int)(rectButton[5].Width));
-                    drawText(loader.GetString("Search"), (int)(rectButton[3].X + rectButton[3].Width * 0.5f), (int)(rectButton[3].Y + rectButton[3].Height * 0.5f), textColor1, Font1, 1.0f * scaleFactor, (int)(rectButton[3].Width));
+                    drawTextLeftAligned(searchStringLevelname, (int)(rectButton[4].X + rectButton[4].Width * 0.05f), (int)(rectButton[4].Y + rectButton[4].Height * 0.5f), textColor1, Font1, 1.0f * scaleFactor, rectButton[4].Width);
+                    drawTextLeftAligned(searchStringMapID, (int)(rectButton[5].X + rectButton[5].Width * 0.05f), (int)(rectButton[5].Y + rectButton[5].Height * 0.5f), textColor1, Font1, 1.0f * scaleFactor, rectButton[5].Width);
+                    drawText(loader.GetString("Search"), (int)(rectButton[3].X + rectButton[3].Width * 0.5f), (int)(rectButton[3].Y + rectButton[3].Height * 0.5f), textColor1, Font1, 1.0f * scaleFactor, rectButton[3].Width);
                 }
 
                 //////////////////// draw loading wheel ws neeeded
                 if (showLoadingScreen)
                 {
                     
-                    Rectangle rectangleThere = new Rectangle((int)(mCanvasWidth * 0.5f ), (int)(mCanvasHeight * 0.5f), (int)(mSpriteEditorWheel.Width * scaleFactor), (int)(mSpriteEditorWheel.Height * scaleFactor));
-                    var t = (int)(gameTime.TotalGameTime.TotalMilliseconds / 100) % 7;
-                    spriteBatch.Draw(mSpritePlayerWalk[t], new Rectangle((int)(rectangleThere.X - mSpritePlayerWalk[0].Width * scaleFactor * 0.5f), (int)(rectangleThere.Y + rectangleThere.Height * 0.1f - mSpritePlayerWalk[0].Height * 0.5f * scaleFactor), (int)(mSpritePlayerWalk[0].Width  * scaleFactor),  (int)(mSpritePlayerWalk[0].Height* scaleFactor)), Color.White);
-                    spriteBatch.Draw(mSpriteEditorWheel, rectangleThere, null, Color.White, (float)gameTime.TotalGameTime.TotalMilliseconds / 300, new Vector2(mSpriteEditorWheel.Width * 0.5f, mSpriteEditorWheel.Height * 0.5f), SpriteEffects.None, 0);
-                    drawText(textLoadingScreen, rectangleThere.X, (int)(rectangleThere.Y - rectangleThere.Height *0.6f), Color.White, Font2, 1.0f, (int)(rectangleThere.Width * 1.2f )); 
+                    Rectangle wheelRect = new Rectangle((int)(mCanvasWidth * 0.5f ), (int)(mCanvasHeight * 0.5f), (int)(mSpriteEditorWheel.Width * scaleFactor), (int)(mSpriteEditorWheel.Height * scaleFactor));
+                    var walkFrame = (int)(gameTime.TotalGameTime.TotalMilliseconds / 100) % 7;
+                    spriteBatch.Draw(mSpritePlayerWalk[walkFrame], new Rectangle((int)(wheelRect.X - mSpritePlayerWalk[0].Width * scaleFactor * 0.5f), (int)(wheelRect.Y + wheelRect.Height * 0.1f - mSpritePlayerWalk[0].Height * 0.5f * scaleFactor), (int)(mSpritePlayerWalk[0].Width  * scaleFactor),  (int)(mSpritePlayerWalk[0].Height* scaleFactor)), Color.White);
+                    spriteBatch.Draw(mSpriteEditorWheel, wheelRect, null, Color.White, (float)gameTime.TotalGameTime.TotalMilliseconds / 300, new Vector2(mSpriteEditorWheel.Width * 0.5f, mSpriteEditorWheel.Height * 0.5f), SpriteEffects.None, 0);
+                    drawText(textLoadingScreen, wheelRect.X, (int)(wheelRect.Y - wheelRect.Height *0.6f), Color.White, Font2, 1.0f, (int)(wheelRect.Width * 1.2f )); 
                 }
 
 
@@ -798,9 +797,9 @@ namespace Croc_s_World_Run
                 {
                     // TotalGameTime.Milliseconds runs from 0 to 999. Taken mod 500, it gives a 0
                     // to 1 ramp that restarts twice a second, so the star counter pulses.
-                    Color colorleuchten = new Color((float)((gameTime.TotalGameTime.Milliseconds%500) / 500.0f), (float)((gameTime.TotalGameTime.Milliseconds % 500) / 500.0f), (float)((gameTime.TotalGameTime.Milliseconds % 500) / 500.0f), (float)((gameTime.TotalGameTime.Milliseconds % 500) / 500.0f));
-                    spriteBatch.Draw(mSpriteGUISpecialStar, new Rectangle((int)(mCanvasWidth - mSpriteGUISpecialStar.Width * scaleFactor*2.1f), (int)(mSpriteGUISpecialStar.Width *scaleFactor *0.05f ), (int)(mSpriteGUISpecialStar.Width * scaleFactor), (int)(mSpriteGUISpecialStar.Height * scaleFactor)), colorleuchten);
-                    drawText(totalNumberOfSpecialStars + "", (int)(mCanvasWidth - mSpriteGUISpecialStar.Width * scaleFactor * 1.6f), (int)(mSpriteGUISpecialStar.Width * scaleFactor * 0.9f), colorleuchten, Font1, 1.0f*scaleFactor, 0);
+                    Color pulseColor = new Color((gameTime.TotalGameTime.Milliseconds%500) / 500.0f, (gameTime.TotalGameTime.Milliseconds % 500) / 500.0f, (gameTime.TotalGameTime.Milliseconds % 500) / 500.0f, (gameTime.TotalGameTime.Milliseconds % 500) / 500.0f);
+                    spriteBatch.Draw(mSpriteGUISpecialStar, new Rectangle((int)(mCanvasWidth - mSpriteGUISpecialStar.Width * scaleFactor*2.1f), (int)(mSpriteGUISpecialStar.Width *scaleFactor *0.05f ), (int)(mSpriteGUISpecialStar.Width * scaleFactor), (int)(mSpriteGUISpecialStar.Height * scaleFactor)), pulseColor);
+                    drawText(totalNumberOfSpecialStars + "", (int)(mCanvasWidth - mSpriteGUISpecialStar.Width * scaleFactor * 1.6f), (int)(mSpriteGUISpecialStar.Width * scaleFactor * 0.9f), pulseColor, Font1, 1.0f*scaleFactor, 0);
 
                 }
 
@@ -850,14 +849,14 @@ namespace Croc_s_World_Run
                 }
                 // All four channels carry the same alpha, so the splash fades toward transparent
                 // black rather than only losing opacity.
-                Color DrawColorWaveAlphaStatus = new Color((int)alpha, (int)alpha, (int)alpha, (int)alpha);
+                Color fadeColor = new Color((int)alpha, (int)alpha, (int)alpha, (int)alpha);
                 // The splash is scaled to the full viewport height and keeps its aspect ratio,
                 // then centred horizontally.
                 float ratio = (float)(graphics.GraphicsDevice.Viewport.Height) / mSpriteSplashscreen.Bounds.Height;
                 // The earlier batch was already flushed by End, so this clear wipes everything
                 // drawn before it this frame. Only the splash shows during state 100.
                 base.GraphicsDevice.Clear(Color.White);
-                spriteBatch.Draw(mSpriteSplashscreen, new Rectangle(graphics.GraphicsDevice.Viewport.Width / 2 - (int)(mSpriteSplashscreen.Bounds.Width / 2 * ratio), 0, (int)(mSpriteSplashscreen.Bounds.Width * ratio), (int)graphics.GraphicsDevice.Viewport.Height), DrawColorWaveAlphaStatus);
+                spriteBatch.Draw(mSpriteSplashscreen, new Rectangle(graphics.GraphicsDevice.Viewport.Width / 2 - (int)(mSpriteSplashscreen.Bounds.Width / 2 * ratio), 0, (int)(mSpriteSplashscreen.Bounds.Width * ratio), graphics.GraphicsDevice.Viewport.Height), fadeColor);
                 spriteBatch.End();
             }
 
@@ -872,12 +871,11 @@ namespace Croc_s_World_Run
         void drawStarContainer(Rectangle container, int rating)
         {
             spriteBatch.Draw(mSpriteStarContainer, container, Color.White);
-            var ratingtodraw = rating;
-            Texture2D texturetodraw = mSpriteStarActive;
-            Rectangle rettodraw = new Rectangle((int)(container.X + container.Width * 0.8f), (int)(container.Y + container.Height * 0.5f - texturetodraw.Height*0.5f*scaleFactor), (int)(texturetodraw.Width*scaleFactor), (int)(texturetodraw.Height*scaleFactor));
+            Texture2D starTexture = mSpriteStarActive;
+            Rectangle starRect = new Rectangle((int)(container.X + container.Width * 0.8f), (int)(container.Y + container.Height * 0.5f - starTexture.Height*0.5f*scaleFactor), (int)(starTexture.Width*scaleFactor), (int)(starTexture.Height*scaleFactor));
             // 400 is the threshold of the rightmost star, which is full only
             // above 475.
-            var currentCounter = 400;
+            var threshold = 400;
             // Stars are drawn from right to left. Each star is shifted 0.182
             // of the container width, and its threshold drops by 100. A star
             // is full above threshold+75 and half above threshold+25. For
@@ -885,20 +883,20 @@ namespace Croc_s_World_Run
             // half, empty, empty.
             for (int k = 0; k < 5; k++)
             {
-                if (ratingtodraw > currentCounter + 75) {
-                    texturetodraw = mSpriteStarActive;
+                if (rating > threshold + 75) {
+                    starTexture = mSpriteStarActive;
                 }
-                else if (ratingtodraw > currentCounter + 25)
+                else if (rating > threshold + 25)
                 {
-                    texturetodraw = mSpriteStarHalf;
+                    starTexture = mSpriteStarHalf;
                 }
                 else
                 {
-                    texturetodraw = mSpriteStarInactive;
+                    starTexture = mSpriteStarInactive;
                 }
-                spriteBatch.Draw(texturetodraw, rettodraw, Color.White);
-                currentCounter -= 100;
-                rettodraw = new Rectangle((int)(rettodraw.X -  container.Width * 0.182f), rettodraw.Y, rettodraw.Width, rettodraw.Height);
+                spriteBatch.Draw(starTexture, starRect, Color.White);
+                threshold -= 100;
+                starRect = new Rectangle((int)(starRect.X -  container.Width * 0.182f), starRect.Y, starRect.Width, starRect.Height);
             }
         }
     }

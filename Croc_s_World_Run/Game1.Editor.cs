@@ -19,18 +19,18 @@ namespace Croc_s_World_Run
         {
             // Every toolbar button is a square one tenth of the canvas high. The ten buttons are
             // stacked from y = 0 and fill the full height; at 480 px each button is 48 px.
-            int iGui = (int)(mCanvasHeight / 10f);
+            int buttonSize = (int)(mCanvasHeight / 10f);
 
-            rectEditorButtonMainmenu = new Rectangle(0, 0, iGui, iGui);
-            rectEditorButtonPlay = new Rectangle(0, rectEditorButtonMainmenu.Y + iGui, iGui, iGui);
-            rectEditorButtonWorldSelect = new Rectangle(0, rectEditorButtonPlay.Y + iGui, iGui, iGui);
-            rectEditorButtonTile = new Rectangle(0, rectEditorButtonWorldSelect.Y + iGui, iGui, iGui);
-            rectEditorButtonEraser = new Rectangle(0, rectEditorButtonTile.Y + iGui, iGui, iGui);
-            rectEditorButtonMap = new Rectangle(0, rectEditorButtonEraser.Y + iGui, iGui, iGui);
-            rectEditorButtonUp = new Rectangle(0, rectEditorButtonMap.Y + iGui, iGui, iGui);
-            rectEditorButtonLeft = new Rectangle(0, rectEditorButtonUp.Y + iGui, iGui, iGui);
-            rectEditorButtonRight = new Rectangle(0, rectEditorButtonLeft.Y + iGui, iGui, iGui);
-            rectEditorButtonDown = new Rectangle(0, rectEditorButtonRight.Y + iGui, iGui, iGui);
+            rectEditorButtonMainmenu = new Rectangle(0, 0, buttonSize, buttonSize);
+            rectEditorButtonPlay = new Rectangle(0, rectEditorButtonMainmenu.Y + buttonSize, buttonSize, buttonSize);
+            rectEditorButtonWorldSelect = new Rectangle(0, rectEditorButtonPlay.Y + buttonSize, buttonSize, buttonSize);
+            rectEditorButtonTile = new Rectangle(0, rectEditorButtonWorldSelect.Y + buttonSize, buttonSize, buttonSize);
+            rectEditorButtonEraser = new Rectangle(0, rectEditorButtonTile.Y + buttonSize, buttonSize, buttonSize);
+            rectEditorButtonMap = new Rectangle(0, rectEditorButtonEraser.Y + buttonSize, buttonSize, buttonSize);
+            rectEditorButtonUp = new Rectangle(0, rectEditorButtonMap.Y + buttonSize, buttonSize, buttonSize);
+            rectEditorButtonLeft = new Rectangle(0, rectEditorButtonUp.Y + buttonSize, buttonSize, buttonSize);
+            rectEditorButtonRight = new Rectangle(0, rectEditorButtonLeft.Y + buttonSize, buttonSize, buttonSize);
+            rectEditorButtonDown = new Rectangle(0, rectEditorButtonRight.Y + buttonSize, buttonSize, buttonSize);
 
             // Dims the level behind the open picker so its grid stands out.
             if (editorTileSelectScreen || editorWorldSelectScreen)
@@ -111,18 +111,18 @@ namespace Croc_s_World_Run
 
             spriteBatch.Draw(mSpriteEditorButtonBlank, rectEditorButtonWorldSelect, Color.White);
             // worldType is 1-based, so world 1 uses item 0 of the array.
-            spriteBatch.Draw(mSpriteEditorWorldItems[worldType - 1], new Rectangle((int)(rectEditorButtonWorldSelect.X + 0.1f * iGui), (int)(rectEditorButtonWorldSelect.Y + 0.1f * iGui), (int)(iGui * 0.8f), (int)(iGui * 0.8f)), Color.White);
+            spriteBatch.Draw(mSpriteEditorWorldItems[worldType - 1], new Rectangle((int)(rectEditorButtonWorldSelect.X + 0.1f * buttonSize), (int)(rectEditorButtonWorldSelect.Y + 0.1f * buttonSize), (int)(buttonSize * 0.8f), (int)(buttonSize * 0.8f)), Color.White);
 
             spriteBatch.Draw(mSpriteEditorButtonBlank, rectEditorButtonTile, Color.White);
             // Slide tiles are drawn as a thin strip: a 512x128 source area into a slot 0.8 wide
             // and 0.2 high, centred vertically. Other tiles fill a 0.8 square.
             if (editorObject[editorSelectedTileIndex].info == 2)//slide tiles
             {
-                spriteBatch.Draw(mSpriteTiles[0], new Rectangle((int)(rectEditorButtonTile.X + 0.1f * iGui), (int)(rectEditorButtonTile.Y + 0.4f * iGui), (int)(iGui * 0.8f), (int)(iGui * 0.2f)), new Rectangle(getRectFromID(editorSelectedTile).X, getRectFromID(editorSelectedTile).Y, 512, 128), Color.White);
+                spriteBatch.Draw(mSpriteTiles[0], new Rectangle((int)(rectEditorButtonTile.X + 0.1f * buttonSize), (int)(rectEditorButtonTile.Y + 0.4f * buttonSize), (int)(buttonSize * 0.8f), (int)(buttonSize * 0.2f)), new Rectangle(getRectFromID(editorSelectedTile).X, getRectFromID(editorSelectedTile).Y, 512, 128), Color.White);
             }
             else
             {
-                spriteBatch.Draw(mSpriteTiles[0], new Rectangle((int)(rectEditorButtonTile.X + 0.1f * iGui), (int)(rectEditorButtonTile.Y + 0.1f * iGui), (int)(iGui * 0.8f), (int)(iGui * 0.8f)), getRectFromID(editorSelectedTile), Color.White);
+                spriteBatch.Draw(mSpriteTiles[0], new Rectangle((int)(rectEditorButtonTile.X + 0.1f * buttonSize), (int)(rectEditorButtonTile.Y + 0.1f * buttonSize), (int)(buttonSize * 0.8f), (int)(buttonSize * 0.8f)), getRectFromID(editorSelectedTile), Color.White);
             }
             
 
@@ -172,10 +172,10 @@ namespace Croc_s_World_Run
 
                 // Scales map tiles to minimap pixels. For example, a map 40 tiles high on a 200 px
                 // minimap gives 5 px per tile.
-                float fScale3 = (float)rectMap.Height / (float)mapHeight;
+                float minimapScale = (float)rectMap.Height / (float)mapHeight;
                 // Outlines the visible camera area on the minimap. The y value is flipped because
                 // offsetY counts up from the bottom of the map while screen y grows downward.
-                DrawBox(spriteBatch, new Rectangle((int)(rectMap.X + (float)offsetX / (float)tileWidthNew * (float)fScale3), (int)(rectMap.Y + ((float)tileWidthNew * (float)mapHeight - (float)offsetY - mCanvasHeight) / (float)tileWidthNew * (float)fScale3), (int)((float)mCanvasWidth / (float)tileWidthNew * (float)fScale3), (int)((float)mCanvasHeight / (float)tileWidthNew * (float)fScale3)), 1, Color.White);
+                DrawBox(spriteBatch, new Rectangle((int)(rectMap.X + offsetX / tileWidthNew * minimapScale), (int)(rectMap.Y + ((float)tileWidthNew * mapHeight - offsetY - mCanvasHeight) / tileWidthNew * minimapScale), (int)((float)mCanvasWidth / tileWidthNew * minimapScale), (int)((float)mCanvasHeight / tileWidthNew * minimapScale)), 1, Color.White);
 
                 drawBox(new Rectangle((int)(rectMap.X - 3 * scaleFactor), (int)(rectMap.Y - 3 * scaleFactor), (int)(rectMap.Width + 6f * scaleFactor), (int)(rectMap.Height + 6 * scaleFactor)));
 
@@ -205,52 +205,52 @@ namespace Croc_s_World_Run
 
             if (editorTileSelectScreen)
             {
-                int k = rectEditorButtonTile.X + iGui;
-                int m = rectEditorButtonTile.Y;
+                int slotX = rectEditorButtonTile.X + buttonSize;
+                int slotY = rectEditorButtonTile.Y;
                 for (int i = 0; i < (editorObject.Length); i++)
                 {
-                    editorObject[i].rect = new Rectangle(k, m, iGui, iGui);
-                    k += iGui;
+                    editorObject[i].rect = new Rectangle(slotX, slotY, buttonSize, buttonSize);
+                    slotX += buttonSize;
                     // Wraps to a new row once the next slot would start past 65% of the canvas
                     // width, so the picker stays left of the rest of the screen.
-                    if (k > mCanvasWidth * 0.65f)
+                    if (slotX > mCanvasWidth * 0.65f)
                     {
-                        k = rectEditorButtonTile.X + iGui;
-                        m += iGui;
+                        slotX = rectEditorButtonTile.X + buttonSize;
+                        slotY += buttonSize;
                     }
 
                     spriteBatch.Draw(mSpriteEditorButtonBlank, editorObject[i].rect, Color.White);
 
                     if (editorObject[i].info == 2)//slide tiles
                     {
-                        spriteBatch.Draw(mSpriteTiles[0], new Rectangle((int)(editorObject[i].rect.X + 0.1f * iGui), (int)(editorObject[i].rect.Y + 0.4f * iGui), (int)(iGui * 0.8f), (int)(iGui * 0.2f)), new Rectangle(getRectFromID(editorObject[i].id).X, getRectFromID(editorObject[i].id).Y, 512, 128), Color.White);
+                        spriteBatch.Draw(mSpriteTiles[0], new Rectangle((int)(editorObject[i].rect.X + 0.1f * buttonSize), (int)(editorObject[i].rect.Y + 0.4f * buttonSize), (int)(buttonSize * 0.8f), (int)(buttonSize * 0.2f)), new Rectangle(getRectFromID(editorObject[i].id).X, getRectFromID(editorObject[i].id).Y, 512, 128), Color.White);
                     }
                     else
                     {
-                        spriteBatch.Draw(mSpriteTiles[0], new Rectangle((int)(editorObject[i].rect.X + 0.1f * iGui), (int)(editorObject[i].rect.Y + 0.1f * iGui), (int)(iGui * 0.8f), (int)(iGui * 0.8f)), getRectFromID(editorObject[i].id), Color.White);
+                        spriteBatch.Draw(mSpriteTiles[0], new Rectangle((int)(editorObject[i].rect.X + 0.1f * buttonSize), (int)(editorObject[i].rect.Y + 0.1f * buttonSize), (int)(buttonSize * 0.8f), (int)(buttonSize * 0.8f)), getRectFromID(editorObject[i].id), Color.White);
                     }
                 }
             }
 
             if (editorWorldSelectScreen)
             {
-                int p = rectEditorButtonWorldSelect.X + iGui;
-                int l = rectEditorButtonWorldSelect.Y;
+                int slotX = rectEditorButtonWorldSelect.X + buttonSize;
+                int slotY = rectEditorButtonWorldSelect.Y;
                 for (int i = 0; i < (editorObjectWorld.Length); i++)
                 {
-                    editorObjectWorld[i].rect = new Rectangle(p, l, iGui, iGui);
-                    p += iGui;
+                    editorObjectWorld[i].rect = new Rectangle(slotX, slotY, buttonSize, buttonSize);
+                    slotX += buttonSize;
                     // World items wrap at 80% of the width. The wrap resets x from the tile
                     // button's X, which equals the world button's X because all toolbar buttons
                     // sit at x = 0.
-                    if (p > mCanvasWidth * 0.8f)
+                    if (slotX > mCanvasWidth * 0.8f)
                     {
-                        p = rectEditorButtonTile.X + iGui;
-                        l += iGui;
+                        slotX = rectEditorButtonTile.X + buttonSize;
+                        slotY += buttonSize;
                     }
 
                     spriteBatch.Draw(mSpriteEditorButtonBlank, editorObjectWorld[i].rect, Color.White);
-                    spriteBatch.Draw(mSpriteEditorWorldItems[i], new Rectangle((int)(editorObjectWorld[i].rect.X + 0.1f * iGui), (int)(editorObjectWorld[i].rect.Y + 0.1f * iGui), (int)(iGui * 0.8f), (int)(iGui * 0.8f)), Color.White);
+                    spriteBatch.Draw(mSpriteEditorWorldItems[i], new Rectangle((int)(editorObjectWorld[i].rect.X + 0.1f * buttonSize), (int)(editorObjectWorld[i].rect.Y + 0.1f * buttonSize), (int)(buttonSize * 0.8f), (int)(buttonSize * 0.8f)), Color.White);
                 }
             }
 
@@ -263,17 +263,17 @@ namespace Croc_s_World_Run
                 {
                     alpha = 1 - (alpha - 1);
                 }
-                Color c23 = new Color(alpha, alpha, alpha, alpha);
+                Color glowColor = new Color(alpha, alpha, alpha, alpha);
 
                 // The glow marks the active tool: the eraser when erase mode is on, otherwise the
                 // tile button.
                 if (editorEraseMode != 0)
                 {
-                    spriteBatch.Draw(mSpriteEditorButtonSelected, new Rectangle(rectEditorButtonEraser.X, rectEditorButtonEraser.Y, iGui, iGui), c23);
+                    spriteBatch.Draw(mSpriteEditorButtonSelected, new Rectangle(rectEditorButtonEraser.X, rectEditorButtonEraser.Y, buttonSize, buttonSize), glowColor);
                 }
                 else
                 {
-                    spriteBatch.Draw(mSpriteEditorButtonSelected, new Rectangle(rectEditorButtonTile.X, rectEditorButtonTile.Y, iGui, iGui), c23);
+                    spriteBatch.Draw(mSpriteEditorButtonSelected, new Rectangle(rectEditorButtonTile.X, rectEditorButtonTile.Y, buttonSize, buttonSize), glowColor);
                 }
             }
         }

@@ -48,38 +48,30 @@ namespace Croc_s_World_Run
 
         private void drawGameField(int layer)
         {
-            int i, j;
             Rectangle src = new Rectangle(0, 0, 128, 128);
 
             Color color = Color.White;
             Color backgroundColor = Color.White;
 
-            i = 0;
-            j = 0;
-
             // Rows of map hidden above the screen when offsetY is 0. Example: mapHeight 20, tile
             // 64, canvas 480 gives (1280 - 480) / 64 = 12.5. Math.Round rounds half to even, so
             // the result is 12.
-            int mapHeight2 = (int)(Math.Round((double)(mapHeight * tileWidthNew - mCanvasHeight) / tileWidthNew));
+            int hiddenRows = (int)(Math.Round((double)(mapHeight * tileWidthNew - mCanvasHeight) / tileWidthNew));
 
             int xPos = (int)(offsetX / tileWidthNew);
-            int yPos = mapHeight2 - (int)(offsetY / tileWidthNew);
-
-            int dy2;
-
-            color = Color.White;
+            int yPos = hiddenRows - (int)(offsetY / tileWidthNew);
 
             // Leftover pixels below the last whole row, minus 2, added to every row's y. Example:
-            // 480 % 64 = 32, so dy2 is 30. It is -2 when the canvas height is a whole number of
+            // 480 % 64 = 32, so rowShiftY is 30. It is -2 when the canvas height is a whole number of
             // tiles.
-            dy2 = mCanvasHeight % tileWidthNew - 2;
+            int rowShiftY = mCanvasHeight % tileWidthNew - 2;
 
             try
             {
                 //Draw the Map
-                for (i = 0; i < (int)((float)mCanvasWidth / tileWidthNew) + 2; i++)
+                for (int i = 0; i < (int)((float)mCanvasWidth / tileWidthNew) + 2; i++)
                 {
-                    for (j = 0; j < (int)((float)mCanvasHeight / tileWidthNew) + 1; j++)
+                    for (int j = 0; j < (int)((float)mCanvasHeight / tileWidthNew) + 1; j++)
                     {
                         int tileID;
 
@@ -101,11 +93,11 @@ namespace Croc_s_World_Run
 
                                 if ((tileID == const_IDWater) || ((tileID >= const_firstWater) && (tileID <= const_lastWater)))
                                 {
-                                    spriteBatch.Draw(mSpriteTiles[0], new Rectangle((int)(i * tileWidthNew - offsetX % tileWidthNew), (int)(j * tileWidthNew - (tileWidthNew - offsetY % tileWidthNew)) + dy2, tileWidthNew, tileWidthNew), src, color);
+                                    spriteBatch.Draw(mSpriteTiles[0], new Rectangle((int)(i * tileWidthNew - offsetX % tileWidthNew), (int)(j * tileWidthNew - (tileWidthNew - offsetY % tileWidthNew)) + rowShiftY, tileWidthNew, tileWidthNew), src, color);
                                 }
 
                                 else
-                                    spriteBatch.Draw(mSpriteTiles[0], new Rectangle((int)(i * tileWidthNew - offsetX % tileWidthNew), (int)(j * tileWidthNew - (tileWidthNew - offsetY % tileWidthNew)) + dy2, tileWidthNew, tileWidthNew), src, Color.White);
+                                    spriteBatch.Draw(mSpriteTiles[0], new Rectangle((int)(i * tileWidthNew - offsetX % tileWidthNew), (int)(j * tileWidthNew - (tileWidthNew - offsetY % tileWidthNew)) + rowShiftY, tileWidthNew, tileWidthNew), src, Color.White);
                             }
 
                         }
@@ -126,7 +118,7 @@ namespace Croc_s_World_Run
                                 src.X = tileOffsetX;
                                 src.Y = tileOffsetY;
 
-                                spriteBatch.Draw(mSpriteTiles[1], new Rectangle((int)(i * tileWidthNew - offsetX % tileWidthNew), (int)(j * tileWidthNew - (tileWidthNew - offsetY % tileWidthNew)) + dy2, tileWidthNew, tileWidthNew), src, Color.White);
+                                spriteBatch.Draw(mSpriteTiles[1], new Rectangle((int)(i * tileWidthNew - offsetX % tileWidthNew), (int)(j * tileWidthNew - (tileWidthNew - offsetY % tileWidthNew)) + rowShiftY, tileWidthNew, tileWidthNew), src, Color.White);
 
                             }
                         }
@@ -155,7 +147,7 @@ namespace Croc_s_World_Run
                                         if(editorSelectedTile == const_firstWater)
                                             backgroundColor = new Color(0.5f, 0.5f, 0.5f, 0.5f);
                                     }
-                                    spriteBatch.Draw(mSpriteTiles[0], new Rectangle((int)(i * tileWidthNew - offsetX % tileWidthNew), (int)(j * tileWidthNew - (tileWidthNew - offsetY % tileWidthNew)) + dy2, tileWidthNew, tileWidthNew), src, backgroundColor);
+                                    spriteBatch.Draw(mSpriteTiles[0], new Rectangle((int)(i * tileWidthNew - offsetX % tileWidthNew), (int)(j * tileWidthNew - (tileWidthNew - offsetY % tileWidthNew)) + rowShiftY, tileWidthNew, tileWidthNew), src, backgroundColor);
                                 }
                             }
                         }
@@ -171,7 +163,7 @@ namespace Croc_s_World_Run
 
                                 src.X = tileOffsetX;
                                 src.Y = tileOffsetY;
-                                spriteBatch.Draw(mSpriteTiles[0], new Rectangle((int)(i * tileWidthNew - offsetX % tileWidthNew), (int)(j * tileWidthNew - (tileWidthNew - offsetY % tileWidthNew)) + dy2, tileWidthNew, tileWidthNew), src, Color.White);
+                                spriteBatch.Draw(mSpriteTiles[0], new Rectangle((int)(i * tileWidthNew - offsetX % tileWidthNew), (int)(j * tileWidthNew - (tileWidthNew - offsetY % tileWidthNew)) + rowShiftY, tileWidthNew, tileWidthNew), src, Color.White);
                             }
                         }
                     }
@@ -249,29 +241,25 @@ namespace Croc_s_World_Run
         /// </summary>
         private Texture2D createMapTexture(int maxWidth, int maxHeight)
         {
-            int i, j;
             Rectangle src = new Rectangle(0, 0, 128, 128);
-
-            i = 0;
-            j = 0;
 
             Color mapColor = Color.White;
 
             // Pixels per tile: the smaller of the width and height fits keeps the map's aspect
             // ratio. Example: 400 x 200 for a 200 x 20 map gives min(2, 10) = 2, so the texture is
             // 400 x 40.
-            float imageSize1 = ((float)maxWidth / (float)mapWidth); //width factor
-            float imageSize2 = ((float)maxHeight / (float)mapHeight); //height factor
+            float tileSize = ((float)maxWidth / mapWidth); //width factor
+            float tileSizeForHeight = ((float)maxHeight / mapHeight); //height factor
 
-            if (imageSize2 < imageSize1)
-                imageSize1 = imageSize2;
+            if (tileSizeForHeight < tileSize)
+                tileSize = tileSizeForHeight;
 
-            float dx1 = 0;
-            float dy1 = 0;
+            float mapOffsetX = 0;
+            float mapOffsetY = 0;
 
-            RenderTarget2D renderTarget1 = new RenderTarget2D(GraphicsDevice, (int)(imageSize1 * mapWidth), (int)(imageSize1 * mapHeight), false, GraphicsDevice.PresentationParameters.BackBufferFormat, DepthFormat.Depth24);
+            RenderTarget2D renderTarget = new RenderTarget2D(GraphicsDevice, (int)(tileSize * mapWidth), (int)(tileSize * mapHeight), false, GraphicsDevice.PresentationParameters.BackBufferFormat, DepthFormat.Depth24);
 
-            GraphicsDevice.SetRenderTarget(renderTarget1);
+            GraphicsDevice.SetRenderTarget(renderTarget);
             GraphicsDevice.DepthStencilState = DepthStencilState.Default;
 
             try
@@ -306,38 +294,38 @@ namespace Croc_s_World_Run
                 }
 
                 //Draw Background 1
-                float factor1 = (13f * imageSize1 / 1536f) * 2;
-                float dx = 0;
+                float spriteScale = (13f * tileSize / 1536f) * 2;
+                float backgroundX = 0;
 
                 // Each copy is drawn at least once and overlaps the previous one by 1 px. The loop
                 // advances only while the scaled width is above 1 px, and it stops at mCanvasWidth
                 // rather than the target width.
                 do
                 {
-                    spriteBatch.Draw(mSpriteBackground1, new Rectangle((int)dx, renderTarget1.Height - (int)(mSpriteBackground1.Height * factor1), (int)(mSpriteBackground1.Width * factor1), (int)(mSpriteBackground1.Height * factor1)), Color.White);
+                    spriteBatch.Draw(mSpriteBackground1, new Rectangle((int)backgroundX, renderTarget.Height - (int)(mSpriteBackground1.Height * spriteScale), (int)(mSpriteBackground1.Width * spriteScale), (int)(mSpriteBackground1.Height * spriteScale)), Color.White);
 
-                    dx += mSpriteBackground1.Width * factor1 - 1;
+                    backgroundX += mSpriteBackground1.Width * spriteScale - 1;
                 }
-                while (dx < mCanvasWidth);
+                while (backgroundX < mCanvasWidth);
 
                 //Draw Background 2
-                dx = 0;
+                backgroundX = 0;
                 
                 do
                 {
-                    spriteBatch.Draw(mSpriteBackground2, new Rectangle((int)dx, (int)(renderTarget1.Height - mSpriteBackground2.Height * factor1 * scaleFactorBackground2), (int)(mSpriteBackground2.Width * factor1 * scaleFactorBackground2), (int)(mSpriteBackground2.Height * factor1 * scaleFactorBackground2)), Color.White);
+                    spriteBatch.Draw(mSpriteBackground2, new Rectangle((int)backgroundX, (int)(renderTarget.Height - mSpriteBackground2.Height * spriteScale * scaleFactorBackground2), (int)(mSpriteBackground2.Width * spriteScale * scaleFactorBackground2), (int)(mSpriteBackground2.Height * spriteScale * scaleFactorBackground2)), Color.White);
 
-                    dx += mSpriteBackground2.Width * factor1 * scaleFactorBackground2 - 1;
+                    backgroundX += mSpriteBackground2.Width * spriteScale * scaleFactorBackground2 - 1;
                 }
-                while (dx < mCanvasWidth);
+                while (backgroundX < mCanvasWidth);
 
 
                 //Draw Map
-                for (i = 0; i < mapWidth; i++)
+                for (int i = 0; i < mapWidth; i++)
                 {
                     // j runs one past the last row because tiles are read from row j - 1, so map
-                    // row r draws at y = (r + 1) * imageSize1.
-                    for (j = 0; j < mapHeight+1; j++)
+                    // row r draws at y = (r + 1) * tileSize.
+                    for (int j = 0; j < mapHeight+1; j++)
                     {
                         int tileID;
 
@@ -353,10 +341,10 @@ namespace Croc_s_World_Run
 
                             if ((tileID == const_IDWater) || ((tileID >= const_firstWater) && (tileID <= const_lastWater)))
                             {
-                                spriteBatch.Draw(mSpriteTiles[0], new Rectangle((int)(dx1 + i * imageSize1), (int)(dy1 + j * imageSize1 - imageSize1), (int)imageSize1, (int)imageSize1), src, mapColor);
+                                spriteBatch.Draw(mSpriteTiles[0], new Rectangle((int)(mapOffsetX + i * tileSize), (int)(mapOffsetY + j * tileSize - tileSize), (int)tileSize, (int)tileSize), src, mapColor);
                             }
                             else
-                                spriteBatch.Draw(mSpriteTiles[0], new Rectangle((int)(dx1 + i * imageSize1), (int)(dy1 + j * imageSize1), (int)imageSize1 + 1, (int)imageSize1 + 1), src, Color.White);
+                                spriteBatch.Draw(mSpriteTiles[0], new Rectangle((int)(mapOffsetX + i * tileSize), (int)(mapOffsetY + j * tileSize), (int)tileSize + 1, (int)tileSize + 1), src, Color.White);
                         }
 
                         //Decoration Tiles
@@ -370,7 +358,7 @@ namespace Croc_s_World_Run
                             src.X = tileOffsetX;
                             src.Y = tileOffsetY;
 
-                            spriteBatch.Draw(mSpriteTiles[1], new Rectangle((int)(dx1 + i * imageSize1), (int)(dy1 + j * imageSize1), (int)imageSize1 + 1, (int)imageSize1 + 1), src, Color.White);
+                            spriteBatch.Draw(mSpriteTiles[1], new Rectangle((int)(mapOffsetX + i * tileSize), (int)(mapOffsetY + j * tileSize), (int)tileSize + 1, (int)tileSize + 1), src, Color.White);
                         }
 
                         //Lava and Water
@@ -386,7 +374,7 @@ namespace Croc_s_World_Run
                             Color colorMap = Color.White;
                             // Lava and water are drawn one tile higher than the other layers for
                             // the same j.
-                            spriteBatch.Draw(mSpriteTiles[0], new Rectangle((int)(dx1 + i * imageSize1), (int)(dy1 + j * imageSize1 - imageSize1), (int)imageSize1 + 1, (int)imageSize1 + 1), src, colorMap);
+                            spriteBatch.Draw(mSpriteTiles[0], new Rectangle((int)(mapOffsetX + i * tileSize), (int)(mapOffsetY + j * tileSize - tileSize), (int)tileSize + 1, (int)tileSize + 1), src, colorMap);
                         }
                     }
 
@@ -399,7 +387,7 @@ namespace Croc_s_World_Run
                 // its chain on pass 3.
                 for (int drawLayer = 1; drawLayer < 4; drawLayer++)
                 {
-                    for (i = 0; i < objects.Length; i++)
+                    for (int i = 0; i < objects.Length; i++)
                     {
                         if (objects[i].visible == true)
                         {
@@ -408,12 +396,12 @@ namespace Croc_s_World_Run
                                 // Frame offset within the boss's sprite row, 8 frames per state.
                                 // Boss 2 uses +8 at status 10. Boss 3 uses +8 at status 1 and +16
                                 // at status 10.
-                                int mod = 0;
+                                int frameOffset = 0;
 
                                 // end Boss type 1
                                 if ((objects[i].isEndBoss) && (objects[i].typ == const_typeEndBoss))
                                 {
-                                    mod = 0;
+                                    frameOffset = 0;
                                 }
                                 else
                                 // end Boss type 2
@@ -422,7 +410,7 @@ namespace Croc_s_World_Run
 
                                     if (objects[i].status == 10)
                                     {
-                                        mod = 8;
+                                        frameOffset = 8;
                                     }
                                 }
                                 else
@@ -431,27 +419,27 @@ namespace Croc_s_World_Run
                                 {
                                     if (objects[i].status == 1)
                                     {
-                                        mod = 8;
+                                        frameOffset = 8;
                                     }
 
                                     if (objects[i].status == 10)
                                     {
-                                        mod = 16;
+                                        frameOffset = 16;
                                     }
                                 }
                                 // typ is 1-based in the first index of mSpriteObjects.
-                                objectTexture = mSpriteObjects[objects[i].typ - 1, (int)objects[i].animFrame + mod];
+                                objectTexture = mSpriteObjects[objects[i].typ - 1, (int)objects[i].animFrame + frameOffset];
 
                                 if ((objects[i].hit) && (objects[i].killFrame != 0))
                                     objectTexture = mSpriteObjects[objects[i].typ - 1, objects[i].killFrame];
 
-                                // These sizes are in tiles. factor1 / imageSize1 is always 26 /
+                                // These sizes are in tiles. spriteScale / tileSize is always 26 /
                                 // 1536 whatever the map scale, so a 128 px texture is about 2.17
                                 // tiles wide.
-                                objects[i].width = objectTexture.Width * factor1 / imageSize1;
-                                objects[i].height = objectTexture.Height * factor1 / imageSize1;
+                                objects[i].width = objectTexture.Width * spriteScale / tileSize;
+                                objects[i].height = objectTexture.Height * spriteScale / tileSize;
 
-                                SpriteEffects se = SpriteEffects.None;
+                                SpriteEffects spriteEffect = SpriteEffects.None;
 
                                 // spikeball image doesn't dynamically face left/right
                                 if ((objects[i].typ == const_typeSpikeball) || (objects[i].typ == const_typePlatform))
@@ -466,12 +454,12 @@ namespace Croc_s_World_Run
                                             objects[i].flipX = false;
                                 }
                                 if (objects[i].flipX)
-                                    se = SpriteEffects.FlipHorizontally;
+                                    spriteEffect = SpriteEffects.FlipHorizontally;
 
                                 // A vertical flip replaces the horizontal one instead of combining
                                 // with it.
                                 if (objects[i].flipY)
-                                    se = SpriteEffects.FlipVertically;
+                                    spriteEffect = SpriteEffects.FlipVertically;
 
                                 Color objectColor = Color.White;
                                 // An opacity of 0 means an untinted, fully opaque draw.
@@ -483,57 +471,53 @@ namespace Croc_s_World_Run
                                 if (objects[i].typ == const_typeBall)
                                 {
                                     // World y counts up from the map bottom, so it is flipped
-                                    // against mapHeight. Only length / factor1 pixels of the chain
+                                    // against mapHeight. Only length / spriteScale pixels of the chain
                                     // texture are shown.
-                                    spriteBatch.Draw(objectTexture, new Rectangle((int)(dx1 + objects[i].positionx * imageSize1), (int)(dy1 + imageSize1 * mapHeight - objects[i].positiony * imageSize1), (int)(objects[i].width * imageSize1), (int)(objects[i].length * imageSize1)),
-                                        new Rectangle(0, 0, objectTexture.Width, (int)(objects[i].length / factor1)), objectColor, (float)DegreesToRadians(objects[i].degrees),
-                                        new Vector2(objects[i].anchorPointx * objectTexture.Width, objects[i].anchorPointy * objectTexture.Height), se, 0.0f);
+                                    spriteBatch.Draw(objectTexture, new Rectangle((int)(mapOffsetX + objects[i].positionx * tileSize), (int)(mapOffsetY + tileSize * mapHeight - objects[i].positiony * tileSize), (int)(objects[i].width * tileSize), (int)(objects[i].length * tileSize)),
+                                        new Rectangle(0, 0, objectTexture.Width, (int)(objects[i].length / spriteScale)), objectColor, (float)DegreesToRadians(objects[i].degrees),
+                                        new Vector2(objects[i].anchorPointx * objectTexture.Width, objects[i].anchorPointy * objectTexture.Height), spriteEffect, 0.0f);
                                 }
                                 else
                                 {
-                                    int j2;
-                                    double startPosX;
-                                    double startPosY;
-
                                     if (objects[i].typ == const_typeFireball)
                                     {
                                         if (drawLayer == 2)
                                         {
-                                            spriteBatch.Draw(objectTexture, new Rectangle((int)(dx1 + objects[i].positionx * imageSize1), (int)(dy1 + imageSize1 * mapHeight - objects[i].positiony * imageSize1), (int)(objects[i].width * imageSize1), (int)(objects[i].height * imageSize1)),
-                                               null, objectColor, (float)0.0f,
-                                               new Vector2(objects[i].anchorPointx * objectTexture.Width, objects[i].anchorPointy * objectTexture.Height), se, 0.0f);
+                                            spriteBatch.Draw(objectTexture, new Rectangle((int)(mapOffsetX + objects[i].positionx * tileSize), (int)(mapOffsetY + tileSize * mapHeight - objects[i].positiony * tileSize), (int)(objects[i].width * tileSize), (int)(objects[i].height * tileSize)),
+                                               null, objectColor, 0.0f,
+                                               new Vector2(objects[i].anchorPointx * objectTexture.Width, objects[i].anchorPointy * objectTexture.Height), spriteEffect, 0.0f);
                                         }
                                         // The chain starts at the cell centre. Each link steps
                                         // 0.65 tiles along the angle: 0 degrees is straight up,
                                         // and 90 degrees moves right.
-                                        startPosX = objects[i].positionx * imageSize1 + imageSize1 * 0.5f;
-                                        startPosY = (imageSize1 * mapHeight - objects[i].positiony * imageSize1 - imageSize1 * 0.5f);
+                                        double startPosX = objects[i].positionx * tileSize + tileSize * 0.5f;
+                                        double startPosY = (tileSize * mapHeight - objects[i].positiony * tileSize - tileSize * 0.5f);
 
                                         if (drawLayer == 3)
                                         {
-                                            for (j2 = 0; j2 < objects[i].length; j2++)
+                                            for (int link = 0; link < objects[i].length; link++)
                                             {
 
                                                 // After the loop this holds the position of the last
                                                 // link, and it is only updated when length is at
                                                 // least 1.
-                                                objects[i].rectAdjustUp = new Microsoft.Xna.Framework.Rectangle((int)(dx1 + startPosX), (int)(dy1 + startPosY), (int)(mSpriteEditorAdjustArrowUp.Width * factor1), (int)(mSpriteEditorAdjustArrowUp.Height * factor1));
+                                                objects[i].rectAdjustUp = new Microsoft.Xna.Framework.Rectangle((int)(mapOffsetX + startPosX), (int)(mapOffsetY + startPosY), (int)(mSpriteEditorAdjustArrowUp.Width * spriteScale), (int)(mSpriteEditorAdjustArrowUp.Height * spriteScale));
 
-                                                spriteBatch.Draw(mSpriteObjects[38, 0], new Rectangle((int)(startPosX), (int)(startPosY), (int)(mSpriteObjects[38, 0].Width * factor1), (int)(mSpriteObjects[38, 0].Height * factor1)),
+                                                spriteBatch.Draw(mSpriteObjects[38, 0], new Rectangle((int)(startPosX), (int)(startPosY), (int)(mSpriteObjects[38, 0].Width * spriteScale), (int)(mSpriteObjects[38, 0].Height * spriteScale)),
                                                     null, objectColor, (float)DegreesToRadians(objects[i].degrees),
-                                                       new Vector2(mSpriteObjects[38, 0].Width * 0.5f, mSpriteObjects[38, 0].Height * 0.5f), se, 0.0f);
+                                                       new Vector2(mSpriteObjects[38, 0].Width * 0.5f, mSpriteObjects[38, 0].Height * 0.5f), spriteEffect, 0.0f);
 
-                                                startPosX += Math.Sin(DegreesToRadians(objects[i].degrees)) * imageSize1 * 0.65f;
-                                                startPosY -= Math.Cos(DegreesToRadians(objects[i].degrees)) * imageSize1 * 0.65f;
+                                                startPosX += Math.Sin(DegreesToRadians(objects[i].degrees)) * tileSize * 0.65f;
+                                                startPosY -= Math.Cos(DegreesToRadians(objects[i].degrees)) * tileSize * 0.65f;
                                             }
                                         }
                                     }
 
                                     else
                                     {
-                                        spriteBatch.Draw(objectTexture, new Rectangle((int)(dx1 + objects[i].positionx * imageSize1), (int)(dy1 + imageSize1 * mapHeight - objects[i].positiony * imageSize1), (int)(objectTexture.Width * factor1), (int)(objectTexture.Height * factor1)),
+                                        spriteBatch.Draw(objectTexture, new Rectangle((int)(mapOffsetX + objects[i].positionx * tileSize), (int)(mapOffsetY + tileSize * mapHeight - objects[i].positiony * tileSize), (int)(objectTexture.Width * spriteScale), (int)(objectTexture.Height * spriteScale)),
                                            null, objectColor, (float)DegreesToRadians(objects[i].degrees),
-                                           new Vector2(objects[i].anchorPointx * objectTexture.Width, objects[i].anchorPointy * objectTexture.Height), se, 0.0f);
+                                           new Vector2(objects[i].anchorPointx * objectTexture.Width, objects[i].anchorPointy * objectTexture.Height), spriteEffect, 0.0f);
                                     }
                                 }
                             }
@@ -543,7 +527,7 @@ namespace Croc_s_World_Run
 
                 // Draw Croc
 
-                spriteBatch.Draw(mSpritePlayerIdle[0], new Rectangle((int)(dx1 + imagePlayer.positionx * imageSize1), (int)(dy1 + imageSize1 * mapHeight - imagePlayer.positiony * imageSize1 - mSpritePlayerIdle[0].Height*factor1), (int)(mSpritePlayerIdle[0].Width * factor1), (int)(mSpritePlayerIdle[0].Height * factor1))
+                spriteBatch.Draw(mSpritePlayerIdle[0], new Rectangle((int)(mapOffsetX + imagePlayer.positionx * tileSize), (int)(mapOffsetY + tileSize * mapHeight - imagePlayer.positiony * tileSize - mSpritePlayerIdle[0].Height*spriteScale), (int)(mSpritePlayerIdle[0].Width * spriteScale), (int)(mSpritePlayerIdle[0].Height * spriteScale))
                     , null, Color.White, (float)DegreesToRadians(0), new Vector2(0, 0), SpriteEffects.None, 0.0f);
 
                 spriteBatch.End();
@@ -554,7 +538,7 @@ namespace Croc_s_World_Run
 
             // This runs even after a failed draw, so later drawing goes back to the back buffer.
             GraphicsDevice.SetRenderTarget(null);
-            return renderTarget1;
+            return renderTarget;
         }
 
         private bool isGroundTile(int x, int y, int layer)
@@ -587,21 +571,21 @@ namespace Croc_s_World_Run
 
         private void processGamefield()
         {
-            int cornerObject1 = 3;
-            int cornerObject2 = 4;
-            int cornerObject3 = 24;
-            int cornerObject4 = 26;
-            int cornerObject5 = 25;
-            int cornerObject6 = 12;
-            int cornerObject7 = 13;
-            int cornerObject8 = 14;
-            int cornerObject9 = 15;
-            int cornerObject10 = 35;
-            int cornerObject11 = 34;
+            int tileTopLeft = 3;
+            int tileTopRight = 4;
+            int tileBottomLeft = 24;
+            int tileBottomRight = 26;
+            int tileBottom = 25;
+            int tileLeft = 12;
+            int tileRight = 13;
+            int tileInnerTopLeft = 14;
+            int tileInnerTopRight = 15;
+            int tileInnerBottomRight = 35;
+            int tileInnerBottomLeft = 34;
 
             // A fresh 250 x 250 grid: larger maps do not fit, and index 2 is never filled here, so
             // it stays 0.
-            gameField = new int[250, 250, 4];
+            gameField = new int[MAXWIDTH, MAXHEIGHT, numberLayers];
 
             for (int i = 0; i < mapWidth; i++)
                 for (int j = 0; j < mapHeight; j++)
@@ -620,42 +604,42 @@ namespace Croc_s_World_Run
                         gameField[i, j, 0] = 1;
 
                         if (!isGroundTile(i, j - 1, 1) && !isGroundTile(i - 1, j, 1))
-                            gameField[i, j, 0] = cornerObject1;
+                            gameField[i, j, 0] = tileTopLeft;
                         else
                             if (!isGroundTile(i, j - 1, 1) && !isGroundTile(i + 1, j, 1))
-                            gameField[i, j, 0] = cornerObject2;
+                            gameField[i, j, 0] = tileTopRight;
                         else
                                 if (!isGroundTile(i, j - 1, 1))
                             gameField[i, j, 0] = 2;
                         else
                                     if (!isGroundTile(i, j + 1, 1) && !isGroundTile(i - 1, j, 1))
-                            gameField[i, j, 0] = cornerObject3;
+                            gameField[i, j, 0] = tileBottomLeft;
                         else
                                         if (!isGroundTile(i, j + 1, 1) && !isGroundTile(i + 1, j, 1))
-                            gameField[i, j, 0] = cornerObject4;
+                            gameField[i, j, 0] = tileBottomRight;
                         else
                                             if (!isGroundTile(i, j + 1, 1))
-                            gameField[i, j, 0] = cornerObject5;
+                            gameField[i, j, 0] = tileBottom;
                         else
                                                 if (!isGroundTile(i - 1, j - 1, 1) && isGroundTile(i - 1, j, 1))
-                            gameField[i, j, 0] = cornerObject8;
+                            gameField[i, j, 0] = tileInnerTopLeft;
                         else
                                                     if (!isGroundTile(i + 1, j - 1, 1) && isGroundTile(i + 1, j, 1))
-                            gameField[i, j, 0] = cornerObject9;
+                            gameField[i, j, 0] = tileInnerTopRight;
                         else
                                                         if (!isGroundTile(i + 1, j + 1, 1) && isGroundTile(i + 1, j, 1) && isGroundTile(i, j + 1, 1))
-                            gameField[i, j, 0] = cornerObject10;
+                            gameField[i, j, 0] = tileInnerBottomRight;
                         else
                                                             if (!isGroundTile(i - 1, j + 1, 1) && isGroundTile(i - 1, j, 1) && isGroundTile(i, j + 1, 1))
-                            gameField[i, j, 0] = cornerObject11;
+                            gameField[i, j, 0] = tileInnerBottomLeft;
                         else
                                                                 if (!isGroundTile(i + 1, j, 1))
-                            gameField[i, j, 0] = cornerObject7;
+                            gameField[i, j, 0] = tileRight;
                         else
                                                                     if (!isGroundTile(i - 1, j, 1))
-                            gameField[i, j, 0] = cornerObject6;
+                            gameField[i, j, 0] = tileLeft;
 
-                        // Every value assigned above (1, 2 and the cornerObject IDs) is itself in
+                        // Every value assigned above (1, 2 and the edge and corner IDs) is itself in
                         // isGroundTile's list, so writing it back here never changes the ground
                         // tests of later cells in this pass.
                         editorGameField[i, j, 0] = gameField[i, j, 0];
@@ -699,15 +683,15 @@ namespace Croc_s_World_Run
 
         private int editorGetTileXFromPosY(int posY)
         {
-            int mapHeight2 = (int)(Math.Round((double)(mapHeight * tileWidthNew - mCanvasHeight) / tileWidthNew));
-            int dy2 = mCanvasHeight % tileWidthNew - 2;
-            int yPos = mapHeight2 - (int)(offsetY / tileWidthNew);
+            int hiddenRows = (int)(Math.Round((double)(mapHeight * tileWidthNew - mCanvasHeight) / tileWidthNew));
+            int rowShiftY = mCanvasHeight % tileWidthNew - 2;
+            int yPos = hiddenRows - (int)(offsetY / tileWidthNew);
 
             // This inverts the row drawing in drawGameField: the +tileWidthNew there and the -1
             // row offset cancel. Example: tile 64, canvas 480, mapHeight 20, offsetY 0 gives yPos
-            // 12 and dy2 30. posY 100 gives (100 - 30) / 64 = 1, so row 13, which is drawn at y 94
+            // 12 and rowShiftY 30. posY 100 gives (100 - 30) / 64 = 1, so row 13, which is drawn at y 94
             // to 158.
-            return (int)(posY - offsetY % tileWidthNew - dy2) / tileWidthNew + yPos;
+            return (int)(posY - offsetY % tileWidthNew - rowShiftY) / tileWidthNew + yPos;
         }
 
         /// <summary>
@@ -717,9 +701,9 @@ namespace Croc_s_World_Run
         /// </summary>
         private void editorCreateObjects()
         {
-            for (int i2 = 0; i2 < objects.Length; i2++)
+            for (int index = 0; index < objects.Length; index++)
             {
-                objects[i2].visible = false;
+                objects[index].visible = false;
             }
 
             for (int i = 0; i < mapWidth; i++)
@@ -881,8 +865,8 @@ namespace Croc_s_World_Run
 
                     if (editorTileID == const_IDCroc)
                     {
-                        editorImagePlayer.positionx = (int)i - 0.5f;
-                        editorImagePlayer.positiony = (int)mapHeight - j - 1;
+                        editorImagePlayer.positionx = i - 0.5f;
+                        editorImagePlayer.positiony = mapHeight - j - 1;
                         imagePlayer.positionx = editorImagePlayer.positionx;
                         imagePlayer.positiony = editorImagePlayer.positiony;
 

@@ -34,17 +34,17 @@ namespace Croc_s_World_Run
 private void checkInput(float delta)
 	        {
 	            // Only the first ten touches are read into the fixed buffers below. An eleventh
-	            // simultaneous touch would index past the end of location, mTouchX and mTouchY.
+	            // simultaneous touch would index past the end of location, touchX and touchY.
 	            TouchCollection touchCollection = TouchPanel.GetState();
 	            int touchCount = 0;
-	            int[] mTouchX = new int[10];
-	            int[] mTouchY = new int[10];
-	            MouseState state = Mouse.GetState();
+	            int[] touchX = new int[10];
+	            int[] touchY = new int[10];
+	            MouseState mouseState = Mouse.GetState();
 	            // Slot 0 starts with the mouse position, so with no touch the rest of the method
 	            // treats the mouse as the primary pointer. The first touch, if there is one,
 	            // overwrites it.
-	            mTouchX[0] = state.X;
-	            mTouchY[0] = state.Y;
+	            touchX[0] = mouseState.X;
+	            touchY[0] = mouseState.Y;
 	            // mouseButtonPressed is a four-step cycle: 0 up, 1 pressed this frame, 2 held, 3
 	            // released this frame. State 3 lasts exactly one frame and then falls back to 0
 	            // here, before the new button state is applied.
@@ -52,7 +52,7 @@ private void checkInput(float delta)
 	            {
 	                this.mouseButtonPressed = 0;
 	            }
-	            if (state.LeftButton == ButtonState.Pressed)
+	            if (mouseState.LeftButton == ButtonState.Pressed)
 	            {
 	                if (this.mouseButtonPressed == 0)
 	                {
@@ -63,7 +63,7 @@ private void checkInput(float delta)
 	                    this.mouseButtonPressed = 2;
 	                }
 	            }
-	            else if ((this.mouseButtonPressed != 0) && (state.LeftButton == ButtonState.Released))
+	            else if ((this.mouseButtonPressed != 0) && (mouseState.LeftButton == ButtonState.Released))
 	            {
 	                this.mouseButtonPressed = 3;
 	            }
@@ -71,8 +71,8 @@ private void checkInput(float delta)
 	            foreach (TouchLocation touch in touchCollection)
 	            {
 	                location[touchCount] = touch;
-	                mTouchX[touchCount] = (int) location[touchCount].Position.X;
-	                mTouchY[touchCount] = (int) location[touchCount].Position.Y;
+	                touchX[touchCount] = (int) location[touchCount].Position.X;
+	                touchY[touchCount] = (int) location[touchCount].Position.Y;
 	                touchCount++;
 	            }
 	            // With no touch the count is forced to 1, so the loops over touches still visit
@@ -106,22 +106,22 @@ private void checkInput(float delta)
 	            // pans the view in any of them.
 	            if (this.gamestate >= 50)
 	            {
-	                if ((state.RightButton == ButtonState.Pressed) && (this.oldMouseState.RightButton != ButtonState.Pressed))
+	                if ((mouseState.RightButton == ButtonState.Pressed) && (this.oldMouseState.RightButton != ButtonState.Pressed))
 	                {
 	                    // On the first frame of a right click only the anchor is recorded. Panning
 	                    // starts the frame after, so the first frame never jumps by a stale delta.
-	                    this.mapPanningStartX = mTouchX[0];
-	                    this.mapPanningStartY = mTouchY[0];
+	                    this.mapPanningStartX = touchX[0];
+	                    this.mapPanningStartY = touchY[0];
 	                }
-	                else if (state.RightButton == ButtonState.Pressed)
+	                else if (mouseState.RightButton == ButtonState.Pressed)
 	                {
-	                    this.mapPanningStartX = mTouchX[0];
-	                    this.mapPanningStartY = mTouchY[0];
-	                    this.offsetX -= state.Position.X - this.oldMouseState.Position.X;
+	                    this.mapPanningStartX = touchX[0];
+	                    this.mapPanningStartY = touchY[0];
+	                    this.offsetX -= mouseState.Position.X - this.oldMouseState.Position.X;
 	                    // Screen Y grows downward but offsetY grows upward (world Y is
 	                    // canvasHeight minus screen Y plus offsetY), so the sign is flipped
 	                    // relative to X.
-	                    this.offsetY += state.Position.Y - this.oldMouseState.Position.Y;
+	                    this.offsetY += mouseState.Position.Y - this.oldMouseState.Position.Y;
 	                    // Horizontally the view may scroll one tile past the left edge, but never
 	                    // past the right. The right limit leaves a one-pixel margin: with 100
 	                    // tiles of 32 and a 800-wide canvas, offsetX tops out at 3200 - 1 - 800 =
@@ -154,7 +154,7 @@ private void checkInput(float delta)
 	                    // Hit test in world coordinates: screen Y is flipped against the canvas
 	                    // height and the scroll offset is added, matching how getPlayerRect is
 	                    // laid out.
-	                    if (this.getPlayerRect().Contains(new Microsoft.Xna.Framework.Point((int) (mTouchX[0] + this.offsetX), (int) ((this.mCanvasHeight - mTouchY[0]) + this.offsetY))))
+	                    if (this.getPlayerRect().Contains(new Microsoft.Xna.Framework.Point((int) (touchX[0] + this.offsetX), (int) ((this.mCanvasHeight - touchY[0]) + this.offsetY))))
 	                    {
 	                        this.editorPlayerSelected = true;
 	                    }
@@ -163,59 +163,59 @@ private void checkInput(float delta)
 	                        // Pass 1 looks for on-screen adjust handles of objects. These rects
 	                        // are tested in raw screen coordinates, unlike the object rects
 	                        // further down, which use world coordinates.
-	                        for (int j = 0; j < this.objects.Length; j++)
+	                        for (int i = 0; i < this.objects.Length; i++)
 	                        {
-	                            if (this.objects[j].typ == 9)
+	                            if (this.objects[i].typ == const_typePlatform)
 	                            {
-	                                if (this.objects[j].rectAdjustRight.Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0])))
+	                                if (this.objects[i].rectAdjustRight.Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                                {
 	                                    // Type 9 right handle lengthens the range by one. The
 	                                    // option tiles are rewritten for the new length before
 	                                    // processGamefield rebuilds the field from the editor
 	                                    // grid.
-	                                    this.objects[j].limitX1++;
-	                                    this.editorSetPlatformOptionTiles(j);
+	                                    this.objects[i].limitX1++;
+	                                    this.editorSetPlatformOptionTiles(i);
 	                                    this.buttonAction = true;
 	                                    this.processGamefield();
 	                                }
-	                                else if (this.objects[j].rectAdjustLeft.Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0])))
+	                                else if (this.objects[i].rectAdjustLeft.Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                                {
 	                                    // limitX1 never goes below 0. The two tiles just beyond
 	                                    // the new range on each side are cleared, horizontally for
 	                                    // typ2 0 and vertically otherwise. This wipes the marker
 	                                    // tiles that marked the previous, longer range.
-	                                    if (this.objects[j].limitX1 > 0f)
+	                                    if (this.objects[i].limitX1 > 0f)
 	                                    {
-	                                        this.objects[j].limitX1--;
+	                                        this.objects[i].limitX1--;
 	                                    }
-	                                    if (this.objects[j].typ2 == 0)
+	                                    if (this.objects[i].typ2 == 0)
 	                                    {
 	                                        // Horizontal: with gridX 10 and limitX1 now 2, the
 	                                        // tiles cleared are x = 7 and x = 17. The right end is
 	                                        // offset by 5 more than the left.
-	                                        this.setEditorGID(this.objects[j].gridX - this.objects[j].limitX1 - 1f, this.mapHeight - this.objects[j].gridY, 4, 0);
-	                                        this.setEditorGID((this.objects[j].gridX + 5) + this.objects[j].limitX1, this.mapHeight - this.objects[j].gridY, 4, 0);
+	                                        this.setEditorGID(this.objects[i].gridX - this.objects[i].limitX1 - 1f, this.mapHeight - this.objects[i].gridY, 4, 0);
+	                                        this.setEditorGID((this.objects[i].gridX + 5) + this.objects[i].limitX1, this.mapHeight - this.objects[i].gridY, 4, 0);
 	                                    }
 	                                    else
 	                                    {
-	                                        this.setEditorGID(this.objects[j].gridX, (this.mapHeight - this.objects[j].gridY) - (this.objects[j].limitX1 + 1), 4, 0);
-	                                        this.setEditorGID(this.objects[j].gridX, ((this.mapHeight - this.objects[j].gridY) + this.objects[j].limitX1) + 1, 4, 0);
+	                                        this.setEditorGID(this.objects[i].gridX, (this.mapHeight - this.objects[i].gridY) - (this.objects[i].limitX1 + 1), 4, 0);
+	                                        this.setEditorGID(this.objects[i].gridX, ((this.mapHeight - this.objects[i].gridY) + this.objects[i].limitX1) + 1, 4, 0);
 	                                    }
 	                                    this.buttonAction = true;
 	                                    this.processGamefield();
 	                                }
-	                                else if (this.objects[j].rectAdjustOption.Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0])))
+	                                else if (this.objects[i].rectAdjustOption.Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                                {
 	                                    // The old option tiles must be removed before typ2
 	                                    // changes, because removal uses the current orientation to
 	                                    // find them. typ2 cycles 0 then 1 then 0.
-	                                    this.editorRemovePlatformOptionTiles(j);
-	                                    this.objects[j].typ2++;
-	                                    if (this.objects[j].typ2 > 1)
+	                                    this.editorRemovePlatformOptionTiles(i);
+	                                    this.objects[i].typ2++;
+	                                    if (this.objects[i].typ2 > 1)
 	                                    {
-	                                        this.objects[j].typ2 = 0;
+	                                        this.objects[i].typ2 = 0;
 	                                    }
-	                                    this.editorSetPlatformOptionTiles(j);
+	                                    this.editorSetPlatformOptionTiles(i);
 	                                    this.buttonAction = true;
 	                                    this.processGamefield();
 	                                }
@@ -223,44 +223,44 @@ private void checkInput(float delta)
 	                                // 10 and 40 checks below.
 	                                continue;
 	                            }
-	                            if (this.objects[j].typ == 10)
+	                            if (this.objects[i].typ == const_typeSpikeball)
 	                            {
-	                                if (this.objects[j].rectAdjustUp.Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0])))
+	                                if (this.objects[i].rectAdjustUp.Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                                {
 	                                    // Type 10 up handle moves the const_IDSpikeball tile one
 	                                    // row up, unless the tile above is a const_IDHinge, which
 	                                    // would be overwritten. editorCreateObjects rebuilds the
 	                                    // object list from the grid, so the indices in objects can
 	                                    // change after this call.
-	                                    if (this.getEditorGID(this.objects[j].gridX, (this.mapHeight - this.objects[j].gridY) - 1, 1) != const_IDHinge)
+	                                    if (this.getEditorGID(this.objects[i].gridX, (this.mapHeight - this.objects[i].gridY) - 1, 1) != const_IDHinge)
 	                                    {
-	                                        this.setEditorGID(this.objects[j].gridX, this.mapHeight - this.objects[j].gridY, 1, 0);
-	                                        this.setEditorGID(this.objects[j].gridX, (this.mapHeight - this.objects[j].gridY) - 1, 1, const_IDSpikeball);
+	                                        this.setEditorGID(this.objects[i].gridX, this.mapHeight - this.objects[i].gridY, 1, 0);
+	                                        this.setEditorGID(this.objects[i].gridX, (this.mapHeight - this.objects[i].gridY) - 1, 1, const_IDSpikeball);
 	                                    }
 	                                    this.buttonAction = true;
 	                                    this.processGamefield();
 	                                    this.editorCreateObjects();
 	                                }
-	                                if (this.objects[j].rectAdjustDown.Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0])))
+	                                if (this.objects[i].rectAdjustDown.Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                                {
-	                                    this.setEditorGID(this.objects[j].gridX, this.mapHeight - this.objects[j].gridY, 1, 0);
+	                                    this.setEditorGID(this.objects[i].gridX, this.mapHeight - this.objects[i].gridY, 1, 0);
 	                                    // Down has no occupancy check and writes one row below
 	                                    // regardless.
-	                                    this.setEditorGID(this.objects[j].gridX, ((this.mapHeight - this.objects[j].gridY) + 1), 1, const_IDSpikeball);
+	                                    this.setEditorGID(this.objects[i].gridX, ((this.mapHeight - this.objects[i].gridY) + 1), 1, const_IDSpikeball);
 	                                    this.buttonAction = true;
 	                                    this.processGamefield();
 	                                    this.editorCreateObjects();
 	                                }
 	                            }
-	                            else if ((this.objects[j].typ == 40) && this.objects[j].rectAdjustOption.Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0])))
+	                            else if ((this.objects[i].typ == const_typeFireball) && this.objects[i].rectAdjustOption.Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                            {
 	                                // Type 40 option handle flips the horizontal direction. The
 	                                // new sign is also stored in layerObjectData, which appears to
 	                                // be what persists it with the level.
-	                                this.objects[j].dx = -this.objects[j].dx;
-	                                int gridX = this.objects[j].gridX;
-	                                int gridY = this.mapHeight - this.objects[j].gridY;
-	                                this.layerObjectData[gridX, gridY].direction = (int) this.objects[j].dx;
+	                                this.objects[i].dx = -this.objects[i].dx;
+	                                int gridX = this.objects[i].gridX;
+	                                int gridY = this.mapHeight - this.objects[i].gridY;
+	                                this.layerObjectData[gridX, gridY].direction = (int) this.objects[i].dx;
 	                                this.buttonAction = true;
 	                            }
 	                        }
@@ -270,11 +270,11 @@ private void checkInput(float delta)
 	                    // 1 so that 0 means none.
 	                    if ((this.editorEraseMode == 0) && !this.buttonAction)
 	                    {
-	                        for (int k = 0; k < this.objects.Length; k++)
+	                        for (int i = 0; i < this.objects.Length; i++)
 	                        {
-	                            if (((this.objects[k].typ == 40) && this.objects[k].rectAdjustUp.Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0]))) && !this.buttonAction)
+	                            if (((this.objects[i].typ == const_typeFireball) && this.objects[i].rectAdjustUp.Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0]))) && !this.buttonAction)
 	                            {
-	                                this.editorButtonSelected = k + 1;
+	                                this.editorButtonSelected = i + 1;
 	                            }
 	                        }
 	                    }
@@ -283,25 +283,25 @@ private void checkInput(float delta)
 	                    // cleared while it is carried, and written back on release.
 	                    if (((this.editorEraseMode == 0) && !this.buttonAction) && (this.editorButtonSelected == 0))
 	                    {
-	                        for (int m = 0; m < this.objects.Length; m++)
+	                        for (int i = 0; i < this.objects.Length; i++)
 	                        {
-	                            if ((this.objects[m].typ != 12) && (this.objects[m].typ != 10))
+	                            if ((this.objects[i].typ != const_typeBall) && (this.objects[i].typ != const_typeSpikeball))
 	                            {
-	                                if (this.getObjectRect(m).Contains(new Microsoft.Xna.Framework.Point((int) (mTouchX[0] + this.offsetX), (int) ((this.mCanvasHeight - mTouchY[0]) + this.offsetY))))
+	                                if (this.getObjectRect(i).Contains(new Microsoft.Xna.Framework.Point((int) (touchX[0] + this.offsetX), (int) ((this.mCanvasHeight - touchY[0]) + this.offsetY))))
 	                                {
-	                                    this.editorObjectSelected = m + 1;
-	                                    this.setEditorGID(this.objects[m].gridX, this.mapHeight - this.objects[m].gridY, 1, 0);
-	                                    if (this.objects[m].typ == 11)
+	                                    this.editorObjectSelected = i + 1;
+	                                    this.setEditorGID(this.objects[i].gridX, this.mapHeight - this.objects[i].gridY, 1, 0);
+	                                    if (this.objects[i].typ == const_typeHinge)
 	                                    {
 	                                        // Type 11 is paired with the object just before it in
 	                                        // the array, which is also cleared. This relies on the
 	                                        // pair being adjacent, and on a type 11 never being at
 	                                        // index 0.
-	                                        this.setEditorGID(this.objects[m - 1].gridX, this.mapHeight - this.objects[m - 1].gridY, 1, 0);
+	                                        this.setEditorGID(this.objects[i - 1].gridX, this.mapHeight - this.objects[i - 1].gridY, 1, 0);
 	                                    }
-	                                    if (this.objects[m].typ == 9)
+	                                    if (this.objects[i].typ == const_typePlatform)
 	                                    {
-	                                        this.editorRemovePlatformOptionTiles(m);
+	                                        this.editorRemovePlatformOptionTiles(i);
 	                                    }
 	                                    this.processGamefield();
 	                                }
@@ -309,20 +309,20 @@ private void checkInput(float delta)
 	                        }
 	                    }
 	                }
-	                // 0x34 is gamestate 52, the map overview and resize screen.
-	                if (this.gamestate == 0x34)
+	                // Gamestate 52 is the map overview and resize screen.
+	                if (this.gamestate == (int)gameStates.ingame_editor_map_screen)
 	                {
-	                    if (((((this.mouseButtonPressed == 1) || (this.mouseButtonPressed == 2)) || (location[0].State == TouchLocationState.Pressed)) || (location[0].State == TouchLocationState.Moved)) && this.rectMap.Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0])))
+	                    if (((((this.mouseButtonPressed == 1) || (this.mouseButtonPressed == 2)) || (location[0].State == TouchLocationState.Pressed)) || (location[0].State == TouchLocationState.Moved)) && this.rectMap.Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                    {
 	                        // Integer division: with rectMap 500 wide and mapWidth 120 this gives
 	                        // 4 pixels per tile, not 4.17. The same value is used for rows, so the
 	                        // map is assumed square-scaled.
-	                        float width = this.rectMap.Width / this.mapWidth;
-	                        this.offsetX = ((mTouchX[0] - this.rectMap.X) * this.tileWidthNew) / width;
+	                        float pixelsPerTile = this.rectMap.Width / this.mapWidth;
+	                        this.offsetX = ((touchX[0] - this.rectMap.X) * this.tileWidthNew) / pixelsPerTile;
 	                        this.offsetX -= this.mCanvasWidth * 0.5f;
 	                        // Centres the view on the touched tile. The row is flipped because the
 	                        // map image is drawn top-down while offsetY counts from the bottom.
-	                        this.offsetY = ((this.mapHeight - ((mTouchY[0] - this.rectMap.Y) / width)) * this.tileWidthNew) - (this.mCanvasHeight * 0.5f);
+	                        this.offsetY = ((this.mapHeight - ((touchY[0] - this.rectMap.Y) / pixelsPerTile)) * this.tileWidthNew) - (this.mCanvasHeight * 0.5f);
 	                        // Unlike panning, these clamps stop exactly at the map edge with no
 	                        // one-tile or one-pixel margin.
 	                        if (this.offsetX > ((this.mapWidth * this.tileWidthNew) - this.mCanvasWidth))
@@ -343,12 +343,12 @@ private void checkInput(float delta)
 	                        }
 	                        this.editorComeFromMenu = true;
 	                    }
-	                    else if (((this.mouseButtonPressed == 1) || (location[0].State == TouchLocationState.Pressed)) && this.rectEditorButtonClose.Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0])))
+	                    else if (((this.mouseButtonPressed == 1) || (location[0].State == TouchLocationState.Pressed)) && this.rectEditorButtonClose.Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                    {
 	                        this.gamestate = 50;
 	                        this.editorComeFromMenu = true;
 	                    }
-	                    else if (((this.mouseButtonPressed != 0) || (location[0].State != TouchLocationState.Released)) && this.rectButtonWidthMinus.Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0])))
+	                    else if (((this.mouseButtonPressed != 0) || (location[0].State != TouchLocationState.Released)) && this.rectButtonWidthMinus.Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                    {
 	                        if ((this.mouseButtonPressed == 1) || (location[0].State == TouchLocationState.Pressed))
 	                        {
@@ -364,7 +364,7 @@ private void checkInput(float delta)
 	                        }
 	                        this.editorComeFromMenu = true;
 	                    }
-	                    else if (((this.mouseButtonPressed != 0) || (location[0].State != TouchLocationState.Released)) && this.rectButtonWidthPlus.Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0])))
+	                    else if (((this.mouseButtonPressed != 0) || (location[0].State != TouchLocationState.Released)) && this.rectButtonWidthPlus.Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                    {
 	                        if ((this.mouseButtonPressed == 1) || (location[0].State == TouchLocationState.Pressed))
 	                        {
@@ -380,7 +380,7 @@ private void checkInput(float delta)
 	                        }
 	                        this.editorComeFromMenu = true;
 	                    }
-	                    else if (((this.mouseButtonPressed != 0) || (location[0].State != TouchLocationState.Released)) && this.rectButtonHeightMinus.Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0])))
+	                    else if (((this.mouseButtonPressed != 0) || (location[0].State != TouchLocationState.Released)) && this.rectButtonHeightMinus.Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                    {
 	                        if ((this.mouseButtonPressed == 1) || (location[0].State == TouchLocationState.Pressed))
 	                        {
@@ -396,7 +396,7 @@ private void checkInput(float delta)
 	                        }
 	                        this.editorComeFromMenu = true;
 	                    }
-	                    else if (((this.mouseButtonPressed != 0) || (location[0].State != TouchLocationState.Released)) && this.rectButtonHeightPlus.Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0])))
+	                    else if (((this.mouseButtonPressed != 0) || (location[0].State != TouchLocationState.Released)) && this.rectButtonHeightPlus.Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                    {
 	                        if ((this.mouseButtonPressed == 1) || (location[0].State == TouchLocationState.Pressed))
 	                        {
@@ -434,9 +434,9 @@ private void checkInput(float delta)
 	                        {
 	                            this.mapWidthMapScreen = 30f;
 	                        }
-	                        if (this.mapWidthMapScreen > 250f)
+	                        if (this.mapWidthMapScreen > MAXWIDTH)
 	                        {
-	                            this.mapWidthMapScreen = 250f;
+	                            this.mapWidthMapScreen = MAXWIDTH;
 	                        }
 	                        this.resizeMap((int) this.mapWidthMapScreen, this.mapHeight);
 	                        this.mSpriteMap = this.createMapTexture((int) (this.mCanvasWidth * 0.5f), (int) (this.mCanvasHeight * 0.5f));
@@ -447,21 +447,21 @@ private void checkInput(float delta)
 	                        {
 	                            this.mapHeightMapScreen = 30f;
 	                        }
-	                        if (this.mapHeightMapScreen > 250f)
+	                        if (this.mapHeightMapScreen > MAXHEIGHT)
 	                        {
-	                            this.mapHeightMapScreen = 250f;
+	                            this.mapHeightMapScreen = MAXHEIGHT;
 	                        }
 	                        this.resizeMap(this.mapWidth, (int) this.mapHeightMapScreen);
 	                        this.mSpriteMap = this.createMapTexture((int) (this.mCanvasWidth * 0.5f), (int) (this.mCanvasHeight * 0.5f));
 	                    }
 	                }
-	                else if (this.gamestate == 0x33)
+	                else if (this.gamestate == (int)gameStates.ingame_editor_dialog)
 	                {
 	                    if ((this.mouseButtonPressed == 1) || (location[0].State == TouchLocationState.Pressed))
 	                    {
 	                        for (int n = 0; n < this.numberOfMenuItems; n++)
 	                        {
-	                            if (this.rectButton[n].Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0])))
+	                            if (this.rectButton[n].Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                            {
 	                                this.buttonPressed = n + 1;
 	                            }
@@ -469,7 +469,7 @@ private void checkInput(float delta)
 	                    }
 	                    if ((this.mouseButtonPressed == 2) || (location[0].State == TouchLocationState.Moved))
 	                    {
-	                        if ((this.buttonPressed != 0) && !this.rectButton[this.buttonPressed - 1].Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0])))
+	                        if ((this.buttonPressed != 0) && !this.rectButton[this.buttonPressed - 1].Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                        {
 	                            this.buttonPressed = 0;
 	                        }
@@ -517,25 +517,25 @@ private void checkInput(float delta)
 	                }
 	                else if (this.gamestate == 50)
 	                {
-	                    if (((this.mouseButtonPressed == 1) || (location[0].State == TouchLocationState.Pressed)) && this.rectEditorButtonPlay.Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0])))
+	                    if (((this.mouseButtonPressed == 1) || (location[0].State == TouchLocationState.Pressed)) && this.rectEditorButtonPlay.Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                    {
 	                        this.editorPlayLevel();
 	                        this.gamestate = 1;
 	                        this.hideAds();
 	                    }
-	                    else if (((this.mouseButtonPressed == 1) || (location[0].State == TouchLocationState.Pressed)) && this.rectEditorButtonWorldSelect.Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0])))
+	                    else if (((this.mouseButtonPressed == 1) || (location[0].State == TouchLocationState.Pressed)) && this.rectEditorButtonWorldSelect.Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                    {
 	                        this.editorComeFromMenu = true;
 	                        this.editorWorldSelectScreen = true;
 	                        this.editorTileSelectScreen = false;
 	                    }
-	                    else if (((this.mouseButtonPressed == 1) || (location[0].State == TouchLocationState.Pressed)) && this.rectEditorButtonMainmenu.Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0])))
+	                    else if (((this.mouseButtonPressed == 1) || (location[0].State == TouchLocationState.Pressed)) && this.rectEditorButtonMainmenu.Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                    {
 	                        this.gamestate = 51;
 	                        this.editorTileSelectScreen = false;
 	                        this.editorWorldSelectScreen = false;
 	                    }
-	                    else if (((this.mouseButtonPressed == 1) || (location[0].State == TouchLocationState.Pressed)) && this.rectEditorButtonMap.Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0])))
+	                    else if (((this.mouseButtonPressed == 1) || (location[0].State == TouchLocationState.Pressed)) && this.rectEditorButtonMap.Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                    {
 	                        // The full-view thumbnail is saved to map.png before switching to the
 	                        // map screen.
@@ -545,13 +545,13 @@ private void checkInput(float delta)
 	                        this.editorTileSelectScreen = false;
 	                        this.editorWorldSelectScreen = false;
 	                    }
-	                    else if (((this.mouseButtonPressed == 1) || (location[0].State == TouchLocationState.Pressed)) && this.rectEditorButtonTile.Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0])))
+	                    else if (((this.mouseButtonPressed == 1) || (location[0].State == TouchLocationState.Pressed)) && this.rectEditorButtonTile.Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                    {
 	                        this.editorTileSelectScreen = true;
 	                        this.editorWorldSelectScreen = false;
 	                        this.editorComeFromMenu = true;
 	                    }
-	                    else if (((this.mouseButtonPressed == 1) || (location[0].State == TouchLocationState.Pressed)) && this.rectEditorButtonEraser.Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0])))
+	                    else if (((this.mouseButtonPressed == 1) || (location[0].State == TouchLocationState.Pressed)) && this.rectEditorButtonEraser.Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                    {
 	                        this.editorEraseMode = 1;
 	                        this.editorTileSelectScreen = false;
@@ -562,7 +562,7 @@ private void checkInput(float delta)
 	                    {
 	                        for (int tileIndex = 0; tileIndex < this.editorObject.Length; tileIndex++)
 	                        {
-	                            if (((this.mouseButtonPressed == 1) || (location[0].State == TouchLocationState.Pressed)) && this.editorObject[tileIndex].rect.Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0])))
+	                            if (((this.mouseButtonPressed == 1) || (location[0].State == TouchLocationState.Pressed)) && this.editorObject[tileIndex].rect.Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                            {
 	                                this.editorTileSelectScreen = false;
 	                                this.editorSelectedTile = this.editorObject[tileIndex].id;
@@ -576,7 +576,7 @@ private void checkInput(float delta)
 	                    {
 	                        for (int worldIndex = 0; worldIndex < this.editorObjectWorld.Length; worldIndex++)
 	                        {
-	                            if (((this.mouseButtonPressed == 1) || (location[0].State == TouchLocationState.Pressed)) && this.editorObjectWorld[worldIndex].rect.Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0])))
+	                            if (((this.mouseButtonPressed == 1) || (location[0].State == TouchLocationState.Pressed)) && this.editorObjectWorld[worldIndex].rect.Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                            {
 	                                this.editorWorldSelectScreen = false;
 	                                // World buttons are numbered from 1 in worldType.
@@ -593,10 +593,10 @@ private void checkInput(float delta)
 	                        {
 	                            // The player marker only moves onto an empty tile in layer 1. The
 	                            // tile helpers return 1-based columns and rows, hence the minus 1.
-	                            if (this.getTileGID(this.editorGetTileXFromPosX(mTouchX[0]) - 1, this.editorGetTileXFromPosY(mTouchY[0]) - 1, 1) == 0)
+	                            if (this.getTileGID(this.editorGetTileXFromPosX(touchX[0]) - 1, this.editorGetTileXFromPosY(touchY[0]) - 1, 1) == 0)
 	                            {
-	                                this.editorImagePlayer.positionx = this.editorGetTileXFromPosX(mTouchX[0]) - 1;
-	                                this.editorImagePlayer.positiony = this.mapHeight - this.editorGetTileXFromPosY(mTouchY[0]) - 1;
+	                                this.editorImagePlayer.positionx = this.editorGetTileXFromPosX(touchX[0]) - 1;
+	                                this.editorImagePlayer.positiony = this.mapHeight - this.editorGetTileXFromPosY(touchY[0]) - 1;
 	                                this.imagePlayer.positionx = this.editorImagePlayer.positionx;
 	                                this.imagePlayer.positiony = this.editorImagePlayer.positiony;
 	                            }
@@ -623,15 +623,15 @@ private void checkInput(float delta)
 	                        if ((this.mouseButtonPressed == 2) || (location[0].State == TouchLocationState.Moved))
 	                        {
 	                            int selected = this.editorButtonSelected - 1;
-	                            if (this.objects[selected].typ == 40)
+	                            if (this.objects[selected].typ == const_typeFireball)
 	                            {
 	                                float centerX = this.objects[selected].positionx + 0.5f;
 	                                float centerY = this.objects[selected].positiony + 0.5f;
-	                                Microsoft.Xna.Framework.Point touchPoint = new Microsoft.Xna.Framework.Point((int) (mTouchX[0] + this.offsetX), (int) ((this.mCanvasHeight - mTouchY[0]) + this.offsetY));
+	                                Microsoft.Xna.Framework.Point touchPoint = new Microsoft.Xna.Framework.Point((int) (touchX[0] + this.offsetX), (int) ((this.mCanvasHeight - touchY[0]) + this.offsetY));
 	                                // Drag distance from the object's centre, in world pixels. It
 	                                // maps to length at 1.53 per tile, rounded up and clamped to 4
 	                                // to 12. For example, 3 tiles away gives ceil(4.59) = 5.
-	                                double distance = Math.Sqrt(Math.Pow((double) ((centerX * this.tileWidthNew) - touchPoint.X), 2.0) + Math.Pow((double) ((centerY * this.tileWidthNew) - touchPoint.Y), 2.0));
+	                                double distance = Math.Sqrt(Math.Pow((centerX * this.tileWidthNew) - touchPoint.X, 2.0) + Math.Pow((centerY * this.tileWidthNew) - touchPoint.Y, 2.0));
 	                                this.objects[selected].length = (float) Math.Ceiling((distance / this.tileWidthNew) * 1.53f);
 	                                if (this.objects[selected].length < 4f)
 	                                {
@@ -670,11 +670,11 @@ private void checkInput(float delta)
 	                            // Carried objects snap to the tile under the finger. If the target
 	                            // tile in layer 1 is occupied, the move is rolled back to the old
 	                            // position.
-	                            this.objects[selected].positionx = this.editorGetTileXFromPosX(mTouchX[0]);
-	                            this.objects[selected].positiony = this.mapHeight - this.editorGetTileXFromPosY(mTouchY[0]) - 1;
+	                            this.objects[selected].positionx = this.editorGetTileXFromPosX(touchX[0]);
+	                            this.objects[selected].positiony = this.mapHeight - this.editorGetTileXFromPosY(touchY[0]) - 1;
 	                            if (this.getTileGID(this.objects[selected].positionx, this.mapHeight - this.objects[selected].positiony - 1f, 1) == 0)
 	                            {
-	                                if (this.objects[selected].typ == 11)
+	                                if (this.objects[selected].typ == const_typeHinge)
 	                                {
 	                                    // For type 11 both ends of the pair must be valid hinge
 	                                    // positions. When they are, the objects at selected-1 and
@@ -711,18 +711,18 @@ private void checkInput(float delta)
 	                            this.setEditorGID(this.objects[selected].positionx, this.mapHeight - this.objects[selected].positiony - 1f, 1, this.objects[selected].tileID);
 	                            this.objects[selected].gridX = (int) this.objects[selected].positionx;
 	                            this.objects[selected].gridY = (int) (this.objects[selected].positiony + 1f);
-	                            if (this.objects[selected].typ == 9)
+	                            if (this.objects[selected].typ == const_typePlatform)
 	                            {
 	                                this.editorSetPlatformOptionTiles(selected);
 	                            }
-	                            else if (this.objects[selected].typ == 11)
+	                            else if (this.objects[selected].typ == const_typeHinge)
 	                            {
 	                                this.setEditorGID(this.objects[selected - 1].positionx, this.mapHeight - this.objects[selected - 1].positiony, 1, this.objects[selected - 1].tileID);
 	                                this.objects[selected - 1].gridX = (int) this.objects[selected - 1].positionx;
 	                                this.objects[selected - 1].gridY = (int) (this.objects[selected - 1].positiony + 1f);
 	                                this.setTileGID(this.objects[selected - 1].positionx, this.mapHeight - this.objects[selected - 1].positiony, 1, 0);
 	                            }
-	                            else if (this.objects[selected].typ == 40)
+	                            else if (this.objects[selected].typ == const_typeFireball)
 	                            {
 	                                int gridX = this.objects[selected].gridX;
 	                                int gridY = this.mapHeight - this.objects[selected].gridY;
@@ -744,7 +744,7 @@ private void checkInput(float delta)
 	                        // width per second, vertically too. The clamps match the right-button
 	                        // pan above.
 	                        bool touching = (((this.mouseButtonPressed == 1) || (this.mouseButtonPressed == 2)) || (location[0].State == TouchLocationState.Pressed)) || (location[0].State == TouchLocationState.Moved);
-	                        if (touching && this.rectEditorButtonLeft.Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0])))
+	                        if (touching && this.rectEditorButtonLeft.Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                        {
 	                            this.offsetX -= (this.mCanvasWidth * delta) * 0.5f;
 	                            if (this.offsetX < -this.tileWidthNew)
@@ -752,7 +752,7 @@ private void checkInput(float delta)
 	                                this.offsetX = -this.tileWidthNew;
 	                            }
 	                        }
-	                        else if (touching && this.rectEditorButtonRight.Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0])))
+	                        else if (touching && this.rectEditorButtonRight.Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                        {
 	                            this.offsetX += (this.mCanvasWidth * delta) * 0.5f;
 	                            if ((this.offsetX + this.mCanvasWidth) >= (this.mapWidth * this.tileWidthNew))
@@ -760,7 +760,7 @@ private void checkInput(float delta)
 	                                this.offsetX = ((this.mapWidth * this.tileWidthNew) - 1) - this.mCanvasWidth;
 	                            }
 	                        }
-	                        else if (touching && this.rectEditorButtonUp.Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0])))
+	                        else if (touching && this.rectEditorButtonUp.Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                        {
 	                            this.offsetY += (this.mCanvasWidth * delta) * 0.5f;
 	                            if ((this.offsetY + this.mCanvasHeight) >= (this.mapHeight * this.tileWidthNew))
@@ -768,7 +768,7 @@ private void checkInput(float delta)
 	                                this.offsetY = ((this.mapHeight * this.tileWidthNew) - 1) - this.mCanvasHeight;
 	                            }
 	                        }
-	                        else if (touching && this.rectEditorButtonDown.Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0])))
+	                        else if (touching && this.rectEditorButtonDown.Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                        {
 	                            this.offsetY -= (this.mCanvasWidth * delta) * 0.5f;
 	                            if (this.offsetY < 0f)
@@ -778,8 +778,8 @@ private void checkInput(float delta)
 	                        }
 	                        else if ((!this.editorComeFromMenu && touching) && (this.editorEraseMode != 0))
 	                        {
-	                            int tileX = this.editorGetTileXFromPosX(mTouchX[0]);
-	                            int tileY = this.editorGetTileXFromPosY(mTouchY[0]);
+	                            int tileX = this.editorGetTileXFromPosX(touchX[0]);
+	                            int tileY = this.editorGetTileXFromPosY(touchY[0]);
 	                            // The eraser never clears the platform range marker tiles
 	                            // directly. They are only removed through the platform object
 	                            // itself.
@@ -790,27 +790,27 @@ private void checkInput(float delta)
 	                                this.setTileGID(tileX, tileY, 1, 0);
 	                                this.setTileGID(tileX, tileY, 2, 0);
 	                            }
-	                            for (int q = 0; q < this.objects.Length; q++)
+	                            for (int i = 0; i < this.objects.Length; i++)
 	                            {
-	                                if (this.getObjectRect(q).Contains(new Microsoft.Xna.Framework.Point((int) (mTouchX[0] + this.offsetX), (int) ((this.mCanvasHeight - mTouchY[0]) + this.offsetY))))
+	                                if (this.getObjectRect(i).Contains(new Microsoft.Xna.Framework.Point((int) (touchX[0] + this.offsetX), (int) ((this.mCanvasHeight - touchY[0]) + this.offsetY))))
 	                                {
-	                                    this.objects[q].visible = false;
-	                                    if (this.objects[q].typ == 9)
+	                                    this.objects[i].visible = false;
+	                                    if (this.objects[i].typ == const_typePlatform)
 	                                    {
-	                                        this.setEditorGID(this.objects[q].gridX, this.mapHeight - this.objects[q].gridY, 1, 0);
-	                                        this.editorRemovePlatformOptionTiles(q);
+	                                        this.setEditorGID(this.objects[i].gridX, this.mapHeight - this.objects[i].gridY, 1, 0);
+	                                        this.editorRemovePlatformOptionTiles(i);
 	                                    }
-	                                    else if (this.objects[q].typ == 11)
+	                                    else if (this.objects[i].typ == const_typeHinge)
 	                                    {
-	                                        this.setEditorGID(this.objects[q - 1].gridX, this.mapHeight - this.objects[q - 1].gridY, 1, 0);
+	                                        this.setEditorGID(this.objects[i - 1].gridX, this.mapHeight - this.objects[i - 1].gridY, 1, 0);
 	                                    }
-	                                    else if (this.objects[q].typ == 10)
+	                                    else if (this.objects[i].typ == const_typeSpikeball)
 	                                    {
 	                                        // Type 10 is paired with the next object, so both
 	                                        // tiles are erased. This relies on a type 10 never
 	                                        // being last in the array.
-	                                        this.setEditorGID(this.objects[q + 1].gridX, this.mapHeight - this.objects[q + 1].gridY, 1, 0);
-	                                        this.setEditorGID(this.objects[q].gridX, this.mapHeight - this.objects[q].gridY, 1, 0);
+	                                        this.setEditorGID(this.objects[i + 1].gridX, this.mapHeight - this.objects[i + 1].gridY, 1, 0);
+	                                        this.setEditorGID(this.objects[i].gridX, this.mapHeight - this.objects[i].gridY, 1, 0);
 	                                    }
 	                                }
 	                            }
@@ -822,13 +822,13 @@ private void checkInput(float delta)
 	                            // Painting repeats every frame while the press is held, so
 	                            // dragging draws a line of tiles. Objects are only placed on the
 	                            // first frame, in the branch below.
-	                            int tileX = this.editorGetTileXFromPosX(mTouchX[0]);
-	                            int tileY = this.editorGetTileXFromPosY(mTouchY[0]);
+	                            int tileX = this.editorGetTileXFromPosX(touchX[0]);
+	                            int tileY = this.editorGetTileXFromPosY(touchY[0]);
 	                            int tileId = this.editorSelectedTile;
 	                            if (this.editorSelectedTile == const_IDCroc)
 	                            {
-	                                this.editorImagePlayer.positionx = this.editorGetTileXFromPosX(mTouchX[0]) - 1;
-	                                this.editorImagePlayer.positiony = this.mapHeight - this.editorGetTileXFromPosY(mTouchY[0]) - 1;
+	                                this.editorImagePlayer.positionx = this.editorGetTileXFromPosX(touchX[0]) - 1;
+	                                this.editorImagePlayer.positiony = this.mapHeight - this.editorGetTileXFromPosY(touchY[0]) - 1;
 	                                this.imagePlayer.positionx = this.editorImagePlayer.positionx;
 	                                this.imagePlayer.positiony = this.editorImagePlayer.positiony;
 	                                for (int x = 0; x < this.mapWidth; x++)
@@ -908,7 +908,7 @@ private void checkInput(float delta)
 	                {
 	                    for (int n = 0; n < this.numberOfMenuItems; n++)
 	                    {
-	                        if (this.rectButton[n].Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0])))
+	                        if (this.rectButton[n].Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                        {
 	                            this.buttonPressed = n + 1;
 	                        }
@@ -916,7 +916,7 @@ private void checkInput(float delta)
 	                }
 	                if ((this.mouseButtonPressed == 2) || (location[0].State == TouchLocationState.Moved))
 	                {
-	                    if ((this.buttonPressed != 0) && !this.rectButton[this.buttonPressed - 1].Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0])))
+	                    if ((this.buttonPressed != 0) && !this.rectButton[this.buttonPressed - 1].Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                    {
 	                        this.buttonPressed = 0;
 	                    }
@@ -942,7 +942,7 @@ private void checkInput(float delta)
 	                {
 	                    for (int n = 0; n < this.numberOfMenuItems; n++)
 	                    {
-	                        if (this.rectButton[n].Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0])))
+	                        if (this.rectButton[n].Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                        {
 	                            this.buttonPressed = n + 1;
 	                        }
@@ -950,7 +950,7 @@ private void checkInput(float delta)
 	                }
 	                if ((this.mouseButtonPressed == 2) || (location[0].State == TouchLocationState.Moved))
 	                {
-	                    if ((this.buttonPressed != 0) && !this.rectButton[this.buttonPressed - 1].Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0])))
+	                    if ((this.buttonPressed != 0) && !this.rectButton[this.buttonPressed - 1].Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                    {
 	                        this.buttonPressed = 0;
 	                    }
@@ -1027,22 +1027,22 @@ private void checkInput(float delta)
 	                {
 	                    for (int n = 0; n < this.numberOfMenuItems; n++)
 	                    {
-	                        if (this.rectButton[n].Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0])))
+	                        if (this.rectButton[n].Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                        {
 	                            this.buttonPressed = n + 1;
 	                        }
 	                    }
-	                    if (this.rectStarContainer.Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0])))
+	                    if (this.rectStarContainer.Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                    {
 	                        // The star strip is split into five equal parts: a tap 45% along the
 	                        // strip gives (int)(2.25 + 1) = 3.
-	                        this.ratingValue = (int) (((mTouchX[0] - this.rectStarContainer.X) / (this.rectStarContainer.Width * 0.2f)) + 1f);
+	                        this.ratingValue = (int) (((touchX[0] - this.rectStarContainer.X) / (this.rectStarContainer.Width * 0.2f)) + 1f);
 	                        this.newRating(this.currentGUID, this.ratingValue);
 	                    }
 	                }
 	                if ((this.mouseButtonPressed == 2) || (location[0].State == TouchLocationState.Moved))
 	                {
-	                    if ((this.buttonPressed != 0) && !this.rectButton[this.buttonPressed - 1].Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0])))
+	                    if ((this.buttonPressed != 0) && !this.rectButton[this.buttonPressed - 1].Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                    {
 	                        this.buttonPressed = 0;
 	                    }
@@ -1112,7 +1112,7 @@ private void checkInput(float delta)
 	                {
 	                    for (int n = 0; n < this.numberOfMenuItems; n++)
 	                    {
-	                        if (this.rectButton[n].Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0])))
+	                        if (this.rectButton[n].Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                        {
 	                            this.buttonPressed = n + 1;
 	                        }
@@ -1120,7 +1120,7 @@ private void checkInput(float delta)
 	                }
 	                if ((this.mouseButtonPressed == 2) || (location[0].State == TouchLocationState.Moved))
 	                {
-	                    if ((this.buttonPressed != 0) && !this.rectButton[this.buttonPressed - 1].Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0])))
+	                    if ((this.buttonPressed != 0) && !this.rectButton[this.buttonPressed - 1].Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                    {
 	                        this.buttonPressed = 0;
 	                    }
@@ -1186,7 +1186,7 @@ private void checkInput(float delta)
 	                    {
 	                        if ((location[t].State == TouchLocationState.Pressed) || (location[t].State == TouchLocationState.Moved))
 	                        {
-	                            if (this.rectOnscreenButton[0].Contains(new Microsoft.Xna.Framework.Point(mTouchX[t], mTouchY[t])))
+	                            if (this.rectOnscreenButton[0].Contains(new Microsoft.Xna.Framework.Point(touchX[t], touchY[t])))
 	                            {
 	                                if (this.spriteSmallCroc.dy == 0f)
 	                                {
@@ -1195,7 +1195,7 @@ private void checkInput(float delta)
 	                                this.hashButton1 = location[t].Id;
 	                                buttonTouched = true;
 	                            }
-	                            if (this.rectOnscreenButton[1].Contains(new Microsoft.Xna.Framework.Point(mTouchX[t], mTouchY[t])))
+	                            if (this.rectOnscreenButton[1].Contains(new Microsoft.Xna.Framework.Point(touchX[t], touchY[t])))
 	                            {
 	                                if (this.spriteSmallCroc.dy == 0f)
 	                                {
@@ -1204,7 +1204,7 @@ private void checkInput(float delta)
 	                                this.hashButton2 = location[t].Id;
 	                                buttonTouched = true;
 	                            }
-	                            if (this.rectOnscreenButton[2].Contains(new Microsoft.Xna.Framework.Point(mTouchX[t], mTouchY[t])))
+	                            if (this.rectOnscreenButton[2].Contains(new Microsoft.Xna.Framework.Point(touchX[t], touchY[t])))
 	                            {
 	                                if (this.spriteSmallCroc.dx == 0f)
 	                                {
@@ -1213,7 +1213,7 @@ private void checkInput(float delta)
 	                                this.hashButton3 = location[t].Id;
 	                                buttonTouched = true;
 	                            }
-	                            if (this.rectOnscreenButton[3].Contains(new Microsoft.Xna.Framework.Point(mTouchX[t], mTouchY[t])))
+	                            if (this.rectOnscreenButton[3].Contains(new Microsoft.Xna.Framework.Point(touchX[t], touchY[t])))
 	                            {
 	                                if (this.spriteSmallCroc.dx == 0f)
 	                                {
@@ -1260,7 +1260,7 @@ private void checkInput(float delta)
 	                    {
 	                        for (int n = 0; n < this.numberOfMenuItems; n++)
 	                        {
-	                            if (this.rectButton[n].Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0])))
+	                            if (this.rectButton[n].Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                            {
 	                                buttonTouched = true;
 	                            }
@@ -1270,8 +1270,8 @@ private void checkInput(float delta)
 	                            // A tap on the map that misses every button moves the croc
 	                            // straight to the tapped tile, but only if isTileAPath reports a
 	                            // path there. Rows are 1-based from the bottom.
-	                            int tileX = (int) ((mTouchX[0] + this.worldOffsetX) / this.tileWidthWorld);
-	                            int tileY = 1 + ((int) (((this.mCanvasHeight - mTouchY[0]) + this.worldOffsetY) / this.tileWidthWorld));
+	                            int tileX = (int) ((touchX[0] + this.worldOffsetX) / this.tileWidthWorld);
+	                            int tileY = 1 + ((int) (((this.mCanvasHeight - touchY[0]) + this.worldOffsetY) / this.tileWidthWorld));
 	                            if (this.isTileAPath(tileX, tileY) != 0)
 	                            {
 	                                this.spriteSmallCroc.positionx = tileX;
@@ -1284,8 +1284,8 @@ private void checkInput(float delta)
 	                        // Dragging pans the world map by the pointer's motion since the
 	                        // previous frame. The upper clamps come before the lower ones, so a
 	                        // map smaller than the screen settles at 0.
-	                        this.worldOffsetX += this.oldMouseX - mTouchX[0];
-	                        this.worldOffsetY -= this.oldMouseY - mTouchY[0];
+	                        this.worldOffsetX += this.oldMouseX - touchX[0];
+	                        this.worldOffsetY -= this.oldMouseY - touchY[0];
 	                        if (this.worldOffsetX > ((this.tileWidthWorld * this.worldWidth) - this.mCanvasWidth))
 	                        {
 	                            this.worldOffsetX = (this.tileWidthWorld * this.worldWidth) - this.mCanvasWidth;
@@ -1325,18 +1325,18 @@ private void checkInput(float delta)
 	                    {
 	                        // Menustates 3 and 6 are scrolling lists. A mouse wheel step of 120
 	                        // scrolls 24 pixels.
-	                        this.dragOffsetY -= (state.ScrollWheelValue - this.oldMouseState.ScrollWheelValue) * 0.2f;
+	                        this.dragOffsetY -= (mouseState.ScrollWheelValue - this.oldMouseState.ScrollWheelValue) * 0.2f;
 	                        if ((this.mouseButtonPressed == 1) || (location[0].State == TouchLocationState.Pressed))
 	                        {
-	                            this.dragStartY = mTouchY[0];
+	                            this.dragStartY = touchY[0];
 	                            this.dragSpeedY = 0f;
-	                            this.dragLastY = mTouchY[0];
+	                            this.dragLastY = touchY[0];
 	                            this.dragTime = 0f;
 	                        }
 	                        else if ((this.mouseButtonPressed == 2) || (location[0].State == TouchLocationState.Moved))
 	                        {
-	                            this.dragOffsetY += this.dragLastY - mTouchY[0];
-	                            this.dragLastY = mTouchY[0];
+	                            this.dragOffsetY += this.dragLastY - touchY[0];
+	                            this.dragLastY = touchY[0];
 	                        }
 	                        else if (((this.menustate == 3) && (this.mouseButtonPressed == 0)) && ((location[0].State != TouchLocationState.Pressed) && (location[0].State != TouchLocationState.Moved)))
 	                        {
@@ -1349,20 +1349,20 @@ private void checkInput(float delta)
 	                                // The row past the last level is the add-new-level entry.
 	                                for (int levelIndex = 0; levelIndex < (this.numberLevels + 1); levelIndex++)
 	                                {
-	                                    if (this.levelSelect[levelIndex].getRect(this.dragOffsetY).Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0])))
+	                                    if (this.levelSelect[levelIndex].getRect(this.dragOffsetY).Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                                    {
 	                                        if (levelIndex == this.numberLevels)
 	                                        {
 	                                            this.addNewLevel();
 	                                        }
-	                                        else if (this.levelSelect[levelIndex].getRectEdit(this.dragOffsetY).Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0])))
+	                                        else if (this.levelSelect[levelIndex].getRectEdit(this.dragOffsetY).Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                                        {
 	                                            this.mLevel = levelIndex + 1;
 	                                            this.initEditor(levelIndex + 1);
 	                                            this.gamestate = 50;
 	                                            this.hideAds();
 	                                        }
-	                                        else if (this.levelSelect[levelIndex].getRectPlay(this.dragOffsetY).Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0])))
+	                                        else if (this.levelSelect[levelIndex].getRectPlay(this.dragOffsetY).Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                                        {
 	                                            this.mLevel = levelIndex + 1;
 	                                            this.imagePlayer.hasHelmet = false;
@@ -1377,11 +1377,11 @@ private void checkInput(float delta)
 	                                            this.gamestate = 1;
 	                                            this.hideAds();
 	                                        }
-	                                        else if (this.levelSelect[levelIndex].getRectPublish(this.dragOffsetY).Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0])))
+	                                        else if (this.levelSelect[levelIndex].getRectPublish(this.dragOffsetY).Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                                        {
 	                                            this.publishAsyncTask(levelIndex);
 	                                        }
-	                                        else if (this.levelSelect[levelIndex].getRectDelete(this.dragOffsetY).Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0])))
+	                                        else if (this.levelSelect[levelIndex].getRectDelete(this.dragOffsetY).Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                                        {
 	                                            this.showMessageBox = 1;
 	                                            this.messageBoxNumberButtons = 2;
@@ -1390,7 +1390,7 @@ private void checkInput(float delta)
 	                                            this.messageBoxButton2Text = this.loader.GetString("NO");
 	                                            this.messageBoxText = this.loader.GetString("Really delete this level");
 	                                        }
-	                                        else if (this.levelSelect[levelIndex].getRectTextEdit(this.dragOffsetY).Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0])))
+	                                        else if (this.levelSelect[levelIndex].getRectTextEdit(this.dragOffsetY).Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                                        {
 	                                            ((App) Windows.UI.Xaml.Application.Current).gamePage.showTextEdit(this.levelSelect[levelIndex].name, this.loader.GetString("Name of Level"));
 	                                            this.textBoxSelectedLevel = levelIndex + 1;
@@ -1400,7 +1400,7 @@ private void checkInput(float delta)
 	                            }
 	                            else if (this.dragLastY != 0f)
 	                            {
-	                                this.dragSpeedY = this.dragLastY - mTouchY[0];
+	                                this.dragSpeedY = this.dragLastY - touchY[0];
 	                            }
 	                            this.dragLastY = 0f;
 	                        }
@@ -1410,7 +1410,7 @@ private void checkInput(float delta)
 	                            {
 	                                for (int levelIndex = 0; levelIndex < this.levelSelectOnline.Length; levelIndex++)
 	                                {
-	                                    if (this.levelSelectOnline[levelIndex].getRect(this.dragOffsetY).Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0])))
+	                                    if (this.levelSelectOnline[levelIndex].getRect(this.dragOffsetY).Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                                    {
 	                                        // The last online row loads the next page. The index
 	                                        // advances by the number of real entries, which is the
@@ -1422,7 +1422,7 @@ private void checkInput(float delta)
 	                                            this.onlineLevelIndex += this.levelSelectOnline.Length - 1;
 	                                            this.loadMapFromAWSForTextField(this.onlineLevelIndex, this.onlineLevelMode);
 	                                        }
-	                                        else if (this.levelSelectOnline[levelIndex].getRectPlay(this.dragOffsetY).Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0])))
+	                                        else if (this.levelSelectOnline[levelIndex].getRectPlay(this.dragOffsetY).Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                                        {
 	                                            this.showLoadingScreen = true;
 	                                            this.textLoadingScreen = "";
@@ -1437,7 +1437,7 @@ private void checkInput(float delta)
 	                            }
 	                            else if (this.dragLastY != 0f)
 	                            {
-	                                this.dragSpeedY = this.dragLastY - mTouchY[0];
+	                                this.dragSpeedY = this.dragLastY - touchY[0];
 	                            }
 	                            this.dragLastY = 0f;
 	                        }
@@ -1447,7 +1447,7 @@ private void checkInput(float delta)
 	                {
 	                    for (int n = 0; n < this.numberOfMenuItems; n++)
 	                    {
-	                        if (this.rectButton[n].Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0])))
+	                        if (this.rectButton[n].Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                        {
 	                            this.buttonPressed = n + 1;
 	                        }
@@ -1456,7 +1456,7 @@ private void checkInput(float delta)
 	                    {
 	                        // Store links fire on press in menustate 0, not on release like the
 	                        // other buttons. Launch failures are swallowed.
-	                        if ((this.menustate == 0) && this.rectButtoniOS.Contains(mTouchX[0], mTouchY[0]))
+	                        if ((this.menustate == 0) && this.rectButtoniOS.Contains(touchX[0], touchY[0]))
 	                        {
 	                            try
 	                            {
@@ -1466,7 +1466,7 @@ private void checkInput(float delta)
 	                            {
 	                            }
 	                        }
-	                        if ((this.menustate == 0) && this.rectButtonAndroid.Contains(mTouchX[0], mTouchY[0]))
+	                        if ((this.menustate == 0) && this.rectButtonAndroid.Contains(touchX[0], touchY[0]))
 	                        {
 	                            try
 	                            {
@@ -1480,7 +1480,7 @@ private void checkInput(float delta)
 	                }
 	                if ((this.mouseButtonPressed == 2) || (location[0].State == TouchLocationState.Moved))
 	                {
-	                    if ((this.buttonPressed != 0) && !this.rectButton[this.buttonPressed - 1].Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0])))
+	                    if ((this.buttonPressed != 0) && !this.rectButton[this.buttonPressed - 1].Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                    {
 	                        this.buttonPressed = 0;
 	                    }
@@ -1494,7 +1494,7 @@ private void checkInput(float delta)
 	                            case 0:
 	                                this.rateGame();
 	                                this.loadWorldMapData();
-	                                this.setWorldMapCenter(((float) this.spriteSmallCroc.positionx) * this.tileWidthWorld, ((float) this.spriteSmallCroc.positiony) * this.tileWidthWorld);
+	                                this.setWorldMapCenter(this.spriteSmallCroc.positionx * this.tileWidthWorld, this.spriteSmallCroc.positiony * this.tileWidthWorld);
 	                                this.menustate = 10;
 	                                break;
 
@@ -1848,7 +1848,7 @@ private void checkInput(float delta)
 	                // mode it returns to the editor instead of opening pause.
 	                if ((((this.mouseButtonPressed == 1) || (this.mouseButtonPressed == 2)) || (location[0].State == TouchLocationState.Pressed)) || (location[0].State == TouchLocationState.Moved))
 	                {
-	                    if (this.rectButtonSettings.Contains(new Microsoft.Xna.Framework.Point(mTouchX[0], mTouchY[0])))
+	                    if (this.rectButtonSettings.Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                    {
 	                        if (this.editorMode)
 	                        {
@@ -1894,9 +1894,9 @@ private void checkInput(float delta)
 	            // Previous-frame state is captured last, so next frame's edge tests and drag
 	            // deltas compare against this frame's input.
 	            this.oldKeyboardState = Keyboard.GetState();
-	            this.oldMouseState = state;
-	            this.oldMouseX = mTouchX[0];
-	            this.oldMouseY = mTouchY[0];
+	            this.oldMouseState = mouseState;
+	            this.oldMouseX = touchX[0];
+	            this.oldMouseY = touchY[0];
 	        }
 
 }

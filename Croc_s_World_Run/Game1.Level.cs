@@ -186,46 +186,46 @@ namespace Croc_s_World_Run
                         if (getTileGID2(x, y, 1) == const_IDPlatform)
                         {
 
-                            int id = newObject(9, x, mapHeight - y - 1);
+                            int platform = newObject(9, x, mapHeight - y - 1);
 
-                            // Vertical track: walk up (cc) and down (dd) along the marker column,
-                            // erasing markers as they are used. Because tile y is inverted, cc
-                            // (rows above) raises limitY1 and dd lowers limitY2.
+                            // Vertical track: walk up (topRow) and down (bottomRow) along the marker
+                            // column, erasing markers as they are used. Because tile y is inverted,
+                            // topRow (rows above) raises limitY1 and bottomRow lowers limitY2.
                             if (getTileGID(x, y + 1, 4) == const_IDPlatformVert || getTileGID(x, y - 1, 4) == const_IDPlatformVert)
                             {
-                                int cc = y;
-                                while (getTileGID(x, cc - 1, 4) == const_IDPlatformVert)
+                                int topRow = y;
+                                while (getTileGID(x, topRow - 1, 4) == const_IDPlatformVert)
                                 {
-                                    cc--;
-                                    setTileGID(x, cc, 4, 0);
+                                    topRow--;
+                                    setTileGID(x, topRow, 4, 0);
                                 }
-                                int dd = y;
-                                while (getTileGID(x, dd + 1, 4) == const_IDPlatformVert)
+                                int bottomRow = y;
+                                while (getTileGID(x, bottomRow + 1, 4) == const_IDPlatformVert)
                                 {
-                                    dd++;
-                                    setTileGID(x, dd, 4, 0);
+                                    bottomRow++;
+                                    setTileGID(x, bottomRow, 4, 0);
                                 }
-                                objects[id].limitY1 = objects[id].positiony + Math.Abs(y - cc);
-                                objects[id].limitY2 = objects[id].positiony - Math.Abs(y - dd);
-                                objects[id].dy = -1.0f;
+                                objects[platform].limitY1 = objects[platform].positiony + Math.Abs(y - topRow);
+                                objects[platform].limitY2 = objects[platform].positiony - Math.Abs(y - bottomRow);
+                                objects[platform].dy = -1.0f;
                             }
                             else if (getTileGID2(x - 1, y, 4) == const_IDPlatformHoriz || getTileGID(x + 4, y, 4) == const_IDPlatformHoriz)
                             {
-                                int cc = x;
-                                while (getTileGID2(cc - 1, y, 4) == const_IDPlatformHoriz)
+                                int leftCol = x;
+                                while (getTileGID2(leftCol - 1, y, 4) == const_IDPlatformHoriz)
                                 {
-                                    cc--;
-                                    setTileGID(cc, y, 4, 0);
+                                    leftCol--;
+                                    setTileGID(leftCol, y, 4, 0);
                                 }
-                                int dd = x + 4;
-                                while (getTileGID2(dd + 1, y, 4) == const_IDPlatformHoriz)
+                                int rightCol = x + 4;
+                                while (getTileGID2(rightCol + 1, y, 4) == const_IDPlatformHoriz)
                                 {
-                                    dd++;
-                                    setTileGID(dd, y, 4, 0);
+                                    rightCol++;
+                                    setTileGID(rightCol, y, 4, 0);
                                 }
-                                objects[id].limitX1 = objects[id].positionx - Math.Abs(x - cc);
-                                objects[id].limitX2 = objects[id].positionx + Math.Abs(x - dd);
-                                objects[id].dx = 1.0f;
+                                objects[platform].limitX1 = objects[platform].positionx - Math.Abs(x - leftCol);
+                                objects[platform].limitX2 = objects[platform].positionx + Math.Abs(x - rightCol);
+                                objects[platform].dx = 1.0f;
                             }
 
                             setTileGID(x, y, 1, 0);
@@ -239,24 +239,23 @@ namespace Croc_s_World_Run
                         // starting at 270 degrees.
                         if (getTileGID2(x, y, 1) == const_IDSpikeball)
                         {
-                            int id1 = newObject(10, x, mapHeight - y - 1);
+                            int spikeball = newObject(10, x, mapHeight - y - 1);
                             setTileGID(x, y, 1, 0);
-                            int cc = y;
-                            // If no hinge is found, cc ends at -1, and the hinge object is placed
+                            int hingeRow = y;
+                            // If no hinge is found, hingeRow ends at -1, and the hinge object is placed
                             // one row above the top of the map.
-                            while (((getTileGID2(x, cc, 1) != const_IDHinge)) && cc >= 0)
+                            while (((getTileGID2(x, hingeRow, 1) != const_IDHinge)) && hingeRow >= 0)
                             {
-                                cc--;
+                                hingeRow--;
                             }
-                            int id2 = newObject(11, x, mapHeight - cc - 1);
-                            objects[id1].startPosX = x + objects[id2].width * 0.5f;
-                            objects[id1].startPosY = mapHeight - cc - 1 + objects[id2].height * 0.5f;
-                            objects[id1].degrees = 270.0f;
-                            objects[id1].animTimer = 2.5f;
-                            int id3 = newObject(12, objects[id1].startPosX, objects[id1].startPosY);
-                            cc = y - cc;
-                            objects[id1].length = cc;
-                            objects[id3].length = cc;
+                            int hinge = newObject(11, x, mapHeight - hingeRow - 1);
+                            objects[spikeball].startPosX = x + objects[hinge].width * 0.5f;
+                            objects[spikeball].startPosY = mapHeight - hingeRow - 1 + objects[hinge].height * 0.5f;
+                            objects[spikeball].degrees = 270.0f;
+                            objects[spikeball].animTimer = 2.5f;
+                            int ball = newObject(12, objects[spikeball].startPosX, objects[spikeball].startPosY);
+                            objects[spikeball].length = y - hingeRow;
+                            objects[ball].length = y - hingeRow;
                         }
 
                         if (getTileGID2(x, y, 1) == const_IDArmadillo)
@@ -299,11 +298,11 @@ namespace Croc_s_World_Run
                         }
                         else if (getTileGID2(x, y, 1) == const_IDFireball)
                         {
-                            int id1 = newObject(40, x, mapHeight - y - 1);
-                            objects[id1].degrees = layerObjectData[x, y].degrees;
-                            objects[id1].degreesStart = (int)objects[id1].degrees;
-                            objects[id1].length = layerObjectData[x, y].length;
-                            objects[id1].dx = layerObjectData[x, y].direction;                          
+                            int fireball = newObject(40, x, mapHeight - y - 1);
+                            objects[fireball].degrees = layerObjectData[x, y].degrees;
+                            objects[fireball].degreesStart = (int)objects[fireball].degrees;
+                            objects[fireball].length = layerObjectData[x, y].length;
+                            objects[fireball].dx = layerObjectData[x, y].direction;                          
                         }
                         if (getTileGID2(x, y, 1) == const_IDSpecialStar)
                         {
@@ -478,7 +477,7 @@ namespace Croc_s_World_Run
         /// </summary>
         void moveShots(float delta)
         {
-            float sy, ey, x, sy2, ey2;
+            float lowY, highY, probeX, lowRow, highRow;
             for (int i = 0; i < 10; i++)
             {
                 if (shot[i].visible)
@@ -497,8 +496,7 @@ namespace Croc_s_World_Run
                             float targetY = objects[shot[i].typ2].positiony + 0.5f;
                             float positionX = shot[i].positionx;
                             float positionY = shot[i].positiony;
-                            float dx = shot[i].dx;
-                            float dy = shot[i].dy;
+                            float previousDy = shot[i].dy;
 
                             // Steering picks one of four 45-degree diagonals at speed velX on each
                             // axis, rather than aiming straight at the target.
@@ -535,7 +533,7 @@ namespace Croc_s_World_Run
                             // When the vertical direction flips, the target's height has been
                             // passed. The stone snaps to that height and flies level, which stops
                             // it from zig-zagging.
-                            if ((dy < 0 && shot[i].dy > 0) || (dy > 0 && shot[i].dy < 0))
+                            if ((previousDy < 0 && shot[i].dy > 0) || (previousDy > 0 && shot[i].dy < 0))
                             {
                                 shot[i].dy = 0;
                                 shot[i].positiony = targetY;
@@ -563,21 +561,21 @@ namespace Croc_s_World_Run
 
                     // Collision probes a point 0.2 tiles above and below the stone's centre. The y
                     // value is flipped back into tile-row space for the lookup.
-                    sy = shot[i].positiony - 0.2f;
-                    ey = shot[i].positiony + 0.2f;
+                    lowY = shot[i].positiony - 0.2f;
+                    highY = shot[i].positiony + 0.2f;
 
                     if (shot[i].dx > 0)
                     {
-                        x = shot[i].positionx;
+                        probeX = shot[i].positionx;
                     }
                     else
                     {
-                        x = shot[i].positionx;
+                        probeX = shot[i].positionx;
                     }
-                    sy2 = mapHeight - sy;
-                    ey2 = mapHeight - ey;
+                    lowRow = mapHeight - lowY;
+                    highRow = mapHeight - highY;
                     // Any nonzero layer-1 tile stops a flying stone, and it starts to fall.
-                    if (getTileGID(x, sy2, 1) != 0 || getTileGID(x, ey2, 1) != 0)
+                    if (getTileGID(probeX, lowRow, 1) != 0 || getTileGID(probeX, highRow, 1) != 0)
                     {
                         if (shot[i].hit == false)
                         {
@@ -622,51 +620,51 @@ namespace Croc_s_World_Run
                 // overwrites them.
                 tileDiffX = 0.0f;
                 tileDiffY = 0.0f;
-                int newID = gameField[(int)tileX, (int)tileY, layer - 1];
+                int tileID = gameField[(int)tileX, (int)tileY, layer - 1];
                 if (layer == 1)
                 {
                     //compute scanline collision for slopes and gaps
-                    if (newID >= 24 && newID <= 26)
+                    if (tileID >= 24 && tileID <= 26)
                     {
                         // These IDs are only solid in the lower half of the tile (fractional y up
                         // to 0.5), and the 0.5 offset is reported for them.
                         if (tileY - (int)tileY > 0.5f)
                         {
-                            newID = 0;
+                            tileID = 0;
                         }
                         else
                         {
                             tileDiffY = 0.5f;
                         }
                     }
-                    else if (newID == const_IDBridge + 0)
+                    else if (tileID == const_IDBridge + 0)
                     {
                         // Bridge tiles follow the same half-tile rule but report no vertical
                         // offset.
                         if (tileY - (int)tileY > 0.5f)
                         {
-                            newID = 0;
+                            tileID = 0;
                         }
                     }
-                    if (newID == const_IDLeftWall)
+                    if (tileID == const_IDLeftWall)
                     {
                         // The left-wall tile is solid only up to 0.85 of its width, and the
                         // right-wall tile below up to 0.75. The offset marks where the solid part
                         // starts.
                         if (tileX - (int)tileX > 0.85f)
                         {
-                            newID = 0;
+                            tileID = 0;
                         }
                         else
                         {
                             tileDiffX = 0.15f;
                         }
                     }
-                    if (newID == const_IDRightWall)
+                    if (tileID == const_IDRightWall)
                     {
                         if (tileX - (int)tileX > 0.75f)
                         {
-                            newID = 0;
+                            tileID = 0;
                         }
                         else
                         {
@@ -676,18 +674,18 @@ namespace Croc_s_World_Run
                     // Gentle slope made of four tiles, each dropping a quarter tile over its
                     // width. For example, on const_IDSlope1 + 1 at fractional x 0.4 the surface is
                     // at 0.75 - 0.1 = 0.65, and any fractional y below that counts as empty.
-                    if (newID >= const_IDSlope1 && newID <= const_IDSlope1 + 3)
+                    if (tileID >= const_IDSlope1 && tileID <= const_IDSlope1 + 3)
                     {
                         float slopeHeight;
                         // The base tile starts at 0.99 rather than 1.0, so a point at the very top
                         // of the tile still counts as solid.
                         slopeHeight = 0.99f - (tileX - (int)tileX) * 1.0f / 4.0f;
-                        if (newID == const_IDSlope1 + 1) slopeHeight = 0.75f - (tileX - (int)tileX) * 1.0f / 4.0f;
-                        else if (newID == const_IDSlope1 + 2) slopeHeight = 0.5f - (tileX - (int)tileX) * 1.0f / 4.0f;
-                        else if (newID == const_IDSlope1 + 3) slopeHeight = 0.25f - (tileX - (int)tileX) * 1.0f / 4.0f;
+                        if (tileID == const_IDSlope1 + 1) slopeHeight = 0.75f - (tileX - (int)tileX) * 1.0f / 4.0f;
+                        else if (tileID == const_IDSlope1 + 2) slopeHeight = 0.5f - (tileX - (int)tileX) * 1.0f / 4.0f;
+                        else if (tileID == const_IDSlope1 + 3) slopeHeight = 0.25f - (tileX - (int)tileX) * 1.0f / 4.0f;
                         if (tileY - (int)tileY < slopeHeight)
                         {
-                            newID = 0;
+                            tileID = 0;
                         }
                         else
                         {
@@ -695,48 +693,48 @@ namespace Croc_s_World_Run
                         }
                     }
 
-                    else if (newID >= const_IDSlope1 + 4 && newID <= const_IDSlope1 + 7)
+                    else if (tileID >= const_IDSlope1 + 4 && tileID <= const_IDSlope1 + 7)
 
                     {
                         float slopeHeight;
                         // This run of four tiles rises instead of falling. Here +4 starts at 0.00
                         // and +7 at 0.74, so the ID order is the reverse of the falling set above.
                         slopeHeight = 0.74f + (tileX - (int)tileX) * 1.0f / 4.0f;
-                        if (newID == const_IDSlope1 + 6) slopeHeight = 0.50f + (tileX - (int)tileX) * 1.0f / 4.0f;
-                        else if (newID == const_IDSlope1 + 5) slopeHeight = 0.25f + (tileX - (int)tileX) * 1.0f / 4.0f;
-                        else if (newID == const_IDSlope1 + 4) slopeHeight = 0.00f + (tileX - (int)tileX) * 1.0f / 4.0f;
+                        if (tileID == const_IDSlope1 + 6) slopeHeight = 0.50f + (tileX - (int)tileX) * 1.0f / 4.0f;
+                        else if (tileID == const_IDSlope1 + 5) slopeHeight = 0.25f + (tileX - (int)tileX) * 1.0f / 4.0f;
+                        else if (tileID == const_IDSlope1 + 4) slopeHeight = 0.00f + (tileX - (int)tileX) * 1.0f / 4.0f;
 
                         if (tileY - (int)tileY < slopeHeight)
                         {
-                            newID = 0;
+                            tileID = 0;
                         }
                         else
                         {
                             tileDiffY = slopeHeight;
                         }
                     }
-                    else if (newID == const_IDSlope2)
+                    else if (tileID == const_IDSlope2)
                     {
                         // Steep 45-degree slope that drops one full tile over its width. At
                         // fractional x 0.3 the surface is at 0.69.
                         float slopeHeight = 0.99f - (tileX - (int)tileX);
                         if (tileY - (int)tileY < slopeHeight)
                         {
-                            newID = 0;
+                            tileID = 0;
                         }
                         else
                         {
                             tileDiffY = slopeHeight;
                         }
                     }
-                    else if (newID == const_IDSlope2 + 1)
+                    else if (tileID == const_IDSlope2 + 1)
                     {
                         // Rising steep slope. Near x = 0 the height is -0.01, which is clamped to
                         // 0 below so the stored offset is never negative.
                         float slopeHeight = -0.01f + (tileX - (int)tileX);
                         if (tileY - (int)tileY < slopeHeight)
                         {
-                            newID = 0;
+                            tileID = 0;
                         }
                         else
                         {
@@ -749,7 +747,7 @@ namespace Croc_s_World_Run
                     }
                 }
 
-                return newID;
+                return tileID;
             }
             else
             {
@@ -774,8 +772,7 @@ namespace Croc_s_World_Run
         {
             if (tileX >= 0 && tileX < mapWidth && tileY >= 0 && tileY < mapHeight && layer >= 1 && layer <= 4)
             {
-                int newID = gameField[(int)tileX, (int)tileY, layer - 1];
-                return newID;
+                return gameField[(int)tileX, (int)tileY, layer - 1];
             }
             else
             {
@@ -986,7 +983,7 @@ namespace Croc_s_World_Run
             if (imagePlayer.positionx * tileWidthNew > offsetXOrig + mCanvasWidth / 2)
             {
                 if (offsetXOrig + mCanvasWidth < mapWidth * tileWidthNew) offsetXOrig = imagePlayer.positionx * tileWidthNew - mCanvasWidth / 2;
-                if (offsetXOrig + mCanvasWidth >= mapWidth * tileWidthNew) offsetXOrig = (float)(mapWidth * tileWidthNew - mCanvasWidth);
+                if (offsetXOrig + mCanvasWidth >= mapWidth * tileWidthNew) offsetXOrig = mapWidth * tileWidthNew - mCanvasWidth;
             }
             else
             {
@@ -1017,7 +1014,7 @@ namespace Croc_s_World_Run
 
             // On maps narrower than the canvas, this check runs last, so it can push offsetX
             // negative.
-            if (offsetX + mCanvasWidth >= mapWidth * tileWidthNew) offsetX = (float)(mapWidth * tileWidthNew - mCanvasWidth);
+            if (offsetX + mCanvasWidth >= mapWidth * tileWidthNew) offsetX = mapWidth * tileWidthNew - mCanvasWidth;
 
         }
 

@@ -35,26 +35,26 @@ namespace Croc_s_World_Run
                 levelSelect[i - 1].guid = levelSelect[i].guid;
                 try
                 {
-                    StorageFolder Folder = ApplicationData.Current.RoamingFolder;
+                    StorageFolder folder = ApplicationData.Current.RoamingFolder;
 
                     // GetFileAsync throws when the file is missing, so the null check never runs
                     // in that case. The catch then skips the renames for this index, including
                     // the mapdata and png renames below.
-                    StorageFile File = await Folder.GetFileAsync("level" + (i + 1) + ".map");
-                    if (File != null)
+                    StorageFile file = await folder.GetFileAsync("level" + (i + 1) + ".map");
+                    if (file != null)
                     {
                         // ReplaceExisting overwrites the lower-numbered file, which is how the
                         // deleted level's files get replaced.
-                        await File.RenameAsync("level" + i + ".map", NameCollisionOption.ReplaceExisting);
+                        await file.RenameAsync("level" + i + ".map", NameCollisionOption.ReplaceExisting);
                     }
 
-                    File = await Folder.GetFileAsync("level" + (i + 1) + ".mapdata");
-                    await File.RenameAsync("level" + i + ".mapdata", NameCollisionOption.ReplaceExisting);
+                    file = await folder.GetFileAsync("level" + (i + 1) + ".mapdata");
+                    await file.RenameAsync("level" + i + ".mapdata", NameCollisionOption.ReplaceExisting);
 
-                    File = await Folder.GetFileAsync("map" + (i + 1) + ".png");
-                    if (File != null)
+                    file = await folder.GetFileAsync("map" + (i + 1) + ".png");
+                    if (file != null)
                     {
-                        await File.RenameAsync("map" + i + ".png", NameCollisionOption.ReplaceExisting);
+                        await file.RenameAsync("map" + i + ".png", NameCollisionOption.ReplaceExisting);
                     }
                 }
                 catch (Exception e)
@@ -179,11 +179,11 @@ namespace Croc_s_World_Run
                 }
 
                 var httpResponseBody = await response.Content.ReadAsStringAsync();
-                var temp = httpResponseBody.Split(';');
+                var fields = httpResponseBody.Split(';');
                 // Each record is five ';'-separated fields; one extra slot is allocated for the
                 // trailing "more" entry. Example: a body of 2 records ends with ';' and splits
                 // into 11 parts, so (11-1)/5+1 = 3 slots, two levels plus the trailer.
-                levelSelectOnline = new LevelSelectClass[(temp.Length - 1) / 5+1];
+                levelSelectOnline = new LevelSelectClass[(fields.Length - 1) / 5+1];
                 for (int i = 0; i < levelSelectOnline.Length; i++)
                 {
                     levelSelectOnline[i] = new LevelSelectClass();
@@ -191,19 +191,19 @@ namespace Croc_s_World_Run
                     // only its rect is set afterwards.
                     if (i == levelSelectOnline.Length - 1)
                         break;
-                    levelSelectOnline[i].name = temp[i * 5 + 1];
-                    levelSelectOnline[i].guid = temp[i * 5 + 0];
+                    levelSelectOnline[i].name = fields[i * 5 + 1];
+                    levelSelectOnline[i].guid = fields[i * 5 + 0];
                     // Int32.Parse throws on a malformed field; the outer catch then leaves
                     // levelSelectOnline partly filled and goes back to the main menu.
-                    int g1 = Int32.Parse(temp[i * 5 + 2]);
-                    int g2 = Int32.Parse(temp[i * 5 + 3]);
-                    // A zero divisor is treated as 1, so the rating becomes g1*100 instead of
+                    int stars = Int32.Parse(fields[i * 5 + 2]);
+                    int divisor = Int32.Parse(fields[i * 5 + 3]);
+                    // A zero divisor is treated as 1, so the rating becomes stars*100 instead of
                     // throwing a divide-by-zero.
-                    if (g2 == 0)
-                        g2 = 1;
-                    // Rating is g1/g2 as a percentage. Example: g1 = 3, g2 = 4 gives 75.
-                    levelSelectOnline[i].rating = (int)((float)g1 / g2 * 100f);
-                    levelSelectOnline[i].version = Int32.Parse(temp[i * 5 + 4]);
+                    if (divisor == 0)
+                        divisor = 1;
+                    // Rating is stars/divisor as a percentage. Example: stars = 3, divisor = 4 gives 75.
+                    levelSelectOnline[i].rating = (int)((float)stars / divisor * 100f);
+                    levelSelectOnline[i].version = Int32.Parse(fields[i * 5 + 4]);
                 }
                 for (int i = 0; i < levelSelectOnline.Length; i++)
                 {

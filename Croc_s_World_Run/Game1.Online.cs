@@ -42,47 +42,45 @@ namespace Croc_s_World_Run
 
                     // Mode 1 and any unknown mode use the default page script. The later ifs
                     // override it for modes 2 to 6. Mode 3 sends no page index.
-                    string str = urlAWS + "/getlevels.php?i=" + index + "&fv=4";
-                    if( mode == 2 ) str  = urlAWS + "/getlevels2.php?i=" + index + "&fv=4";
-                    if( mode == 3 ) str  = urlAWS + "/getlevels3.php?fv=4";
+                    string url = urlAWS + "/getlevels.php?i=" + index + "&fv=4";
+                    if( mode == 2 ) url  = urlAWS + "/getlevels2.php?i=" + index + "&fv=4";
+                    if( mode == 3 ) url  = urlAWS + "/getlevels3.php?fv=4";
                     if( mode == 4 ) 
                     {
-                        string searchmapID = searchStringMapID;
-                        string searchname = searchStringLevelname;
                         // The search strings are escaped, so spaces, '&' or '#' in them stay part of
                         // the text the server sees.
-                        str = urlAWS + "/searchlevels.php?mapid=" + Uri.EscapeDataString(searchmapID) + "&name=" + Uri.EscapeDataString(searchname) + "&i=" + index + "&fv=4";
+                        url = urlAWS + "/searchlevels.php?mapid=" + Uri.EscapeDataString(searchStringMapID) + "&name=" + Uri.EscapeDataString(searchStringLevelname) + "&i=" + index + "&fv=4";
                     }           
                     if( mode == 5 ) 
                     {
-                        str  = urlAWS + "/getlevels4.php?i=" + index + "&fv=4";
+                        url  = urlAWS + "/getlevels4.php?i=" + index + "&fv=4";
                     }
                     if( mode == 6 ) 
                     {
-                        str  = urlAWS + "/getlevels5.php?i=" + index + "&fv=4";
+                        url  = urlAWS + "/getlevels5.php?i=" + index + "&fv=4";
                     }
 
-                    var requestMessage = new HttpRequestMessage(HttpMethod.Get, str);
+                    var requestMessage = new HttpRequestMessage(HttpMethod.Get, url);
                     requestMessage.Headers.Add("User-Agent", "Crocs World app client");
-                    using HttpClient httpCLient = new HttpClient();
+                    using HttpClient httpClient = new HttpClient();
             
                     // With ResponseHeadersRead, the call returns once the headers arrive. The body
                     // is read separately below, only on a 200.
-                    using HttpResponseMessage response = await httpCLient.SendAsync(requestMessage, HttpCompletionOption.ResponseHeadersRead);
+                    using HttpResponseMessage response = await httpClient.SendAsync(requestMessage, HttpCompletionOption.ResponseHeadersRead);
 
                     // Any status other than 200 sends the menu back to state 0 without touching
                     // the current list.
                     if((int)response.StatusCode == 200) //Success
                     {
-                        string s = await response.Content.ReadAsStringAsync(); 
+                        string body = await response.Content.ReadAsStringAsync(); 
 
-                        string[] data    = s.Split(';');
+                        string[] fields    = body.Split(';');
 
                         // The reply is ';'-separated, five fields per level (guid, name, stars,
                         // divisor, version). The array gets one slot more than the full records,
                         // and that last slot is the "next page" entry. Example: 16 fields give (16
                         // - 1) / 5 + 1 = 4 slots, three levels plus the button.
-                        levelSelectOnline = new LevelSelectClass[(data.Length - 1)/ 5 + 1];
+                        levelSelectOnline = new LevelSelectClass[(fields.Length - 1)/ 5 + 1];
 
                         for (int i = 0; i < levelSelectOnline.Length; i++) 
                         {
@@ -92,19 +90,19 @@ namespace Croc_s_World_Run
                             // keeps default level data and gets its own rectangle after the loop.
                             if(i < levelSelectOnline.Length - 1)
                             {
-                                levelSelectOnline[i].name = data[i * 5 + 1];
-							    levelSelectOnline[i].guid = data[i * 5 + 0];
+                                levelSelectOnline[i].name = fields[i * 5 + 1];
+							    levelSelectOnline[i].guid = fields[i * 5 + 0];
                                 // int.Parse throws on a non-numeric field, and the catch below
                                 // then leaves the list in whatever state it had reached.
-                                float stars = int.Parse(data[i * 5 + 2]);
-                                float devided = int.Parse(data[i * 5 + 3]);
-                                //Quick fix when the server returns a "devided" value that is 0
-                                if ((devided == 0)) devided = 1;
+                                float stars = int.Parse(fields[i * 5 + 2]);
+                                float divisor = int.Parse(fields[i * 5 + 3]);
+                                //Quick fix when the server returns a "divisor" value that is 0
+                                if ((divisor == 0)) divisor = 1;
 							    // Rating is stars over divisor as a percentage. Example: stars 9,
 							    // divisor 2 gives (9 / 2) * 100 = 450. Both are floats, so a
 							    // divisor of 3 with 7 stars gives 233, not 200.
-							    levelSelectOnline[i].rating = (int) ((stars / devided) * 100f);
-							    levelSelectOnline[i].version = int.Parse(data[i * 5 + 4]);
+							    levelSelectOnline[i].rating = (int) ((stars / divisor) * 100f);
+							    levelSelectOnline[i].version = int.Parse(fields[i * 5 + 4]);
                             }
                         }
                         layoutLevelSelectOnline();
@@ -252,9 +250,7 @@ namespace Croc_s_World_Run
         private async System.Threading.Tasks.Task<string> createObjectId()
         {
             await Task.Delay(1);
-            string objId = Guid.NewGuid().ToString();
-
-            return objId;
+            return Guid.NewGuid().ToString();
         }
 
         /// <summary>
@@ -376,12 +372,12 @@ namespace Croc_s_World_Run
         {
             await Task.Delay(1);
 
-            string str = urlAWS + "/analytics_cwr.php?id=" + mLevel + "&value=" + value + "&user=" + userID + "&sys=5&sysrev=N/A";
-            var requestMessage = new HttpRequestMessage(HttpMethod.Get, str);
+            string url = urlAWS + "/analytics_cwr.php?id=" + mLevel + "&value=" + value + "&user=" + userID + "&sys=5&sysrev=N/A";
+            var requestMessage = new HttpRequestMessage(HttpMethod.Get, url);
             requestMessage.Headers.Add("User-Agent", "Crocs World app client");
-            using HttpClient httpCLient = new HttpClient();
+            using HttpClient httpClient = new HttpClient();
             
-            using HttpResponseMessage response = await httpCLient.SendAsync(requestMessage, HttpCompletionOption.ResponseHeadersRead);
+            using HttpResponseMessage response = await httpClient.SendAsync(requestMessage, HttpCompletionOption.ResponseHeadersRead);
             if((int)response.StatusCode == 200) //Success
             {
                 return true;

@@ -97,7 +97,7 @@ namespace Croc_s_World_Run {
 
                 // The horizontal step scales with frame time, so walking speed does not depend on
                 // frame rate.
-                float dx = imagePlayer.dx * 5.7f * delta;
+                float stepX = imagePlayer.dx * 5.7f * delta;
 
                 float newY = 0;
                 float newX = 0;
@@ -112,10 +112,10 @@ namespace Croc_s_World_Run {
                     if(timerCloudCreate < 0)
                     {
                         timerCloudCreate = 0.1f;
-                        float tmpX = imagePlayer.positionx;
+                        float cloudX = imagePlayer.positionx;
                         if(imagePlayer.dx > 0)
-                            tmpX = imagePlayer.positionx  + 1.5f;
-                        newParticleClouds(tmpX, imagePlayer.positiony, 0, 0, 0, 0);
+                            cloudX = imagePlayer.positionx  + 1.5f;
+                        newParticleClouds(cloudX, imagePlayer.positiony, 0, 0, 0, 0);
                     }
                 }
                 if(imagePlayer.mode == 0)
@@ -226,47 +226,47 @@ namespace Croc_s_World_Run {
                 // height, so the player is blocked by walls at foot, body and head level.
                 if(imagePlayer.dx < 0.0f)
                 {
-                    float TempY1 = imagePlayer.positiony + (imagePlayer.height * 0.1f);
-                    float TempY2 = imagePlayer.positiony + (imagePlayer.height * 0.5f);
-                    float TempY3 = imagePlayer.positiony + (imagePlayer.height * 0.9f);
+                    float footY = imagePlayer.positiony + (imagePlayer.height * 0.1f);
+                    float midY = imagePlayer.positiony + (imagePlayer.height * 0.5f);
+                    float headY = imagePlayer.positiony + (imagePlayer.height * 0.9f);
 
 
-                    newX = imagePlayer.positionx + dx;
+                    newX = imagePlayer.positionx + stepX;
                     // Clamped at the left map edge before any probing.
                     if(newX < 0.0f)
                     {
                         newX = 0.0f;
                     }
                     float playerX1 = newX + 0.25f;
-                    float TempY1b = mapHeight - TempY1;
-                    float TempY2b = mapHeight - TempY2;
-                    float TempY3b = mapHeight - TempY3;
+                    float footRow = mapHeight - footY;
+                    float midRow = mapHeight - midY;
+                    float headRow = mapHeight - headY;
 
                     debugObjects[2].positionx = playerX1;
-                    debugObjects[2].positiony = mapHeight - TempY1b;
+                    debugObjects[2].positiony = mapHeight - footRow;
                     debugObjects[2].visible = true;
 
                     debugObjects[3].positionx = playerX1;
-                    debugObjects[3].positiony = mapHeight - TempY2b;
+                    debugObjects[3].positiony = mapHeight - midRow;
                     debugObjects[3].visible = true;
 
                     debugObjects[4].positionx = playerX1;
-                    debugObjects[4].positiony = mapHeight - TempY3b;
+                    debugObjects[4].positiony = mapHeight - headRow;
                     debugObjects[4].visible = true;
 
                     imagePlayer.flipX = true;
                     // Bridge tiles never block sideways movement.
-                    if((getTileGID(playerX1, TempY1b, 1) == const_IDBridge) || (	// Bridge
-                        getTileGID(playerX1, TempY2b, 1) == const_IDBridge) || (getTileGID(playerX1, TempY3b, 1) == const_IDBridge)) {
+                    if((getTileGID(playerX1, footRow, 1) == const_IDBridge) || (	// Bridge
+                        getTileGID(playerX1, midRow, 1) == const_IDBridge) || (getTileGID(playerX1, headRow, 1) == const_IDBridge)) {
                         imagePlayer.positionx = newX;
-                    } else if((((getTileGID(playerX1, TempY1b, 1) != 0) && (
-                            getTileGID(playerX1, TempY1b, 1) != const_IDSlope2Edge + 1) && // Tile ID of round end part of slope is not allowed either
-                        (getTileGID(playerX1, TempY1b, 1) != const_IDSlope2LevelTile)) || ((
-                            getTileGID(playerX1, TempY2b, 1) != 0) || (		
-                            getTileGID(playerX1, TempY3b, 1) != 0))) &&
-                        getTileGID2(playerX1, TempY1b, 1) != const_IDSlope2 + 1 && // Tile ID of round top part of slope is not allowed either
-                        (getTileGID2(playerX1, TempY1b, 1) < const_IDSlope1 + 4 || getTileGID2(playerX1, TempY1b, 1) > const_IDSlope1 + 7)) {
-                        getTileGID(playerX1, TempY2b, 1);
+                    } else if((((getTileGID(playerX1, footRow, 1) != 0) && (
+                            getTileGID(playerX1, footRow, 1) != const_IDSlope2Edge + 1) && // Tile ID of round end part of slope is not allowed either
+                        (getTileGID(playerX1, footRow, 1) != const_IDSlope2LevelTile)) || ((
+                            getTileGID(playerX1, midRow, 1) != 0) || (		
+                            getTileGID(playerX1, headRow, 1) != 0))) &&
+                        getTileGID2(playerX1, footRow, 1) != const_IDSlope2 + 1 && // Tile ID of round top part of slope is not allowed either
+                        (getTileGID2(playerX1, footRow, 1) < const_IDSlope1 + 4 || getTileGID2(playerX1, footRow, 1) > const_IDSlope1 + 7)) {
+                        getTileGID(playerX1, midRow, 1);
                         // Snaps the player to the right edge of the wall tile, offset by
                         // tileDiffX.
                         imagePlayer.positionx = (int)playerX1 + 1 - tileDiffX - 0.25f;
@@ -277,14 +277,14 @@ namespace Croc_s_World_Run {
                         }
                     }
                     // If Player is just touching the lower part of slope, allow him to slide up it
-                    else if((getTileGID(playerX1, TempY1b, 1) != 0) || (getTileGID(playerX1, TempY2b, 1) != 0) || (
-                            getTileGID(playerX1, TempY3b, 1) != 0)) {
+                    else if((getTileGID(playerX1, footRow, 1) != 0) || (getTileGID(playerX1, midRow, 1) != 0) || (
+                            getTileGID(playerX1, headRow, 1) != 0)) {
 
                         // When only slope tiles are touched the move is kept. Any other contact
                         // snaps the player to the tile boundary.
-                        if((getTileGID(playerX1, TempY1b, 1) >= const_IDSlope1 + 4 && getTileGID(playerX1, TempY1b, 1) <= const_IDSlope1 + 7) || (
-                                getTileGID(playerX1, TempY1b, 1) == const_IDSlope2 + 1) || (getTileGID2(playerX1, TempY1b, 1) == const_IDSlope2Edge + 1) || (
-                                getTileGID2(playerX1, TempY1b, 1) == const_IDSlope2LevelTile)) {
+                        if((getTileGID(playerX1, footRow, 1) >= const_IDSlope1 + 4 && getTileGID(playerX1, footRow, 1) <= const_IDSlope1 + 7) || (
+                                getTileGID(playerX1, footRow, 1) == const_IDSlope2 + 1) || (getTileGID2(playerX1, footRow, 1) == const_IDSlope2Edge + 1) || (
+                                getTileGID2(playerX1, footRow, 1) == const_IDSlope2LevelTile)) {
                             imagePlayer.positionx = newX - tileDiffX;
                         } else {
                             imagePlayer.positionx = (int)playerX1 - tileDiffX;
@@ -295,12 +295,12 @@ namespace Croc_s_World_Run {
                 }
                 else if(imagePlayer.dx > 0.0f)
                 {
-                    float TempY4 = imagePlayer.positiony + (imagePlayer.height * 0.1f);
-                    float TempY5 = imagePlayer.positiony + (imagePlayer.height * 0.5f);
-                    float TempY6 = imagePlayer.positiony + (imagePlayer.height * 0.9f);
+                    float footY = imagePlayer.positiony + (imagePlayer.height * 0.1f);
+                    float midY = imagePlayer.positiony + (imagePlayer.height * 0.5f);
+                    float headY = imagePlayer.positiony + (imagePlayer.height * 0.9f);
 
 
-                    newX = imagePlayer.positionx + dx;
+                    newX = imagePlayer.positionx + stepX;
                     // Clamped so the player's right edge stays inside the map, about 1.8 tiles
                     // from mapWidth.
                     if(newX > mapWidth - 2 + 0.2f)
@@ -308,32 +308,32 @@ namespace Croc_s_World_Run {
                         newX = mapWidth - 2 + 0.2f;
                     }
                     float playerX2 = newX + playerWidth;
-                    float TempY4b = mapHeight - TempY4;
-                    float TempY5b = mapHeight - TempY5;
-                    float TempY6b = mapHeight - TempY6;
+                    float footRow = mapHeight - footY;
+                    float midRow = mapHeight - midY;
+                    float headRow = mapHeight - headY;
 
                     debugObjects[2].positionx = playerX2;
-                    debugObjects[2].positiony = mapHeight - TempY4b;
+                    debugObjects[2].positiony = mapHeight - footRow;
                     debugObjects[2].visible = true;
 
                     debugObjects[3].positionx = playerX2;
-                    debugObjects[3].positiony = mapHeight - TempY5b;
+                    debugObjects[3].positiony = mapHeight - midRow;
                     debugObjects[3].visible = true;
 
                     debugObjects[4].positionx = playerX2;
-                    debugObjects[4].positiony = mapHeight - TempY6b;
+                    debugObjects[4].positiony = mapHeight - headRow;
                     debugObjects[4].visible = true;
 
                     imagePlayer.flipX = false;
-                    if((getTileGID(playerX2, TempY4b, 1) == const_IDBridge) || (	// Bridge
-                        getTileGID(playerX2, TempY5b, 1) == const_IDBridge) || (getTileGID(playerX2, TempY6b, 1) == const_IDBridge)) {
+                    if((getTileGID(playerX2, footRow, 1) == const_IDBridge) || (	// Bridge
+                        getTileGID(playerX2, midRow, 1) == const_IDBridge) || (getTileGID(playerX2, headRow, 1) == const_IDBridge)) {
                         imagePlayer.positionx = newX;
-                    } else if((((getTileGID(playerX2, TempY4b, 1) != 0) && (
-                                getTileGID(playerX2, TempY4b, 1) != const_IDSlope2Edge) && (
-                                getTileGID(playerX2, TempY4b, 1) != const_IDSlope2LevelTile)) || ((getTileGID(playerX2, TempY5b, 1) != 0) || (
-                                getTileGID(playerX2, TempY6b, 1) != 0))) &&
-                            getTileGID2(playerX2, TempY4b, 1) != const_IDSlope2 &&
-                            (getTileGID2(playerX2, TempY4b, 1) < const_IDSlope1 || getTileGID2(playerX2, TempY4b, 1) > const_IDSlope1 + 3)) {
+                    } else if((((getTileGID(playerX2, footRow, 1) != 0) && (
+                                getTileGID(playerX2, footRow, 1) != const_IDSlope2Edge) && (
+                                getTileGID(playerX2, footRow, 1) != const_IDSlope2LevelTile)) || ((getTileGID(playerX2, midRow, 1) != 0) || (
+                                getTileGID(playerX2, headRow, 1) != 0))) &&
+                            getTileGID2(playerX2, footRow, 1) != const_IDSlope2 &&
+                            (getTileGID2(playerX2, footRow, 1) < const_IDSlope1 || getTileGID2(playerX2, footRow, 1) > const_IDSlope1 + 3)) {
                         imagePlayer.positionx = (int)playerX2 - playerWidth + tileDiffX;
 
                         //Wall jump
@@ -343,11 +343,11 @@ namespace Croc_s_World_Run {
                     }
 
                     // If Player is just touching the lower part of slope, allow him to slide up it
-                    else if((getTileGID(playerX2, TempY4b, 1) != 0) || (getTileGID(playerX2, TempY5b, 1) != 0) || (
-                            getTileGID(playerX2, TempY6b, 1) != 0)) {
-                        if((getTileGID2(playerX2, TempY4b, 1) >= const_IDSlope1 && getTileGID2(playerX2, TempY4b, 1) <= const_IDSlope1 + 3) || (
-                                getTileGID2(playerX2, TempY4b, 1) == const_IDSlope2) || (getTileGID2(playerX2, TempY4b, 1) == const_IDSlope2Edge) || (
-                                getTileGID2(playerX2, TempY4b, 1) == const_IDSlope2LevelTile)) {
+                    else if((getTileGID(playerX2, footRow, 1) != 0) || (getTileGID(playerX2, midRow, 1) != 0) || (
+                            getTileGID(playerX2, headRow, 1) != 0)) {
+                        if((getTileGID2(playerX2, footRow, 1) >= const_IDSlope1 && getTileGID2(playerX2, footRow, 1) <= const_IDSlope1 + 3) || (
+                                getTileGID2(playerX2, footRow, 1) == const_IDSlope2) || (getTileGID2(playerX2, footRow, 1) == const_IDSlope2Edge) || (
+                                getTileGID2(playerX2, footRow, 1) == const_IDSlope2LevelTile)) {
                             imagePlayer.positionx = newX;
                             // Cleared so that the vertical landing uses the offset from the lower
                             // slope probe.
@@ -375,61 +375,59 @@ namespace Croc_s_World_Run {
                         playerX2b = imagePlayer.positionx + (playerWidth * 0.65f);
                     }
 
-                    float TempY = (float)(mapHeight - newY);
-                    float posX1 = (float)
-                        playerX1b;
-                    float posX2 = (float)
-                        playerX2b;
+                    float feetRow = mapHeight - newY;
+                    float posX1 = playerX1b;
+                    float posX2 = playerX2b;
                     debugObjects[0].positionx = posX1;
-                    debugObjects[0].positiony = mapHeight - TempY;
+                    debugObjects[0].positiony = mapHeight - feetRow;
                     debugObjects[0].visible = true;
 
                     debugObjects[1].positionx = posX2;
-                    debugObjects[1].positiony = mapHeight - TempY;
+                    debugObjects[1].positiony = mapHeight - feetRow;
                     debugObjects[1].visible = true;
 
 
-                    int tmpTileGID = getTileGID(posX1, TempY, 1);
-                    int tmpTileGID2 = getTileGID(posX2, TempY, 1);
+                    int footTile1 = getTileGID(posX1, feetRow, 1);
+                    int footTile2 = getTileGID(posX2, feetRow, 1);
 
                     // Any non-empty tile under the feet counts as ground. Hint symbols also set a
                     // status, and the player still lands on them.
-                    if(tmpTileGID != 0 || tmpTileGID2 != 0)
+                    if(footTile1 != 0 || footTile2 != 0)
                     {
-                        if( tmpTileGID == const_IDSymbolPause || tmpTileGID2 == const_IDSymbolPause )
+                        if( footTile1 == const_IDSymbolPause || footTile2 == const_IDSymbolPause )
                         {
                             // A pause symbol fires only once per tile. activeTileX/Y remembers the
                             // last one and is reset to -1 in initObjects. It also fires only if
                             // the tile half a tile to the left is the same symbol.
-                            if(tmpTileGID == const_IDSymbolPause && ((activeTileX != (int)posX1) || (activeTileY != (int)TempY)))	// Symbol not triggered yet?
+                            if(footTile1 == const_IDSymbolPause && ((activeTileX != (int)posX1) || (activeTileY != (int)feetRow)))	// Symbol not triggered yet?
                             {
-                                if(getTileGID(posX1 - 0.5f, TempY, 1) == const_IDSymbolPause)	// Was jump done near the symbol?
+                                if(getTileGID(posX1 - 0.5f, feetRow, 1) == const_IDSymbolPause)	// Was jump done near the symbol?
                                 {
                                     activeTileX = (int)posX1;
-                                    activeTileY = (int)TempY;
+                                    activeTileY = (int)feetRow;
                                     imagePlayer.status = 0;	//MSG_START_HIDE;
                                 }
                             }
-                            else if(tmpTileGID2 == const_IDSymbolPause)
+                            else if(footTile2 == const_IDSymbolPause)
                             {
-                                if((activeTileX != (int)posX2) || (activeTileY != (int)TempY))	// Symbol not triggered yet?
-                                    if(getTileGID(posX2 - 0.5f, TempY, 1) == const_IDSymbolPause)	// Was jump done near the symbol?
+                                if((activeTileX != (int)posX2) || (activeTileY != (int)feetRow))	// Symbol not triggered yet?
+                                    if(getTileGID(posX2 - 0.5f, feetRow, 1) == const_IDSymbolPause)	// Was jump done near the symbol?
                                     {
                                         activeTileX = (int)posX2;
-                                        activeTileY = (int)TempY;
+                                        activeTileY = (int)feetRow;
                                         imagePlayer.status = 0;	//MSG_START_HIDE;
                                     }
                             }			
                         }
-                        else if( tmpTileGID == const_IDSymbolArrowLeft || tmpTileGID2 == const_IDSymbolArrowLeft )
+                        else if( footTile1 == const_IDSymbolArrowLeft || footTile2 == const_IDSymbolArrowLeft )
                         {
                             imagePlayer.status = 2; //MSG_START_TEXT_LEFT;
                         }
-                        else if( tmpTileGID == const_IDSymbolArrowRight || tmpTileGID2 == const_IDSymbolArrowRight )
+                        else if( footTile1 == const_IDSymbolArrowRight || footTile2 == const_IDSymbolArrowRight )
                         {
                             imagePlayer.status = 3; //MSG_START_TEXT_RIGHT;
                         }
-                        else if( tmpTileGID == const_IDSymbolArrowUp || tmpTileGID2 == const_IDSymbolArrowUp )
+                        else if( footTile1 == const_IDSymbolArrowUp || footTile2 == const_IDSymbolArrowUp )
                         {
                             imagePlayer.status = 4; //MSG_START_TEXT_UP;
                         }
@@ -443,7 +441,7 @@ namespace Croc_s_World_Run {
                         // shot, then the stones, then the helmet. Each grants 2 s of
                         // invincibility, and with none left the player dies. While invincible,
                         // spikes only stop the fall.
-                        if(tmpTileGID == const_IDSpikeBoard || tmpTileGID2 == const_IDSpikeBoard) {
+                        if(footTile1 == const_IDSpikeBoard || footTile2 == const_IDSpikeBoard) {
                             imagePlayer.lockJump = false;
 
                             if(imagePlayer.invincibleTimer > 0) {
@@ -472,23 +470,23 @@ namespace Croc_s_World_Run {
                             } else {
                                 playerDieAnimation();
                             }
-                        } else if(tmpTileGID == const_IDDoor1 || tmpTileGID2 == const_IDDoor1) {
+                        } else if(footTile1 == const_IDDoor1 || footTile2 == const_IDDoor1) {
                             // Landing on a boss door turns it into a level tile and spawns object
                             // 30. The door's tile coordinates are stored in that object's
                             // maxEnergy and energy fields.
-                            if(tmpTileGID == const_IDDoor1) {
-                                setTileGID(posX1, TempY, 1, const_IDSlope2LevelTile);
+                            if(footTile1 == const_IDDoor1) {
+                                setTileGID(posX1, feetRow, 1, const_IDSlope2LevelTile);
 
-                                int obj = newObject(30, posX1 - 0.35f, mapHeight - TempY - 2.25f);
-                                objects[obj].maxEnergy = posX1;
-                                objects[obj].energy = TempY - 1.0f;
+                                int door = newObject(30, posX1 - 0.35f, mapHeight - feetRow - 2.25f);
+                                objects[door].maxEnergy = posX1;
+                                objects[door].energy = feetRow - 1.0f;
                                 endbossActive = true;
-                            } else if(tmpTileGID2 == const_IDDoor1) {
-                                setTileGID(posX2, TempY, 1, const_IDSlope2LevelTile);
+                            } else if(footTile2 == const_IDDoor1) {
+                                setTileGID(posX2, feetRow, 1, const_IDSlope2LevelTile);
 
-                                int obj = newObject(30, posX2 - 0.35f, mapHeight - TempY - 2.25f);
-                                objects[obj].maxEnergy = posX2;
-                                objects[obj].energy = TempY - 1.0f;
+                                int door = newObject(30, posX2 - 0.35f, mapHeight - feetRow - 2.25f);
+                                objects[door].maxEnergy = posX2;
+                                objects[door].energy = feetRow - 1.0f;
                                 endbossActive = true;
                             }
                         } else {				
@@ -497,40 +495,40 @@ namespace Croc_s_World_Run {
 
                             // Is player on a slope ?
 
-                            if((getTileGID2(posX1, TempY, 1) >= const_IDSlope1 && getTileGID(posX1, TempY, 1) <= const_IDSlope1 + 7) || (
-                                    getTileGID2(posX2, TempY, 1) >= const_IDSlope1 && getTileGID(posX2, TempY, 1) <= const_IDSlope1 + 7) || (
-                                    getTileGID2(posX1, TempY, 1) == const_IDSlope2) || (
-                                    getTileGID2(posX1, TempY, 1) == const_IDSlope2 + 1) || (getTileGID2(posX2, TempY, 1) == const_IDSlope2) || (
-                                    getTileGID2(posX2, TempY, 1) == const_IDSlope2 + 1)) {
+                            if((getTileGID2(posX1, feetRow, 1) >= const_IDSlope1 && getTileGID(posX1, feetRow, 1) <= const_IDSlope1 + 7) || (
+                                    getTileGID2(posX2, feetRow, 1) >= const_IDSlope1 && getTileGID(posX2, feetRow, 1) <= const_IDSlope1 + 7) || (
+                                    getTileGID2(posX1, feetRow, 1) == const_IDSlope2) || (
+                                    getTileGID2(posX1, feetRow, 1) == const_IDSlope2 + 1) || (getTileGID2(posX2, feetRow, 1) == const_IDSlope2) || (
+                                    getTileGID2(posX2, feetRow, 1) == const_IDSlope2 + 1)) {
                                 imagePlayer.isOnSlope = true;
                             } else {
                                 imagePlayer.isOnSlope = false;
                             }
 
                             // Check double slopes like 19 and 20
-                            if((getTileGID2(posX1, TempY - 1, 1) >= const_IDSlope1 && getTileGID(posX1, TempY - 1, 1) <= const_IDSlope1 + 7) || (
-                                    getTileGID2(posX2, TempY - 1, 1) >= const_IDSlope1 && getTileGID(posX2, TempY - 1, 1) <= const_IDSlope1 + 7) || (
-                                    getTileGID2(posX1, TempY - 1, 1) == const_IDSlope2) || (
-                                    getTileGID2(posX1, TempY - 1, 1) == const_IDSlope2 + 1) || (
-                                    getTileGID2(posX2, TempY - 1, 1) == const_IDSlope2) || (getTileGID2(posX2, TempY - 1, 1) == const_IDSlope2 + 1)) {
-                                TempY -= 0.01f;
+                            if((getTileGID2(posX1, feetRow - 1, 1) >= const_IDSlope1 && getTileGID(posX1, feetRow - 1, 1) <= const_IDSlope1 + 7) || (
+                                    getTileGID2(posX2, feetRow - 1, 1) >= const_IDSlope1 && getTileGID(posX2, feetRow - 1, 1) <= const_IDSlope1 + 7) || (
+                                    getTileGID2(posX1, feetRow - 1, 1) == const_IDSlope2) || (
+                                    getTileGID2(posX1, feetRow - 1, 1) == const_IDSlope2 + 1) || (
+                                    getTileGID2(posX2, feetRow - 1, 1) == const_IDSlope2) || (getTileGID2(posX2, feetRow - 1, 1) == const_IDSlope2 + 1)) {
+                                feetRow -= 0.01f;
                             }
 
-                            int res1 = getTileGID(posX2, TempY, 1);
+                            getTileGID(posX2, feetRow, 1);
                             // tileDiffY is saved and put back if it is zero after the lookups, so
                             // that the landing offset survives the second probe.
-                            float oldVal = tileDiffY;
-                            int res2 = getTileGID(posX1, TempY, 1);
+                            float savedTileDiffY = tileDiffY;
+                            getTileGID(posX1, feetRow, 1);
                             if(tileDiffY == 0)
-                                tileDiffY = oldVal;
+                                tileDiffY = savedTileDiffY;
 
                             // Feet are snapped to the top of the tile row, minus the slope offset,
                             // and the offset is then consumed.
-                            imagePlayer.positiony = mapHeight - (int)TempY - tileDiffY;
+                            imagePlayer.positiony = mapHeight - (int)feetRow - tileDiffY;
                             tileDiffY = 0;
                         }
                     }
-                    else if(tmpTileGID == 0 || tmpTileGID2 == 0)
+                    else if(footTile1 == 0 || footTile2 == 0)
                     {
                         imagePlayer.positiony = newY;
                         if(imagePlayer.mode == 0)
@@ -549,116 +547,116 @@ namespace Croc_s_World_Run {
                         playerX2b = imagePlayer.positionx + (playerWidth * 0.65f);
                     }
 
-                    float TempY = mapHeight - newY - (float)imagePlayer.height;
+                    float headRow = mapHeight - newY - imagePlayer.height;
                     float posX1 = playerX1b;
                     float posX2 = playerX2b;
                     debugObjects[0].positionx = posX1;
-                    debugObjects[0].positiony = mapHeight - TempY;
+                    debugObjects[0].positiony = mapHeight - headRow;
                     debugObjects[0].visible = true;
 
                     debugObjects[1].positionx = posX2;
-                    debugObjects[1].positiony = mapHeight - TempY;
+                    debugObjects[1].positiony = mapHeight - headRow;
                     debugObjects[1].visible = true;
 
 
-                    if((getTileGID(posX1, TempY, 1) != 0 || getTileGID(posX2, TempY, 1) != 0))
+                    if((getTileGID(posX1, headRow, 1) != 0 || getTileGID(posX2, headRow, 1) != 0))
                     {
-                        if(getTileGID(posX1, TempY, 1) != const_IDBridge &&
-                            getTileGID(posX2, TempY, 1) != const_IDBridge)
+                        if(getTileGID(posX1, headRow, 1) != const_IDBridge &&
+                            getTileGID(posX2, headRow, 1) != const_IDBridge)
                         {
                             imagePlayer.dy = 0.0f;
 
                             // The head is snapped to just below the block, and upward speed stops.
-                            imagePlayer.positiony = mapHeight - (int)(TempY + 1) - imagePlayer.height + tileDiffY; // erspkage jump in floor tiles
+                            imagePlayer.positiony = mapHeight - (int)(headRow + 1) - imagePlayer.height + tileDiffY; // erspkage jump in floor tiles
                             tileDiffY = 0;
 
                             // Test ob Zielblock ein Bomben/Feuerblock ist
-                            if(getTileGID(posX1, TempY, 1) >= const_firstStarBlock && getTileGID(posX1, TempY, 1) <= const_firstStarBlock + 9)
+                            if(getTileGID(posX1, headRow, 1) >= const_firstStarBlock && getTileGID(posX1, headRow, 1) <= const_firstStarBlock + 9)
                             {								
-                                setTileGID((int)posX1, (int)TempY, 1, const_IDStoneblock);
-                                int newobj = 5;
-                                if( gameFieldType[(int)posX1, (int)TempY, 0] != 0)
+                                setTileGID((int)posX1, (int)headRow, 1, const_IDStoneblock);
+                                int itemType = 5;
+                                if( gameFieldType[(int)posX1, (int)headRow, 0] != 0)
                                 {
-                                    if( gameFieldType[(int)posX1, (int)TempY, 0] == 1)
+                                    if( gameFieldType[(int)posX1, (int)headRow, 0] == 1)
                                     {
-                                        newobj = 21;
+                                        itemType = 21;
                                     }
-                                    else if( gameFieldType[(int)posX1, (int)TempY, 0] == 2)
+                                    else if( gameFieldType[(int)posX1, (int)headRow, 0] == 2)
                                     {
-                                        newobj = 22;
+                                        itemType = 22;
                                     }
-                                    else if( gameFieldType[(int)posX1, (int)TempY, 0] == 3)
+                                    else if( gameFieldType[(int)posX1, (int)headRow, 0] == 3)
                                     {
-                                        newobj = 23;
+                                        itemType = 23;
                                     }								
                                 }
-                                newObject(newobj, (int)posX1 , mapHeight - (int)(TempY));
+                                newObject(itemType, (int)posX1 , mapHeight - (int)(headRow));
 
-                                if(gameFieldType[(int)posX1, (int)TempY, 0] == 0)
+                                if(gameFieldType[(int)posX1, (int)headRow, 0] == 0)
                                 {							
-                                    destroyStoneBlock(posX1, TempY, 2);						
+                                    destroyStoneBlock(posX1, headRow, 2);						
                                 }
                                 else
                                 {							
-                                    destroyStoneBlock(posX1, TempY, 3);						
+                                    destroyStoneBlock(posX1, headRow, 3);						
                                 }
                             }
-                            else if(getTileGID(posX2, TempY , 1) >= const_firstStarBlock && getTileGID(posX2, TempY , 1) <= const_firstStarBlock + 9)
+                            else if(getTileGID(posX2, headRow , 1) >= const_firstStarBlock && getTileGID(posX2, headRow , 1) <= const_firstStarBlock + 9)
                             {						
-                                setTileGID((int)posX2, (int)TempY, 1, const_IDStoneblock);
-                                int newobj = 5;
+                                setTileGID((int)posX2, (int)headRow, 1, const_IDStoneblock);
+                                int itemType = 5;
                                 // For the second probe, an unset field picks the item from the
                                 // player's current upgrades instead.
-                                if( gameFieldType[(int)posX2, (int)TempY, 0] == 0)
+                                if( gameFieldType[(int)posX2, (int)headRow, 0] == 0)
                                 {
                                     if(imagePlayer.hasFireHelmet == true)
                                     {
-                                        newobj = 21;
+                                        itemType = 21;
                                     }
                                     else if(imagePlayer.hasSpecialShot == true)
                                     {
-                                        newobj = 22;
+                                        itemType = 22;
                                     }
                                     else if(numberStones > 0)
                                     {
-                                        newobj = 20;
+                                        itemType = 20;
                                     }
                                     else if(imagePlayer.hasHelmet == true)
                                     {
-                                        newobj = 6;
+                                        itemType = 6;
                                     }
                                 }
-                                else if( gameFieldType[(int)posX2, (int)TempY, 0] == 1)
+                                else if( gameFieldType[(int)posX2, (int)headRow, 0] == 1)
                                 {
-                                    newobj = 21;
+                                    itemType = 21;
                                 }
-                                else if( gameFieldType[(int)posX2, (int)TempY, 0] == 2)
+                                else if( gameFieldType[(int)posX2, (int)headRow, 0] == 2)
                                 {
-                                    newobj = 22;
+                                    itemType = 22;
                                 }
-                                else if( gameFieldType[(int)posX2, (int)TempY, 0] == 3)
+                                else if( gameFieldType[(int)posX2, (int)headRow, 0] == 3)
                                 {
-                                    newobj = 23;
+                                    itemType = 23;
                                 }								
 
-                                newObject(newobj, (int)posX2 , mapHeight - (int)(TempY));
+                                newObject(itemType, (int)posX2 , mapHeight - (int)(headRow));
 
-                                if(gameFieldType[(int)posX2, (int)TempY, 0] == 0)
+                                if(gameFieldType[(int)posX2, (int)headRow, 0] == 0)
                                 {
-                                    destroyStoneBlock(posX2, TempY, 2);
+                                    destroyStoneBlock(posX2, headRow, 2);
                                 }
                                 else
                                 {
-                                    destroyStoneBlock(posX2, TempY, 3);
+                                    destroyStoneBlock(posX2, headRow, 3);
                                 }
                             }
-                            else if(imagePlayer.hasHelmet == true && getTileGID(posX1, TempY, 1) == const_IDStoneblock)
+                            else if(imagePlayer.hasHelmet == true && getTileGID(posX1, headRow, 1) == const_IDStoneblock)
                             {						
-                                destroyStoneBlock(posX1, TempY, 1);
+                                destroyStoneBlock(posX1, headRow, 1);
                             }
-                            else if(imagePlayer.hasHelmet == true && getTileGID(posX2, TempY , 1) == const_IDStoneblock)
+                            else if(imagePlayer.hasHelmet == true && getTileGID(posX2, headRow , 1) == const_IDStoneblock)
                             {						
-                                destroyStoneBlock(posX2, TempY, 1);
+                                destroyStoneBlock(posX2, headRow, 1);
                             }
                         }
                         else
@@ -689,10 +687,10 @@ namespace Croc_s_World_Run {
                         // The player is dropped from the platform once the two rectangles stop
                         // overlapping. This applies for example when a platform falls away, and
                         // the player then falls with the jump locked.
-                        var A = getPlayerRect();
-                        var B = getObjectRect(imagePlayer.standingOnPlatform);
+                        var playerRect = getPlayerRect();
+                        var platformRect = getObjectRect(imagePlayer.standingOnPlatform);
 
-                        if(A.Intersects(B) == false)
+                        if(playerRect.Intersects(platformRect) == false)
                         {
                             imagePlayer.standingOnPlatform = -1;
                             imagePlayer.lockJump = true;
@@ -729,7 +727,7 @@ namespace Croc_s_World_Run {
                 }
 
                 // destroy all objects hited by this block destroyment
-                Rectangle myRect = new Rectangle((int)(posX * tileWidthNew), (mapHeight - (int)(posY)) * tileWidthNew, (int)tileWidthNew, (int)tileWidthNew);
+                Rectangle blockRect = new Rectangle((int)(posX * tileWidthNew), (mapHeight - (int)(posY)) * tileWidthNew, tileWidthNew, tileWidthNew);
 
                 for(int i = 0; i < objects.Length; i++)
                 {		
@@ -737,7 +735,7 @@ namespace Croc_s_World_Run {
                     // is flipped upside down to show it was killed.
                     if(objects[i] != null && !objects[i].hit && objects[i].killsPlayer)
                     {
-                        if(getObjectRect(i).Intersects(myRect))
+                        if(getObjectRect(i).Intersects(blockRect))
                         {
                             objects[i].hit = true;
                             score += 30;

@@ -76,12 +76,12 @@ namespace Croc_s_World_Run
                     StorageFile file = await ApplicationData.Current.RoamingFolder.CreateFileAsync("settings.xml", CreationCollisionOption.ReplaceExisting);
                     using (IRandomAccessStream fs = await file.OpenAsync(FileAccessMode.ReadWrite))
                     {
-                        using (IOutputStream ts = fs.GetOutputStreamAt(0))
+                        using (IOutputStream output = fs.GetOutputStreamAt(0))
                         {
-                            serializer.Serialize(ts.AsStreamForWrite(), data);
+                            serializer.Serialize(output.AsStreamForWrite(), data);
                             // The output stream is flushed before disposal so the serialized bytes
                             // reach the file.
-                            await ts.FlushAsync();
+                            await output.FlushAsync();
                         }
                     }
                 }
@@ -143,9 +143,9 @@ namespace Croc_s_World_Run
                     }
                 }
 
-                using (IRandomAccessStreamWithContentType ts = await sessionFile.OpenReadAsync())
+                using (IRandomAccessStreamWithContentType input = await sessionFile.OpenReadAsync())
                 {
-                    data = (settingsData)serializer.Deserialize(ts.AsStreamForRead());
+                    data = (settingsData)serializer.Deserialize(input.AsStreamForRead());
                     this.mMusic = data.mMusic;
                     this.mSound = data.mSound;
                     this.userID = data.userID;
@@ -270,10 +270,10 @@ namespace Croc_s_World_Run
 
             // Each layer buffer holds mapWidth*mapHeight*4 bytes. A 40x20 map gives 3200 bytes,
             // which is 4268 base64 characters.
-            Byte[] b0 = new Byte[this.mapWidth * this.mapHeight * 4];
-            Byte[] b1 = new Byte[this.mapWidth * this.mapHeight * 4];
-            Byte[] b2 = new Byte[this.mapWidth * this.mapHeight * 4];
-            Byte[] b3 = new Byte[this.mapWidth * this.mapHeight * 4];
+            Byte[] layer1Bytes = new Byte[this.mapWidth * this.mapHeight * 4];
+            Byte[] layer2Bytes = new Byte[this.mapWidth * this.mapHeight * 4];
+            Byte[] layer3Bytes = new Byte[this.mapWidth * this.mapHeight * 4];
+            Byte[] layer4Bytes = new Byte[this.mapWidth * this.mapHeight * 4];
 
             for (int x = 0; x < this.mapWidth; x++)
             {
@@ -283,17 +283,17 @@ namespace Croc_s_World_Run
                     // little-endian 32-bit tile id. The byte cast keeps only the low 8 bits, so
                     // ids above 255 wrap around. Cells run row by row: for a width of 40, cell (3,
                     // 2) lands at byte 3*4 + 2*40*4 = 332.
-                    b0[(x * 4) + (y * this.mapWidth * 4)] = (Byte)(mapData[x, y, 0]);
-                    b1[(x * 4) + (y * this.mapWidth * 4)] = (Byte)(mapData[x, y, 1]);
-                    b2[(x * 4) + (y * this.mapWidth * 4)] = (Byte)(mapData[x, y, 2]);
-                    b3[(x * 4) + (y * this.mapWidth * 4)] = (Byte)(mapData[x, y, 3]);
+                    layer1Bytes[(x * 4) + (y * this.mapWidth * 4)] = (Byte)(mapData[x, y, 0]);
+                    layer2Bytes[(x * 4) + (y * this.mapWidth * 4)] = (Byte)(mapData[x, y, 1]);
+                    layer3Bytes[(x * 4) + (y * this.mapWidth * 4)] = (Byte)(mapData[x, y, 2]);
+                    layer4Bytes[(x * 4) + (y * this.mapWidth * 4)] = (Byte)(mapData[x, y, 3]);
                 }
             }
 
-            string data1 = Convert.ToBase64String(b0);
-            string data2 = Convert.ToBase64String(b1);
-            string data3 = Convert.ToBase64String(b2);
-            string data4 = Convert.ToBase64String(b3);
+            string layer1Base64 = Convert.ToBase64String(layer1Bytes);
+            string layer2Base64 = Convert.ToBase64String(layer2Bytes);
+            string layer3Base64 = Convert.ToBase64String(layer3Bytes);
+            string layer4Base64 = Convert.ToBase64String(layer4Bytes);
 
 			XmlWriterSettings settings = new XmlWriterSettings();
 			settings.Indent = true;
@@ -349,10 +349,10 @@ namespace Croc_s_World_Run
                     writer.WriteAttributeString("height", this.mapHeight.ToString());
                     writer.WriteStartElement("data");
                     writer.WriteAttributeString("encoding", "base64");
-                    // Layers are written in the order Decoration (b2), Ebene2 (b1), Ebene1 (b0),
-                    // Platform (b3). The array order and the file order differ, so keep this
-                    // mapping when reordering.
-                    writer.WriteString(data3);
+                    // Layers are written in the order Decoration (layer3Bytes), Ebene2 (layer2Bytes),
+                    // Ebene1 (layer1Bytes), Platform (layer4Bytes). The array order and the file order
+                    // differ, so keep this mapping when reordering.
+                    writer.WriteString(layer3Base64);
                     writer.WriteEndElement();
                     writer.WriteEndElement();
                     writer.WriteStartElement("layer");
@@ -361,7 +361,7 @@ namespace Croc_s_World_Run
                     writer.WriteAttributeString("height", this.mapHeight.ToString());
                     writer.WriteStartElement("data");
                     writer.WriteAttributeString("encoding", "base64");
-                    writer.WriteString(data2);
+                    writer.WriteString(layer2Base64);
                     writer.WriteEndElement();
                     writer.WriteEndElement();
                     writer.WriteStartElement("layer");
@@ -370,7 +370,7 @@ namespace Croc_s_World_Run
                     writer.WriteAttributeString("height", this.mapHeight.ToString());
                     writer.WriteStartElement("data");
                     writer.WriteAttributeString("encoding", "base64");
-                    writer.WriteString(data1);
+                    writer.WriteString(layer1Base64);
                     writer.WriteEndElement();
                     writer.WriteEndElement();
                     writer.WriteStartElement("layer");
@@ -379,7 +379,7 @@ namespace Croc_s_World_Run
                     writer.WriteAttributeString("height", this.mapHeight.ToString());
                     writer.WriteStartElement("data");
                     writer.WriteAttributeString("encoding", "base64");
-                    writer.WriteString(data4);
+                    writer.WriteString(layer4Base64);
                     writer.WriteEndElement();
                     writer.WriteEndElement();
                     writer.WriteEndDocument();

@@ -262,10 +262,10 @@ namespace Croc_s_World_Run
             adTimer = 300f;
 
             // Every cell is filled in advance, so maps up to 250 by 250 need no null checks.
-            layerObjectData = new ObjectData[250, 250];
-            for (int x = 0; x < 250; x++)
+            layerObjectData = new ObjectData[MAXWIDTH, MAXHEIGHT];
+            for (int x = 0; x < MAXWIDTH; x++)
             {
-                for (int y = 0; y < 250; y++)
+                for (int y = 0; y < MAXHEIGHT; y++)
                 {
                     layerObjectData[x, y] = new ObjectData();
                 }
@@ -724,7 +724,7 @@ namespace Croc_s_World_Run
 
                 // Type 17 in status 1 shows frame 9 while rising and frame 8 otherwise, instead of
                 // playing through its frames.
-                if (objects[i].typ == 17 && objects[i].status == 1)
+                if (objects[i].typ == const_typeJumper && objects[i].status == 1)
                 {
                     if (objects[i].dy < 0)
                     {
@@ -735,7 +735,7 @@ namespace Croc_s_World_Run
                         objects[i].animFrame = 8;
                     }
                 }
-                else if (objects[i].typ == 24 && objects[i].status == 10)
+                else if (objects[i].typ == const_typeEndBoss && objects[i].status == 10)
                 {
                     // frameRate is seconds per frame, so 1 / frameRate is frames per second. This
                     // state loops frames 4 to 6 without going back to 0.
@@ -745,7 +745,7 @@ namespace Croc_s_World_Run
                         objects[i].animFrame = 4;
                     }
                 }
-                else if (objects[i].typ == 24 && objects[i].status == 1)
+                else if (objects[i].typ == const_typeEndBoss && objects[i].status == 1)
                 {
                     if (objects[i].dy > 0)
                     {
@@ -756,7 +756,7 @@ namespace Croc_s_World_Run
                         objects[i].animFrame = 8;
                     }
                 }
-                else if (objects[i].typ == 26 && objects[i].status == 10)
+                else if (objects[i].typ == const_typeEndBoss3 && objects[i].status == 10)
                 {
                     // This state loops frames 11 to 17. An object entering it with a lower frame
                     // jumps straight to 11.

@@ -243,30 +243,30 @@ namespace Croc_s_World_Run
 						{
 							if (reader.Name == "tileset")
 							{
-								string tName = reader.GetAttribute("name");
+								string tilesetName = reader.GetAttribute("name");
 								// The tileset element itself has no source. Its image child is
 								// found by reading forward until the image element.
 								while (!((reader.NodeType == XmlNodeType.Element) && (reader.Name == "image")))
 									reader.Read();
-								string tValue = reader.GetAttribute("source");
+								string imageSource = reader.GetAttribute("source");
 								// Only the tileset named Layer1 decides the world type:
 								// tileset1.png to tileset4.png map to 1 to 4, ignoring case. Any
 								// other image leaves the value from the map element.
-								if (tName == "Layer1")
+								if (tilesetName == "Layer1")
 								{
-									if (tValue.ToLowerInvariant().Equals("tileset1.png"))
+									if (imageSource.ToLowerInvariant().Equals("tileset1.png"))
 									{
 										this.worldType = 1;
 									}
-									else if (tValue.ToLowerInvariant().Equals("tileset2.png"))
+									else if (imageSource.ToLowerInvariant().Equals("tileset2.png"))
 									{
 										this.worldType = 2;
 									}
-									else if (tValue.ToLowerInvariant().Equals("tileset3.png"))
+									else if (imageSource.ToLowerInvariant().Equals("tileset3.png"))
 									{
 										this.worldType = 3;
 									}
-									else if (tValue.ToLowerInvariant().Equals("tileset4.png"))
+									else if (imageSource.ToLowerInvariant().Equals("tileset4.png"))
 									{
 										this.worldType = 4;
 									}
@@ -277,7 +277,7 @@ namespace Croc_s_World_Run
 							{
 								if (reader.Name == "layer")
 								{
-									string tValue = reader.GetAttribute("name");
+									string layerName = reader.GetAttribute("name");
 									// The reader skips forward to the data element and then to its
 									// text node, which holds the base64 layer bytes.
 									while (!((reader.NodeType == XmlNodeType.Element) && (reader.Name == "data")))
@@ -288,19 +288,19 @@ namespace Croc_s_World_Run
 
 									// Decoration uses its own if, so it is checked independently
 									// of the Platform / Ebene2 / Ebene1 chain below.
-									if (tValue == "Decoration")
+									if (layerName == "Decoration")
 									{
 										dataLayer3 = Convert.FromBase64String(reader.Value);
 									}
-									if (tValue == "Platform")
+									if (layerName == "Platform")
 									{
 										dataLayer4 = Convert.FromBase64String(reader.Value);
 									}
-									else if (tValue == "Ebene2")
+									else if (layerName == "Ebene2")
 									{
 										dataLayer2 = Convert.FromBase64String(reader.Value);
 									}
-									else if (tValue == "Ebene1")
+									else if (layerName == "Ebene1")
 									{
 										dataLayer1 = Convert.FromBase64String(reader.Value);
 									}
@@ -459,20 +459,20 @@ namespace Croc_s_World_Run
 						{
 							if (reader.Name == "tileset")
 							{
-								string tName = reader.GetAttribute("name");
-								int f = Convert.ToInt32(reader.GetAttribute("firstgid"));
-								if (tName == "Worldtiles")
+								string tilesetName = reader.GetAttribute("name");
+								int firstGid = Convert.ToInt32(reader.GetAttribute("firstgid"));
+								if (tilesetName == "Worldtiles")
 								{
-									mWorldTilesFirstGID[0] = f - 1;
+									mWorldTilesFirstGID[0] = firstGid - 1;
 								}
-								if (tName == "Worldpath")
+								if (tilesetName == "Worldpath")
 								{
-									mWorldTilesFirstGID[1] = f - 1;
+									mWorldTilesFirstGID[1] = firstGid - 1;
 
 								}
-								if (tName == "worlddecoration")
+								if (tilesetName == "worlddecoration")
 								{
-									mWorldTilesFirstGID[2] = f - 1;
+									mWorldTilesFirstGID[2] = firstGid - 1;
 								}
 							}
 
@@ -480,35 +480,35 @@ namespace Croc_s_World_Run
 							{
 								if (reader.Name == "layer")
 								{
-									string tValue = reader.GetAttribute("name");
+									string layerName = reader.GetAttribute("name");
 									while (!((reader.NodeType == XmlNodeType.Element) && (reader.Name == "data")))
 										reader.Read();
 
 									while (!(reader.NodeType == XmlNodeType.Text))
 										reader.Read();
-									if (tValue == "decoration")
+									if (layerName == "decoration")
 									{
 										dataLayer3 = Convert.FromBase64String(reader.Value);
 
 
 									}
-									else if (tValue == "path")
+									else if (layerName == "path")
 									{
 										dataLayer2 = Convert.FromBase64String(reader.Value);
 										 
 
 									}
-									else if (tValue == "world1")
+									else if (layerName == "world1")
 									{
 										dataLayer1 = Convert.FromBase64String(reader.Value);
 										
 									}
-                                    else if (tValue == "numbers")
+                                    else if (layerName == "numbers")
                                     {
                                         dataLayer4 = Convert.FromBase64String(reader.Value);
 
                                     }
-                                    else if (tValue == "settings")
+                                    else if (layerName == "settings")
                                     {
                                         dataLayer5 = Convert.FromBase64String(reader.Value);
                                     }
@@ -617,9 +617,9 @@ namespace Croc_s_World_Run
 			// This is the number of tile rows hidden above the canvas when the view is at the top.
 			// It converts the top-based offset into bottom-based tile rows. For example, a 10-row
 			// map with 128 px tiles on a 768 px canvas gives round(512/128) = 4.
-			var t24 = (int)Math.Round((double)(worldHeight * tileWidthWorld - mCanvasHeight) / (double)tileWidthWorld); //how many tiles are higher than the canvas
+			var hiddenRows = (int)Math.Round((double)(worldHeight * tileWidthWorld - mCanvasHeight) / (double)tileWidthWorld); //how many tiles are higher than the canvas
 			int offsetTilesX1 = (int)(worldOffsetX / tileWidthWorld);
-			int offsetTilesY1 = t24 - (int)(worldOffsetY / tileWidthWorld);
+			int offsetTilesY1 = hiddenRows - (int)(worldOffsetY / tileWidthWorld);
 
 			// This is the leftover pixel strip below the last full tile row, minus 2. Every tile
 			// is shifted down by it so the grid lines up with the bottom edge.
@@ -677,16 +677,16 @@ namespace Croc_s_World_Run
 							else
 							{	//normallevel
 								tColor = new Color(0.75f, 0.75f, 0.75f, 0.75f);
-								Rectangle recrt = new Rectangle((int)(canvasX - mSpriteSmallBackground.Width * scaleFactor * 1),
+								Rectangle badgeRect = new Rectangle((int)(canvasX - mSpriteSmallBackground.Width * scaleFactor * 1),
 												   (int)(canvasY + tileWidthWorld * 0.5f - mSpriteSmallBackground.Height * scaleFactor * 1),
 												   (int)(mSpriteSmallBackground.Width * scaleFactor),
 												   (int)(mSpriteSmallBackground.Height * scaleFactor));
-								spriteBatch.Draw(mSpriteSmallBackground, recrt, tColor);
+								spriteBatch.Draw(mSpriteSmallBackground, badgeRect, tColor);
 
-							    int tL = getWorldTileGID2 (startx + offsetTilesX1, starty + offsetTilesY1 - 1, 4) - 80;
-							    if (tL < 1)
-							        tL = 1;
-							    drawTextLeftAligned("" + tL, (int)(recrt.X + recrt.Width * 0.05f), (int)(recrt.Y + recrt.Height * 0.35f), tColor, Font2, 0.5f * scaleFactor, (int)(recrt.Width * 0.2f));
+							    int badgeLevel = getWorldTileGID2 (startx + offsetTilesX1, starty + offsetTilesY1 - 1, 4) - 80;
+							    if (badgeLevel < 1)
+							        badgeLevel = 1;
+							    drawTextLeftAligned("" + badgeLevel, (int)(badgeRect.X + badgeRect.Width * 0.05f), (int)(badgeRect.Y + badgeRect.Height * 0.35f), tColor, Font2, 0.5f * scaleFactor, (int)(badgeRect.Width * 0.2f));
 
 							    //draw diamongs
 							    for (int i = 0; i < 3; i++)
@@ -694,11 +694,11 @@ namespace Croc_s_World_Run
 							        Texture2D tDiamond = mSpriteSmallBackgroundDummy;
 							        // levelSolved holds how many of the three diamonds are earned.
 							        // Diamond i lights up when that count is at least i + 1.
-							        if (levelSolved[tL - 1] >= i + 1)
+							        if (levelSolved[badgeLevel - 1] >= i + 1)
 							        {
 							            tDiamond = mSpriteSmallBackgroundDiamond;
 							        }
-							        spriteBatch.Draw(tDiamond, new Rectangle((int)(recrt.X + recrt.Width * 0.25f + (recrt.Width * 0.17f) * i), (int)(recrt.Y + recrt.Height * 0.4f - tDiamond.Height * 0.5f * scaleFactor), (int)(tDiamond.Width * scaleFactor), (int)(tDiamond.Height * scaleFactor)), tColor);
+							        spriteBatch.Draw(tDiamond, new Rectangle((int)(badgeRect.X + badgeRect.Width * 0.25f + (badgeRect.Width * 0.17f) * i), (int)(badgeRect.Y + badgeRect.Height * 0.4f - tDiamond.Height * 0.5f * scaleFactor), (int)(tDiamond.Width * scaleFactor), (int)(tDiamond.Height * scaleFactor)), tColor);
 							    }
 							}
 						}
@@ -709,19 +709,19 @@ namespace Croc_s_World_Run
 			// then are the enlarged badge and the play button drawn.
 			if (rectZoom.X != 0)
 			{
-				Rectangle recrt = rectZoom;
-				spriteBatch.Draw(mSpriteSmallBackgroundTall, recrt, Color.White);
+				Rectangle badgeRect = rectZoom;
+				spriteBatch.Draw(mSpriteSmallBackgroundTall, badgeRect, Color.White);
 
                 //--- play button---
                 //top middle
-                rectPlayButtonWorld = new Rectangle((int)(recrt.X + recrt.Width * 0.43f - mSpriteSmallBackgroundPlay.Width * scaleFactor * 0.5f),
-                                                    (int)(recrt.Y + recrt.Height * 0.1f),
+                rectPlayButtonWorld = new Rectangle((int)(badgeRect.X + badgeRect.Width * 0.43f - mSpriteSmallBackgroundPlay.Width * scaleFactor * 0.5f),
+                                                    (int)(badgeRect.Y + badgeRect.Height * 0.1f),
                                                     (int)(mSpriteSmallBackgroundPlay.Width * scaleFactor),
                                                     (int)(mSpriteSmallBackgroundPlay.Height * scaleFactor));
 
                 //---- diamond -----
-                Rectangle rDiamond = new Rectangle((int)(recrt.X + recrt.Width * 0.05f),
-														(int)(recrt.Y + recrt.Height * 0.81f - mSpriteGUIDiamondSmall.Height * scaleFactor),
+                Rectangle rDiamond = new Rectangle((int)(badgeRect.X + badgeRect.Width * 0.05f),
+														(int)(badgeRect.Y + badgeRect.Height * 0.81f - mSpriteGUIDiamondSmall.Height * scaleFactor),
 													   (int)(mSpriteGUIDiamondSmall.Width * scaleFactor),
 													   (int)(mSpriteGUIDiamondSmall.Height * scaleFactor));
 
@@ -734,8 +734,8 @@ namespace Croc_s_World_Run
 			
 
 				//--- level number ---
-				drawTextLeftAligned("" + tLevel, (int)(recrt.X + recrt.Width * 0.05f),
-												(int)(recrt.Y + recrt.Height * 0.3f),Color.White, Font2, 0.5f * scaleFactor, (int)(recrt.Width*0.2f));
+				drawTextLeftAligned("" + tLevel, (int)(badgeRect.X + badgeRect.Width * 0.05f),
+												(int)(badgeRect.Y + badgeRect.Height * 0.3f),Color.White, Font2, 0.5f * scaleFactor, (int)(badgeRect.Width*0.2f));
 
 				//--- diamonds ---
 						for (int i = 0; i < 3; i++)
@@ -745,8 +745,8 @@ namespace Croc_s_World_Run
 							{
 								tDiamond = mSpriteSmallBackgroundDiamond;
 							}
-							spriteBatch.Draw(tDiamond, new Rectangle((int)(recrt.X + recrt.Width * 0.63f - tDiamond.Width * scaleFactor * 1.05f * i),
-																(int)(recrt.Y + recrt.Height * 0.77f - tDiamond.Height * 1 * scaleFactor),
+							spriteBatch.Draw(tDiamond, new Rectangle((int)(badgeRect.X + badgeRect.Width * 0.63f - tDiamond.Width * scaleFactor * 1.05f * i),
+																(int)(badgeRect.Y + badgeRect.Height * 0.77f - tDiamond.Height * 1 * scaleFactor),
 																(int)(tDiamond.Width * scaleFactor),
 																(int)(tDiamond.Height * scaleFactor)),
 																Color.White);
@@ -789,9 +789,9 @@ namespace Croc_s_World_Run
             // The clear colour fills any area that no world tile covers.
             GraphicsDevice.Clear(new Microsoft.Xna.Framework.Color(0.129f, 0.839f, 0.847f));
 
-            var t24 = (int)Math.Round((double)(worldHeight * tileWidthWorld - mCanvasHeight) / (double)tileWidthWorld); //how many tiles are higher than the canvas
+            var hiddenRows = (int)Math.Round((double)(worldHeight * tileWidthWorld - mCanvasHeight) / (double)tileWidthWorld); //how many tiles are higher than the canvas
             int offsetTilesX1 = (int)(worldOffsetX / tileWidthWorld);
-            int offsetTilesY1 = t24 - (int)(worldOffsetY / tileWidthWorld);
+            int offsetTilesY1 = hiddenRows - (int)(worldOffsetY / tileWidthWorld);
 
             Color tColorTransparency = Color.White;
             int tHeightM = mCanvasHeight % tileWidthWorld - 2;
@@ -815,8 +815,8 @@ namespace Croc_s_World_Run
 						{
 							// The water waves cycle through four frames, each lasting 200 time
 							// units of now.
-							var t3 = (int)(now / 200d) % 4; //textureahnimation
-							spriteBatch.Draw(mSpriteWaterWaves[t3], new Rectangle((int)(startx * tileWidthWorld - worldOffsetX % tileWidthWorld), (int)(starty * tileWidthWorld - (tileWidthWorld - worldOffsetY % tileWidthWorld)) + tHeightM, tileWidthWorld, tileWidthWorld), Color.White);
+							var waveFrame = (int)(now / 200d) % 4; //textureahnimation
+							spriteBatch.Draw(mSpriteWaterWaves[waveFrame], new Rectangle((int)(startx * tileWidthWorld - worldOffsetX % tileWidthWorld), (int)(starty * tileWidthWorld - (tileWidthWorld - worldOffsetY % tileWidthWorld)) + tHeightM, tileWidthWorld, tileWidthWorld), Color.White);
 						}
                     }
                     tGID = getWorldTileGID2(startx + offsetTilesX1, starty + offsetTilesY1 - 1, 2);
@@ -843,7 +843,7 @@ namespace Croc_s_World_Run
 					}
 					// The numbers layer minus 80 gives the level on this cell. It is used below as
 					// the index into lockNumberOfStars.
-					var t15 = getWorldTileGID2(startx + offsetTilesX1, starty + offsetTilesY1 - 1, 4) - 80; //=level
+					var cellLevel = getWorldTileGID2(startx + offsetTilesX1, starty + offsetTilesY1 - 1, 4) - 80; //=level
                     tGID = getWorldTileGID2(startx + offsetTilesX1, starty + offsetTilesY1 - 1, 3);
 					if (tGID > 0)
 					{
@@ -857,48 +857,48 @@ namespace Croc_s_World_Run
                     }
 
                     //draw the caste green and grey
-                    var t5 = getWorldTileGID2(startx + offsetTilesX1, starty + offsetTilesY1 - 1, 5) - 80; 
-					var t22 = 0;
-					if (t5 > 0)
+                    var lockType = getWorldTileGID2(startx + offsetTilesX1, starty + offsetTilesY1 - 1, 5) - 80; 
+					var starsNeeded = 0;
+					if (lockType > 0)
 					{
-						if (t5 == 1)
+						if (lockType == 1)
 						{
-							t22 = 25;
+							starsNeeded = 25;
 
 						}
-						else if (t5 == 2)
+						else if (lockType == 2)
 						{
-							t22 = 55;
+							starsNeeded = 55;
 
 						}
 						else
 						{
-							t22 = 90;
+							starsNeeded = 90;
 
 						}
 
-						if(t15 >= 0 && t15 < lockNumberOfStars.Length)
+						if(cellLevel >= 0 && cellLevel < lockNumberOfStars.Length)
 						{
 							// The star requirement is recorded per level as the map is drawn, so
 							// only levels that have been on screen carry a value.
-							lockNumberOfStars[t15] = t22;
+							lockNumberOfStars[cellLevel] = starsNeeded;
 						}
 
 						
 
 						// A castle, a star and the required count are drawn while the player has
 						// fewer special stars than needed.
-						if (totalNumberOfSpecialStars < t22)
+						if (totalNumberOfSpecialStars < starsNeeded)
 						{
 							//draw castles and stars on top of locked levels
-							int tT3 = (int)(startx * tileWidthWorld - worldOffsetX % tileWidthWorld);
-							int tT4 = (int)(starty * tileWidthWorld - (tileWidthWorld - worldOffsetY % tileWidthWorld)) + tHeightM;
+							int lockX = (int)(startx * tileWidthWorld - worldOffsetX % tileWidthWorld);
+							int lockY = (int)(starty * tileWidthWorld - (tileWidthWorld - worldOffsetY % tileWidthWorld)) + tHeightM;
 							//castle 
-							spriteBatch.Draw(mSpriteCastleLock, new Rectangle(tT3, (int)(tT4 - tileWidthWorld * 0.25f), tileWidthWorld, tileWidthWorld), Color.White);
+							spriteBatch.Draw(mSpriteCastleLock, new Rectangle(lockX, (int)(lockY - tileWidthWorld * 0.25f), tileWidthWorld, tileWidthWorld), Color.White);
 							//star
-							spriteBatch.Draw(mSpriteCastleStar, new Rectangle(tT3, (int)(tT4 - tileWidthWorld * 1.25f), tileWidthWorld, tileWidthWorld), Color.White);
+							spriteBatch.Draw(mSpriteCastleStar, new Rectangle(lockX, (int)(lockY - tileWidthWorld * 1.25f), tileWidthWorld, tileWidthWorld), Color.White);
 							//number value
-							drawText("" + t22, (int)(tT3 + tileWidthWorld * 0.5f), (int)(tT4 - tileWidthWorld * 0.68f), Color.White, Font1, 1 * scaleFactor, 0);
+							drawText("" + starsNeeded, (int)(lockX + tileWidthWorld * 0.5f), (int)(lockY - tileWidthWorld * 0.68f), Color.White, Font1, 1 * scaleFactor, 0);
 
 
 						}
@@ -977,8 +977,8 @@ namespace Croc_s_World_Run
 		{
 			// Clouds are drawn at tile width / 50, independent of scaleFactor. With 128 px tiles
 			// that is a scale of 2.56.
-			var t7 = ((float)tileWidthWorld / 100f) * 2; //don't have to scale because not very visible
-			Texture2D cl;
+			var cloudScale = (tileWidthWorld / 100f) * 2; //don't have to scale because not very visible
+			Texture2D cloud;
 			try
 			{
 
@@ -987,11 +987,11 @@ namespace Croc_s_World_Run
 					//if the cloud is visible, then draw it 
 					if (worldClouds[i].visible)
 					{
-						cl = mSpriteSmallClouds[worldClouds[i].animDelta];
+						cloud = mSpriteSmallClouds[worldClouds[i].animDelta];
 						// Cloud Y grows upward in map space, so it is flipped against the offset
 						// and the canvas height.
-						spriteBatch.Draw(cl,
-							new Rectangle((int)(worldClouds[i].positionx - worldOffsetX), (int)(worldOffsetY - worldClouds[i].positiony + mCanvasHeight), (int)(cl.Width * t7), (int)(cl.Height * t7)),
+						spriteBatch.Draw(cloud,
+							new Rectangle((int)(worldClouds[i].positionx - worldOffsetX), (int)(worldOffsetY - worldClouds[i].positiony + mCanvasHeight), (int)(cloud.Width * cloudScale), (int)(cloud.Height * cloudScale)),
 							 Color.White);
 					}
 				}

@@ -42,20 +42,20 @@ namespace Croc_s_World_Run
 
 			// Sprite scale grows with tile size. A tileWidthWorld of 100 draws the sprite at 2x,
 			// and 50 draws it at 1x.
-			float w = tileWidthWorld / 100f * 2f;
+			float spriteScale = tileWidthWorld / 100f * 2f;
 
 		
 			// The figure is shifted left by 10% of its scaled width and up by half its scaled
 			// height relative to the tile position.
-			float renderXOffsetWorld = crocSprite.Width * w * 0.1f;
-			float renderYOffsetWorld = crocSprite.Height * w * 0.5f;
+			float renderXOffsetWorld = crocSprite.Width * spriteScale * 0.1f;
+			float renderYOffsetWorld = crocSprite.Height * spriteScale * 0.5f;
 		
 			// Map y counts up from the bottom, so it is flipped against mCanvasHeight.
 			// worldOffsetX is subtracted while worldOffsetY is added.
 			spriteBatch.Draw (crocSprite, new Rectangle ((int)((spriteSmallCroc.positionx * tileWidthWorld) - worldOffsetX - renderXOffsetWorld),
 			                                             (int)(mCanvasHeight  - (spriteSmallCroc.positiony * tileWidthWorld) + worldOffsetY - renderYOffsetWorld),
-			                                             (int)((crocSprite.Width) * w),
-			                                             (int)((crocSprite.Height) * w)),
+			                                             (int)((crocSprite.Width) * spriteScale),
+			                                             (int)((crocSprite.Height) * spriteScale)),
 			                 Color.White);
 		}
 

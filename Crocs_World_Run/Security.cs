@@ -49,12 +49,12 @@ namespace Crocs_World_Run
             byte[] keyBuffer = new byte[32];
 
             hashProvider.Append(CryptographicBuffer.CreateFromByteArray(Encoding.UTF8.GetBytes(key)));
-            byte[] bufferByte;
-            CryptographicBuffer.CopyToByteArray(hashProvider.GetValueAndReset(), out bufferByte);
+            byte[] hash;
+            CryptographicBuffer.CopyToByteArray(hashProvider.GetValueAndReset(), out hash);
             //first 16 bytes
-            Array.Copy(bufferByte, 0, keyBuffer, 0, 16);
+            Array.Copy(hash, 0, keyBuffer, 0, 16);
             //right 16 bytes
-            Array.Copy(bufferByte, 0, keyBuffer, 15, 16);
+            Array.Copy(hash, 0, keyBuffer, 15, 16);
          
 
             return aesProvider.CreateSymmetricKey(CryptographicBuffer.CreateFromByteArray(keyBuffer));
@@ -66,20 +66,20 @@ namespace Crocs_World_Run
         private byte[] encryptWithCryptoKey(byte[] plainBytes, CryptographicKey key)
         {
             IBuffer plainBuffer = CryptographicBuffer.CreateFromByteArray(plainBytes);
-            byte[] plain;
+            byte[] encrypted;
 
-            CryptographicBuffer.CopyToByteArray(CryptographicEngine.Encrypt(cryptoKey, plainBuffer, null), out plain);
+            CryptographicBuffer.CopyToByteArray(CryptographicEngine.Encrypt(cryptoKey, plainBuffer, null), out encrypted);
 
-            return plain;
+            return encrypted;
         }
 
-        private byte[] decryptWithCryptoKey(byte[] plainBytes, CryptographicKey key)
+        private byte[] decryptWithCryptoKey(byte[] cipherBytes, CryptographicKey key)
         {
-            IBuffer plainBuffer = CryptographicBuffer.CreateFromByteArray(plainBytes);
+            IBuffer cipherBuffer = CryptographicBuffer.CreateFromByteArray(cipherBytes);
             byte[] plain;
 
 
-            CryptographicBuffer.CopyToByteArray(CryptographicEngine.Decrypt(cryptoKey, plainBuffer, null), out plain);
+            CryptographicBuffer.CopyToByteArray(CryptographicEngine.Decrypt(cryptoKey, cipherBuffer, null), out plain);
 
             return plain;
 
@@ -93,9 +93,7 @@ namespace Crocs_World_Run
         {
             byte[] encryptedBytes = this.encryptWithCryptoKey(plainBytes, cryptoKey);
 
-            string finalString = System.Convert.ToBase64String(encryptedBytes);
-
-            return finalString;
+            return System.Convert.ToBase64String(encryptedBytes);
         }
 
         public String decrypt(byte[] plainBytes)
@@ -113,9 +111,7 @@ namespace Crocs_World_Run
 
             byte[] encryptedBytes = this.encryptWithCryptoKey(plainBytes, cryptoKey);
 
-            string finalString = System.Convert.ToBase64String(encryptedBytes);
-
-            return finalString;
+            return System.Convert.ToBase64String(encryptedBytes);
         }
 
         public String decrypt(String plainText)
@@ -137,9 +133,7 @@ namespace Crocs_World_Run
             IBuffer buff = CryptographicBuffer.ConvertStringToBinary(str, BinaryStringEncoding.Utf8);             
 
             var hashed = alg.HashData(buff);
-            var res = CryptographicBuffer.EncodeToHexString(hashed);
-
-            return res;
+            return CryptographicBuffer.EncodeToHexString(hashed);
         }       
     }
 }

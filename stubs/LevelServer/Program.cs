@@ -47,14 +47,14 @@ namespace LevelServer
             {
                 foreach (string line in File.ReadAllLines(index))
                 {
-                    string[] p = line.Split(';');
-                    if (p.Length < 7)
+                    string[] fields = line.Split(';');
+                    if (fields.Length < 7)
                         continue;
-                    Level l = new Level { Id = p[0], Name = p[1], Version = int.Parse(p[2]), User = p[3], Published = long.Parse(p[4]), Downloads = int.Parse(p[5]) };
-                    foreach (string r in p[6].Split(',', StringSplitOptions.RemoveEmptyEntries))
-                        l.Ratings[r.Split('=')[0]] = int.Parse(r.Split('=')[1]);
-                    levels.Add(l);
-                    clock = Math.Max(clock, l.Published);
+                    Level level = new Level { Id = fields[0], Name = fields[1], Version = int.Parse(fields[2]), User = fields[3], Published = long.Parse(fields[4]), Downloads = int.Parse(fields[5]) };
+                    foreach (string rating in fields[6].Split(',', StringSplitOptions.RemoveEmptyEntries))
+                        level.Ratings[rating.Split('=')[0]] = int.Parse(rating.Split('=')[1]);
+                    levels.Add(level);
+                    clock = Math.Max(clock, level.Published);
                 }
             }
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
