@@ -64,7 +64,7 @@ namespace DraleRel
             Infinite
         }
 
-        public sealed class AdAvailaibilityEvent : EventArgs
+        public sealed class AdAvailabilityEvent : EventArgs
         {
             public int Count { get; set; }
             public string Placement { get; set; }
@@ -80,7 +80,7 @@ namespace DraleRel
         private DateTime sleepUntil = DateTime.MinValue;
         private bool shutdown;
 
-        public event EventHandler<AdAvailaibilityEvent> AdAvailability;
+        public event EventHandler<AdAvailabilityEvent> AdAvailability;
 
         public AdManager(string ns, string endpoint, AdFetchMode mode, string placement)
         {
@@ -136,7 +136,7 @@ namespace DraleRel
         /// <summary>
         /// Announces the ads ready now and, for an auto-cached placement, fetches the next.
         /// </summary>
-        public void FireAddAvailabilityChanges()
+        public void FireAdAvailabilityChanges()
         {
             RaiseAvailability();
             if (adFetch == AdFetchMode.Infinite)
@@ -191,12 +191,12 @@ namespace DraleRel
 
         private void RaiseAvailability()
         {
-            AdAvailability?.Invoke(this, new AdAvailaibilityEvent { Count = Playable().Count, Placement = placement });
+            AdAvailability?.Invoke(this, new AdAvailabilityEvent { Count = Playable().Count, Placement = placement });
         }
 
         private async Task FetchAsync()
         {
-            var env = InstanceManager.Environemnt[ns];
+            var env = InstanceManager.Environments[ns];
             await fetchLock.WaitAsync();
             try
             {
@@ -293,7 +293,7 @@ namespace DraleRel
             catch (Exception e)
             {
                 bundle.State = AdBundleState.BAD;
-                InstanceManager.Environemnt[ns].GetLogger<AdManager>().Error($"Loading ad {bundle.Id}", e);
+                InstanceManager.Environments[ns].GetLogger<AdManager>().Error($"Loading ad {bundle.Id}", e);
             }
         }
     }

@@ -21,7 +21,7 @@ namespace DraleRel
         /// reports false unless the flag was set directly.
         /// </summary>
         [DataMember] public TimeSpan AdDuration { get; set; } = TimeSpan.MinValue;
-        [DataMember] public string AdType { get; set; } = "zenteza_local";
+        [DataMember] public string AdType { get; set; } = Constants.AD_TYPE_LEGACY;
         [DataMember] public DateTime StartTime { get; set; } = DateTime.Now;
         [DataMember] public DateTime EndTime { get; set; } = DateTime.Now;
         [DataMember] public List<TimeSpan> PlaysDuration { get; set; } = new List<TimeSpan>();

@@ -105,7 +105,7 @@ namespace DraleRel
 		internal const string API_ERROR					  		= "error";
 		internal const string API_USECUSTOMCLOSE		  		= "usecustomclose";
 		internal const string API_USECUSTOMPRIVACY		  		= "usecustomprivacy";
-		internal const string API_USERINTERFACTION		  		= "action";
+		internal const string API_USERINTERACTION		  		= "action";
 		internal const string API_ACTIONWITHVALUE		  		= "actionwithvalue";
 		internal const string API_SUCCESSFULVIEW		  		= "successfulview";
 		/// <summary>
@@ -126,7 +126,7 @@ namespace DraleRel
 		internal const string APIPARAM_INVISIBLE				= "invisible";
 		internal const string APIPARAM_VISIBLE			  		= "visible";
 		internal const string APIPARAM_GONE				  		= "gone";
-		internal const string APIPARAM_PORTARIT			  		= "portrait";
+		internal const string APIPARAM_PORTRAIT			  		= "portrait";
 		internal const string APIPARAM_LANDSCAPE		  		= "landscape";
 		internal const string APIPARAM_NONE				  		= "none";
 		internal const string APIPARAM_UNDEFINED		  		= "undefined";

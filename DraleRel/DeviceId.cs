@@ -37,7 +37,7 @@ namespace DraleRel
             }
         }
 
-        private string sPackageName;
+        private string packageName;
         private string appVersion;
         /// <summary>
         /// Read once when the object is created, so a change made later by the user is not seen.
@@ -60,20 +60,20 @@ namespace DraleRel
         {
             get
             {
-                if (sPackageName == null)
+                if (packageName == null)
                 {
                     try
                     {
-                        sPackageName = Application.Current.GetType().FullName;
+                        packageName = Application.Current.GetType().FullName;
                     }
                     catch (Exception)
                     {
-                        sPackageName = "invalid package name";
+                        packageName = "invalid package name";
                     }
                 }
 
                 // The raw name is cached, but it is URL-encoded again on every read.
-                return WebUtility.UrlEncode(sPackageName);
+                return WebUtility.UrlEncode(packageName);
             }
         }
 
@@ -81,29 +81,29 @@ namespace DraleRel
         {
             get
             {
-                string fakeIfa = string.Empty;
+                string ifa = string.Empty;
                 // A 32-character id is used as it is. Anything else is replaced by an MD5 digest
                 // built from the hardware id.
                 if (advertisingId == null || advertisingId.Length != 32)
                 {
-                     fakeIfa = "this is fake ifa" + HardwareId;
+                     ifa = "this is fake ifa" + HardwareId;
 
-                    fakeIfa = MiscUtils.GetStringMD5(fakeIfa);
+                    ifa = MiscUtils.GetStringMD5(ifa);
                 }
                 else
                 {
-                    fakeIfa = advertisingId;
+                    ifa = advertisingId;
                 }
 
                 // The dashes turn 32 characters into the 8-4-4-4-12 form of 36 characters. Each
                 // position counts the dashes already inserted, so the order of these inserts
                 // matters.
-                fakeIfa = fakeIfa.Insert(8, "-");
-                fakeIfa = fakeIfa.Insert(13, "-");
-                fakeIfa = fakeIfa.Insert(18, "-");
-                fakeIfa = fakeIfa.Insert(23, "-");
+                ifa = ifa.Insert(8, "-");
+                ifa = ifa.Insert(13, "-");
+                ifa = ifa.Insert(18, "-");
+                ifa = ifa.Insert(23, "-");
 
-                return fakeIfa.ToUpper();
+                return ifa.ToUpper();
             }
         }
 

@@ -44,11 +44,11 @@ namespace DraleRel
                 // creating the WebView.
                 if (!setting.Values.ContainsKey("zenteza_user_agent"))
                 {
-                    var wv = new WebView();
-                    wv.NavigateToString("<html></html>");
+                    var webView = new WebView();
+                    webView.NavigateToString("<html></html>");
                     var navigated = new TaskCompletionSource<bool>();
 
-                    wv.LoadCompleted += (s, arg) =>
+                    webView.LoadCompleted += (s, arg) =>
                     {
                         navigated.SetResult(true);
                     };
@@ -57,35 +57,31 @@ namespace DraleRel
                     await navigated.Task;
 
                     ApplicationDataContainer local = ApplicationData.Current.LocalSettings;
-                    Object value;
+                    var useragent = await webView.InvokeScriptAsync("eval", new[] { "navigator.userAgent;" });
 
-                    var useragent = await wv.InvokeScriptAsync("eval", new[] { "navigator.userAgent;" });
+                    local.Values["zenteza_user_agent"] = useragent;
 
-                    value = useragent;
-
-                    local.Values["zenteza_user_agent"] = value;
-
-                    wv = null;
+                    webView = null;
                 }
 
                 //Get Windows landing page version number from local setting
                 if (!setting.Values.ContainsKey("zenteza_windows_version"))
                 {
-                    string OSVersion = await MiscUtils.GetWindowsVersionAsync();
+                    string windowsVersion = await MiscUtils.GetWindowsVersionAsync();
 
-                    switch (OSVersion)
+                    switch (windowsVersion)
                     {
                         case "":
                             ApplicationData.Current.LocalSettings.Values["zenteza_windows_version"] = "unknown";
                             break;
-                        case var _ when OSVersion.StartsWith("10"):
+                        case var _ when windowsVersion.StartsWith("10"):
                             ApplicationData.Current.LocalSettings.Values["zenteza_windows_version"] = "10.0.0.0"; //Win10
                             break;
-                        case var _ when OSVersion.StartsWith("6.3"):
+                        case var _ when windowsVersion.StartsWith("6.3"):
                             ApplicationData.Current.LocalSettings.Values["zenteza_windows_version"] = "8.1.0.0";  //Win8.1
                             break;
                         default:
-                            ApplicationData.Current.LocalSettings.Values["zenteza_windows_version"] = OSVersion;
+                            ApplicationData.Current.LocalSettings.Values["zenteza_windows_version"] = windowsVersion;
                             break;
                     }
                 }
@@ -94,7 +90,7 @@ namespace DraleRel
                 // above.
                 UserAgent = (string)setting.Values["zenteza_user_agent"];
 
-                FreeSpc = await MiscUtils.GetFreeSpace(ApplicationData.Current.LocalFolder);
+                FreeSpace = await MiscUtils.GetFreeSpace(ApplicationData.Current.LocalFolder);
                 done.SetResult(true);
             }).GetAwaiter().GetResult();
 
@@ -127,7 +123,7 @@ namespace DraleRel
             done.Task.GetAwaiter().GetResult();
         }
 
-        public ulong FreeSpc { get; set; }
+        public ulong FreeSpace { get; set; }
 
         public string UserAgent { get; private set; }
 
@@ -141,26 +137,26 @@ namespace DraleRel
             get
             {
                 string advertisingId = Windows.System.UserProfile.AdvertisingManager.AdvertisingId;
-                string fakeIfa = string.Empty;
+                string ifa = string.Empty;
                 // Same rule as in DeviceId, except that the advertising id is read fresh on every
                 // call.
                 if (advertisingId == null || advertisingId.Length != 32)
                 {
-                    fakeIfa = "this is fake ifa" + HardwareId;
+                    ifa = "this is fake ifa" + HardwareId;
 
-                    fakeIfa = MiscUtils.GetStringMD5(fakeIfa);
+                    ifa = MiscUtils.GetStringMD5(ifa);
                 }
                 else
                 {
-                    fakeIfa = advertisingId;
+                    ifa = advertisingId;
                 }
 
-                fakeIfa = fakeIfa.Insert(8, "-");
-                fakeIfa = fakeIfa.Insert(13, "-");
-                fakeIfa = fakeIfa.Insert(18, "-");
-                fakeIfa = fakeIfa.Insert(23, "-");
+                ifa = ifa.Insert(8, "-");
+                ifa = ifa.Insert(13, "-");
+                ifa = ifa.Insert(18, "-");
+                ifa = ifa.Insert(23, "-");
 
-                return fakeIfa.ToUpper();
+                return ifa.ToUpper();
             }
         }
 
@@ -307,9 +303,9 @@ namespace DraleRel
         {
             string result = "";
 
-            bool is_setting = ApplicationData.Current.LocalSettings.Values.ContainsKey("zenteza_vduid");
+            bool hasVduid = ApplicationData.Current.LocalSettings.Values.ContainsKey("zenteza_vduid");
 
-            if (is_setting)
+            if (hasVduid)
             {
                 result = (string)ApplicationData.Current.LocalSettings.Values["zenteza_vduid"];
             }
@@ -341,9 +337,9 @@ namespace DraleRel
             }
 
             // lmt is the inverse of tracking: "1" means limited tracking.
-            string limited_ad_tracking_get_param = "1";
+            string limitedAdTracking = "1";
             if (AdTrackingEnabled) {
-                limited_ad_tracking_get_param = "0";
+                limitedAdTracking = "0";
             }
 
             var map = new Dictionary<string, string>();
@@ -357,7 +353,7 @@ namespace DraleRel
             map.Add("device[ua]", UserAgent);
             map.Add("device[model]", Model);
             map.Add("device[ifa]", AdvertisingId);
-            map.Add("device[lmt]", limited_ad_tracking_get_param);
+            map.Add("device[lmt]", limitedAdTracking);
             map.Add("device[make]", Manufacturer);
 
 
@@ -370,7 +366,7 @@ namespace DraleRel
             map.Add("device[ext][zenteza][windows][battery_state]", batteryState);
             map.Add("device[ext][zenteza][windows][battery_saver_enabled]", batteryOptimizationState);
             map.Add("device[ext][zenteza][windows][battery_level]", batteryLevel);
-            map.Add("device[ext][zenteza][windows][storage_bytes_available]", FreeSpc.ToString());
+            map.Add("device[ext][zenteza][windows][storage_bytes_available]", FreeSpace.ToString());
             map.Add("device[ext][zenteza][windows][time_zone]", MiscUtils.GetCurrentCLDRTimeZone());
             map.Add("device[ext][zenteza][windows][os_name]", OsName);
 

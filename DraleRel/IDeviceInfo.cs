@@ -29,7 +29,7 @@ namespace DraleRel
         /// <summary>
         /// Unsigned, so a free space value can never be negative.
         /// </summary>
-        ulong FreeSpc { get; set; }
+        ulong FreeSpace { get; set; }
 
         ConfigConnectionType ConnectionType { get; }
 

@@ -7,6 +7,6 @@ namespace DraleRel
     /// </summary>
     internal interface ILogConsumer
     {
-        void Log(Type t, LogLevel level, params object[] values);
+        void Log(Type source, LogLevel level, params object[] values);
     }
 }

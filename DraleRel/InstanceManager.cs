@@ -7,12 +7,12 @@ namespace DraleRel
     /// </summary>
     internal static class InstanceManager
     {
-        public static ConcurrentDictionary<string, IEnvironment> Environemnt { get; } = new ConcurrentDictionary<string, IEnvironment>();
+        public static ConcurrentDictionary<string, IEnvironment> Environments { get; } = new ConcurrentDictionary<string, IEnvironment>();
 
         public static void RegisterNameSpace(string ns, IEnvironment environment)
         {
             environment.NameSpace = ns;
-            Environemnt[ns] = environment;
+            Environments[ns] = environment;
         }
     }
 }

@@ -181,8 +181,8 @@ namespace DraleRel
             {
                 if (!loaded && persistent)
                 {
-                    db = await InstanceManager.Environemnt[ns].GetDbSafeAsync();
-                    table = InstanceManager.Environemnt[ns].GetTableSafe<NetworkRequest>();
+                    db = await InstanceManager.Environments[ns].GetDbSafeAsync();
+                    table = InstanceManager.Environments[ns].GetTableSafe<NetworkRequest>();
                     foreach (var r in await table.LoadAllAsync())
                     {
                         // A request that was on its way when the program stopped is sent again.
@@ -287,7 +287,7 @@ namespace DraleRel
             }
             catch (Exception e)
             {
-                InstanceManager.Environemnt[ns].GetLogger<NetworkManager>().Error("RequestComplete", e);
+                InstanceManager.Environments[ns].GetLogger<NetworkManager>().Error("RequestComplete", e);
             }
         }
 

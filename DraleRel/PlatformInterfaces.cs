@@ -67,23 +67,23 @@ namespace DraleRel
 				DraleRel.InstanceManager.RegisterNameSpace("DraleRel", new DraleRel.StandardEnvironment());
 				// A clean start is forced whenever the environment reports it needs cleanup. The
 				// caller's config object is changed in place.
-				cfg.CleanStart = cfg.CleanStart || DraleRel.InstanceManager.Environemnt["DraleRel"].NeedCleanup;
+				cfg.CleanStart = cfg.CleanStart || DraleRel.InstanceManager.Environments["DraleRel"].NeedCleanup;
 				if (cfg.CleanStart)
 				{
-					DraleRel.InstanceManager.Environemnt["DraleRel"].IsFatal = true;
+					DraleRel.InstanceManager.Environments["DraleRel"].IsFatal = true;
 				}
 				// Trying to catch switch to the null plugin
 				if ((cfg.PluginName != null) && (validPluginNames.Contains(cfg.PluginName)))
 				{
-					DraleRel.InstanceManager.Environemnt["DraleRel"].PluginName = string.Format("{0}/{1}", cfg.PluginName, cfg.PluginVersion);
+					DraleRel.InstanceManager.Environments["DraleRel"].PluginName = string.Format("{0}/{1}", cfg.PluginName, cfg.PluginVersion);
 				}
-				DraleRel.InstanceManager.Environemnt["DraleRel"].NetworkManager = new DraleRel.NetworkManager("DraleRel", true);
-				DraleRel.InstanceManager.Environemnt["DraleRel"].EndPoint = endPointString;
-				DraleRel.InstanceManager.Environemnt["DraleRel"].DeviceId.PublisherId = publisher;
-				DraleRel.InstanceManager.Environemnt["DraleRel"].Placements = placements;
+				DraleRel.InstanceManager.Environments["DraleRel"].NetworkManager = new DraleRel.NetworkManager("DraleRel", true);
+				DraleRel.InstanceManager.Environments["DraleRel"].EndPoint = endPointString;
+				DraleRel.InstanceManager.Environments["DraleRel"].DeviceId.PublisherId = publisher;
+				DraleRel.InstanceManager.Environments["DraleRel"].Placements = placements;
 				instance = new DraleRel.ZentezaAdClient("DraleRel", placements);
 			}
-			else if (!publisher.Equals(DraleRel.InstanceManager.Environemnt["DraleRel"].DeviceId.PublisherId) || !endPointString.Equals(DraleRel.InstanceManager.Environemnt["DraleRel"].EndPoint))
+			else if (!publisher.Equals(DraleRel.InstanceManager.Environments["DraleRel"].DeviceId.PublisherId) || !endPointString.Equals(DraleRel.InstanceManager.Environments["DraleRel"].EndPoint))
 			{
 				throw new System.InvalidOperationException("DraleRel already initialized with different AppID and/or EndPoint.");
 			}
@@ -113,20 +113,20 @@ namespace DraleRel
 		/// </summary>
 		public AdConfig Clone()
 		{
-			AdConfig ncfg = new AdConfig();
-			ncfg.AdContainer = this.AdContainer;
-			ncfg.Incentivized = this.Incentivized;
-			ncfg.Orientation = this.Orientation;
-			ncfg.SoundEnabled = this.SoundEnabled;
-			ncfg.IncentivizedDialogTitle = this.IncentivizedDialogTitle;
-			ncfg.IncentivizedDialogBody = this.IncentivizedDialogBody;
-			ncfg.IncentivizedDialogCloseButton = this.IncentivizedDialogCloseButton;
-			ncfg.IncentivizedDialogContinueButton = this.IncentivizedDialogContinueButton;
-			ncfg.UserId = this.UserId;
-			ncfg.Placement = this.Placement;
-			ncfg.BackButtonImmediatelyEnabled = this.BackButtonImmediatelyEnabled;
+			AdConfig copy = new AdConfig();
+			copy.AdContainer = this.AdContainer;
+			copy.Incentivized = this.Incentivized;
+			copy.Orientation = this.Orientation;
+			copy.SoundEnabled = this.SoundEnabled;
+			copy.IncentivizedDialogTitle = this.IncentivizedDialogTitle;
+			copy.IncentivizedDialogBody = this.IncentivizedDialogBody;
+			copy.IncentivizedDialogCloseButton = this.IncentivizedDialogCloseButton;
+			copy.IncentivizedDialogContinueButton = this.IncentivizedDialogContinueButton;
+			copy.UserId = this.UserId;
+			copy.Placement = this.Placement;
+			copy.BackButtonImmediatelyEnabled = this.BackButtonImmediatelyEnabled;
 
-			return ncfg;
+			return copy;
 		}
 	}
 

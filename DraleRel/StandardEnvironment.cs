@@ -91,7 +91,7 @@ namespace DraleRel
             var instance = GetDbSafeAsync().Result;
             try
             {
-                return instance.Table<T>(typeof(T).Name + placement, row => MiscUtilsKey(row));
+                return instance.Table<T>(typeof(T).Name + placement, row => RowKey(row));
             }
             catch (Exception e)
             {
@@ -99,11 +99,11 @@ namespace DraleRel
                 if (rethrow)
                     throw;
                 File.Delete(Path.Combine(DbFolder, typeof(T).Name + placement + ".json"));
-                return instance.Table<T>(typeof(T).Name + placement, row => MiscUtilsKey(row));
+                return instance.Table<T>(typeof(T).Name + placement, row => RowKey(row));
             }
         }
 
-        private static object MiscUtilsKey(DBEntity row) => utils.MiscUtils.ToPrimitiveType(row.GetPrimaryKey());
+        private static object RowKey(DBEntity row) => utils.MiscUtils.ToPrimitiveType(row.GetPrimaryKey());
 
         /// <summary>
         /// A new player for each ad.

@@ -14,8 +14,8 @@ namespace DraleRel
         private Task<bool> LoadViewAsync(IAdViewPlay player)
         {
             var config = player.AdContext.AdConfig;
-            lock (previews)
-                previews[config.Placement] = player.AdContext.Content;
+            lock (previousContents)
+                previousContents[config.Placement] = player.AdContext.Content;
             if (config.AdContainer != null)
                 config.AdContainer.Content = player as UIElement;
             else

@@ -26,20 +26,20 @@ namespace DraleRel
     {
         internal bool IsPlaying(string placement )
         {
-            lock (isPlaying)
-                return placement != null && isPlaying.ContainsKey(placement) && isPlaying[placement] != PlayState.None;
+            lock (playStates)
+                return placement != null && playStates.ContainsKey(placement) && playStates[placement] != PlayState.None;
         }
 
-        private Dictionary<string, UIElement> previews = new Dictionary<string, UIElement>();
+        private Dictionary<string, UIElement> previousContents = new Dictionary<string, UIElement>();
 
-        private Dictionary<string, adSessionInfo> SessionToAd = new Dictionary<string, adSessionInfo>();
+        private Dictionary<string, adSessionInfo> sessionsByAdId = new Dictionary<string, adSessionInfo>();
         private object objectLock = new object();
         private object playLock = new object();
         private object initializedLock = new object();
-        private SemaphoreSlim configSheduleLock = new SemaphoreSlim(1, 1);
-        private Dictionary<string, PlayState> isPlaying = new Dictionary<string, PlayState>();
+        private SemaphoreSlim configScheduleLock = new SemaphoreSlim(1, 1);
+        private Dictionary<string, PlayState> playStates = new Dictionary<string, PlayState>();
         private NetworkManager netManager;
-        private Dictionary<string, AdManager> adManager;
+        private Dictionary<string, AdManager> adManagers;
         private string ns;
         private IDiagnosticLog Log;
         private string nsNewRequest;
@@ -81,85 +81,85 @@ namespace DraleRel
             {
                 lock (objectLock)
                 {
-                    InstanceManager.Environemnt[ns].Diagnostic.AddEventHandler(value);
+                    InstanceManager.Environments[ns].Diagnostic.AddEventHandler(value);
                 }
             }
             remove
             {
                 lock (objectLock)
                 {
-                    InstanceManager.Environemnt[ns].Diagnostic.RemoveEventHandler(value);
+                    InstanceManager.Environments[ns].Diagnostic.RemoveEventHandler(value);
                 }
             }
         }
 
-        private EventRegistrationTokenTable<EventHandler<AdPlayableEventArgs>> nq;
+        private EventRegistrationTokenTable<EventHandler<AdPlayableEventArgs>> adPlayableChangedTokens;
 
         public event EventHandler<AdPlayableEventArgs> OnAdPlayableChanged
         {
             add
             {
-                EventRegistrationTokenTable<EventHandler<AdPlayableEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref nq).AddEventHandler(value);
+                EventRegistrationTokenTable<EventHandler<AdPlayableEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref adPlayableChangedTokens).AddEventHandler(value);
             }
             remove
             {
-                EventRegistrationTokenTable<EventHandler<AdPlayableEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref nq).RemoveEventHandler(value);
+                EventRegistrationTokenTable<EventHandler<AdPlayableEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref adPlayableChangedTokens).RemoveEventHandler(value);
             }
         }
 
-        private EventRegistrationTokenTable<EventHandler<AdEventArgs>> nr;
+        private EventRegistrationTokenTable<EventHandler<AdEventArgs>> adStartTokens;
 
         public event EventHandler<AdEventArgs> OnAdStart
         {
             add
             {
-                EventRegistrationTokenTable<EventHandler<AdEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref nr).AddEventHandler(value);
+                EventRegistrationTokenTable<EventHandler<AdEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref adStartTokens).AddEventHandler(value);
             }
             remove
             {
-                EventRegistrationTokenTable<EventHandler<AdEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref nr).RemoveEventHandler(value);
+                EventRegistrationTokenTable<EventHandler<AdEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref adStartTokens).RemoveEventHandler(value);
             }
         }
 
-        private EventRegistrationTokenTable<EventHandler<AdEndEventArgs>> nt;
+        private EventRegistrationTokenTable<EventHandler<AdEndEventArgs>> adEndTokens;
 
         public event EventHandler<AdEndEventArgs> OnAdEnd
         {
             add
             {
-                EventRegistrationTokenTable<EventHandler<AdEndEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref nt).AddEventHandler(value);
+                EventRegistrationTokenTable<EventHandler<AdEndEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref adEndTokens).AddEventHandler(value);
             }
             remove
             {
-                EventRegistrationTokenTable<EventHandler<AdEndEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref nt).RemoveEventHandler(value);
+                EventRegistrationTokenTable<EventHandler<AdEndEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref adEndTokens).RemoveEventHandler(value);
             }
         }
 
-        private EventRegistrationTokenTable<EventHandler<AdViewEventArgs>> nu;
+        private EventRegistrationTokenTable<EventHandler<AdViewEventArgs>> videoViewTokens;
 
         public event EventHandler<AdViewEventArgs> OnVideoView
         {
             add
             {
-                EventRegistrationTokenTable<EventHandler<AdViewEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref nu).AddEventHandler(value);
+                EventRegistrationTokenTable<EventHandler<AdViewEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref videoViewTokens).AddEventHandler(value);
             }
             remove
             {
-                EventRegistrationTokenTable<EventHandler<AdViewEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref nu).RemoveEventHandler(value);
+                EventRegistrationTokenTable<EventHandler<AdViewEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref videoViewTokens).RemoveEventHandler(value);
             }
         }
 
-        private EventRegistrationTokenTable<EventHandler<InitCompletedArgs>> nv;
+        private EventRegistrationTokenTable<EventHandler<InitCompletedArgs>> initCompletedTokens;
 
         public event EventHandler<InitCompletedArgs> OnInitCompleted
         {
             add
             {
-                EventRegistrationTokenTable<EventHandler<InitCompletedArgs>>.GetOrCreateEventRegistrationTokenTable(ref nv).AddEventHandler(value);
+                EventRegistrationTokenTable<EventHandler<InitCompletedArgs>>.GetOrCreateEventRegistrationTokenTable(ref initCompletedTokens).AddEventHandler(value);
             }
             remove
             {
-                EventRegistrationTokenTable<EventHandler<InitCompletedArgs>>.GetOrCreateEventRegistrationTokenTable(ref nv).RemoveEventHandler(value);
+                EventRegistrationTokenTable<EventHandler<InitCompletedArgs>>.GetOrCreateEventRegistrationTokenTable(ref initCompletedTokens).RemoveEventHandler(value);
             }
         }
 
@@ -177,7 +177,7 @@ namespace DraleRel
         /// Reports playability of the first placement only. After startup, that is the
         /// alphabetically first one, because the placements array is sorted then.
         /// </summary>
-        public bool AdPlayable => adPlayable.Count > (uint)0 ? IsAdPlayable(placements[0]) : false;
+        public bool AdPlayable => adPlayable.Count > 0 ? IsAdPlayable(placements[0]) : false;
         public bool IsAdPlayable(string placement)
         {
             if (!isInitialized)
@@ -188,7 +188,7 @@ namespace DraleRel
 
         public void LoadAd(string placement)
         {
-            if (!adManager.ContainsKey(placement))
+            if (!adManagers.ContainsKey(placement))
             {
                 Log.Warn($"There is no AdManager with placement {placement}");
                 return;
@@ -196,23 +196,20 @@ namespace DraleRel
 
             // Auto-cached placements keep fetching without end. For the others, one fetch is
             // requested.
-            if (adManager[placement].AdFetch != AdManager.AdFetchMode.Infinite)
-                adManager[placement].AdFetch = AdManager.AdFetchMode.OneShot;
+            if (adManagers[placement].AdFetch != AdManager.AdFetchMode.Infinite)
+                adManagers[placement].AdFetch = AdManager.AdFetchMode.OneShot;
         }
 
         public string DumpContent()
         {
             JsonObject result = new JsonObject();
-            JsonObject networkDump = netManager.DumpContent();
-            JsonObject adManagerDump = null;
-            result.Add("networkManager", networkDump);
+            result.Add("networkManager", netManager.DumpContent());
             if (placements != null)
             {
                 // A placement has an AdManager only once a config that lists it has applied.
-                foreach (var s in placements.Where(adManager.ContainsKey))
+                foreach (var placement in placements.Where(adManagers.ContainsKey))
                 {
-                    adManagerDump = adManager[s].DumpContent();
-                    result.Add("adManager_" + s, adManagerDump);
+                    result.Add("adManager_" + placement, adManagers[placement].DumpContent());
                 }
             }
             return result.Stringify();
@@ -238,16 +235,16 @@ namespace DraleRel
             {
                 get
                 {
-                    var ret = false;
+                    var playable = false;
                     if(placement != null && adPlayable.ContainsKey(placement))
                     {
                         lock (objectLock)
                         {
-                            if(this.Count > (uint)0)
-                                ret = adPlayable[placement];
+                            if(this.Count > 0)
+                                playable = adPlayable[placement];
                         }
                     }
-                    return ret;
+                    return playable;
                 }
 
                 set
@@ -255,7 +252,7 @@ namespace DraleRel
                     bool oldValue;
                     // Count never changes after construction. A placement not given to the
                     // constructor throws on write.
-                    if(this.Count > (uint)0)
+                    if(this.Count > 0)
                     {
                         lock (objectLock)
                         {
@@ -263,7 +260,7 @@ namespace DraleRel
                             adPlayable[placement] = value;
                         }
 
-                        var onAdPlayableChanged = EventRegistrationTokenTable<EventHandler<AdPlayableEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref parent.nq).InvocationList;
+                        var onAdPlayableChanged = EventRegistrationTokenTable<EventHandler<AdPlayableEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref parent.adPlayableChangedTokens).InvocationList;
 
                         // The event is raised only on a real change and off the calling thread, so
                         // that a handler exception is logged rather than thrown to the setter.
@@ -292,7 +289,7 @@ namespace DraleRel
             // Duplicate placements are removed before anything else so that the PlayableAd
             // constructor does not throw on a repeated key.
             placements = placements.Distinct().ToArray();
-            Log = InstanceManager.Environemnt[appId].GetLogger<ZentezaAdClient>();
+            Log = InstanceManager.Environments[appId].GetLogger<ZentezaAdClient>();
             this.ns = appId;
 
             //attaching event handlers
@@ -305,16 +302,16 @@ namespace DraleRel
             nsSessionEnd = appId + "_sdk_session_end";
             this.placements = placements;
 
-            InstanceManager.Environemnt[appId].Resuming += DraleRel_Resuming;
-            InstanceManager.Environemnt[appId].Suspending += DraleRel_Suspending;
-            netManager = InstanceManager.Environemnt[appId].NetworkManager;
+            InstanceManager.Environments[appId].Resuming += DraleRel_Resuming;
+            InstanceManager.Environments[appId].Suspending += DraleRel_Suspending;
+            netManager = InstanceManager.Environments[appId].NetworkManager;
             netManager.RequestComplete += NetManager_RequestComplete;
-            adManager = new Dictionary<string, AdManager>();
+            adManagers = new Dictionary<string, AdManager>();
 
             // Init observable
             adPlayable = new PlayableAd(this, placements);
 
-            locationManager = InstanceManager.Environemnt[appId].LocationManager;
+            locationManager = InstanceManager.Environments[appId].LocationManager;
 
             Task.Run(async () =>
             {
@@ -325,14 +322,14 @@ namespace DraleRel
                     netManager.Pause();
                     // ready and init end as failed, so that calls waiting on them return.
                     ready.SetResult(false);
-                    EventRegistrationTokenTable<EventHandler<InitCompletedArgs>>.GetOrCreateEventRegistrationTokenTable(ref nv).InvocationList?.Invoke(this, new InitCompletedArgs("Not enough free space"));
+                    EventRegistrationTokenTable<EventHandler<InitCompletedArgs>>.GetOrCreateEventRegistrationTokenTable(ref initCompletedTokens).InvocationList?.Invoke(this, new InitCompletedArgs("Not enough free space"));
                     return;
                 }
 
-                db = await InstanceManager.Environemnt[appId].GetDbSafeAsync();
+                db = await InstanceManager.Environments[appId].GetDbSafeAsync();
                 try
                 {
-                    sessions = InstanceManager.Environemnt[appId].GetTableSafe<AdSession>();
+                    sessions = InstanceManager.Environments[appId].GetTableSafe<AdSession>();
 
                     // Make request for config
                     var cids = await netManager.FindActiveRequestsByCidsAsync(nsConfig);
@@ -340,21 +337,21 @@ namespace DraleRel
                     {
                         // Start Fetching new ad config
                         Log.Trace("Have no previous config, requesting new");
-                        InstanceManager.Environemnt[appId].NetworkManager.Resume();
+                        InstanceManager.Environments[appId].NetworkManager.Resume();
                         RequestConfig(TimeSpan.FromSeconds(0));
                     }
                     else
                     {
                         var r = await netManager.GetRequestAsync(cids[0]);
-                        JsonValue cPlacements = null;
+                        JsonValue cachedPlacements = null;
                         bool freshConfig = true;
-                        if (JsonValue.TryParse(r.Data["request[placements]"], out cPlacements))
+                        if (JsonValue.TryParse(r.Data["request[placements]"], out cachedPlacements))
                         {
-                            var jsonPlacements = cPlacements.GetArray();
-                            uint id = 0U;
+                            var jsonPlacements = cachedPlacements.GetArray();
+                            uint index = 0U;
                             string[] configPlacements = new string[jsonPlacements.Count];
-                            for (id = 0U; id < jsonPlacements.Count; id++)
-                            { configPlacements[id] = jsonPlacements.GetStringAt(id); }
+                            for (index = 0U; index < jsonPlacements.Count; index++)
+                            { configPlacements[index] = jsonPlacements.GetStringAt(index); }
                             // Both arrays are sorted in place so that the joined strings do not
                             // depend on order. For example, {"b","a"} and {"a","b"} both become
                             // "ab" before the publisher id or the app id is appended. This also
@@ -362,12 +359,12 @@ namespace DraleRel
                             // placements[0].
                             Array.Sort(this.placements);
                             Array.Sort(configPlacements);
-                            var a = string.Join("", this.placements) + InstanceManager.Environemnt[appId].DeviceId.PublisherId;
-                            var b = string.Join("", configPlacements) + r.Data["app[id]"];
+                            var currentKey = string.Join("", this.placements) + InstanceManager.Environments[appId].DeviceId.PublisherId;
+                            var cachedKey = string.Join("", configPlacements) + r.Data["app[id]"];
                             // The cached config is treated as stale when the set of placements or
                             // the id differs from the current one. It is still applied, but with
                             // noInit, and a new config request is queued right after.
-                            if (!MiscUtils.GetStringMD5(a).Equals(MiscUtils.GetStringMD5(b)))
+                            if (!MiscUtils.GetStringMD5(currentKey).Equals(MiscUtils.GetStringMD5(cachedKey)))
                                 freshConfig = false;
                         }
                         int error = 0;
@@ -382,7 +379,7 @@ namespace DraleRel
                             {
                                 Log.Trace($"Using previos config with outdated placements array, requesting new");
                                 await ApplyConfig(r.Cid2, true);
-                                InstanceManager.Environemnt[appId].NetworkManager.Resume();
+                                InstanceManager.Environments[appId].NetworkManager.Resume();
                                 RequestConfig(TimeSpan.FromSeconds(0));
                             }
                         }
@@ -398,7 +395,7 @@ namespace DraleRel
                             // config in place until its normal update time; the manager still
                             // waits paused from its start, so it is resumed to send it.
                             await netManager.RescheduleRequestAsync(cids[0], DateTime.Now);
-                            InstanceManager.Environemnt[appId].NetworkManager.Resume();
+                            InstanceManager.Environments[appId].NetworkManager.Resume();
                         }
                         r = null;
                     }
@@ -425,12 +422,12 @@ namespace DraleRel
         private async Task SendNewRequest()
         {
             var cids = await netManager.FindActiveRequestsByCidsAsync(nsNewRequest);
-            if (InstanceManager.Environemnt[ns].IsFirstStart && cids.Count == 0)
+            if (InstanceManager.Environments[ns].IsFirstStart && cids.Count == 0)
             {
-                var req = InstanceManager.Environemnt[ns].NetworkRequest;
-                req.Query.Merge(InstanceManager.Environemnt[ns].DeviceId.AsQuery());
+                var req = InstanceManager.Environments[ns].NetworkRequest;
+                req.Query.Merge(InstanceManager.Environments[ns].DeviceId.AsQuery());
                 req.Method = NetworkRequestMethod.POSTJSON;
-                req.Url = InstanceManager.Environemnt[ns].Config.EndpointNew;
+                req.Url = InstanceManager.Environments[ns].Config.EndpointNew;
                 req.RetryCount = 5;
                 req.Group = nsNewRequest;
                 req.ExpectedContentType = NetworkResultContentType.JSON;
@@ -442,7 +439,7 @@ namespace DraleRel
         {
             // Startup is refused when less than 3 MiB, which is 3 * 1024 * 1024 = 3,145,728 bytes,
             // is free.
-            if (InstanceManager.Environemnt[ns].DeviceInfo.FreeSpc < (3 * 1024 * 1024))
+            if (InstanceManager.Environments[ns].DeviceInfo.FreeSpace < Constants.SPACE_BYTES_NEEDED)
             {
                 return false;
             }
@@ -450,7 +447,7 @@ namespace DraleRel
             return true;
         }
 
-        private void AdManager_AdAvailability(object sender, AdManager.AdAvailaibilityEvent e)
+        private void AdManager_AdAvailability(object sender, AdManager.AdAvailabilityEvent e)
         {
             Task.Run(async () =>
             {
@@ -467,7 +464,7 @@ namespace DraleRel
                     if (now < nextPlayTime)
                         await Task.Delay(nextPlayTime - now);
 
-                    adPlayable[e.Placement] = await adManager[e.Placement].isAdAvailableAsync();
+                    adPlayable[e.Placement] = await adManagers[e.Placement].isAdAvailableAsync();
                 }
                 else
                 {
@@ -493,24 +490,24 @@ namespace DraleRel
                     return null;
             }
 
-            if (!InstanceManager.Environemnt[ns].AdManagers.ContainsKey(placement))
+            if (!InstanceManager.Environments[ns].AdManagers.ContainsKey(placement))
                 return null;
 
             // The check and the claim of the placement happen under one lock, so two concurrent
             // calls cannot both pass. Only one fullscreen ad can play at any time, across all
             // placements.
-            lock (isPlaying)
+            lock (playStates)
             {
-                if (!isPlaying.ContainsKey(placement))
-                    isPlaying[placement] = PlayState.None;
+                if (!playStates.ContainsKey(placement))
+                    playStates[placement] = PlayState.None;
 
-                if (isPlaying[placement] != PlayState.None)
+                if (playStates[placement] != PlayState.None)
                 {
                     Log.Warn( "Ad for this placement already playing");
                     return null;
                 }
 
-                if (isPlaying.ContainsValue(PlayState.FullScreen))
+                if (playStates.ContainsValue(PlayState.FullScreen))
                 {
                     Log.Warn("Some ad already playing in FullScreen mode");
                     return null;
@@ -518,7 +515,7 @@ namespace DraleRel
 
                 // With no container, or with a null config, the ad takes over the whole window.
                 // That mode blocks every other play call until it is released.
-                isPlaying[placement] = config == null || config.AdContainer == null ? PlayState.FullScreen : PlayState.InView;
+                playStates[placement] = config == null || config.AdContainer == null ? PlayState.FullScreen : PlayState.InView;
             }
 
             try
@@ -529,8 +526,8 @@ namespace DraleRel
                     config = new AdConfig();
                 }
 
-                if (InstanceManager.Environemnt[ns].Config.Placements != null)
-                    foreach (Placement p in InstanceManager.Environemnt[ns].Config.Placements)
+                if (InstanceManager.Environments[ns].Config.Placements != null)
+                    foreach (Placement p in InstanceManager.Environments[ns].Config.Placements)
                     {
                         if (p.referenceId.Equals(placement))
                         {
@@ -540,14 +537,14 @@ namespace DraleRel
                     }
                 // The player's view keeps the content it replaces under this placement.
                 config.Placement = placement;
-                var curOrienation = Windows.Graphics.Display.DisplayOrientations.None;
-                var origOrienation = Windows.Graphics.Display.DisplayOrientations.None;
+                var currentOrientation = Windows.Graphics.Display.DisplayOrientations.None;
+                var originalOrientation = Windows.Graphics.Display.DisplayOrientations.None;
                 IAdViewPlay player = null;
-                InstanceManager.Environemnt[ns].DeviceInfo.Volume = (config.SoundEnabled ? 1 : 0);
+                InstanceManager.Environments[ns].DeviceInfo.Volume = (config.SoundEnabled ? 1 : 0);
 
                 Func<IAdViewPlay> getPlayer = () =>
                 {
-                    var p = InstanceManager.Environemnt[ns].AdPlayer;
+                    var newPlayer = InstanceManager.Environments[ns].AdPlayer;
 
                     UIElement content = null;
 
@@ -558,9 +555,9 @@ namespace DraleRel
                         // Otherwice show ad content in configured container
                         content = config.AdContainer.Content;
 
-                    p.Initialize(config.Clone(), content);
+                    newPlayer.Initialize(config.Clone(), content);
 
-                    return p;
+                    return newPlayer;
                 };
 
                 TransitionCollection frameTransitions = null;
@@ -581,18 +578,18 @@ namespace DraleRel
                     }
 
                     // Restore rotation preferences
-                    DisplayInformation.AutoRotationPreferences = curOrienation;
-                    DisplayInformation.AutoRotationPreferences = origOrienation;
+                    DisplayInformation.AutoRotationPreferences = currentOrientation;
+                    DisplayInformation.AutoRotationPreferences = originalOrientation;
 
                     System.GC.Collect();
 
                     // The placement is released here on every ad end and on every failed load.
                     // Without this, IsPlaying would stay true and all later plays for the
                     // placement would be refused.
-                    lock (isPlaying)
-                        isPlaying[placement] = PlayState.None;
+                    lock (playStates)
+                        playStates[placement] = PlayState.None;
                 };
-                var am = InstanceManager.Environemnt[ns].AdManagers[placement];
+                var placementManager = InstanceManager.Environments[ns].AdManagers[placement];
                 var ad = await (new Func<Task<AdBundle>>(async () =>
                {
                    var beginShowAd = new TaskCompletionSource<AdBundle>();
@@ -602,12 +599,12 @@ namespace DraleRel
 
                    Func<Task> registerAndPlay = () =>
                    {
-                       lock (SessionToAd)
+                       lock (sessionsByAdId)
                        {
                            // The session entry is keyed by ad id before PlayAd is called. The end
                            // handler then finds it, and it waits on ready until the session row
                            // has been saved.
-                           SessionToAd[player.Ad.Id] = new adSessionInfo
+                           sessionsByAdId[player.Ad.Id] = new adSessionInfo
                            {
                                Id = session.Id,
                                ready = new TaskCompletionSource<bool>()
@@ -625,8 +622,8 @@ namespace DraleRel
 
                    await DraleRel.utils.MiscUtils.ExecuteActionInUIThreadAsync(() =>
                    {
-                       curOrienation = DisplayInformation.GetForCurrentView().CurrentOrientation;
-                       origOrienation = DisplayInformation.AutoRotationPreferences;
+                       currentOrientation = DisplayInformation.GetForCurrentView().CurrentOrientation;
+                       originalOrientation = DisplayInformation.AutoRotationPreferences;
                        player = getPlayer();
                    });
 
@@ -636,9 +633,9 @@ namespace DraleRel
                         // and OnStateChanged does not wait for one.
                         started |= !arg.IsEnd;
                         if (!started)
-                            lock (SessionToAd)
-                                SessionToAd.Remove(player.Ad.Id);
-                        var c = await OnStateChanged(sender, arg, placement);
+                            lock (sessionsByAdId)
+                                sessionsByAdId.Remove(player.Ad.Id);
+                        var raiseEvent = await OnStateChanged(sender, arg, placement);
                         if (arg.IsEnd)
                         {
                             Action restoreView = async () =>
@@ -665,71 +662,71 @@ namespace DraleRel
                         else
                             beginShowAd.SetResult(player.Ad);
 
-                        if (c != null)
-                            c();
+                        if (raiseEvent != null)
+                            raiseEvent();
                     };
 
-                   if (await am.isAdAvailableAsync())
-                       cachedAd = await am.GetBundleToPlayAsync();
+                   if (await placementManager.isAdAvailableAsync())
+                       cachedAd = await placementManager.GetBundleToPlayAsync();
 
-                   bool stWait = false;
+                   bool streamingLoaded = false;
                    // Streaming is tried only when it is enabled and both wait times are positive.
                    // On a cellular connection it also requires the streaming connection setting
                    // not to be OTHER. ApplyConfig always sets that value to OTHER, so streaming
                    // never happens on cellular with configs applied there.
-                   if (InstanceManager.Environemnt[ns].Config.EnableStreaming && InstanceManager.Environemnt[ns].Config.StreamingBufferWait.TotalMilliseconds > 0d &&
-                       InstanceManager.Environemnt[ns].Config.StreamingReplyWait.TotalMilliseconds > 0d && ((MiscUtils.GetConnectionType() == DraleRel.utils.ConnectionType.Cellular && InstanceManager.Environemnt[ns].Config.StreamingConnection != ConfigConnectionType.OTHER) || MiscUtils.GetConnectionType() != DraleRel.utils.ConnectionType.Cellular))
+                   if (InstanceManager.Environments[ns].Config.EnableStreaming && InstanceManager.Environments[ns].Config.StreamingBufferWait.TotalMilliseconds > 0d &&
+                       InstanceManager.Environments[ns].Config.StreamingReplyWait.TotalMilliseconds > 0d && ((MiscUtils.GetConnectionType() == DraleRel.utils.ConnectionType.Cellular && InstanceManager.Environments[ns].Config.StreamingConnection != ConfigConnectionType.OTHER) || MiscUtils.GetConnectionType() != DraleRel.utils.ConnectionType.Cellular))
                    {
-                       NetworkRequest req = InstanceManager.Environemnt[ns].NetworkRequest;
-                       req.Data.Merge(InstanceManager.Environemnt[ns].DeviceId.AsUrlPost());
-                       req.Data.Merge(InstanceManager.Environemnt[ns].DeviceInfo.AsUrlPost());
+                       NetworkRequest req = InstanceManager.Environments[ns].NetworkRequest;
+                       req.Data.Merge(InstanceManager.Environments[ns].DeviceId.AsUrlPost());
+                       req.Data.Merge(InstanceManager.Environments[ns].DeviceInfo.AsUrlPost());
                        if (locationManager.IsLocationAvailable)
                            req.Data.Merge(locationManager.AsUrlPost());
                        req.Data.Add("request[placement][reference_id]", placement);
                        var autoCached = true;
-                       if (adManager.ContainsKey(placement) && adManager[placement].AdFetch != AdManager.AdFetchMode.Infinite)
+                       if (adManagers.ContainsKey(placement) && adManagers[placement].AdFetch != AdManager.AdFetchMode.Infinite)
                        {
                            autoCached = false;
                        }
                        // Booleans go to the server in lowercase, as Constants.APIPARAM_TRUE/FALSE.
                        req.Data.Add("request[placement][is_auto_cached]", autoCached ? Constants.APIPARAM_TRUE : Constants.APIPARAM_FALSE);
                        req.Data.Add("request[placement][is_incentivized]", config.Incentivized ? Constants.APIPARAM_TRUE : Constants.APIPARAM_FALSE);
-                       req.Url = InstanceManager.Environemnt[ns].Config.EndpointWillPlayAd;
+                       req.Url = InstanceManager.Environments[ns].Config.EndpointWillPlayAd;
                        req.Method = NetworkRequestMethod.POSTJSON;
                        req.RetryCount = 1;
                        // The reply is useful only within StreamingReplyWait, so the request
                        // expires at that time rather than being retried later.
-                       req.BestBefore = DateTime.Now + InstanceManager.Environemnt[ns].Config.StreamingReplyWait;
+                       req.BestBefore = DateTime.Now + InstanceManager.Environments[ns].Config.StreamingReplyWait;
                        req.Group = nsRequestStreamingAd;
                        req.Cid = Guid.NewGuid().ToString();
                        req.ExpectedContentType = NetworkResultContentType.JSON;
-                       var stremingrequest = new TaskCompletionSource<NetworkResult>();
-                       EventHandler<NetworkResult> f = (source, e) =>
+                       var streamingReply = new TaskCompletionSource<NetworkResult>();
+                       EventHandler<NetworkResult> onStreamingReply = (source, e) =>
                        {
                            // The handler sees every completed request, so it matches both the
                            // group and this request's own Cid. SetResult is used, so a second
                            // matching completion would throw.
                            if(e.Group == nsRequestStreamingAd && e.Cid == req.Cid)
-                               stremingrequest.SetResult(e);
+                               streamingReply.SetResult(e);
 
                        };
-                       netManager.RequestComplete += f;
-                       var t = DateTime.Now;
+                       netManager.RequestComplete += onStreamingReply;
+                       var requestSent = DateTime.Now;
                        try
                        {
                            await netManager.AddRequestAsync(req);
-                           await stremingrequest.Task;
-                           var streamingresult = stremingrequest.Task.Result;
-                           if (streamingresult.Result == NetworkResultStatus.DONE)
+                           await streamingReply.Task;
+                           var streamingResult = streamingReply.Task.Result;
+                           if (streamingResult.Result == NetworkResultStatus.DONE)
                            {
-                               var response = MiscUtils.GetAds(streamingresult.Data).First();
+                               var response = MiscUtils.GetAds(streamingResult.Data).First();
                                var metadata = response.Value;
                                if (metadata != null)
                                {
                                    var shouldStream = false;
                                    if (metadata.TryGetNamedValue<bool>("shouldStream", out shouldStream) && shouldStream)
                                    {
-                                       var streamingAd = AdBundleLoader.CreateAdBundle(metadata, "zenteza_streaming");
+                                       var streamingAd = AdBundleLoader.CreateAdBundle(metadata, Constants.Ad_TYPE_STREAMING);
                                        streamingAd.RequestAd = metadata.ToString();
                                        if (streamingAd.BestBefore <= DateTime.Now)
                                            throw new Exception("Received expired streaming ad. Ignore it");
@@ -738,8 +735,8 @@ namespace DraleRel
                                        // request was sent. For example, with a buffer wait of 3000
                                        // ms and 1200 ms spent waiting for the reply, the player
                                        // gets 1800 ms. This value can be negative.
-                                       var restBufferTime = InstanceManager.Environemnt[ns].Config.StreamingBufferWait - (DateTime.Now - t);
-                                       stWait = await player.LoadAdAsync(streamingAd, session, restBufferTime);
+                                       var restBufferTime = InstanceManager.Environments[ns].Config.StreamingBufferWait - (DateTime.Now - requestSent);
+                                       streamingLoaded = await player.LoadAdAsync(streamingAd, session, restBufferTime);
                                        streamingAd = null;
                                    }
                                    else
@@ -759,11 +756,11 @@ namespace DraleRel
                        {
                            // The handler is removed on every path, so a finished play does not
                            // leave closures attached to the network manager.
-                           netManager.RequestComplete -= f;
+                           netManager.RequestComplete -= onStreamingReply;
                        }
                    }
 
-                   if (!stWait)
+                   if (!streamingLoaded)
                    {
                        var okToPlay = false;
 
@@ -783,8 +780,8 @@ namespace DraleRel
                               RestoreContent(player.AdContext.AdConfig.AdContainer, placement);
                               await disposePlayer();
                               if (cachedAd != null)
-                                  await adManager[placement].NotifyAdIsBad(cachedAd.Id);
-                              adPlayable[placement] = await adManager[placement].isAdAvailableAsync();
+                                  await adManagers[placement].NotifyAdIsBad(cachedAd.Id);
+                              adPlayable[placement] = await adManagers[placement].isAdAvailableAsync();
                           });
 
                            return null;
@@ -810,11 +807,11 @@ namespace DraleRel
                    {
                        sessions.Save(session);
                    });
-                   lock (SessionToAd)
+                   lock (sessionsByAdId)
                    {
                        // This releases the end handler, which may already be waiting for the
                        // session row to exist before it loads and updates it.
-                       SessionToAd[shownAd.Id].ready.SetResult(true);
+                       sessionsByAdId[shownAd.Id].ready.SetResult(true);
                    }
                    return shownAd;
                }))();
@@ -827,8 +824,8 @@ namespace DraleRel
                     return ad.Id;
                 }
 
-                lock (isPlaying)
-                    isPlaying[placement] = PlayState.None;
+                lock (playStates)
+                    playStates[placement] = PlayState.None;
                 return null;
             }
 
@@ -840,8 +837,8 @@ namespace DraleRel
             //
             // On Exception
             //
-            lock (isPlaying)
-                isPlaying[placement] = PlayState.None;
+            lock (playStates)
+                playStates[placement] = PlayState.None;
 
             return null;
         }
@@ -849,14 +846,14 @@ namespace DraleRel
         private void RestoreContent(UserControl target, string placement)
         {
             // Restore control state
-            if (previews.ContainsKey(placement))
+            if (previousContents.ContainsKey(placement))
             {
                 if (target != null)
-                    target.Content = previews[placement];
+                    target.Content = previousContents[placement];
                 else
-                    MiscUtils.CurrentContent = previews[placement];
+                    MiscUtils.CurrentContent = previousContents[placement];
 
-                previews.Remove(placement);
+                previousContents.Remove(placement);
             }
         }
 
@@ -865,17 +862,17 @@ namespace DraleRel
             const string errPrefix = "OnStateChanged";
 
             var player = (IAdViewPlay)sender;
-            string adid = player.Ad.Id;
-            Action ret = null;
+            string adId = player.Ad.Id;
+            Action raiseEvent = null;
 
             if (e.IsEnd)
             {
-                string adseen = null;
+                string seenAdId = null;
                 adSessionInfo sessionInfo = null;
-                lock (SessionToAd)
+                lock (sessionsByAdId)
                 {
-                    if (SessionToAd.ContainsKey(adid))
-                        sessionInfo = SessionToAd[adid];
+                    if (sessionsByAdId.ContainsKey(adId))
+                        sessionInfo = sessionsByAdId[adId];
                 }
 
                 if (sessionInfo != null)
@@ -890,7 +887,7 @@ namespace DraleRel
                         await db.BulkWriteAsync(() =>
                         {
                             session = sessions.LoadByKey<string>(sessionInfo.Id);
-                            adseen = player.Ad.Id;
+                            seenAdId = player.Ad.Id;
                             session.EndTime = DateTime.Now;
                             sessions.Save(session);
                             try
@@ -903,18 +900,18 @@ namespace DraleRel
                                 if (MiscUtils.TryGetNamedValue<double>(JsonValue.Parse(player.Ad.RequestAd).GetObject(), "delay", out delay))
                                 {
                                     // We only have 24 hour of delay and the input delay may have negative value.
-                                    var d = TimeSpan.FromSeconds(delay);
-                                    if (d.TotalMilliseconds < 0d)
+                                    var playDelay = TimeSpan.FromSeconds(delay);
+                                    if (playDelay.TotalMilliseconds < 0d)
                                     {
                                         Log.Warn($"Sleep before next play is lower than 0. Replaced to 0s");
-                                        d = TimeSpan.FromSeconds(0d);
+                                        playDelay = TimeSpan.FromSeconds(0d);
                                     }
-                                    else if (d.TotalHours > 24d)
+                                    else if (playDelay.TotalHours > 24d)
                                     {
                                         Log.Warn($"Sleep before next play is greater than 24h. Replaced to 24h");
-                                        d = TimeSpan.FromHours(24d);
+                                        playDelay = TimeSpan.FromHours(24d);
                                     }
-                                    nextPlayTime = DateTime.Now + d;
+                                    nextPlayTime = DateTime.Now + playDelay;
                                 }
                             }
                             catch (Exception ex)
@@ -923,35 +920,35 @@ namespace DraleRel
                             }
 
                             // Session cleanup
-                            lock (SessionToAd)
+                            lock (sessionsByAdId)
                             {
-                                SessionToAd.Remove(player.Ad.Id);
+                                sessionsByAdId.Remove(player.Ad.Id);
                             }
 
                             // Return placement control
-                            ret = () =>
+                            raiseEvent = () =>
                             {
-                                EventHandler<AdEndEventArgs> onAdEnd = EventRegistrationTokenTable<EventHandler<AdEndEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref nt).InvocationList;
+                                EventHandler<AdEndEventArgs> onAdEnd = EventRegistrationTokenTable<EventHandler<AdEndEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref adEndTokens).InvocationList;
                                 if (onAdEnd != null)
                                 {
                                     // TimeSpan.MinValue means no play duration was recorded.
                                     TimeSpan watched = session.PlaysDuration.Count > 0 ? session.PlaysDuration.Max() : TimeSpan.MinValue;
                                     var ctaClicked = session.Clicks.Contains("download") || session.Clicks.Contains("cta");
-                                    Log.Info($"Raising event OnAdEnd(CallToActionClicked: {ctaClicked}, Id: {adid}, placement: {placement}, isCompletedView: {session.IsCompletedView}, watched: {watched})");
-                                    Task.Run(() => onAdEnd(this, new AdEndEventArgs(adid, ctaClicked, placement, session.IsCompletedView, watched)));
+                                    Log.Info($"Raising event OnAdEnd(CallToActionClicked: {ctaClicked}, Id: {adId}, placement: {placement}, isCompletedView: {session.IsCompletedView}, watched: {watched})");
+                                    Task.Run(() => onAdEnd(this, new AdEndEventArgs(adId, ctaClicked, placement, session.IsCompletedView, watched)));
                                 }
                             };
                         });
 
-                        if (adseen != null)
+                        if (seenAdId != null)
                         {
                             await SendAdReport(session);
-                            adManager[placement].FireAddAvailabilityChanges();
+                            adManagers[placement].FireAdAvailabilityChanges();
                         }
                     }
-                    catch (Exception err_2)
+                    catch (Exception ex)
                     {
-                        Log.Error(errPrefix, err_2);
+                        Log.Error(errPrefix, ex);
                     }
                 }
                 else
@@ -960,13 +957,13 @@ namespace DraleRel
             else
             {
                 // Trigger OnAdStart event
-                ret = () =>
+                raiseEvent = () =>
                 {
-                    EventHandler<AdEventArgs> onAdStart = EventRegistrationTokenTable<EventHandler<AdEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref nr).InvocationList;
+                    EventHandler<AdEventArgs> onAdStart = EventRegistrationTokenTable<EventHandler<AdEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref adStartTokens).InvocationList;
                     if (onAdStart != null)
                     {
-                        Log.Info($"Raising event OnAdStart(Id: {adid}, placement: {placement})");
-                        Task.Run(() => onAdStart(this, new AdEventArgs(adid, placement)));
+                        Log.Info($"Raising event OnAdStart(Id: {adId}, placement: {placement})");
+                        Task.Run(() => onAdStart(this, new AdEventArgs(adId, placement)));
                     }
                 };
 
@@ -974,10 +971,10 @@ namespace DraleRel
                 adPlayable[placement] = false;
 
                 if (!player.IsStreaming)
-                    await adManager[placement].NotifyAdIsSeen(adid);
+                    await adManagers[placement].NotifyAdIsSeen(adId);
             }
 
-            return ret;
+            return raiseEvent;
         }
 
         private async Task SendAdReport(AdSession session)
@@ -986,12 +983,12 @@ namespace DraleRel
 
             try
             {
-                var req = InstanceManager.Environemnt[ns].NetworkRequest;
+                var req = InstanceManager.Environments[ns].NetworkRequest;
 
-                req.Url = InstanceManager.Environemnt[ns].Config.EndpointReportAd;
+                req.Url = InstanceManager.Environments[ns].Config.EndpointReportAd;
                 req.Method = NetworkRequestMethod.POSTJSON;
-                req.RetryCount = InstanceManager.Environemnt[ns].RetryAttemptCritical;
-                req.RetryPeriod = InstanceManager.Environemnt[ns].DelayForSoftError;
+                req.RetryCount = InstanceManager.Environments[ns].RetryAttemptCritical;
+                req.RetryPeriod = InstanceManager.Environments[ns].DelayForSoftError;
                 req.Group = nsReportAd;
 
                 // If the last play start has no matching duration, the play is closed at EndTime.
@@ -1016,7 +1013,7 @@ namespace DraleRel
 
         private void NetManager_RequestComplete(object sender, NetworkResult e)
         {
-            EventHandler<InitCompletedArgs> onInitCompleted = EventRegistrationTokenTable<EventHandler<InitCompletedArgs>>.GetOrCreateEventRegistrationTokenTable(ref nv).InvocationList;
+            EventHandler<InitCompletedArgs> onInitCompleted = EventRegistrationTokenTable<EventHandler<InitCompletedArgs>>.GetOrCreateEventRegistrationTokenTable(ref initCompletedTokens).InvocationList;
 
             if (e.Group == nsReportAd || e.Group == nsTPAT || e.Group == nsSessionEnd || e.Group == nsSessionStart)
             {
@@ -1028,11 +1025,11 @@ namespace DraleRel
 
             if (e.Group == nsNewRequest && e.Result == NetworkResultStatus.DONE)
             {
-                InstanceManager.Environemnt[ns].IsFirstStart = false;
+                InstanceManager.Environments[ns].IsFirstStart = false;
             }
             else if (e.Group == nsConfig)
             {
-                string successConfigUrl = null;
+                string appliedConfig = null;
                 if (e.Result != NetworkResultStatus.ERROR)
                 {
                     try
@@ -1042,7 +1039,7 @@ namespace DraleRel
                         // next update.
                         ApplyConfig(e.Data).GetAwaiter().GetResult();
                         // Successfully applied config, remember it for updates
-                        successConfigUrl = e.Data;
+                        appliedConfig = e.Data;
                     }
                     catch (Exception ex)
                     {
@@ -1076,18 +1073,18 @@ namespace DraleRel
                 // Config updates are scheduled only after initialization
                 // and not after a bad request
                 if (isInitialized && e.Status != 400)
-                    SheduleConfigUpdate(successConfigUrl);
+                    ScheduleConfigUpdate(appliedConfig);
             }
         }
 
-        private void SheduleConfigUpdate(string prevConfig)
+        private void ScheduleConfigUpdate(string prevConfig)
         {
             Task.Run(async () =>
             {
                 // The semaphore makes scheduling run one at a time. Any config request still
                 // pending is cancelled before a new one is queued, so only one is pending at a
                 // time.
-                await configSheduleLock.WaitAsync();
+                await configScheduleLock.WaitAsync();
                 try
                 {
                     var cids = await netManager.FindActiveRequestsByCidsAsync(nsConfig);
@@ -1095,18 +1092,18 @@ namespace DraleRel
                     { // We have some other active request for config, cancel it
                         await netManager.CancelNewRequestByGroup(nsConfig, DateTime.Now);
                     }
-                    RequestConfig(InstanceManager.Environemnt[ns].Config.ConfigUpdateDelay, prevConfig);
+                    RequestConfig(InstanceManager.Environments[ns].Config.ConfigUpdateDelay, prevConfig);
                 }
                 finally
                 {
-                    configSheduleLock.Release();
+                    configScheduleLock.Release();
                 }
             });
         }
 
-        private async Task CleanupObsoletedAdManagers(Placement[] placements)
+        private async Task CleanupObsoletedAdManagers(Placement[] newPlacements)
         {
-            if (placements != null && placements.Length > 0)
+            if (newPlacements != null && newPlacements.Length > 0)
             {
                 // The loop goes over the placements this client asked for. An AdManager is shut
                 // down only when the new config no longer lists its reference id. A null or empty
@@ -1114,18 +1111,18 @@ namespace DraleRel
                 foreach (var placement in this.placements)
                 {
                     // Remove oldPlacementName if for sure number of new Placements with such name is 0
-                    if (placements.Where(p => p.referenceId.Equals(placement)).Count() == 0)
+                    if (newPlacements.Where(p => p.referenceId.Equals(placement)).Count() == 0)
                     {
                         // Remove object from global registry that this class will no longer use
-                        InstanceManager.Environemnt[ns].AdManagers.Remove(placement);
+                        InstanceManager.Environments[ns].AdManagers.Remove(placement);
 
                         // and shutdown them by manually
-                        if (adManager.ContainsKey(placement))
+                        if (adManagers.ContainsKey(placement))
                         {
                             // Give a chance to remove no longer used bundles
-                            await adManager[placement].ShutdownAndCleanup();
-                            adManager[placement].AdAvailability -= AdManager_AdAvailability;
-                            adManager.Remove(placement);
+                            await adManagers[placement].ShutdownAndCleanup();
+                            adManagers[placement].AdAvailability -= AdManager_AdAvailability;
+                            adManagers.Remove(placement);
                         }
                     }
                 }
@@ -1175,42 +1172,42 @@ namespace DraleRel
                 }
 
                 // Placements information
-                JsonArray placements = jObj.GetNamedArray("placements", null);
+                JsonArray configPlacements = jObj.GetNamedArray("placements", null);
 
                 AdPlacementConfig[] adInit = new AdPlacementConfig[0];
 
-                if (placements != null)
+                if (configPlacements != null)
                 {
                     // remove unknown Placements from config
-                    RemoveUnknownPlacements(placements);
+                    RemoveUnknownPlacements(configPlacements);
 
-                    var i = placements.Count;
-                    confObj.Placements = new Placement[i];
-                    adInit = new AdPlacementConfig[i];
+                    var count = configPlacements.Count;
+                    confObj.Placements = new Placement[count];
+                    adInit = new AdPlacementConfig[count];
 
-                    for (uint idx = 0; idx < i; idx++)
+                    for (uint idx = 0; idx < count; idx++)
                     {
-                        param = placements.GetObjectAt(idx);
+                        param = configPlacements.GetObjectAt(idx);
 
                         confObj.Placements[idx] = new Placement();
                         confObj.Placements[idx].id = param.GetNamedValue<string>("id");
                         confObj.Placements[idx].referenceId = param.GetNamedValue<string>("reference_id");
 
                         //Create AdManager
-                        if (InstanceManager.Environemnt[ns].CreateAdManager(ns, InstanceManager.Environemnt[ns].EndPoint, AdManager.AdFetchMode.None, confObj.Placements[idx].referenceId))
+                        if (InstanceManager.Environments[ns].CreateAdManager(ns, InstanceManager.Environments[ns].EndPoint, AdManager.AdFetchMode.None, confObj.Placements[idx].referenceId))
                         {
-                            adManager.Add(confObj.Placements[idx].referenceId, InstanceManager.Environemnt[ns].AdManagers[confObj.Placements[idx].referenceId]);
-                            adManager[confObj.Placements[idx].referenceId].AdAvailability += AdManager_AdAvailability;
+                            adManagers.Add(confObj.Placements[idx].referenceId, InstanceManager.Environments[ns].AdManagers[confObj.Placements[idx].referenceId]);
+                            adManagers[confObj.Placements[idx].referenceId].AdAvailability += AdManager_AdAvailability;
                         }
 
                         bool isAutoCached = param.GetNamedValue<bool>("is_auto_cached");
                         if (isAutoCached)
                         {
-                            adManager[confObj.Placements[idx].referenceId].AdFetch = AdManager.AdFetchMode.Infinite;
+                            adManagers[confObj.Placements[idx].referenceId].AdFetch = AdManager.AdFetchMode.Infinite;
                         }
                         else
                         {
-                            adManager[confObj.Placements[idx].referenceId].AdFetch = AdManager.AdFetchMode.None;
+                            adManagers[confObj.Placements[idx].referenceId].AdFetch = AdManager.AdFetchMode.None;
                         }
                         confObj.Placements[idx].isAutoCached = isAutoCached;
                         confObj.Placements[idx].isIncentivized = param.GetNamedValue<bool>("is_incentivized");
@@ -1255,25 +1252,25 @@ namespace DraleRel
                 }
                 // The new config replaces the old one as a whole object, so readers never see a
                 // mix of old and new fields.
-                InstanceManager.Environemnt[ns].Config = confObj;
+                InstanceManager.Environments[ns].Config = confObj;
 
                 if (!noInit)
                 {
                     // Request first start, it could be cached!
                     await SendNewRequest();
 
-                    bool f = false;
+                    bool wasInitialized = false;
                     // The flag is tested and set under one lock, so OnInitCompleted success is
                     // raised only on the first successful apply.
                     lock (initializedLock)
                     {
-                        f = isInitialized;
+                        wasInitialized = isInitialized;
                         isInitialized = true;
                     }
-                    if (!f)
+                    if (!wasInitialized)
                     {
                         // Send init event
-                        EventHandler<InitCompletedArgs> onInitCompleted = EventRegistrationTokenTable<EventHandler<InitCompletedArgs>>.GetOrCreateEventRegistrationTokenTable(ref nv).InvocationList;
+                        EventHandler<InitCompletedArgs> onInitCompleted = EventRegistrationTokenTable<EventHandler<InitCompletedArgs>>.GetOrCreateEventRegistrationTokenTable(ref initCompletedTokens).InvocationList;
                         if (onInitCompleted != null)
                         {
                             Log.Info($"Raising event OnInitCompleted(ApplyConfig: succsess)");
@@ -1285,9 +1282,9 @@ namespace DraleRel
                     foreach (var p in adInit)
                     {
                         if (this.placements.Contains(p.ReferenceId))
-                            adPlayable[p.ReferenceId] = await adManager[p.ReferenceId].isAdAvailableAsync();
+                            adPlayable[p.ReferenceId] = await adManagers[p.ReferenceId].isAdAvailableAsync();
                     }
-                    InstanceManager.Environemnt[ns].NetworkManager.Resume();
+                    InstanceManager.Environments[ns].NetworkManager.Resume();
 
                 }
             }
@@ -1298,19 +1295,19 @@ namespace DraleRel
             }
         }
 
-        private void RemoveUnknownPlacements(JsonArray arr)
+        private void RemoveUnknownPlacements(JsonArray configPlacements)
         {
-            var playArr = new List<string>();
-            for (int i = 0; i < arr.Count; i++)
+            var keptPlacements = new List<string>();
+            for (int i = 0; i < configPlacements.Count; i++)
             {
-                var placement = MiscUtils.GetNamedValue<string>(arr.GetObjectAt((uint)i), "reference_id");
-                if (!placements.Contains(placement) || playArr.Contains(placement))
+                var placement = MiscUtils.GetNamedValue<string>(configPlacements.GetObjectAt((uint)i), "reference_id");
+                if (!placements.Contains(placement) || keptPlacements.Contains(placement))
                 {
-                    arr.RemoveAt(i);
+                    configPlacements.RemoveAt(i);
                     i--;
                 }
                 else
-                    playArr.Add(placement);
+                    keptPlacements.Add(placement);
             }
         }
 
@@ -1319,17 +1316,17 @@ namespace DraleRel
             Task.Run(async () =>
             {
                 // Ask for Config
-                NetworkRequest r = InstanceManager.Environemnt[ns].NetworkRequest;
+                NetworkRequest r = InstanceManager.Environments[ns].NetworkRequest;
 
-                r.Data.Merge(InstanceManager.Environemnt[ns].DeviceId.AsUrlPost());
-                r.Data.Merge(InstanceManager.Environemnt[ns].DeviceInfo.AsUrlPost());
+                r.Data.Merge(InstanceManager.Environments[ns].DeviceId.AsUrlPost());
+                r.Data.Merge(InstanceManager.Environments[ns].DeviceInfo.AsUrlPost());
 
                 r.Data.Merge(MiscUtils.AddRequestPlacements(placements));
 
-                r.Url = InstanceManager.Environemnt[ns].EndPoint + "/config";
+                r.Url = InstanceManager.Environments[ns].EndPoint + "/config";
                 r.Method = NetworkRequestMethod.POSTJSON;
-                r.RetryCount = InstanceManager.Environemnt[ns].RetryAttemptsNormal;
-                r.RetryPeriod = InstanceManager.Environemnt[ns].DelayForSoftError;
+                r.RetryCount = InstanceManager.Environments[ns].RetryAttemptsNormal;
+                r.RetryPeriod = InstanceManager.Environments[ns].DelayForSoftError;
                 r.Group = nsConfig;
                 r.ExpectedContentType = NetworkResultContentType.JSON;
                 if (previous != null)
@@ -1349,12 +1346,12 @@ namespace DraleRel
         private void DraleRel_Suspending(object sender, Windows.ApplicationModel.SuspendingEventArgs e)
         {
             Suspending = true;
-            Windows.ApplicationModel.SuspendingDeferral deferal = null;
+            Windows.ApplicationModel.SuspendingDeferral deferral = null;
 
             if (e != null)
             {
-                Log.Info($"Suspending sdk with deadline {e.SuspendingOperation.Deadline.ToString()} ({((TimeSpan)(e.SuspendingOperation.Deadline - DateTime.Now)).TotalSeconds}s)");
-                deferal = e.SuspendingOperation.GetDeferral();
+                Log.Info($"Suspending sdk with deadline {e.SuspendingOperation.Deadline.ToString()} ({(e.SuspendingOperation.Deadline - DateTime.Now).TotalSeconds}s)");
+                deferral = e.SuspendingOperation.GetDeferral();
             }
 
             Task.Run(async () =>
@@ -1362,8 +1359,8 @@ namespace DraleRel
                 // After a failed startup there is nothing to pause or flush, but the app may still suspend.
                 if (!await ready.Task)
                 {
-                    if (deferal != null)
-                        deferal.Complete();
+                    if (deferral != null)
+                        deferral.Complete();
                     return;
                 }
 
@@ -1373,7 +1370,7 @@ namespace DraleRel
                 if (Suspending)
                 {
                     // Pause network manager first and give it time to stop before flushing
-                    InstanceManager.Environemnt[ns].NetworkManager.Pause();
+                    InstanceManager.Environments[ns].NetworkManager.Pause();
                     await Task.Delay(TimeSpan.FromMilliseconds(300));
                     db.Flush();
                 }
@@ -1382,8 +1379,8 @@ namespace DraleRel
 
                 // Flush in any situation, the application may not be resumed
                 db.Flush();
-                if (deferal != null)
-                    deferal.Complete();
+                if (deferral != null)
+                    deferral.Complete();
             });
         }
 
@@ -1393,7 +1390,7 @@ namespace DraleRel
             // the network manager after the app has resumed.
             Suspending = false;
 
-            InstanceManager.Environemnt[ns].NetworkManager.Resume();
+            InstanceManager.Environments[ns].NetworkManager.Resume();
             Log.Info($"Resuming sdk ...");
         }
 

@@ -68,17 +68,17 @@ namespace DraleRel.UI
                 // subscriptions.
                 if (m_zenteza_ad == null)
                 {
-                    AdInitConfig ZentezaInitSetting = new AdInitConfig()
+                    AdInitConfig initSetting = new AdInitConfig()
                     {
                         CleanStart=CleanStart
                     };
                     if (this.ApiEndpoint != null)
                     {
-                        ZentezaInitSetting.ApiEndpoint = new Uri(ApiEndpoint);
+                        initSetting.ApiEndpoint = new Uri(ApiEndpoint);
                     }
                     // Placements is a comma-separated list, for example "p1,p2" becomes ["p1",
                     // "p2"].
-                    m_zenteza_ad = AdFactory.GetInstance(AppID, ZentezaInitSetting, Placements.Split(','));
+                    m_zenteza_ad = AdFactory.GetInstance(AppID, initSetting, Placements.Split(','));
                     // Regist Event
                     m_zenteza_ad.OnAdPlayableChanged += onAdPlayableChanged = Weak<AdPlayableEventArgs>((c, s, e) => c.M_zenteza_ad_OnAdPlayableChanged(s, e));
                     m_zenteza_ad.OnAdStart += onAdStart = Weak<AdEventArgs>((c, s, e) => c.M_zenteza_ad_OnAdStart(s, e));

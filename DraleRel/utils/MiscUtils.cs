@@ -197,7 +197,7 @@ namespace DraleRel.utils
         /// </summary>
         public static Dictionary<string, string> CreateAdReportData(this AdSession session, string ns, ILocationManager locationManager)
         {
-            var env = InstanceManager.Environemnt[ns];
+            var env = InstanceManager.Environments[ns];
             var data = new Dictionary<string, string>();
             data.Merge(env.DeviceId.AsUrlPost());
             data.Merge(env.DeviceInfo.AsUrlPost());
@@ -212,13 +212,13 @@ namespace DraleRel.utils
                 plays.Add(play);
             }
             var actions = new JsonArray();
-            foreach (var code in session.UserActions)
-                foreach (var a in code.Value)
+            foreach (var codeActions in session.UserActions)
+                foreach (var timedAction in codeActions.Value)
                 {
                     var action = new JsonObject();
-                    action.Add("code", JsonValue.CreateNumberValue(code.Key));
-                    action.Add("time", JsonValue.CreateNumberValue(ToUnixMs(a.Key)));
-                    action.Add(a.Value.Key, JsonValue.CreateStringValue(a.Value.Value));
+                    action.Add("code", JsonValue.CreateNumberValue(codeActions.Key));
+                    action.Add("time", JsonValue.CreateNumberValue(ToUnixMs(timedAction.Key)));
+                    action.Add(timedAction.Value.Key, JsonValue.CreateStringValue(timedAction.Value.Value));
                     actions.Add(action);
                 }
             data["request[ad_report][id]"] = session.Id;

@@ -155,7 +155,7 @@ public sealed class AdServer : IDisposable
             case "/ads":
                 // request.placements is a JSON array of reference ids, sent as a string.
                 JsonArray asked = JsonNode.Parse((string)body?["request"]?["placements"] ?? "[]").AsArray();
-                return new JsonObject { ["ads"] = new JsonArray(asked.Select(p => (string)p).Where(p => Placements.Any(k => k.ReferenceId == p)).Select(p => NextAd(p, false)).ToArray()) };
+                return new JsonObject { ["ads"] = new JsonArray(asked.Select(p => (string)p).Where(p => Placements.Any(known => known.ReferenceId == p)).Select(p => NextAd(p, false)).ToArray()) };
             case "/will_play_ad":
                 // The ad may be played from the cache: it is not streamed.
                 return new JsonObject { ["ads"] = new JsonArray(NextAd((string)body?["request"]?["placement"]?["reference_id"], false)) };
@@ -169,11 +169,11 @@ public sealed class AdServer : IDisposable
 
     JsonNode NextAd(string placement, bool stream)
     {
-        int n = Interlocked.Increment(ref served);
-        string name = Ads[n % Ads.Count];
+        int number = Interlocked.Increment(ref served);
+        string name = Ads[number % Ads.Count];
         return new JsonObject
         {
-            ["id"] = name + "-" + n,
+            ["id"] = name + "-" + number,
             ["adType"] = "zenteza_local",
             ["campaign"] = name,
             ["placement"] = placement,

@@ -73,8 +73,8 @@ namespace WINRTDB
             this.file = file;
             this.key = key;
             if (File.Exists(file))
-                using (FileStream s = File.OpenRead(file))
-                    foreach (T row in (List<T>)new DataContractJsonSerializer(typeof(List<T>)).ReadObject(s))
+                using (FileStream stream = File.OpenRead(file))
+                    foreach (T row in (List<T>)new DataContractJsonSerializer(typeof(List<T>)).ReadObject(stream))
                         rows[key(row)] = row;
         }
 
@@ -85,10 +85,10 @@ namespace WINRTDB
         }
 
         /// <summary>The row with that key (the very object saved), default when there is none.</summary>
-        public T LoadByKey<TKey>(TKey k)
+        public T LoadByKey<TKey>(TKey rowKey)
         {
             lock (db.Lock)
-                return rows.TryGetValue(k, out T row) ? row : default(T);
+                return rows.TryGetValue(rowKey, out T row) ? row : default(T);
         }
 
         public void Save(T row)
@@ -100,18 +100,18 @@ namespace WINRTDB
             }
         }
 
-        public void DeleteByKey(object k)
+        public void DeleteByKey(object rowKey)
         {
             lock (db.Lock)
-                dirty |= rows.Remove(k);
+                dirty |= rows.Remove(rowKey);
         }
 
         void IDbTable.Write()
         {
             if (!dirty)
                 return;
-            using (FileStream s = File.Create(file + ".new"))
-                new DataContractJsonSerializer(typeof(List<T>)).WriteObject(s, rows.Values.ToList());
+            using (FileStream stream = File.Create(file + ".new"))
+                new DataContractJsonSerializer(typeof(List<T>)).WriteObject(stream, rows.Values.ToList());
             File.Move(file + ".new", file, true);
             dirty = false;
         }

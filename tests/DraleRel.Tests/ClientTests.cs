@@ -97,7 +97,7 @@ namespace DraleRel.Tests
             {
                 Setup.NewEnvironment("again", server.BaseUrl);
                 Assert.True((await Setup.InitOf(new ZentezaAdClient("again", "rewarded"))).Initialized);
-                var env = InstanceManager.Environemnt["again"];
+                var env = InstanceManager.Environments["again"];
                 await Setup.WaitFor(() => env.NetworkManager.FindActiveRequestsByCidsAsync("again_sdk_config").Result.Count == 1);
             }
 
@@ -151,7 +151,7 @@ namespace DraleRel.Tests
         public async Task Short_free_space_stops_init_and_play_returns_at_once_and_suspend_completes()
         {
             var env = Setup.NewEnvironment("full", "http://127.0.0.1:1");
-            env.DeviceInfo.FreeSpc = 1024;
+            env.DeviceInfo.FreeSpace = 1024;
             var client = new ZentezaAdClient("full", "rewarded");
 
             Assert.Null(await client.PlayAdAsync(null, "rewarded").AsTask().WaitAsync(Setup.T));
@@ -189,7 +189,7 @@ namespace DraleRel.Tests
             {
                 var env = DispatchProxy.Create<IEnvironment, WithEndsBeforeStart>();
                 ((WithEndsBeforeStart)env).Env = Setup.NewEnvironment("early", server.BaseUrl);
-                InstanceManager.Environemnt["early"] = env;
+                InstanceManager.Environments["early"] = env;
                 var client = new ZentezaAdClient("early", "interstitial");
                 await Setup.WaitFor(() => client.IsAdPlayable("interstitial"));
 
@@ -222,8 +222,8 @@ namespace DraleRel.Tests
                 Assert.Equal(AdBundleState.READY, seen.State);
                 await once.NotifyAdIsSeen(seen.Id);
                 await always.NotifyAdIsBad(bad.Id);
-                once.FireAddAvailabilityChanges();
-                always.FireAddAvailabilityChanges();
+                once.FireAdAvailabilityChanges();
+                always.FireAdAvailabilityChanges();
 
                 Assert.Equal((AdBundleState.SEEN, AdBundleState.BAD), (seen.State, bad.State));
                 Assert.False(await once.isAdAvailableAsync());

@@ -114,7 +114,7 @@ namespace DraleRel.Tests
         public async Task Suspend_pauses_the_network_and_resume_restarts_it()
         {
             await f.Init.Task.WaitAsync(Setup.T);
-            var network = InstanceManager.Environemnt["DraleRel"].NetworkManager;
+            var network = InstanceManager.Environments["DraleRel"].NetworkManager;
 
             Application.Current.Suspend();
             await Setup.WaitFor(() => network.DumpContent().GetNamedValue("paused").GetBoolean());
@@ -133,7 +133,7 @@ namespace DraleRel.Tests
             await Setup.WaitFor(() => { lock (f.Diagnostics) return f.Diagnostics.Any(e => e.Message.Contains("OnInitCompleted")); });
         }
 
-        int DiagnosticHandlers() => InstanceManager.Environemnt["DraleRel"].Diagnostic.InvocationList.GetInvocationList().Length;
+        int DiagnosticHandlers() => InstanceManager.Environments["DraleRel"].Diagnostic.InvocationList.GetInvocationList().Length;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         WeakReference NewControlOnTheSharedClient()
