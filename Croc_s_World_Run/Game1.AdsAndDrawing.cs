@@ -142,11 +142,11 @@ namespace Croc_s_World_Run
             {
                 if (debugObjects[i].visible == true)
                 {
-                    // The Y position here is mCanvasHeight - positiony * tileWidthNew + offsetY.
+                    // The Y position here is mCanvasHeight - positiony * tileWidth + offsetY.
                     // This is already screen space, so it does not go through DrawRectangle.
                     spriteBatch.Draw(mSpriteGUIWhiteCircle,
-                        new Microsoft.Xna.Framework.Rectangle((int)(debugObjects[i].positionx * tileWidthNew - offsetX),
-                        (int)(mCanvasHeight - debugObjects[i].positiony * tileWidthNew + offsetY),
+                        new Microsoft.Xna.Framework.Rectangle((int)(debugObjects[i].positionx * tileWidth - offsetX),
+                        (int)(mCanvasHeight - debugObjects[i].positiony * tileWidth + offsetY),
                         (int)(mSpriteGUIWhiteCircle.Width * scaleFactor),
                         (int)(mSpriteGUIWhiteCircle.Height * scaleFactor)),
                         Microsoft.Xna.Framework.Color.White);
@@ -257,8 +257,8 @@ namespace Croc_s_World_Run
             {
                 // The shield sits above the player at 1.5 times the scaled height of the first
                 // idle frame, measured from the player's screen Y.
-                Microsoft.Xna.Framework.Rectangle shieldRect = new Microsoft.Xna.Framework.Rectangle((int)(imagePlayer.positionx * tileWidthNew - offsetX),
-                    (int)(mCanvasHeight - imagePlayer.positiony * tileWidthNew + offsetY - mSpritePlayerIdle[0].Height * 1.5f * scaleFactor),
+                Microsoft.Xna.Framework.Rectangle shieldRect = new Microsoft.Xna.Framework.Rectangle((int)(imagePlayer.positionx * tileWidth - offsetX),
+                    (int)(mCanvasHeight - imagePlayer.positiony * tileWidth + offsetY - mSpritePlayerIdle[0].Height * 1.5f * scaleFactor),
                     (int)(mSpriteGUIShield.Width * scaleFactor),
                     (int)(mSpriteGUIShield.Height * scaleFactor));
 
@@ -374,8 +374,8 @@ namespace Croc_s_World_Run
             // The collision size is derived from the current frame, so it changes per frame.
             // Height is cut to 90% and capped at 2.2 tiles so tall frames do not inflate the
             // hitbox.
-            imagePlayer.width = currentFrameSprite.Width * scaleFactor / tileWidthNew;
-            imagePlayer.height = currentFrameSprite.Height * scaleFactor * 0.9f / tileWidthNew;
+            imagePlayer.width = currentFrameSprite.Width * scaleFactor / tileWidth;
+            imagePlayer.height = currentFrameSprite.Height * scaleFactor * 0.9f / tileWidth;
             if (imagePlayer.height > 2.2f)
             {
                 imagePlayer.height = 2.2f;
@@ -421,8 +421,8 @@ namespace Croc_s_World_Run
             }
 
             spriteBatch.Draw(currentFrameSprite,
-                new Microsoft.Xna.Framework.Rectangle((int)((imagePlayer.positionx - extraX) * tileWidthNew - offsetX),
-                (int)(mCanvasHeight - (imagePlayer.positiony - extraY) * tileWidthNew + offsetY - currentFrameSprite.Height * scaleFactor),
+                new Microsoft.Xna.Framework.Rectangle((int)((imagePlayer.positionx - extraX) * tileWidth - offsetX),
+                (int)(mCanvasHeight - (imagePlayer.positiony - extraY) * tileWidth + offsetY - currentFrameSprite.Height * scaleFactor),
                 (int)(currentFrameSprite.Width * scaleFactor),
                 (int)(currentFrameSprite.Height * scaleFactor)), null,
                 animatedColor,
@@ -432,8 +432,8 @@ namespace Croc_s_World_Run
             if (gamestate >= 50)
             {
                 spriteBatch.Draw(mSpriteEditorDirectionalArrow,
-                new Microsoft.Xna.Framework.Rectangle((int)((imagePlayer.positionx + 1 - extraX) * tileWidthNew - offsetX),
-                (int)(mCanvasHeight - (imagePlayer.positiony - 1 - extraY) * tileWidthNew + offsetY - currentFrameSprite.Height * scaleFactor),
+                new Microsoft.Xna.Framework.Rectangle((int)((imagePlayer.positionx + 1 - extraX) * tileWidth - offsetX),
+                (int)(mCanvasHeight - (imagePlayer.positiony - 1 - extraY) * tileWidth + offsetY - currentFrameSprite.Height * scaleFactor),
                 (int)(100 * scaleFactor),
                 (int)(100 * scaleFactor)),
                  Microsoft.Xna.Framework.Color.White);                
@@ -490,8 +490,8 @@ namespace Croc_s_World_Run
                         }
                         // Object size is refreshed from the sprite each draw. Collision code
                         // reading width and height sees the last drawn frame.
-                        objects[i].width = currentSprite.Width * scaleFactor / tileWidthNew;
-                        objects[i].height = currentSprite.Height * scaleFactor / tileWidthNew;
+                        objects[i].width = currentSprite.Width * scaleFactor / tileWidth;
+                        objects[i].height = currentSprite.Height * scaleFactor / tileWidth;
 
                         Microsoft.Xna.Framework.Graphics.SpriteEffects spriteEffect = Microsoft.Xna.Framework.Graphics.SpriteEffects.None;
                         // Types 9 and 10 never mirror. Others face their direction of travel, and
@@ -534,10 +534,10 @@ namespace Croc_s_World_Run
                             // source rectangle crops the texture to length / scaleFactor pixels.
                             spriteBatch.Draw(currentSprite,
                                 new Microsoft.Xna.Framework.Rectangle(
-                                (int)(objects[i].positionx * tileWidthNew - offsetX),
-                                (int)(mCanvasHeight - objects[i].positiony * tileWidthNew + offsetY),
-                                (int)(objects[i].width * tileWidthNew),
-                                (int)(objects[i].length * tileWidthNew)),
+                                (int)(objects[i].positionx * tileWidth - offsetX),
+                                (int)(mCanvasHeight - objects[i].positiony * tileWidth + offsetY),
+                                (int)(objects[i].width * tileWidth),
+                                (int)(objects[i].length * tileWidth)),
                                 new Rectangle(0, 0, currentSprite.Width, (int)(objects[i].length / scaleFactor)),
                                 opacity,
                                 (float)DegreesToRadians(objects[i].degrees),
@@ -552,10 +552,10 @@ namespace Croc_s_World_Run
                             {
                                 spriteBatch.Draw(currentSprite,
                                     new Microsoft.Xna.Framework.Rectangle(
-                                    (int)(objects[i].positionx * tileWidthNew - offsetX),
-                                    (int)(mCanvasHeight - objects[i].positiony * tileWidthNew + offsetY),
-                                    (int)(objects[i].width * tileWidthNew),
-                                    (int)(objects[i].height * tileWidthNew)),
+                                    (int)(objects[i].positionx * tileWidth - offsetX),
+                                    (int)(mCanvasHeight - objects[i].positiony * tileWidth + offsetY),
+                                    (int)(objects[i].width * tileWidth),
+                                    (int)(objects[i].height * tileWidth)),
                                     null,
                                     opacity,
                                     0.0f,
@@ -564,17 +564,17 @@ namespace Croc_s_World_Run
                                     spriteEffect, 0);
                             }
 
-                            double x = objects[i].positionx * tileWidthNew + tileWidthNew * 0.5f - offsetX;
+                            double x = objects[i].positionx * tileWidth + tileWidth * 0.5f - offsetX;
                             // Starts at the centre of the anchor tile. Each segment then steps
                             // 0.65 tiles along the rope angle, with 0 degrees pointing straight up
                             // on screen.
-                            double y = mCanvasHeight - objects[i].positiony * tileWidthNew - tileWidthNew* 0.5f + offsetY;
+                            double y = mCanvasHeight - objects[i].positiony * tileWidth - tileWidth* 0.5f + offsetY;
 
                             // The rotate handle sits halfway along the rope. For length 5 that is
                             // 2 steps of 0.65 tiles from the anchor.
                             objects[i].rectAdjustOption = new Microsoft.Xna.Framework.Rectangle(
-                                (int)(x + Math.Sin(DegreesToRadians(objects[i].degrees)) * tileWidthNew * 0.65f * (objects[i].length - 1) * 0.5f),
-                                (int)(y - Math.Cos(DegreesToRadians(objects[i].degrees)) * tileWidthNew * 0.65f * (objects[i].length - 1) * 0.5f),
+                                (int)(x + Math.Sin(DegreesToRadians(objects[i].degrees)) * tileWidth * 0.65f * (objects[i].length - 1) * 0.5f),
+                                (int)(y - Math.Cos(DegreesToRadians(objects[i].degrees)) * tileWidth * 0.65f * (objects[i].length - 1) * 0.5f),
                                 (int)(mSpriteEditorAdjustArrowUp.Width * scaleFactor),
                                 (int)(mSpriteEditorAdjustArrowUp.Height * scaleFactor));
 
@@ -602,8 +602,8 @@ namespace Croc_s_World_Run
                                         new Microsoft.Xna.Framework.Vector2(mSpriteObjects[38, 0].Width * 0.5f,
                                         mSpriteObjects[38, 0].Height * 0.5f),
                                         spriteEffect, 0);
-                                    x += Math.Sin(DegreesToRadians(objects[i].degrees)) * tileWidthNew * 0.65f;
-                                    y -= Math.Cos(DegreesToRadians(objects[i].degrees)) * tileWidthNew * 0.65f;
+                                    x += Math.Sin(DegreesToRadians(objects[i].degrees)) * tileWidth * 0.65f;
+                                    y -= Math.Cos(DegreesToRadians(objects[i].degrees)) * tileWidth * 0.65f;
                                 }
 
                                 if (gamestate >= 50)
@@ -622,8 +622,8 @@ namespace Croc_s_World_Run
                                     // the hit rectangles up with what is shown. It also means they
                                     // are only valid while the editor is drawing.
                                     objects[i].rectAdjustUp = new Microsoft.Xna.Framework.Rectangle(
-                                        (int)(objects[i].rectAdjustUp.X - tileWidthNew * 0.5f),
-                                        (int)(objects[i].rectAdjustUp.Y - tileWidthNew * 0.5f),
+                                        (int)(objects[i].rectAdjustUp.X - tileWidth * 0.5f),
+                                        (int)(objects[i].rectAdjustUp.Y - tileWidth * 0.5f),
                                         objects[i].rectAdjustUp.Width,
                                         objects[i].rectAdjustUp.Height);
                                     // Rotate arrow
@@ -636,8 +636,8 @@ namespace Croc_s_World_Run
                                         mSpriteEditorAdjustArrowUp.Height * 0.5f),
                                         spriteEffect, 0);
                                     objects[i].rectAdjustOption = new Microsoft.Xna.Framework.Rectangle(
-                                        (int)(objects[i].rectAdjustOption.X - tileWidthNew * 0.5f),
-                                        (int)(objects[i].rectAdjustOption.Y - tileWidthNew * 0.5f),
+                                        (int)(objects[i].rectAdjustOption.X - tileWidth * 0.5f),
+                                        (int)(objects[i].rectAdjustOption.Y - tileWidth * 0.5f),
                                         objects[i].rectAdjustOption.Width,
                                         objects[i].rectAdjustOption.Height);
                                 }
@@ -647,10 +647,10 @@ namespace Croc_s_World_Run
                         else
                         {
                             spriteBatch.Draw(currentSprite,
-                                new Microsoft.Xna.Framework.Rectangle((int)(objects[i].positionx * tileWidthNew - offsetX),
-                                (int)(mCanvasHeight - objects[i].positiony * tileWidthNew + offsetY),
-                                (int)(objects[i].width * tileWidthNew),
-                                (int)(objects[i].height * tileWidthNew)),
+                                new Microsoft.Xna.Framework.Rectangle((int)(objects[i].positionx * tileWidth - offsetX),
+                                (int)(mCanvasHeight - objects[i].positiony * tileWidth + offsetY),
+                                (int)(objects[i].width * tileWidth),
+                                (int)(objects[i].height * tileWidth)),
                                 null,
                                 opacity,
                                 (float)DegreesToRadians(objects[i].degrees),
@@ -674,8 +674,8 @@ namespace Croc_s_World_Run
                                 // without stretching. The frame is drawn on top at full width.
                                 spriteBatch.Draw(mSpriteEnergybar2,
                                     new Microsoft.Xna.Framework.Rectangle(
-                                        (int)(objects[i].positionx * tileWidthNew - offsetX + objects[i].width*tileWidthNew*0.5f),
-                                        (int)(mCanvasHeight - objects[i].positiony * tileWidthNew + offsetY - objects[i].height*tileWidthNew*1.2f),
+                                        (int)(objects[i].positionx * tileWidth - offsetX + objects[i].width*tileWidth*0.5f),
+                                        (int)(mCanvasHeight - objects[i].positiony * tileWidth + offsetY - objects[i].height*tileWidth*1.2f),
                                         (int)(mSpriteEnergybar2.Width*scaleFactor*energyscale),
                                         (int)(mSpriteEnergybar2.Height * scaleFactor)),  new Microsoft.Xna.Framework.Rectangle(0, 0,
                                         (int)(mSpriteEnergybar2.Width * energyscale), mSpriteEnergybar2.Height),
@@ -685,8 +685,8 @@ namespace Croc_s_World_Run
                                         Microsoft.Xna.Framework.Graphics.SpriteEffects.None, 1.0f);
                                 spriteBatch.Draw(mSpriteEnergybar1,
                                     new Microsoft.Xna.Framework.Rectangle(
-                                        (int)(objects[i].positionx * tileWidthNew - offsetX + objects[i].width * tileWidthNew * 0.5f),
-                                        (int)(mCanvasHeight - objects[i].positiony * tileWidthNew + offsetY - objects[i].height * tileWidthNew * 1.2f),
+                                        (int)(objects[i].positionx * tileWidth - offsetX + objects[i].width * tileWidth * 0.5f),
+                                        (int)(mCanvasHeight - objects[i].positiony * tileWidth + offsetY - objects[i].height * tileWidth * 1.2f),
                                         (int)(mSpriteEnergybar2.Width * scaleFactor),
                                         (int)(mSpriteEnergybar2.Height * scaleFactor)),
                                     null,
@@ -713,8 +713,8 @@ namespace Croc_s_World_Run
                     Microsoft.Xna.Framework.Color fadeColor = new Microsoft.Xna.Framework.Color(particleClouds[i].animTimer / 1.0f, particleClouds[i].animTimer / 1.0f, particleClouds[i].animTimer, particleClouds[i].animTimer/1.0f);
                     float width = particleClouds[i].width - (1.0f - particleClouds[i].animTimer) / 1.5f * particleClouds[i].width;
                     spriteBatch.Draw(mSpriteParticleCloud,
-                        new Microsoft.Xna.Framework.Rectangle((int)(particleClouds[i].positionx * tileWidthNew - offsetX),
-                        (int)(mCanvasHeight - particleClouds[i].positiony * tileWidthNew + offsetY - particleClouds[i].height),
+                        new Microsoft.Xna.Framework.Rectangle((int)(particleClouds[i].positionx * tileWidth - offsetX),
+                        (int)(mCanvasHeight - particleClouds[i].positiony * tileWidth + offsetY - particleClouds[i].height),
                         (int)width,
                         (int)width),
                         null,
@@ -773,8 +773,8 @@ namespace Croc_s_World_Run
                     Microsoft.Xna.Framework.Color tint = Microsoft.Xna.Framework.Color.White;
 
                     spriteBatch.Draw(currentSprite,
-                        new Microsoft.Xna.Framework.Rectangle((int)(particles[i].positionx * tileWidthNew - offsetX),
-                        (int)(mCanvasHeight - particles[i].positiony * tileWidthNew + offsetY - particles[i].height),
+                        new Microsoft.Xna.Framework.Rectangle((int)(particles[i].positionx * tileWidth - offsetX),
+                        (int)(mCanvasHeight - particles[i].positiony * tileWidth + offsetY - particles[i].height),
                         (int)particles[i].width,
                         (int)particles[i].height),
                         null,
@@ -796,8 +796,8 @@ namespace Croc_s_World_Run
                     {
                         currentFrameSprite = mSpriteStone2;
                     }
-                    shot[i].width = currentFrameSprite.Width * scaleFactor / tileWidthNew;
-                    shot[i].height = currentFrameSprite.Height * scaleFactor / tileWidthNew;
+                    shot[i].width = currentFrameSprite.Width * scaleFactor / tileWidth;
+                    shot[i].height = currentFrameSprite.Height * scaleFactor / tileWidth;
 
                     Microsoft.Xna.Framework.Graphics.SpriteEffects spriteEffect = Microsoft.Xna.Framework.Graphics.SpriteEffects.None;
 
@@ -806,10 +806,10 @@ namespace Croc_s_World_Run
                     // The Y position subtracts the height in tiles rather than pixels. The origin
                     // always comes from mSpriteStone, even when mSpriteStone2 is drawn.
                     spriteBatch.Draw(currentFrameSprite,
-                        new Microsoft.Xna.Framework.Rectangle((int)(shot[i].positionx * tileWidthNew - offsetX),
-                        (int)(mCanvasHeight - shot[i].positiony * tileWidthNew - shot[i].height + offsetY),
-                        (int)(shot[i].width*tileWidthNew),
-                        (int)(shot[i].height*tileWidthNew)),
+                        new Microsoft.Xna.Framework.Rectangle((int)(shot[i].positionx * tileWidth - offsetX),
+                        (int)(mCanvasHeight - shot[i].positiony * tileWidth - shot[i].height + offsetY),
+                        (int)(shot[i].width*tileWidth),
+                        (int)(shot[i].height*tileWidth)),
                         null,
                         tint,
                         (float)DegreesToRadians(shot[i].degrees), new Microsoft.Xna.Framework.Vector2(mSpriteStone.Width * 0.5f, mSpriteStone.Height * 0.5f),

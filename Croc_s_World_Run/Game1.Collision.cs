@@ -21,26 +21,26 @@ namespace Croc_s_World_Run
         Rectangle getObjectRect(int index)
         {
             // By default the hitbox trims 5 % off each side horizontally. For example, width 1 and
-            // tileWidthNew 64 gives an x offset of 3.2 px and a width of (int)57.6, which is 57.
-            Rectangle hitbox = new Rectangle((int)((objects[index].positionx + objects[index].width * 0.05f) * tileWidthNew), (int)((objects[index].positiony) * tileWidthNew), (int)(objects[index].width * 0.9f * tileWidthNew), (int)(objects[index].height * tileWidthNew));
+            // tileWidth 64 gives an x offset of 3.2 px and a width of (int)57.6, which is 57.
+            Rectangle hitbox = new Rectangle((int)((objects[index].positionx + objects[index].width * 0.05f) * tileWidth), (int)((objects[index].positiony) * tileWidth), (int)(objects[index].width * 0.9f * tileWidth), (int)(objects[index].height * tileWidth));
 
             if (objects[index].typ == 2)
             {
                 //Wasp
-                hitbox = new Rectangle((int)((objects[index].positionx + objects[index].width * 0.3f) * tileWidthNew), (int)((objects[index].positiony) * tileWidthNew), (int)(objects[index].width * tileWidthNew * 0.7f), (int)(objects[index].height * tileWidthNew * 0.9f));
+                hitbox = new Rectangle((int)((objects[index].positionx + objects[index].width * 0.3f) * tileWidth), (int)((objects[index].positiony) * tileWidth), (int)(objects[index].width * tileWidth * 0.7f), (int)(objects[index].height * tileWidth * 0.9f));
 
                 // A flipped wasp keeps its 70 % hitbox on the left edge. An unflipped wasp is
                 // shifted right by 30 %.
                 if (objects[index].flipX)
                 {
-                    hitbox = new Rectangle((int)((objects[index].positionx) * tileWidthNew), (int)((objects[index].positiony) * tileWidthNew), (int)(objects[index].width * tileWidthNew * 0.7f), (int)(objects[index].height * tileWidthNew * 0.9f));
+                    hitbox = new Rectangle((int)((objects[index].positionx) * tileWidth), (int)((objects[index].positiony) * tileWidth), (int)(objects[index].width * tileWidth * 0.7f), (int)(objects[index].height * tileWidth * 0.9f));
                 }
             }
 
             if (objects[index].typ == 9)
             {
                 //Platform
-                hitbox = new Rectangle((int)((objects[index].positionx) * tileWidthNew), (int)((objects[index].positiony) * tileWidthNew + objects[index].height * 0.25f), (int)(objects[index].width * tileWidthNew * 1.02f), (int)(objects[index].height * tileWidthNew * 0.9f));
+                hitbox = new Rectangle((int)((objects[index].positionx) * tileWidth), (int)((objects[index].positiony) * tileWidth + objects[index].height * 0.25f), (int)(objects[index].width * tileWidth * 1.02f), (int)(objects[index].height * tileWidth * 0.9f));
             }
 
             // For a coconut, the position is treated as the horizontal centre. The box extends
@@ -48,13 +48,13 @@ namespace Croc_s_World_Run
             if (objects[index].typ == 10)
             {
                 //Coconut
-                hitbox = new Rectangle((int)((objects[index].positionx) * tileWidthNew - objects[index].width * tileWidthNew * 0.35f), (int)((objects[index].positiony) * tileWidthNew - objects[index].height * tileWidthNew * 0.4f), (int)(objects[index].width * tileWidthNew * 0.7f), (int)(objects[index].height * tileWidthNew * 0.6f));
+                hitbox = new Rectangle((int)((objects[index].positionx) * tileWidth - objects[index].width * tileWidth * 0.35f), (int)((objects[index].positiony) * tileWidth - objects[index].height * tileWidth * 0.4f), (int)(objects[index].width * tileWidth * 0.7f), (int)(objects[index].height * tileWidth * 0.6f));
             }
 
             if (objects[index].typ == 18)
             {
                 //firefly
-                hitbox = new Rectangle((int)((objects[index].positionx + objects[index].width * 0.2f) * tileWidthNew), (int)((objects[index].positiony + objects[index].height * 0.0f) * tileWidthNew), (int)(objects[index].width * tileWidthNew * 0.6f), (int)(objects[index].height * tileWidthNew * 1.0f));
+                hitbox = new Rectangle((int)((objects[index].positionx + objects[index].width * 0.2f) * tileWidth), (int)((objects[index].positiony + objects[index].height * 0.0f) * tileWidth), (int)(objects[index].width * tileWidth * 0.6f), (int)(objects[index].height * tileWidth * 1.0f));
             }
 
             // This hitbox ignores the object's width and height. It is a one-tile strip 0.25 tiles
@@ -62,19 +62,19 @@ namespace Croc_s_World_Run
             if (objects[index].typ == 19)
             {
                 //Platform that disappears
-                hitbox = new Rectangle((int)((objects[index].positionx + 0.025) * tileWidthNew), (int)((objects[index].positiony + 0.9f) * tileWidthNew), (int)(tileWidthNew * 0.95f), (int)(0.25f * tileWidthNew));
+                hitbox = new Rectangle((int)((objects[index].positionx + 0.025) * tileWidth), (int)((objects[index].positiony + 0.9f) * tileWidth), (int)(tileWidth * 0.95f), (int)(0.25f * tileWidth));
             }
 
             if (objects[index].typ == 27)
             {
                 //Snail
-                hitbox = new Rectangle((int)((objects[index].positionx + objects[index].width * 0.2f) * tileWidthNew), (int)((objects[index].positiony) * tileWidthNew), (int)(objects[index].width * tileWidthNew * 0.6f), (int)(objects[index].height * tileWidthNew));
+                hitbox = new Rectangle((int)((objects[index].positionx + objects[index].width * 0.2f) * tileWidth), (int)((objects[index].positiony) * tileWidth), (int)(objects[index].width * tileWidth * 0.6f), (int)(objects[index].height * tileWidth));
             }
 
             if (objects[index].typ == 32)
             {
                 //Turtle
-                hitbox = new Rectangle((int)((objects[index].positionx + objects[index].width * 0.1f) * tileWidthNew), (int)((objects[index].positiony + objects[index].height * 0.1f) * tileWidthNew), (int)(objects[index].width * tileWidthNew * 0.8f), (int)(objects[index].height * tileWidthNew * 0.8f));
+                hitbox = new Rectangle((int)((objects[index].positionx + objects[index].width * 0.1f) * tileWidth), (int)((objects[index].positiony + objects[index].height * 0.1f) * tileWidth), (int)(objects[index].width * tileWidth * 0.8f), (int)(objects[index].height * tileWidth * 0.8f));
             }
 
             return hitbox;
@@ -83,10 +83,10 @@ namespace Croc_s_World_Run
         bool CircleIntersectsRect(float circleX, float circleY, float circleRadius, Rectangle rect)
         {
             // Circle inputs are in tile units and are scaled to pixels to match rect. For example,
-            // a radius of 0.5 with tileWidthNew 64 becomes 32 px.
-            circleX = circleX * tileWidthNew;
-            circleY = circleY * tileWidthNew;
-            circleRadius = circleRadius * tileWidthNew;
+            // a radius of 0.5 with tileWidth 64 becomes 32 px.
+            circleX = circleX * tileWidth;
+            circleY = circleY * tileWidth;
+            circleRadius = circleRadius * tileWidth;
 
             // The first condition requires circleY to be below 0 and above mapHeight at the same
             // time.
@@ -142,7 +142,7 @@ namespace Croc_s_World_Run
             {
                 for (int y = 0; y < mapHeight; y++)
                 {
-                    if (getTileGID2(x, y, 1) == const_IDDoor2)
+                    if (getRawTileGID(x, y, 1) == const_IDDoor2)
                     {
                         destroyStoneBlock(x, y, 1);
                     }
@@ -173,11 +173,11 @@ namespace Croc_s_World_Run
                     // so 0 degrees runs along +y and 90 degrees runs along +x.
                     if (objects[i].typ == 40)
                     {
-                        double px = objects[i].positionx * tileWidthNew + tileWidthNew * 0.2f;
-                        double py = objects[i].positiony * tileWidthNew + tileWidthNew * 0.2f;
+                        double px = objects[i].positionx * tileWidth + tileWidth * 0.2f;
+                        double py = objects[i].positiony * tileWidth + tileWidth * 0.2f;
                         for (int segment = 0; segment < objects[i].length; segment++)
                         {
-                            Rectangle endBossRect = new Rectangle((int)px, (int)py, (int)(tileWidthNew * 0.6f), (int)(tileWidthNew * 0.6f));
+                            Rectangle endBossRect = new Rectangle((int)px, (int)py, (int)(tileWidth * 0.6f), (int)(tileWidth * 0.6f));
                             if (playerRect.Intersects(endBossRect))
                             {
                                 endBossCollision = true;
@@ -185,8 +185,8 @@ namespace Croc_s_World_Run
                                 // segment.
                                 segment = (int)objects[i].length;
                             }
-                            px += Math.Sin(DegreesToRadians(objects[i].degrees)) * tileWidthNew * 0.65f;
-                            py += Math.Cos(DegreesToRadians(objects[i].degrees)) * tileWidthNew * 0.65f;
+                            px += Math.Sin(DegreesToRadians(objects[i].degrees)) * tileWidth * 0.65f;
+                            py += Math.Cos(DegreesToRadians(objects[i].degrees)) * tileWidth * 0.65f;
                         }
                     }
 
@@ -200,7 +200,7 @@ namespace Croc_s_World_Run
                         {
                             if (objects[i].canBeShot)
                             {
-                                Rectangle shotRect = new Rectangle((int)(shot[shotIndex].positionx * tileWidthNew), (int)(shot[shotIndex].positiony * tileWidthNew), (int)(shot[shotIndex].width * tileWidthNew), (int)(shot[shotIndex].height * tileWidthNew));
+                                Rectangle shotRect = new Rectangle((int)(shot[shotIndex].positionx * tileWidth), (int)(shot[shotIndex].positiony * tileWidth), (int)(shot[shotIndex].width * tileWidth), (int)(shot[shotIndex].height * tileWidth));
 
                                 if (objectRect.Intersects(shotRect))
                                 {
@@ -248,7 +248,7 @@ namespace Croc_s_World_Run
                             score += 10;
                             // The tile position is converted to screen space, with y flipped
                             // against the canvas height. The item is centred on the sprite.
-                            newAnimatedItem(1, (objects[i].positionx * tileWidthNew) - offsetX - mSpriteObjects[0, 0].Width * scaleFactor * 0.5f, mCanvasHeight - (objects[i].positiony * tileWidthNew) + offsetY - mSpriteObjects[0, 0].Height * scaleFactor * 0.5f, (int)(mCanvasWidth - mSpriteGUILives.Width * scaleFactor * 2.1f), (mSpriteGUILives.Width * scaleFactor) * 0.05f);
+                            newAnimatedItem(1, (objects[i].positionx * tileWidth) - offsetX - mSpriteObjects[0, 0].Width * scaleFactor * 0.5f, mCanvasHeight - (objects[i].positiony * tileWidth) + offsetY - mSpriteObjects[0, 0].Height * scaleFactor * 0.5f, (int)(mCanvasWidth - mSpriteGUILives.Width * scaleFactor * 2.1f), (mSpriteGUILives.Width * scaleFactor) * 0.05f);
 
                             jewelsCollected++;
                             bonus++;
@@ -270,7 +270,7 @@ namespace Croc_s_World_Run
                             objects[i].visible = false;
                             score += 100;
                             numberOfSpecialStars++;
-                            newAnimatedItem(2, (objects[i].positionx * tileWidthNew) - offsetX - mSpriteObjects[0, 0].Width * scaleFactor * 0.5f, mCanvasHeight - (objects[i].positiony * tileWidthNew) + offsetY - mSpriteObjects[0, 0].Height * scaleFactor * 0.5f, (int)(mCanvasWidth - mSpriteGUILives.Width * scaleFactor * 3.3f), (mSpriteGUILives.Width * scaleFactor) * 0.05f);
+                            newAnimatedItem(2, (objects[i].positionx * tileWidth) - offsetX - mSpriteObjects[0, 0].Width * scaleFactor * 0.5f, mCanvasHeight - (objects[i].positiony * tileWidth) + offsetY - mSpriteObjects[0, 0].Height * scaleFactor * 0.5f, (int)(mCanvasWidth - mSpriteGUILives.Width * scaleFactor * 3.3f), (mSpriteGUILives.Width * scaleFactor) * 0.05f);
                             
                         }
                         else if (objects[i].typ == 37)
@@ -337,7 +337,7 @@ namespace Croc_s_World_Run
                             // stomped at any vertical speed.
                             if (
                                 (objects[i].canBeJumpedOn == true && ((objects[i].isEndBoss == false && imagePlayer.dy < 0) || objects[i].isEndBoss == true)) 
-                                && (oldPlayerY * tileWidthNew > (objects[i].oldPosY * tileWidthNew) + objectRect.Height * 0.5f))
+                                && (oldPlayerY * tileWidth > (objects[i].oldPosY * tileWidth) + objectRect.Height * 0.5f))
                             {
                                 // Platforms only record which object the player stands on. The
                                 // `continue` then skips every damage check for that object.

@@ -47,25 +47,25 @@ namespace Croc_s_World_Run
                     if (objects[i].typ == 2)
                     {
                         spriteBatch.Draw(mSpriteEditorBeeArrowHoriz, 
-                            new Rectangle((int)((objects[i].positionx +0.1f) * tileWidthNew - offsetX), (int)(mCanvasHeight-(objects[i].positiony + 1) * tileWidthNew + offsetY), (int)(mSpriteEditorBeeArrowHoriz.Width * scaleFactor), (int)(mSpriteEditorBeeArrowHoriz.Height * scaleFactor)),
+                            new Rectangle((int)((objects[i].positionx +0.1f) * tileWidth - offsetX), (int)(mCanvasHeight-(objects[i].positiony + 1) * tileWidth + offsetY), (int)(mSpriteEditorBeeArrowHoriz.Width * scaleFactor), (int)(mSpriteEditorBeeArrowHoriz.Height * scaleFactor)),
                             Color.White);
                     }
                     else if (objects[i].typ == 36)
                     {
 
                         spriteBatch.Draw(mSpriteEditorBeeArrowVert,
-                            new Rectangle((int)((objects[i].positionx + 0.5f) * tileWidthNew - offsetX), (int)(mCanvasHeight - (objects[i].positiony + 1.4f) * tileWidthNew + offsetY), (int)(mSpriteEditorBeeArrowVert.Width * scaleFactor), (int)(mSpriteEditorBeeArrowVert.Height * scaleFactor)),
+                            new Rectangle((int)((objects[i].positionx + 0.5f) * tileWidth - offsetX), (int)(mCanvasHeight - (objects[i].positiony + 1.4f) * tileWidth + offsetY), (int)(mSpriteEditorBeeArrowVert.Width * scaleFactor), (int)(mSpriteEditorBeeArrowVert.Height * scaleFactor)),
                             Color.White);
                     }
                     // These types anchor the direction arrow near the left of the tile (0.05).
                     // Every other type except 10 and 12 centres it (0.5).
                     if (objects[i].typ == 1 || objects[i].typ == 11 || objects[i].typ == 37 || objects[i].typ == 18 || objects[i].typ == 40)
                     {
-                        spriteBatch.Draw(mSpriteEditorDirectionalArrow, new Rectangle((int)((objects[i].positionx + 0.05f) * tileWidthNew - offsetX), (int)(mCanvasHeight - (objects[i].positiony + 1) * tileWidthNew + offsetY), (int)(mSpriteEditorDirectionalArrow.Width * scaleFactor), (int)(mSpriteEditorDirectionalArrow.Height * scaleFactor)), Color.White);
+                        spriteBatch.Draw(mSpriteEditorDirectionalArrow, new Rectangle((int)((objects[i].positionx + 0.05f) * tileWidth - offsetX), (int)(mCanvasHeight - (objects[i].positiony + 1) * tileWidth + offsetY), (int)(mSpriteEditorDirectionalArrow.Width * scaleFactor), (int)(mSpriteEditorDirectionalArrow.Height * scaleFactor)), Color.White);
                     }
                     else if (objects[i].typ != 10 && objects[i].typ != 12)
                     {
-                        spriteBatch.Draw(mSpriteEditorDirectionalArrow, new Rectangle((int)((objects[i].positionx + 0.5f) * tileWidthNew - offsetX), (int)(mCanvasHeight - (objects[i].positiony + 1) * tileWidthNew + offsetY), (int)(mSpriteEditorDirectionalArrow.Width * scaleFactor), (int)(mSpriteEditorDirectionalArrow.Height * scaleFactor)), Color.White);
+                        spriteBatch.Draw(mSpriteEditorDirectionalArrow, new Rectangle((int)((objects[i].positionx + 0.5f) * tileWidth - offsetX), (int)(mCanvasHeight - (objects[i].positiony + 1) * tileWidth + offsetY), (int)(mSpriteEditorDirectionalArrow.Width * scaleFactor), (int)(mSpriteEditorDirectionalArrow.Height * scaleFactor)), Color.White);
                     }
 
                     // Handle rectangles are rebuilt every frame and stored on the object. Input
@@ -73,11 +73,11 @@ namespace Croc_s_World_Run
                     // the next draw.
                     if (objects[i].typ == 9)
                     {
-                        objects[i].rectAdjustOption = new Rectangle((int)(objects[i].positionx * tileWidthNew - offsetX + 2.5f * tileWidthNew), (int)(mCanvasHeight - objects[i].positiony * tileWidthNew + offsetY - 0.85f * tileWidthNew), (int)(mSpriteEditorButtonPlatformHoriz.Width*scaleFactor), (int)(mSpriteEditorButtonPlatformHoriz.Height * scaleFactor));
+                        objects[i].rectAdjustOption = new Rectangle((int)(objects[i].positionx * tileWidth - offsetX + 2.5f * tileWidth), (int)(mCanvasHeight - objects[i].positiony * tileWidth + offsetY - 0.85f * tileWidth), (int)(mSpriteEditorButtonPlatformHoriz.Width*scaleFactor), (int)(mSpriteEditorButtonPlatformHoriz.Height * scaleFactor));
                         // The minus button sits just left of the option button; the +1 overlaps
                         // them by one pixel so no gap shows after rounding.
-                        objects[i].rectAdjustLeft = new Rectangle((int)(objects[i].rectAdjustOption.X-mSpriteEditorButtonPlatformMinus.Width * scaleFactor + 1), (int)(mCanvasHeight - objects[i].positiony * tileWidthNew + offsetY - 0.85f * tileWidthNew), (int)(mSpriteEditorButtonPlatformMinus.Width * scaleFactor), (int)(mSpriteEditorButtonPlatformMinus.Height * scaleFactor));
-                        objects[i].rectAdjustRight = new Rectangle((int)(objects[i].rectAdjustOption.X +mSpriteEditorButtonPlatformHoriz.Width * scaleFactor + 0), (int)(mCanvasHeight - objects[i].positiony * tileWidthNew + offsetY - 0.85f * tileWidthNew), (int)(mSpriteEditorButtonPlatformPlus.Width * scaleFactor), (int)(mSpriteEditorButtonPlatformPlus.Height * scaleFactor));
+                        objects[i].rectAdjustLeft = new Rectangle((int)(objects[i].rectAdjustOption.X-mSpriteEditorButtonPlatformMinus.Width * scaleFactor + 1), (int)(mCanvasHeight - objects[i].positiony * tileWidth + offsetY - 0.85f * tileWidth), (int)(mSpriteEditorButtonPlatformMinus.Width * scaleFactor), (int)(mSpriteEditorButtonPlatformMinus.Height * scaleFactor));
+                        objects[i].rectAdjustRight = new Rectangle((int)(objects[i].rectAdjustOption.X +mSpriteEditorButtonPlatformHoriz.Width * scaleFactor + 0), (int)(mCanvasHeight - objects[i].positiony * tileWidth + offsetY - 0.85f * tileWidth), (int)(mSpriteEditorButtonPlatformPlus.Width * scaleFactor), (int)(mSpriteEditorButtonPlatformPlus.Height * scaleFactor));
 
                         spriteBatch.Draw(mSpriteEditorButtonPlatformMinus, objects[i].rectAdjustLeft, Color.White);
                         spriteBatch.Draw(mSpriteEditorButtonPlatformPlus, objects[i].rectAdjustRight, Color.White);
@@ -97,8 +97,8 @@ namespace Croc_s_World_Run
                     {
                         // typ 10 gets up and down handles of 80 base pixels, scaled, half a tile
                         // above and below its anchor.
-                        objects[i].rectAdjustUp = new Rectangle((int)(objects[i].positionx * tileWidthNew - offsetX - 0.37f * tileWidthNew), (int)(mCanvasHeight - objects[i].positiony * tileWidthNew + offsetY - 0.5f * tileWidthNew), (int)(80f * scaleFactor), (int)(80f * scaleFactor));
-                        objects[i].rectAdjustDown = new Rectangle(objects[i].rectAdjustUp.X, (int)(mCanvasHeight - objects[i].positiony * tileWidthNew + offsetY + 0.5f * tileWidthNew), (int)(80f * scaleFactor), (int)(80f * scaleFactor));
+                        objects[i].rectAdjustUp = new Rectangle((int)(objects[i].positionx * tileWidth - offsetX - 0.37f * tileWidth), (int)(mCanvasHeight - objects[i].positiony * tileWidth + offsetY - 0.5f * tileWidth), (int)(80f * scaleFactor), (int)(80f * scaleFactor));
+                        objects[i].rectAdjustDown = new Rectangle(objects[i].rectAdjustUp.X, (int)(mCanvasHeight - objects[i].positiony * tileWidth + offsetY + 0.5f * tileWidth), (int)(80f * scaleFactor), (int)(80f * scaleFactor));
 
                         spriteBatch.Draw(mSpriteEditorAdjustArrowUp, objects[i].rectAdjustUp, Color.White);
                         spriteBatch.Draw(mSpriteEditorAdjustArrowDown, objects[i].rectAdjustDown, Color.White);
@@ -175,7 +175,7 @@ namespace Croc_s_World_Run
                 float minimapScale = (float)rectMap.Height / (float)mapHeight;
                 // Outlines the visible camera area on the minimap. The y value is flipped because
                 // offsetY counts up from the bottom of the map while screen y grows downward.
-                DrawBox(spriteBatch, new Rectangle((int)(rectMap.X + offsetX / tileWidthNew * minimapScale), (int)(rectMap.Y + ((float)tileWidthNew * mapHeight - offsetY - mCanvasHeight) / tileWidthNew * minimapScale), (int)((float)mCanvasWidth / tileWidthNew * minimapScale), (int)((float)mCanvasHeight / tileWidthNew * minimapScale)), 1, Color.White);
+                DrawBox(spriteBatch, new Rectangle((int)(rectMap.X + offsetX / tileWidth * minimapScale), (int)(rectMap.Y + ((float)tileWidth * mapHeight - offsetY - mCanvasHeight) / tileWidth * minimapScale), (int)((float)mCanvasWidth / tileWidth * minimapScale), (int)((float)mCanvasHeight / tileWidth * minimapScale)), 1, Color.White);
 
                 drawBox(new Rectangle((int)(rectMap.X - 3 * scaleFactor), (int)(rectMap.Y - 3 * scaleFactor), (int)(rectMap.Width + 6f * scaleFactor), (int)(rectMap.Height + 6 * scaleFactor)));
 

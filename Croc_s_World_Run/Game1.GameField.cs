@@ -56,27 +56,27 @@ namespace Croc_s_World_Run
             // Rows of map hidden above the screen when offsetY is 0. Example: mapHeight 20, tile
             // 64, canvas 480 gives (1280 - 480) / 64 = 12.5. Math.Round rounds half to even, so
             // the result is 12.
-            int hiddenRows = (int)(Math.Round((double)(mapHeight * tileWidthNew - mCanvasHeight) / tileWidthNew));
+            int hiddenRows = (int)(Math.Round((double)(mapHeight * tileWidth - mCanvasHeight) / tileWidth));
 
-            int xPos = (int)(offsetX / tileWidthNew);
-            int yPos = hiddenRows - (int)(offsetY / tileWidthNew);
+            int xPos = (int)(offsetX / tileWidth);
+            int yPos = hiddenRows - (int)(offsetY / tileWidth);
 
             // Leftover pixels below the last whole row, minus 2, added to every row's y. Example:
             // 480 % 64 = 32, so rowShiftY is 30. It is -2 when the canvas height is a whole number of
             // tiles.
-            int rowShiftY = mCanvasHeight % tileWidthNew - 2;
+            int rowShiftY = mCanvasHeight % tileWidth - 2;
 
             try
             {
                 //Draw the Map
-                for (int i = 0; i < (int)((float)mCanvasWidth / tileWidthNew) + 2; i++)
+                for (int i = 0; i < (int)((float)mCanvasWidth / tileWidth) + 2; i++)
                 {
-                    for (int j = 0; j < (int)((float)mCanvasHeight / tileWidthNew) + 1; j++)
+                    for (int j = 0; j < (int)((float)mCanvasHeight / tileWidth) + 1; j++)
                     {
                         int tileID;
 
                         //Tiles from Tilesheet 1
-                        tileID = getTileGID2(i + xPos, j + yPos-1, 2);
+                        tileID = getRawTileGID(i + xPos, j + yPos-1, 2);
                         if (layer == 2)
                         {
                             if (tileID > 0)
@@ -93,17 +93,17 @@ namespace Croc_s_World_Run
 
                                 if ((tileID == const_IDWater) || ((tileID >= const_firstWater) && (tileID <= const_lastWater)))
                                 {
-                                    spriteBatch.Draw(mSpriteTiles[0], new Rectangle((int)(i * tileWidthNew - offsetX % tileWidthNew), (int)(j * tileWidthNew - (tileWidthNew - offsetY % tileWidthNew)) + rowShiftY, tileWidthNew, tileWidthNew), src, color);
+                                    spriteBatch.Draw(mSpriteTiles[0], new Rectangle((int)(i * tileWidth - offsetX % tileWidth), (int)(j * tileWidth - (tileWidth - offsetY % tileWidth)) + rowShiftY, tileWidth, tileWidth), src, color);
                                 }
 
                                 else
-                                    spriteBatch.Draw(mSpriteTiles[0], new Rectangle((int)(i * tileWidthNew - offsetX % tileWidthNew), (int)(j * tileWidthNew - (tileWidthNew - offsetY % tileWidthNew)) + rowShiftY, tileWidthNew, tileWidthNew), src, Color.White);
+                                    spriteBatch.Draw(mSpriteTiles[0], new Rectangle((int)(i * tileWidth - offsetX % tileWidth), (int)(j * tileWidth - (tileWidth - offsetY % tileWidth)) + rowShiftY, tileWidth, tileWidth), src, Color.White);
                             }
 
                         }
 
                         //Decoration Tiles
-                        tileID = getTileGID2(i + xPos, j + yPos-1, 3); 
+                        tileID = getRawTileGID(i + xPos, j + yPos-1, 3); 
                         if (layer == 1)
                         {
                             if (tileID > 0)
@@ -118,13 +118,13 @@ namespace Croc_s_World_Run
                                 src.X = tileOffsetX;
                                 src.Y = tileOffsetY;
 
-                                spriteBatch.Draw(mSpriteTiles[1], new Rectangle((int)(i * tileWidthNew - offsetX % tileWidthNew), (int)(j * tileWidthNew - (tileWidthNew - offsetY % tileWidthNew)) + rowShiftY, tileWidthNew, tileWidthNew), src, Color.White);
+                                spriteBatch.Draw(mSpriteTiles[1], new Rectangle((int)(i * tileWidth - offsetX % tileWidth), (int)(j * tileWidth - (tileWidth - offsetY % tileWidth)) + rowShiftY, tileWidth, tileWidth), src, Color.White);
 
                             }
                         }
 
                         //Lava and Water
-                        tileID = getTileGID2(i + xPos, j + yPos-1, 1);
+                        tileID = getRawTileGID(i + xPos, j + yPos-1, 1);
                         if (layer == 2)
                         {
                             if (tileID > 0)
@@ -147,13 +147,13 @@ namespace Croc_s_World_Run
                                         if(editorSelectedTile == const_firstWater)
                                             backgroundColor = new Color(0.5f, 0.5f, 0.5f, 0.5f);
                                     }
-                                    spriteBatch.Draw(mSpriteTiles[0], new Rectangle((int)(i * tileWidthNew - offsetX % tileWidthNew), (int)(j * tileWidthNew - (tileWidthNew - offsetY % tileWidthNew)) + rowShiftY, tileWidthNew, tileWidthNew), src, backgroundColor);
+                                    spriteBatch.Draw(mSpriteTiles[0], new Rectangle((int)(i * tileWidth - offsetX % tileWidth), (int)(j * tileWidth - (tileWidth - offsetY % tileWidth)) + rowShiftY, tileWidth, tileWidth), src, backgroundColor);
                                 }
                             }
                         }
                       
                         //top tile
-                        tileID = getTileGID2(i + xPos, j + yPos-1, 4);
+                        tileID = getRawTileGID(i + xPos, j + yPos-1, 4);
                         if (layer == 2)
                         {
                             if (tileID > 0)
@@ -163,7 +163,7 @@ namespace Croc_s_World_Run
 
                                 src.X = tileOffsetX;
                                 src.Y = tileOffsetY;
-                                spriteBatch.Draw(mSpriteTiles[0], new Rectangle((int)(i * tileWidthNew - offsetX % tileWidthNew), (int)(j * tileWidthNew - (tileWidthNew - offsetY % tileWidthNew)) + rowShiftY, tileWidthNew, tileWidthNew), src, Color.White);
+                                spriteBatch.Draw(mSpriteTiles[0], new Rectangle((int)(i * tileWidth - offsetX % tileWidth), (int)(j * tileWidth - (tileWidth - offsetY % tileWidth)) + rowShiftY, tileWidth, tileWidth), src, Color.White);
                             }
                         }
                     }
@@ -330,7 +330,7 @@ namespace Croc_s_World_Run
                         int tileID;
 
                         //Tiles from Tilesheet 1
-                        tileID = getTileGID2(i, j-1, 2);
+                        tileID = getRawTileGID(i, j-1, 2);
                         if (tileID > 0)
                         {
                             int tileOffsetX = ((tileID - 1) % 11) * 128;
@@ -348,7 +348,7 @@ namespace Croc_s_World_Run
                         }
 
                         //Decoration Tiles
-                        tileID = getTileGID2(i, j-1, 3);
+                        tileID = getRawTileGID(i, j-1, 3);
                         if (tileID > 0)
                         {
                             tileID -= 132;
@@ -362,7 +362,7 @@ namespace Croc_s_World_Run
                         }
 
                         //Lava and Water
-                        tileID = getTileGID2(i, j-1, 1);
+                        tileID = getRawTileGID(i, j-1, 1);
                         if (tileID > 0)
                         {
                             int tileOffsetX = ((tileID - 1) % 11) * 128;
@@ -675,23 +675,23 @@ namespace Croc_s_World_Run
 
         private int editorGetTileXFromPosX(int posX)
         {
-            int xPos = (int)(offsetX / tileWidthNew);
+            int xPos = (int)(offsetX / tileWidth);
             // Inverse of drawGameField's x = i * tile - offsetX % tile. Example: tile 64, offsetX
             // 100, posX 10 gives (10 + 36) / 64 + 1 = column 1.
-            return (int)(posX + offsetX % tileWidthNew) / tileWidthNew + xPos;
+            return (int)(posX + offsetX % tileWidth) / tileWidth + xPos;
         }
 
-        private int editorGetTileXFromPosY(int posY)
+        private int editorGetTileYFromPosY(int posY)
         {
-            int hiddenRows = (int)(Math.Round((double)(mapHeight * tileWidthNew - mCanvasHeight) / tileWidthNew));
-            int rowShiftY = mCanvasHeight % tileWidthNew - 2;
-            int yPos = hiddenRows - (int)(offsetY / tileWidthNew);
+            int hiddenRows = (int)(Math.Round((double)(mapHeight * tileWidth - mCanvasHeight) / tileWidth));
+            int rowShiftY = mCanvasHeight % tileWidth - 2;
+            int yPos = hiddenRows - (int)(offsetY / tileWidth);
 
-            // This inverts the row drawing in drawGameField: the +tileWidthNew there and the -1
+            // This inverts the row drawing in drawGameField: the +tileWidth there and the -1
             // row offset cancel. Example: tile 64, canvas 480, mapHeight 20, offsetY 0 gives yPos
             // 12 and rowShiftY 30. posY 100 gives (100 - 30) / 64 = 1, so row 13, which is drawn at y 94
             // to 158.
-            return (int)(posY - offsetY % tileWidthNew - rowShiftY) / tileWidthNew + yPos;
+            return (int)(posY - offsetY % tileWidth - rowShiftY) / tileWidth + yPos;
         }
 
         /// <summary>
@@ -884,7 +884,7 @@ namespace Croc_s_World_Run
 
                         // Walks up the column of the play grid to the hinge. If none is found,
                         // counter ends at -1 and the hinge is placed at y = mapHeight.
-                        while(getTileGID2(i, counter , 1) != const_IDHinge)
+                        while(getRawTileGID(i, counter , 1) != const_IDHinge)
                         {
                             if (counter < 0)
                                 break;

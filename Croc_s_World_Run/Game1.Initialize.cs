@@ -22,7 +22,7 @@ namespace Croc_s_World_Run
             // Scale is relative to a 1536-pixel-high canvas, doubled: at 768 pixels high,
             // scaleFactor is (768 / 1536) * 2 = 1.
             scaleFactor = (mCanvasHeight / 1536f) * 2f;
-            tileWidthNew = (int)(mCanvasHeight / 13f);
+            tileWidth = (int)(mCanvasHeight / 13f);
 			tileWidthWorld = (int)(mCanvasHeight / 11f);
 
             // Rectangles are only rebuilt on the level list states 3 and 6 (the online list); other

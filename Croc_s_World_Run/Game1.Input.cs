@@ -99,7 +99,7 @@ private void checkInput(float delta)
 	            // held.
 	            if ((this.mouseButtonPressed == 1) || (location[0].State == TouchLocationState.Pressed))
 	            {
-	                ((App) Windows.UI.Xaml.Application.Current).gamePage.showAds2();
+	                ((App) Windows.UI.Xaml.Application.Current).gamePage.showBanner();
 	            }
 	            KeyboardState keyboardState = Keyboard.GetState();
 	            // Everything in this block applies to all editor states (50, 51, 52). Right-drag
@@ -126,17 +126,17 @@ private void checkInput(float delta)
 	                    // past the right. The right limit leaves a one-pixel margin: with 100
 	                    // tiles of 32 and a 800-wide canvas, offsetX tops out at 3200 - 1 - 800 =
 	                    // 2399.
-	                    if (this.offsetX < -this.tileWidthNew)
+	                    if (this.offsetX < -this.tileWidth)
 	                    {
-	                        this.offsetX = -this.tileWidthNew;
+	                        this.offsetX = -this.tileWidth;
 	                    }
-	                    if ((this.offsetX + this.mCanvasWidth) >= (this.mapWidth * this.tileWidthNew))
+	                    if ((this.offsetX + this.mCanvasWidth) >= (this.mapWidth * this.tileWidth))
 	                    {
-	                        this.offsetX = ((this.mapWidth * this.tileWidthNew) - 1) - this.mCanvasWidth;
+	                        this.offsetX = ((this.mapWidth * this.tileWidth) - 1) - this.mCanvasWidth;
 	                    }
-	                    if ((this.offsetY + this.mCanvasHeight) >= (this.mapHeight * this.tileWidthNew))
+	                    if ((this.offsetY + this.mCanvasHeight) >= (this.mapHeight * this.tileWidth))
 	                    {
-	                        this.offsetY = ((this.mapHeight * this.tileWidthNew) - 1) - this.mCanvasHeight;
+	                        this.offsetY = ((this.mapHeight * this.tileWidth) - 1) - this.mCanvasHeight;
 	                    }
 	                    // The lower clamp is applied last, so on a map shorter than the canvas
 	                    // offsetY ends at 0 rather than negative.
@@ -318,20 +318,20 @@ private void checkInput(float delta)
 	                        // 4 pixels per tile, not 4.17. The same value is used for rows, so the
 	                        // map is assumed square-scaled.
 	                        float pixelsPerTile = this.rectMap.Width / this.mapWidth;
-	                        this.offsetX = ((touchX[0] - this.rectMap.X) * this.tileWidthNew) / pixelsPerTile;
+	                        this.offsetX = ((touchX[0] - this.rectMap.X) * this.tileWidth) / pixelsPerTile;
 	                        this.offsetX -= this.mCanvasWidth * 0.5f;
 	                        // Centres the view on the touched tile. The row is flipped because the
 	                        // map image is drawn top-down while offsetY counts from the bottom.
-	                        this.offsetY = ((this.mapHeight - ((touchY[0] - this.rectMap.Y) / pixelsPerTile)) * this.tileWidthNew) - (this.mCanvasHeight * 0.5f);
+	                        this.offsetY = ((this.mapHeight - ((touchY[0] - this.rectMap.Y) / pixelsPerTile)) * this.tileWidth) - (this.mCanvasHeight * 0.5f);
 	                        // Unlike panning, these clamps stop exactly at the map edge with no
 	                        // one-tile or one-pixel margin.
-	                        if (this.offsetX > ((this.mapWidth * this.tileWidthNew) - this.mCanvasWidth))
+	                        if (this.offsetX > ((this.mapWidth * this.tileWidth) - this.mCanvasWidth))
 	                        {
-	                            this.offsetX = (this.mapWidth * this.tileWidthNew) - this.mCanvasWidth;
+	                            this.offsetX = (this.mapWidth * this.tileWidth) - this.mCanvasWidth;
 	                        }
-	                        if (this.offsetY > ((this.mapHeight * this.tileWidthNew) - this.mCanvasHeight))
+	                        if (this.offsetY > ((this.mapHeight * this.tileWidth) - this.mCanvasHeight))
 	                        {
-	                            this.offsetY = (this.mapHeight * this.tileWidthNew) - this.mCanvasHeight;
+	                            this.offsetY = (this.mapHeight * this.tileWidth) - this.mCanvasHeight;
 	                        }
 	                        if (this.offsetX < 0f)
 	                        {
@@ -593,10 +593,10 @@ private void checkInput(float delta)
 	                        {
 	                            // The player marker only moves onto an empty tile in layer 1. The
 	                            // tile helpers return 1-based columns and rows, hence the minus 1.
-	                            if (this.getTileGID(this.editorGetTileXFromPosX(touchX[0]) - 1, this.editorGetTileXFromPosY(touchY[0]) - 1, 1) == 0)
+	                            if (this.getTileGID(this.editorGetTileXFromPosX(touchX[0]) - 1, this.editorGetTileYFromPosY(touchY[0]) - 1, 1) == 0)
 	                            {
 	                                this.editorImagePlayer.positionx = this.editorGetTileXFromPosX(touchX[0]) - 1;
-	                                this.editorImagePlayer.positiony = this.mapHeight - this.editorGetTileXFromPosY(touchY[0]) - 1;
+	                                this.editorImagePlayer.positiony = this.mapHeight - this.editorGetTileYFromPosY(touchY[0]) - 1;
 	                                this.imagePlayer.positionx = this.editorImagePlayer.positionx;
 	                                this.imagePlayer.positiony = this.editorImagePlayer.positiony;
 	                            }
@@ -631,8 +631,8 @@ private void checkInput(float delta)
 	                                // Drag distance from the object's centre, in world pixels. It
 	                                // maps to length at 1.53 per tile, rounded up and clamped to 4
 	                                // to 12. For example, 3 tiles away gives ceil(4.59) = 5.
-	                                double distance = Math.Sqrt(Math.Pow((centerX * this.tileWidthNew) - touchPoint.X, 2.0) + Math.Pow((centerY * this.tileWidthNew) - touchPoint.Y, 2.0));
-	                                this.objects[selected].length = (float) Math.Ceiling((distance / this.tileWidthNew) * 1.53f);
+	                                double distance = Math.Sqrt(Math.Pow((centerX * this.tileWidth) - touchPoint.X, 2.0) + Math.Pow((centerY * this.tileWidth) - touchPoint.Y, 2.0));
+	                                this.objects[selected].length = (float) Math.Ceiling((distance / this.tileWidth) * 1.53f);
 	                                if (this.objects[selected].length < 4f)
 	                                {
 	                                    this.objects[selected].length = 4f;
@@ -641,7 +641,7 @@ private void checkInput(float delta)
 	                                {
 	                                    this.objects[selected].length = 12f;
 	                                }
-	                                int angle = this.calcAngle(centerX * this.tileWidthNew, touchPoint.Y, touchPoint.X, centerY * this.tileWidthNew);
+	                                int angle = this.calcAngle(centerX * this.tileWidth, touchPoint.Y, touchPoint.X, centerY * this.tileWidth);
 	                                // The angle is truncated to a multiple of 15 degrees, for
 	                                // example 52 becomes 45. degreesStart mirrors degrees so that
 	                                // play begins at the edited angle.
@@ -671,7 +671,7 @@ private void checkInput(float delta)
 	                            // tile in layer 1 is occupied, the move is rolled back to the old
 	                            // position.
 	                            this.objects[selected].positionx = this.editorGetTileXFromPosX(touchX[0]);
-	                            this.objects[selected].positiony = this.mapHeight - this.editorGetTileXFromPosY(touchY[0]) - 1;
+	                            this.objects[selected].positiony = this.mapHeight - this.editorGetTileYFromPosY(touchY[0]) - 1;
 	                            if (this.getTileGID(this.objects[selected].positionx, this.mapHeight - this.objects[selected].positiony - 1f, 1) == 0)
 	                            {
 	                                if (this.objects[selected].typ == const_typeHinge)
@@ -747,25 +747,25 @@ private void checkInput(float delta)
 	                        if (touching && this.rectEditorButtonLeft.Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                        {
 	                            this.offsetX -= (this.mCanvasWidth * delta) * 0.5f;
-	                            if (this.offsetX < -this.tileWidthNew)
+	                            if (this.offsetX < -this.tileWidth)
 	                            {
-	                                this.offsetX = -this.tileWidthNew;
+	                                this.offsetX = -this.tileWidth;
 	                            }
 	                        }
 	                        else if (touching && this.rectEditorButtonRight.Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                        {
 	                            this.offsetX += (this.mCanvasWidth * delta) * 0.5f;
-	                            if ((this.offsetX + this.mCanvasWidth) >= (this.mapWidth * this.tileWidthNew))
+	                            if ((this.offsetX + this.mCanvasWidth) >= (this.mapWidth * this.tileWidth))
 	                            {
-	                                this.offsetX = ((this.mapWidth * this.tileWidthNew) - 1) - this.mCanvasWidth;
+	                                this.offsetX = ((this.mapWidth * this.tileWidth) - 1) - this.mCanvasWidth;
 	                            }
 	                        }
 	                        else if (touching && this.rectEditorButtonUp.Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                        {
 	                            this.offsetY += (this.mCanvasWidth * delta) * 0.5f;
-	                            if ((this.offsetY + this.mCanvasHeight) >= (this.mapHeight * this.tileWidthNew))
+	                            if ((this.offsetY + this.mCanvasHeight) >= (this.mapHeight * this.tileWidth))
 	                            {
-	                                this.offsetY = ((this.mapHeight * this.tileWidthNew) - 1) - this.mCanvasHeight;
+	                                this.offsetY = ((this.mapHeight * this.tileWidth) - 1) - this.mCanvasHeight;
 	                            }
 	                        }
 	                        else if (touching && this.rectEditorButtonDown.Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
@@ -779,7 +779,7 @@ private void checkInput(float delta)
 	                        else if ((!this.editorComeFromMenu && touching) && (this.editorEraseMode != 0))
 	                        {
 	                            int tileX = this.editorGetTileXFromPosX(touchX[0]);
-	                            int tileY = this.editorGetTileXFromPosY(touchY[0]);
+	                            int tileY = this.editorGetTileYFromPosY(touchY[0]);
 	                            // The eraser never clears the platform range marker tiles
 	                            // directly. They are only removed through the platform object
 	                            // itself.
@@ -823,12 +823,12 @@ private void checkInput(float delta)
 	                            // dragging draws a line of tiles. Objects are only placed on the
 	                            // first frame, in the branch below.
 	                            int tileX = this.editorGetTileXFromPosX(touchX[0]);
-	                            int tileY = this.editorGetTileXFromPosY(touchY[0]);
+	                            int tileY = this.editorGetTileYFromPosY(touchY[0]);
 	                            int tileId = this.editorSelectedTile;
 	                            if (this.editorSelectedTile == const_IDCroc)
 	                            {
 	                                this.editorImagePlayer.positionx = this.editorGetTileXFromPosX(touchX[0]) - 1;
-	                                this.editorImagePlayer.positiony = this.mapHeight - this.editorGetTileXFromPosY(touchY[0]) - 1;
+	                                this.editorImagePlayer.positiony = this.mapHeight - this.editorGetTileYFromPosY(touchY[0]) - 1;
 	                                this.imagePlayer.positionx = this.editorImagePlayer.positionx;
 	                                this.imagePlayer.positiony = this.editorImagePlayer.positiony;
 	                                for (int x = 0; x < this.mapWidth; x++)

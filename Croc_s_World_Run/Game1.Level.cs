@@ -46,12 +46,12 @@ namespace Croc_s_World_Run
             {
                 for (int y = 0; y < mapHeight; y++)
                 {
-                    if (getTileGID2(x, y, 1) != 0)
+                    if (getRawTileGID(x, y, 1) != 0)
                     {
                         // Plain ground tile 1 is randomly swapped for variant 36 (5%) or 37 (about
                         // 4.75%, since that roll only happens when the first one fails). Levels
                         // therefore look slightly different on every load.
-                        if (getTileGID2(x, y, 1) == 1)
+                        if (getRawTileGID(x, y, 1) == 1)
                         {
                             if (generator.Next(100) < 5)
                             {
@@ -66,31 +66,31 @@ namespace Croc_s_World_Run
                             }
                         }
 
-                        if (getTileGID2(x, y, 1) == const_IDJewel)
+                        if (getRawTileGID(x, y, 1) == const_IDJewel)
                         {
                             newObject(1, x + 0.5f, mapHeight - y - 1);
                             setTileGID(x, y, 1, 0);
                             numberOfJewels++;
                         }
-                        if (getTileGID2(x, y, 1) == const_IDBee)
+                        if (getRawTileGID(x, y, 1) == const_IDBee)
                         {
                             newObject(2, x + 0.5f, mapHeight - y - 1);
                             setTileGID(x, y, 1, 0);
                             numberOfEnemies++;
                         }
-                        if (getTileGID2(x, y, 1) == const_IDFish)
+                        if (getRawTileGID(x, y, 1) == const_IDFish)
                         {
                             newObject(3, x + 0.5f, mapHeight - y - 1);
                             setTileGID(x, y, 1, 0);
                             numberOfEnemies++;
                         }
-                        if (getTileGID2(x, y, 1) == const_IDSnail)
+                        if (getRawTileGID(x, y, 1) == const_IDSnail)
                         {
                             newObject(4, x, mapHeight - y - 1);
                             setTileGID(x, y, 1, 0);
                             numberOfEnemies++;
                         }
-                        if (getTileGID2(x, y, 1) == const_IDMole)
+                        if (getRawTileGID(x, y, 1) == const_IDMole)
                         {
                             newObject(38, x, mapHeight - y - 1);
                             setTileGID(x, y, 1, 0);
@@ -99,51 +99,51 @@ namespace Croc_s_World_Run
                         // The player spawns half a tile left of the marker, and the camera is
                         // placed on the player right away so the first scroll does not sweep
                         // across the map.
-                        if (getTileGID2(x, y, 1) == const_IDCroc)
+                        if (getRawTileGID(x, y, 1) == const_IDCroc)
                         {
                             imagePlayer.positionx = x - 0.5f;
                             imagePlayer.positiony = (int)(mapHeight - y - 1);
-                            offsetY = imagePlayer.positiony * tileWidthNew;
-                            offsetX = imagePlayer.positionx * tileWidthNew;
+                            offsetY = imagePlayer.positiony * tileWidth;
+                            offsetX = imagePlayer.positionx * tileWidth;
                             setTileGID(x, y, 1, 0);
                         }
-                        if (getTileGID2(x, y, 1) == const_IDCheckpoint)
+                        if (getRawTileGID(x, y, 1) == const_IDCheckpoint)
                         {
                             counterCheckpoint++;
                             newObject(13, x, mapHeight - y - 1);
                             setTileGID(x, y, 1, 0);
                         }
-                        if (getTileGID2(x, y, 1) == const_IDHedgehog)
+                        if (getRawTileGID(x, y, 1) == const_IDHedgehog)
                         {
                             newObject(7, x, mapHeight - y - 1);
                             setTileGID(x, y, 1, 0);
                             numberOfEnemies++;
                         }
-                        if (getTileGID2(x, y, 1) == const_IDCrab)
+                        if (getRawTileGID(x, y, 1) == const_IDCrab)
                         {
                             newObject(8, x, mapHeight - y - 1);
                             setTileGID(x, y, 1, 0);
                             numberOfEnemies++;
                         }
-                        if (getTileGID2(x, y, 1) == const_IDFastEnemy)
+                        if (getRawTileGID(x, y, 1) == const_IDFastEnemy)
                         {
                             newObject(16, x, mapHeight - y - 1);
                             setTileGID(x, y, 1, 0);
                             numberOfEnemies++;
                         }
-                        if (getTileGID2(x, y, 1) == const_IDJumper)
+                        if (getRawTileGID(x, y, 1) == const_IDJumper)
                         {
                             newObject(17, x, mapHeight - y - 1);
                             setTileGID(x, y, 1, 0);
                             numberOfEnemies++;
                         }
-                        if (getTileGID2(x, y, 1) == const_IDPoisonBug)
+                        if (getRawTileGID(x, y, 1) == const_IDPoisonBug)
                         {
                             newObject(15, x, mapHeight - y - 1);
                             setTileGID(x, y, 1, 0);
                             numberOfEnemies++;
                         }
-                        if (getTileGID2(x, y, 1) == const_IDFire)
+                        if (getRawTileGID(x, y, 1) == const_IDFire)
                         {
                             newObject(18, x + 0.5f, mapHeight - y - 1);
                             setTileGID(x, y, 1, 0);
@@ -151,30 +151,30 @@ namespace Croc_s_World_Run
                         // The disappearing tile keeps its map tile, so it stays solid for
                         // collision while its object is also created. It is placed 0.95 up,
                         // slightly below the usual row height.
-                        if (getTileGID2(x, y, 1) == const_IDDisappearingTile1)
+                        if (getRawTileGID(x, y, 1) == const_IDDisappearingTile1)
                         {
                             newObject(19, x + 0.5f, mapHeight - y - 0.95f);
                         }
 
-                        if (getTileGID2(x, y, 1) == const_IDEndBoss1)
+                        if (getRawTileGID(x, y, 1) == const_IDEndBoss1)
                         {
                             newObject(24, x, mapHeight - y - 1);
                             setTileGID(x, y, 1, 0);
                             numberOfEnemies++;
                         }
-                        if (getTileGID2(x, y, 1) == const_IDEndBoss2)
+                        if (getRawTileGID(x, y, 1) == const_IDEndBoss2)
                         {
                             newObject(25, x, mapHeight - y - 1);
                             setTileGID(x, y, 1, 0);
                             numberOfEnemies++;
                         }
-                        if (getTileGID2(x, y, 1) == const_IDEndBoss3)
+                        if (getRawTileGID(x, y, 1) == const_IDEndBoss3)
                         {
                             newObject(26, x, mapHeight - y - 1);
                             setTileGID(x, y, 1, 0);
                             numberOfEnemies++;
                         }
-                        if (getTileGID2(x, y, 1) == const_IDEndBoss4)
+                        if (getRawTileGID(x, y, 1) == const_IDEndBoss4)
                         {
                             newObject(27, x, mapHeight - y - 1);
                             setTileGID(x, y, 1, 0);
@@ -183,7 +183,7 @@ namespace Croc_s_World_Run
 
                         // A platform spans four tiles (x to x+3), and all four are cleared at the
                         // end of this block. Track markers on layer 4 set its travel range.
-                        if (getTileGID2(x, y, 1) == const_IDPlatform)
+                        if (getRawTileGID(x, y, 1) == const_IDPlatform)
                         {
 
                             int platform = newObject(9, x, mapHeight - y - 1);
@@ -209,16 +209,16 @@ namespace Croc_s_World_Run
                                 objects[platform].limitY2 = objects[platform].positiony - Math.Abs(y - bottomRow);
                                 objects[platform].dy = -1.0f;
                             }
-                            else if (getTileGID2(x - 1, y, 4) == const_IDPlatformHoriz || getTileGID(x + 4, y, 4) == const_IDPlatformHoriz)
+                            else if (getRawTileGID(x - 1, y, 4) == const_IDPlatformHoriz || getTileGID(x + 4, y, 4) == const_IDPlatformHoriz)
                             {
                                 int leftCol = x;
-                                while (getTileGID2(leftCol - 1, y, 4) == const_IDPlatformHoriz)
+                                while (getRawTileGID(leftCol - 1, y, 4) == const_IDPlatformHoriz)
                                 {
                                     leftCol--;
                                     setTileGID(leftCol, y, 4, 0);
                                 }
                                 int rightCol = x + 4;
-                                while (getTileGID2(rightCol + 1, y, 4) == const_IDPlatformHoriz)
+                                while (getRawTileGID(rightCol + 1, y, 4) == const_IDPlatformHoriz)
                                 {
                                     rightCol++;
                                     setTileGID(rightCol, y, 4, 0);
@@ -237,14 +237,14 @@ namespace Croc_s_World_Run
                         // Spikeball: search upward from the ball for a hinge tile. The chain
                         // length is the row distance, and the ball swings around the hinge centre
                         // starting at 270 degrees.
-                        if (getTileGID2(x, y, 1) == const_IDSpikeball)
+                        if (getRawTileGID(x, y, 1) == const_IDSpikeball)
                         {
                             int spikeball = newObject(10, x, mapHeight - y - 1);
                             setTileGID(x, y, 1, 0);
                             int hingeRow = y;
                             // If no hinge is found, hingeRow ends at -1, and the hinge object is placed
                             // one row above the top of the map.
-                            while (((getTileGID2(x, hingeRow, 1) != const_IDHinge)) && hingeRow >= 0)
+                            while (((getRawTileGID(x, hingeRow, 1) != const_IDHinge)) && hingeRow >= 0)
                             {
                                 hingeRow--;
                             }
@@ -258,19 +258,19 @@ namespace Croc_s_World_Run
                             objects[ball].length = y - hingeRow;
                         }
 
-                        if (getTileGID2(x, y, 1) == const_IDArmadillo)
+                        if (getRawTileGID(x, y, 1) == const_IDArmadillo)
                         {
                             newObject(31, x, mapHeight - y - 1);
                             setTileGID(x, y, 1, 0);
                             numberOfEnemies++;
                         }
-                        if (getTileGID2(x, y, 1) == const_IDBlueFish)
+                        if (getRawTileGID(x, y, 1) == const_IDBlueFish)
                         {
                             newObject(32, x, mapHeight - y - 1);
                             setTileGID(x, y, 1, 0);
                             numberOfEnemies++;
                         }
-                        if (getTileGID2(x, y, 1) == const_IDJellyFish)
+                        if (getRawTileGID(x, y, 1) == const_IDJellyFish)
                         {
                             newObject(33, x, mapHeight - y - 1);
                             setTileGID(x, y, 1, 0);
@@ -278,11 +278,11 @@ namespace Croc_s_World_Run
                         }
                         // Statue markers are left in the map, so they stay solid tiles, and they
                         // are not counted as enemies.
-                        if (getTileGID2(x, y, 1) == const_IDStatue)
+                        if (getRawTileGID(x, y, 1) == const_IDStatue)
                         {
                             newObject(35, x, mapHeight - y - 1);
                         }
-                        if (getTileGID2(x, y, 1) == const_IDBeeVert)
+                        if (getRawTileGID(x, y, 1) == const_IDBeeVert)
                         {
                             newObject(36, x + 0.5f, mapHeight - y - 1);
                             setTileGID(x, y, 1, 0);
@@ -291,12 +291,12 @@ namespace Croc_s_World_Run
                         // else-if: a tile cannot be both a time bonus and a fireball. The fireball
                         // marker is also kept in the map, and its angle, length and direction come
                         // from the per-tile object data.
-                        if (getTileGID2(x, y, 1) == const_IDTimeBonus)
+                        if (getRawTileGID(x, y, 1) == const_IDTimeBonus)
                         {
                             newObject(37, x + 0.5f, mapHeight - y - 1);
                             setTileGID(x, y, 1, 0);
                         }
-                        else if (getTileGID2(x, y, 1) == const_IDFireball)
+                        else if (getRawTileGID(x, y, 1) == const_IDFireball)
                         {
                             int fireball = newObject(40, x, mapHeight - y - 1);
                             objects[fireball].degrees = layerObjectData[x, y].degrees;
@@ -304,7 +304,7 @@ namespace Croc_s_World_Run
                             objects[fireball].length = layerObjectData[x, y].length;
                             objects[fireball].dx = layerObjectData[x, y].direction;                          
                         }
-                        if (getTileGID2(x, y, 1) == const_IDSpecialStar)
+                        if (getRawTileGID(x, y, 1) == const_IDSpecialStar)
                         {
                             newObject(41, x + 0.5f, mapHeight - y - 1);
                             setTileGID(x, y, 1, 0);
@@ -349,7 +349,7 @@ namespace Croc_s_World_Run
             double distance = 99999;
             for (int i = 0; i < objects.Length; i++)
             {
-                if (objects[i] != null && objects[i].canBeShot && objects[i].visible && objects[i].hit == false && objects[i].positionx > offsetX / tileWidthNew && objects[i].positionx < (offsetX + mCanvasWidth) / tileWidthNew && objects[i].positiony > offsetY / tileWidthNew && objects[i].positiony < (offsetY + mCanvasHeight) / tileWidthNew)
+                if (objects[i] != null && objects[i].canBeShot && objects[i].visible && objects[i].hit == false && objects[i].positionx > offsetX / tileWidth && objects[i].positionx < (offsetX + mCanvasWidth) / tileWidth && objects[i].positiony > offsetY / tileWidth && objects[i].positiony < (offsetY + mCanvasHeight) / tileWidth)
                 {
                     double dist = Math.Sqrt(Math.Pow(posX - objects[i].positionx, 2) + Math.Pow(posY - objects[i].positiony, 2));
                     if (dist < distance)
@@ -586,7 +586,7 @@ namespace Croc_s_World_Run
                     }
 
                     //destroy the shot
-                    if ((shot[i].positionx * tileWidthNew - offsetX > mCanvasWidth * 1.1f || shot[i].positionx * tileWidthNew - offsetX < -0.1 * mCanvasWidth || shot[i].positiony < -shot[i].height))
+                    if ((shot[i].positionx * tileWidth - offsetX > mCanvasWidth * 1.1f || shot[i].positionx * tileWidth - offsetX < -0.1 * mCanvasWidth || shot[i].positiony < -shot[i].height))
                     {
                         shot[i].visible = false;
                     }
@@ -768,7 +768,7 @@ namespace Croc_s_World_Run
         /// tileDiffX/tileDiffY. It uses the same out-of-map rule: 1 past the left or right edge, 0
         /// above or below.
         /// </summary>
-        int getTileGID2(float tileX, float tileY, int layer)
+        int getRawTileGID(float tileX, float tileY, int layer)
         {
             if (tileX >= 0 && tileX < mapWidth && tileY >= 0 && tileY < mapHeight && layer >= 1 && layer <= 4)
             {
@@ -968,7 +968,7 @@ namespace Croc_s_World_Run
         /// </summary>
         void scrollScreen(float delta)
         {
-            int playerPosition = (int)(imagePlayer.positionx * tileWidthNew - offsetX);
+            int playerPosition = (int)(imagePlayer.positionx * tileWidth - offsetX);
             if (playerPosition < mCanvasWidth * 0.5f && imagePlayer.flipX == true)
             {
                 offsetXShift -= delta * 450.0f * scaleFactor;
@@ -980,31 +980,31 @@ namespace Croc_s_World_Run
             if (offsetXShift > 0) offsetXShift = 0;
             if (offsetXShift < mCanvasWidth * -0.2f) offsetXShift = mCanvasWidth * -0.2f;
 
-            if (imagePlayer.positionx * tileWidthNew > offsetXOrig + mCanvasWidth / 2)
+            if (imagePlayer.positionx * tileWidth > offsetXOrig + mCanvasWidth / 2)
             {
-                if (offsetXOrig + mCanvasWidth < mapWidth * tileWidthNew) offsetXOrig = imagePlayer.positionx * tileWidthNew - mCanvasWidth / 2;
-                if (offsetXOrig + mCanvasWidth >= mapWidth * tileWidthNew) offsetXOrig = mapWidth * tileWidthNew - mCanvasWidth;
+                if (offsetXOrig + mCanvasWidth < mapWidth * tileWidth) offsetXOrig = imagePlayer.positionx * tileWidth - mCanvasWidth / 2;
+                if (offsetXOrig + mCanvasWidth >= mapWidth * tileWidth) offsetXOrig = mapWidth * tileWidth - mCanvasWidth;
             }
             else
             {
-                if (imagePlayer.positionx * tileWidthNew < offsetXOrig + tileWidthNew * 5)
+                if (imagePlayer.positionx * tileWidth < offsetXOrig + tileWidth * 5)
                 {
-                    offsetXOrig = imagePlayer.positionx * tileWidthNew - tileWidthNew * 5;
+                    offsetXOrig = imagePlayer.positionx * tileWidth - tileWidth * 5;
                 }
             }
 
             // Vertical dead zone between 40% and 60% of the screen height. The camera only moves
             // when the player leaves it. It never goes below 0 or past the top, with half a tile
             // of margin there.
-            if (imagePlayer.positiony * tileWidthNew > offsetY + mCanvasHeight * 0.6f)
+            if (imagePlayer.positiony * tileWidth > offsetY + mCanvasHeight * 0.6f)
             {
-                if (offsetY + mCanvasHeight + 0.5f * tileWidthNew < mapHeight * tileWidthNew) offsetY = imagePlayer.positiony * tileWidthNew - mCanvasHeight * 0.6f;
+                if (offsetY + mCanvasHeight + 0.5f * tileWidth < mapHeight * tileWidth) offsetY = imagePlayer.positiony * tileWidth - mCanvasHeight * 0.6f;
             }
             else
             {
-                if (imagePlayer.positiony * tileWidthNew < offsetY + mCanvasHeight * 0.4f)
+                if (imagePlayer.positiony * tileWidth < offsetY + mCanvasHeight * 0.4f)
                 {
-                    offsetY = imagePlayer.positiony * tileWidthNew - mCanvasHeight * 0.4f;
+                    offsetY = imagePlayer.positiony * tileWidth - mCanvasHeight * 0.4f;
                     if (offsetY < 0) offsetY = 0;
                 }
             }
@@ -1014,7 +1014,7 @@ namespace Croc_s_World_Run
 
             // On maps narrower than the canvas, this check runs last, so it can push offsetX
             // negative.
-            if (offsetX + mCanvasWidth >= mapWidth * tileWidthNew) offsetX = mapWidth * tileWidthNew - mCanvasWidth;
+            if (offsetX + mCanvasWidth >= mapWidth * tileWidth) offsetX = mapWidth * tileWidth - mCanvasWidth;
 
         }
 
@@ -1031,18 +1031,18 @@ namespace Croc_s_World_Run
 
             if (imagePlayer.mode == 0)
             {
-                playerRect = new Rectangle((int)((imagePlayer.positionx + playerWidth * 0.4f) * tileWidthNew), (int)(imagePlayer.positiony * tileWidthNew), (int)(playerWidth * tileWidthNew * 0.6f), (int)(imagePlayer.height * tileWidthNew));
+                playerRect = new Rectangle((int)((imagePlayer.positionx + playerWidth * 0.4f) * tileWidth), (int)(imagePlayer.positiony * tileWidth), (int)(playerWidth * tileWidth * 0.6f), (int)(imagePlayer.height * tileWidth));
                 if (imagePlayer.flipX)
                 {
-                    playerRect = new Rectangle((int)((imagePlayer.positionx + playerWidth * 0.2f) * tileWidthNew), (int)(imagePlayer.positiony * tileWidthNew), (int)(playerWidth * tileWidthNew * 0.6f), (int)(imagePlayer.height * tileWidthNew));
+                    playerRect = new Rectangle((int)((imagePlayer.positionx + playerWidth * 0.2f) * tileWidth), (int)(imagePlayer.positiony * tileWidth), (int)(playerWidth * tileWidth * 0.6f), (int)(imagePlayer.height * tileWidth));
                 }
             }
             else
             {
-                playerRect = new Rectangle((int)((imagePlayer.positionx + playerWidth * 0.1f) * tileWidthNew), (int)((imagePlayer.positiony + imagePlayer.height * 0.3f) * tileWidthNew), (int)(playerWidth * tileWidthNew * 0.95f), (int)(imagePlayer.height * tileWidthNew * 0.55f));
+                playerRect = new Rectangle((int)((imagePlayer.positionx + playerWidth * 0.1f) * tileWidth), (int)((imagePlayer.positiony + imagePlayer.height * 0.3f) * tileWidth), (int)(playerWidth * tileWidth * 0.95f), (int)(imagePlayer.height * tileWidth * 0.55f));
                 if (imagePlayer.flipX)
                 {
-                    playerRect = new Rectangle((int)((imagePlayer.positionx + playerWidth * 0.2f) * tileWidthNew), (int)((imagePlayer.positiony + imagePlayer.height * 0.3f) * tileWidthNew), (int)(playerWidth * tileWidthNew * 0.95f), (int)(imagePlayer.height * tileWidthNew * 0.55f));
+                    playerRect = new Rectangle((int)((imagePlayer.positionx + playerWidth * 0.2f) * tileWidth), (int)((imagePlayer.positiony + imagePlayer.height * 0.3f) * tileWidth), (int)(playerWidth * tileWidth * 0.95f), (int)(imagePlayer.height * tileWidth * 0.55f));
                 }
             }
 

@@ -39,11 +39,11 @@ namespace Croc_s_World_Run
 
             this.objects[slot].killFrame = 0;
             // Size is measured in tiles: the pixel size of the first frame, scaled, divided by the
-            // tile width. For example, a 128 pixel frame at scaleFactor 1 with tileWidthNew 64 is
+            // tile width. For example, a 128 pixel frame at scaleFactor 1 with tileWidth 64 is
             // 2 tiles wide. Type numbers start at 1, so the sprite table row is type - 1, and a
             // type of 0 or below indexes out of range.
-            this.objects[slot].width = this.mSpriteObjects[type - 1, 0].Width * scaleFactor / tileWidthNew;
-            this.objects[slot].height = this.mSpriteObjects[type - 1, 0].Height * scaleFactor / tileWidthNew;
+            this.objects[slot].width = this.mSpriteObjects[type - 1, 0].Width * scaleFactor / tileWidth;
+            this.objects[slot].height = this.mSpriteObjects[type - 1, 0].Height * scaleFactor / tileWidth;
             this.objects[slot].isCircle = false;
             this.objects[slot].canBeShot = true;
             this.objects[slot].canBeJumpedOn = true;
@@ -723,19 +723,19 @@ namespace Croc_s_World_Run
                 // The grid is drawn in half-transparent grey so that the level stays visible
                 // underneath.
                 Color color = new Color(0.5f, 0.5f, 0.5f, 0.5f);
-                for (int i = 0; i < this.mCanvasWidth; i += this.tileWidthNew)
+                for (int i = 0; i < this.mCanvasWidth; i += this.tileWidth)
                 {
                     // Vertical lines are shifted by the scroll offset modulo the tile width, so
                     // they scroll with the level without having to cover its whole width.
-                    this.DrawLine(this.spriteBatch, new Vector2(i - this.offsetX % this.tileWidthNew, 0f), new Vector2(i - this.offsetX % this.tileWidthNew, this.mCanvasHeight), 1, color);
+                    this.DrawLine(this.spriteBatch, new Vector2(i - this.offsetX % this.tileWidth, 0f), new Vector2(i - this.offsetX % this.tileWidth, this.mCanvasHeight), 1, color);
                 }
                 // Horizontal lines are shifted by the canvas height's remainder against the tile
                 // width, minus 2, so the rows line up with the bottom of the screen rather than
                 // the top.
-                int rowOffset = this.mCanvasHeight % this.tileWidthNew - 2;
-                for (int j = 0; j < this.mCanvasHeight; j += this.tileWidthNew)
+                int rowOffset = this.mCanvasHeight % this.tileWidth - 2;
+                for (int j = 0; j < this.mCanvasHeight; j += this.tileWidth)
                 {
-                    this.DrawLine(this.spriteBatch, new Vector2(0f, j + this.offsetY % this.tileWidthNew + rowOffset), new Vector2(this.mCanvasWidth, j + this.offsetY % this.tileWidthNew + rowOffset), 1, color);
+                    this.DrawLine(this.spriteBatch, new Vector2(0f, j + this.offsetY % this.tileWidth + rowOffset), new Vector2(this.mCanvasWidth, j + this.offsetY % this.tileWidth + rowOffset), 1, color);
                 }
             }
         }

@@ -711,15 +711,15 @@ namespace Croc_s_World_Run
                                     // tile. Example: mapHeight 20, y 3.0 gives row 16.99, Ceiling −
                                     // 0.01 stays 16.99, and y becomes 20 − 16 − tileDiffY = 4 −
                                     // tileDiffY.
-                                    if (getTileGID2(probeX, row, 1) != 0)
+                                    if (getRawTileGID(probeX, row, 1) != 0)
                                     {
                                         // check tile0
                                         row = (float)Math.Ceiling(row) - 0.01f;
                                         getTileGID(probeX, row, 1);
                                         objects[i].positiony = mapHeight - (int)(row) - tileDiffY; // border
                                     }
-                                    else if ((getTileGID2(probeX, row + 1.0f, 1) >= const_IDSlope1 && getTileGID2(probeX, row + 1.0f, 1) <= (const_IDSlope1 + 7)) ||
-                                        (getTileGID2(probeX, row + 1.0f, 1) >= const_IDSlope2 && getTileGID2(probeX, row + 1.0f, 1) <= (const_IDSlope2 + 1)))
+                                    else if ((getRawTileGID(probeX, row + 1.0f, 1) >= const_IDSlope1 && getRawTileGID(probeX, row + 1.0f, 1) <= (const_IDSlope1 + 7)) ||
+                                        (getRawTileGID(probeX, row + 1.0f, 1) >= const_IDSlope2 && getRawTileGID(probeX, row + 1.0f, 1) <= (const_IDSlope2 + 1)))
                                     { // check tile1
                                         // When the tile one row below the feet is one of the slope
                                         // IDs (const_IDSlope1..+7 or const_IDSlope2..+1), the
@@ -816,15 +816,15 @@ namespace Croc_s_World_Run
 
                                     // check border collision floor...
                                     row = mapHeight - objects[i].positiony - 0.01f;
-                                    if (getTileGID2(probeX, row, 1) != 0)
+                                    if (getRawTileGID(probeX, row, 1) != 0)
                                     {
                                         // check tile0
                                         row = (float)Math.Ceiling(row) - 0.01f;
                                         getTileGID(probeX, row, 1);
                                         objects[i].positiony = mapHeight - (int)(row) - tileDiffY; // border
                                     }
-                                    else if ((getTileGID2(probeX, row + 1.0f, 1) >= const_IDSlope1 && getTileGID2(probeX, row + 1.0f, 1) <= (const_IDSlope1 + 7)) ||
-                                        (getTileGID2(probeX, row + 1.0f, 1) >= const_IDSlope2 && getTileGID2(probeX, row + 1.0f, 1) <= (const_IDSlope2 + 1)))
+                                    else if ((getRawTileGID(probeX, row + 1.0f, 1) >= const_IDSlope1 && getRawTileGID(probeX, row + 1.0f, 1) <= (const_IDSlope1 + 7)) ||
+                                        (getRawTileGID(probeX, row + 1.0f, 1) >= const_IDSlope2 && getRawTileGID(probeX, row + 1.0f, 1) <= (const_IDSlope2 + 1)))
                                     { // check tile1
                                         row = (float)Math.Ceiling(row + 1.0f) - 0.01f;
                                         getTileGID(probeX, row, 1);
@@ -921,14 +921,14 @@ namespace Croc_s_World_Run
 
                                         // check border collision floor...
                                         row = mapHeight - objects[i].positiony - 0.01f;
-                                        if (getTileGID2(probeX, row, 1) != 0)
+                                        if (getRawTileGID(probeX, row, 1) != 0)
                                         {
                                             // check tile0
                                             row = (float)Math.Ceiling(row) - 0.01f;
                                             getTileGID(probeX, row, 1);
                                             objects[i].positiony = mapHeight - (int)(row) - tileDiffY; // border
                                         }
-                                        else if ((getTileGID2(probeX, row + 1.0f, 1) >= const_IDSlope1 && getTileGID2(probeX, row + 1.0f, 1) <= (const_IDSlope1 + 7)) || (getTileGID2(probeX, row + 1.0f, 1) >= const_IDSlope2 && getTileGID2(probeX, row + 1.0f, 1) <= (const_IDSlope2 + 1)))
+                                        else if ((getRawTileGID(probeX, row + 1.0f, 1) >= const_IDSlope1 && getRawTileGID(probeX, row + 1.0f, 1) <= (const_IDSlope1 + 7)) || (getRawTileGID(probeX, row + 1.0f, 1) >= const_IDSlope2 && getRawTileGID(probeX, row + 1.0f, 1) <= (const_IDSlope2 + 1)))
                                         { // check tile1
                                             row = (float)Math.Ceiling(row + 1.0f) - 0.01f;
                                             getTileGID(probeX, row, 1);
@@ -948,7 +948,7 @@ namespace Croc_s_World_Run
                                     probeX = (int)(nextX);
                                     if (objects[i].dx < 0) probeX++;
                                     row = (int)(mapHeight - fallY);
-                                    if (getTileGID2(probeX, row, 1) == 0)
+                                    if (getRawTileGID(probeX, row, 1) == 0)
                                     {
                                         objects[i].limitX1 = objects[i].dx;
                                         objects[i].dx = 0;

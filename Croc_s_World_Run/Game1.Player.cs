@@ -264,8 +264,8 @@ namespace Croc_s_World_Run {
                         (getTileGID(playerX1, footRow, 1) != const_IDSlope2LevelTile)) || ((
                             getTileGID(playerX1, midRow, 1) != 0) || (		
                             getTileGID(playerX1, headRow, 1) != 0))) &&
-                        getTileGID2(playerX1, footRow, 1) != const_IDSlope2 + 1 && // Tile ID of round top part of slope is not allowed either
-                        (getTileGID2(playerX1, footRow, 1) < const_IDSlope1 + 4 || getTileGID2(playerX1, footRow, 1) > const_IDSlope1 + 7)) {
+                        getRawTileGID(playerX1, footRow, 1) != const_IDSlope2 + 1 && // Tile ID of round top part of slope is not allowed either
+                        (getRawTileGID(playerX1, footRow, 1) < const_IDSlope1 + 4 || getRawTileGID(playerX1, footRow, 1) > const_IDSlope1 + 7)) {
                         getTileGID(playerX1, midRow, 1);
                         // Snaps the player to the right edge of the wall tile, offset by
                         // tileDiffX.
@@ -283,8 +283,8 @@ namespace Croc_s_World_Run {
                         // When only slope tiles are touched the move is kept. Any other contact
                         // snaps the player to the tile boundary.
                         if((getTileGID(playerX1, footRow, 1) >= const_IDSlope1 + 4 && getTileGID(playerX1, footRow, 1) <= const_IDSlope1 + 7) || (
-                                getTileGID(playerX1, footRow, 1) == const_IDSlope2 + 1) || (getTileGID2(playerX1, footRow, 1) == const_IDSlope2Edge + 1) || (
-                                getTileGID2(playerX1, footRow, 1) == const_IDSlope2LevelTile)) {
+                                getTileGID(playerX1, footRow, 1) == const_IDSlope2 + 1) || (getRawTileGID(playerX1, footRow, 1) == const_IDSlope2Edge + 1) || (
+                                getRawTileGID(playerX1, footRow, 1) == const_IDSlope2LevelTile)) {
                             imagePlayer.positionx = newX - tileDiffX;
                         } else {
                             imagePlayer.positionx = (int)playerX1 - tileDiffX;
@@ -332,8 +332,8 @@ namespace Croc_s_World_Run {
                                 getTileGID(playerX2, footRow, 1) != const_IDSlope2Edge) && (
                                 getTileGID(playerX2, footRow, 1) != const_IDSlope2LevelTile)) || ((getTileGID(playerX2, midRow, 1) != 0) || (
                                 getTileGID(playerX2, headRow, 1) != 0))) &&
-                            getTileGID2(playerX2, footRow, 1) != const_IDSlope2 &&
-                            (getTileGID2(playerX2, footRow, 1) < const_IDSlope1 || getTileGID2(playerX2, footRow, 1) > const_IDSlope1 + 3)) {
+                            getRawTileGID(playerX2, footRow, 1) != const_IDSlope2 &&
+                            (getRawTileGID(playerX2, footRow, 1) < const_IDSlope1 || getRawTileGID(playerX2, footRow, 1) > const_IDSlope1 + 3)) {
                         imagePlayer.positionx = (int)playerX2 - playerWidth + tileDiffX;
 
                         //Wall jump
@@ -345,9 +345,9 @@ namespace Croc_s_World_Run {
                     // If Player is just touching the lower part of slope, allow him to slide up it
                     else if((getTileGID(playerX2, footRow, 1) != 0) || (getTileGID(playerX2, midRow, 1) != 0) || (
                             getTileGID(playerX2, headRow, 1) != 0)) {
-                        if((getTileGID2(playerX2, footRow, 1) >= const_IDSlope1 && getTileGID2(playerX2, footRow, 1) <= const_IDSlope1 + 3) || (
-                                getTileGID2(playerX2, footRow, 1) == const_IDSlope2) || (getTileGID2(playerX2, footRow, 1) == const_IDSlope2Edge) || (
-                                getTileGID2(playerX2, footRow, 1) == const_IDSlope2LevelTile)) {
+                        if((getRawTileGID(playerX2, footRow, 1) >= const_IDSlope1 && getRawTileGID(playerX2, footRow, 1) <= const_IDSlope1 + 3) || (
+                                getRawTileGID(playerX2, footRow, 1) == const_IDSlope2) || (getRawTileGID(playerX2, footRow, 1) == const_IDSlope2Edge) || (
+                                getRawTileGID(playerX2, footRow, 1) == const_IDSlope2LevelTile)) {
                             imagePlayer.positionx = newX;
                             // Cleared so that the vertical landing uses the offset from the lower
                             // slope probe.
@@ -495,22 +495,22 @@ namespace Croc_s_World_Run {
 
                             // Is player on a slope ?
 
-                            if((getTileGID2(posX1, feetRow, 1) >= const_IDSlope1 && getTileGID(posX1, feetRow, 1) <= const_IDSlope1 + 7) || (
-                                    getTileGID2(posX2, feetRow, 1) >= const_IDSlope1 && getTileGID(posX2, feetRow, 1) <= const_IDSlope1 + 7) || (
-                                    getTileGID2(posX1, feetRow, 1) == const_IDSlope2) || (
-                                    getTileGID2(posX1, feetRow, 1) == const_IDSlope2 + 1) || (getTileGID2(posX2, feetRow, 1) == const_IDSlope2) || (
-                                    getTileGID2(posX2, feetRow, 1) == const_IDSlope2 + 1)) {
+                            if((getRawTileGID(posX1, feetRow, 1) >= const_IDSlope1 && getTileGID(posX1, feetRow, 1) <= const_IDSlope1 + 7) || (
+                                    getRawTileGID(posX2, feetRow, 1) >= const_IDSlope1 && getTileGID(posX2, feetRow, 1) <= const_IDSlope1 + 7) || (
+                                    getRawTileGID(posX1, feetRow, 1) == const_IDSlope2) || (
+                                    getRawTileGID(posX1, feetRow, 1) == const_IDSlope2 + 1) || (getRawTileGID(posX2, feetRow, 1) == const_IDSlope2) || (
+                                    getRawTileGID(posX2, feetRow, 1) == const_IDSlope2 + 1)) {
                                 imagePlayer.isOnSlope = true;
                             } else {
                                 imagePlayer.isOnSlope = false;
                             }
 
                             // Check double slopes like 19 and 20
-                            if((getTileGID2(posX1, feetRow - 1, 1) >= const_IDSlope1 && getTileGID(posX1, feetRow - 1, 1) <= const_IDSlope1 + 7) || (
-                                    getTileGID2(posX2, feetRow - 1, 1) >= const_IDSlope1 && getTileGID(posX2, feetRow - 1, 1) <= const_IDSlope1 + 7) || (
-                                    getTileGID2(posX1, feetRow - 1, 1) == const_IDSlope2) || (
-                                    getTileGID2(posX1, feetRow - 1, 1) == const_IDSlope2 + 1) || (
-                                    getTileGID2(posX2, feetRow - 1, 1) == const_IDSlope2) || (getTileGID2(posX2, feetRow - 1, 1) == const_IDSlope2 + 1)) {
+                            if((getRawTileGID(posX1, feetRow - 1, 1) >= const_IDSlope1 && getTileGID(posX1, feetRow - 1, 1) <= const_IDSlope1 + 7) || (
+                                    getRawTileGID(posX2, feetRow - 1, 1) >= const_IDSlope1 && getTileGID(posX2, feetRow - 1, 1) <= const_IDSlope1 + 7) || (
+                                    getRawTileGID(posX1, feetRow - 1, 1) == const_IDSlope2) || (
+                                    getRawTileGID(posX1, feetRow - 1, 1) == const_IDSlope2 + 1) || (
+                                    getRawTileGID(posX2, feetRow - 1, 1) == const_IDSlope2) || (getRawTileGID(posX2, feetRow - 1, 1) == const_IDSlope2 + 1)) {
                                 feetRow -= 0.01f;
                             }
 
@@ -727,7 +727,7 @@ namespace Croc_s_World_Run {
                 }
 
                 // destroy all objects hited by this block destroyment
-                Rectangle blockRect = new Rectangle((int)(posX * tileWidthNew), (mapHeight - (int)(posY)) * tileWidthNew, tileWidthNew, tileWidthNew);
+                Rectangle blockRect = new Rectangle((int)(posX * tileWidth), (mapHeight - (int)(posY)) * tileWidth, tileWidth, tileWidth);
 
                 for(int i = 0; i < objects.Length; i++)
                 {		

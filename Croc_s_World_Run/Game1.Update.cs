@@ -198,7 +198,7 @@ namespace Croc_s_World_Run
             mCanvasHeight = graphics.GraphicsDevice.Viewport.Height;
             // Tiles are sized so 13 fit the screen height in levels and 11 on the world map. At
             // 768 px that gives 59 px and 69 px.
-            tileWidthNew = (int)(mCanvasHeight / 13f);
+            tileWidth = (int)(mCanvasHeight / 13f);
             tileWidthWorld = (int)(mCanvasHeight / 11f);
 
             // sprite pools
@@ -516,11 +516,11 @@ namespace Croc_s_World_Run
             {
                 // Only visible columns are touched. For example, with 59 px tiles, offsetX 590 and
                 // a 1280 px screen, columns 10 through 32 are updated, capped at mapWidth.
-                for (int x = (int)(offsetX / tileWidthNew); x < offsetX / tileWidthNew + mCanvasWidth / tileWidthNew + 1f && x < mapWidth; x++)
+                for (int x = (int)(offsetX / tileWidth); x < offsetX / tileWidth + mCanvasWidth / tileWidth + 1f && x < mapWidth; x++)
                 {
                     for (int y = 0; y < mapHeight; y++)
                     {
-                        if (getTileGID2(x, y, 2) >= const_firstWater && getTileGID2(x, y, 2) <= const_lastWater)
+                        if (getRawTileGID(x, y, 2) >= const_firstWater && getRawTileGID(x, y, 2) <= const_lastWater)
                         {
                             // waterGID is clamped and reversed before it is written, so every
                             // visible water tile in the same tick gets the same frame. The frames
@@ -543,13 +543,13 @@ namespace Croc_s_World_Run
                 // corrected on the next tick, before any tile uses it.
                 waterGID += waterDX;
 
-                for (int x = (int)(offsetX / tileWidthNew); x < offsetX / tileWidthNew + mCanvasWidth / tileWidthNew + 1f && x < mapWidth; x++)
+                for (int x = (int)(offsetX / tileWidth); x < offsetX / tileWidth + mCanvasWidth / tileWidth + 1f && x < mapWidth; x++)
                 {
                     // Rows are counted from the bottom of the map, so offsetY selects which band
                     // of rows is on screen.
-                    for (int y = (int)(mapHeight - (offsetY / tileWidthNew + mCanvasHeight / tileWidthNew)); y < mapHeight - offsetY / tileWidthNew; y++)
+                    for (int y = (int)(mapHeight - (offsetY / tileWidth + mCanvasHeight / tileWidth)); y < mapHeight - offsetY / tileWidth; y++)
                     {
-                        if (getTileGID2(x, y, 1) >= const_firstStarBlock && getTileGID2(x, y, 1) <= const_lastStarBlock)
+                        if (getRawTileGID(x, y, 1) >= const_firstStarBlock && getRawTileGID(x, y, 1) <= const_lastStarBlock)
                         {
                             setTileGID(x, y, 1, starBlockGID);
                         }

@@ -525,10 +525,10 @@ namespace Croc_s_World_Run
                 
                 
 				// The world grid has five planes: world1, path, decoration, numbers and settings,
-				// in that order. getWorldTileGID2 addresses them as layers 1 to 5.
+				// in that order. getWorldTileGID addresses them as layers 1 to 5.
 				worldMapField = new int[worldWidth, worldHeight, 5];
 				worldMapPath = new int[worldWidth, worldHeight];
-				failSavePosCroc = new Point(0, 0);
+				failSafePosCroc = new Point(0, 0);
 				for (int i = 0; i < worldWidth; i++)
 				{
 					for (int j = 0; j < worldHeight; j++)
@@ -550,7 +550,7 @@ namespace Croc_s_World_Run
                                 // Level 1 becomes the fallback croc position. Y is flipped
                                 // (worldHeight - j), so croc rows count from the bottom of the
                                 // map.
-                                failSavePosCroc = new Point(i, worldHeight - j);
+                                failSafePosCroc = new Point(i, worldHeight - j);
 							}
 							// The croc is placed on the level tile matching levelCrocPosition. If
 							// none matches, its position stays at what a new sprite starts with.
@@ -637,7 +637,7 @@ namespace Croc_s_World_Run
 				for (starty = 0; starty < (int)((float)mCanvasHeight / (float)tileWidthWorld) + 2; starty++)
 				{
 
-					int tGID = getWorldTileGID2(startx + offsetTilesX1, starty + offsetTilesY1 - 1, 2);
+					int tGID = getWorldTileGID(startx + offsetTilesX1, starty + offsetTilesY1 - 1, 2);
 					// Path GIDs are shifted by 16 to index the path tileset. Values 20 to 27 are
 					// the level badge tiles.
 					tGID = tGID - 16;
@@ -669,7 +669,7 @@ namespace Croc_s_World_Run
 
                                 // Numbers-layer values below 81 are clamped to level 1 so the
                                 // array lookups below stay in range.
-                                tLevel = getWorldTileGID2(startx + offsetTilesX1, starty + offsetTilesY1 - 1, 4) - 80;
+                                tLevel = getWorldTileGID(startx + offsetTilesX1, starty + offsetTilesY1 - 1, 4) - 80;
 								if (tLevel < 1)
 									tLevel = 1;
 								selectedLevel = tLevel;
@@ -683,7 +683,7 @@ namespace Croc_s_World_Run
 												   (int)(mSpriteSmallBackground.Height * scaleFactor));
 								spriteBatch.Draw(mSpriteSmallBackground, badgeRect, tColor);
 
-							    int badgeLevel = getWorldTileGID2 (startx + offsetTilesX1, starty + offsetTilesY1 - 1, 4) - 80;
+							    int badgeLevel = getWorldTileGID (startx + offsetTilesX1, starty + offsetTilesY1 - 1, 4) - 80;
 							    if (badgeLevel < 1)
 							        badgeLevel = 1;
 							    drawTextLeftAligned("" + badgeLevel, (int)(badgeRect.X + badgeRect.Width * 0.05f), (int)(badgeRect.Y + badgeRect.Height * 0.35f), tColor, Font2, 0.5f * scaleFactor, (int)(badgeRect.Width * 0.2f));
@@ -801,7 +801,7 @@ namespace Croc_s_World_Run
 				//Draws the ground layer 1
 				for (starty = 0; starty < (int)((float)mCanvasHeight / (float)tileWidthWorld) + 1; starty++)
 				{
-					int tGID = getWorldTileGID2(startx + offsetTilesX1, starty + offsetTilesY1 - 1, 1);
+					int tGID = getWorldTileGID(startx + offsetTilesX1, starty + offsetTilesY1 - 1, 1);
 					if (tGID > 0)
 					{
 						int tileLeft = ((tGID - 1) % (mWorldTiles[0].Width / 128)) * 128;
@@ -819,7 +819,7 @@ namespace Croc_s_World_Run
 							spriteBatch.Draw(mSpriteWaterWaves[waveFrame], new Rectangle((int)(startx * tileWidthWorld - worldOffsetX % tileWidthWorld), (int)(starty * tileWidthWorld - (tileWidthWorld - worldOffsetY % tileWidthWorld)) + tHeightM, tileWidthWorld, tileWidthWorld), Color.White);
 						}
                     }
-                    tGID = getWorldTileGID2(startx + offsetTilesX1, starty + offsetTilesY1 - 1, 2);
+                    tGID = getWorldTileGID(startx + offsetTilesX1, starty + offsetTilesY1 - 1, 2);
 
                     tGID = tGID - 16;
                     if (tGID > 0)
@@ -843,8 +843,8 @@ namespace Croc_s_World_Run
 					}
 					// The numbers layer minus 80 gives the level on this cell. It is used below as
 					// the index into lockNumberOfStars.
-					var cellLevel = getWorldTileGID2(startx + offsetTilesX1, starty + offsetTilesY1 - 1, 4) - 80; //=level
-                    tGID = getWorldTileGID2(startx + offsetTilesX1, starty + offsetTilesY1 - 1, 3);
+					var cellLevel = getWorldTileGID(startx + offsetTilesX1, starty + offsetTilesY1 - 1, 4) - 80; //=level
+                    tGID = getWorldTileGID(startx + offsetTilesX1, starty + offsetTilesY1 - 1, 3);
 					if (tGID > 0)
 					{
 						int tileLeft = ((tGID - 1) % (mWorldTiles[2].Width / 128)) * 128;
@@ -857,7 +857,7 @@ namespace Croc_s_World_Run
                     }
 
                     //draw the caste green and grey
-                    var lockType = getWorldTileGID2(startx + offsetTilesX1, starty + offsetTilesY1 - 1, 5) - 80; 
+                    var lockType = getWorldTileGID(startx + offsetTilesX1, starty + offsetTilesY1 - 1, 5) - 80; 
 					var starsNeeded = 0;
 					if (lockType > 0)
 					{
@@ -1003,7 +1003,7 @@ namespace Croc_s_World_Run
 		}
 
         //Returns the tile graphic id (GID) on a certain GID layer (world map) - returns 0 if tile does not exist
-        int getWorldTileGID2(float tileX, float tileY, int layer)
+        int getWorldTileGID(float tileX, float tileY, int layer)
 		{
 			// Layers are 1-based (1 to 5). Coordinates are truncated to int, and anything outside
 			// the map returns 0, which callers treat as empty.

@@ -62,14 +62,14 @@ namespace Croc_s_World_Run
 		private void moveWorldObjects(float delta)
 		{
 			// If none of the four cells the movement checks sample is walkable, the figure has
-			// ended up off the path. It is put back at failSavePosCroc before any movement is
+			// ended up off the path. It is put back at failSafePosCroc before any movement is
 			// applied.
 			if (isTileAPath (spriteSmallCroc.positionx + 0, spriteSmallCroc.positiony) == 0
 			    && isTileAPath (spriteSmallCroc.positionx + 1, spriteSmallCroc.positiony) == 0
 			    && isTileAPath (spriteSmallCroc.positionx, spriteSmallCroc.positiony - 1) == 0
 			    && isTileAPath (spriteSmallCroc.positionx , spriteSmallCroc.positiony) == 0) {
-				spriteSmallCroc.positionx = failSavePosCroc.X;
-				spriteSmallCroc.positiony = failSavePosCroc.Y;
+				spriteSmallCroc.positionx = failSafePosCroc.X;
+				spriteSmallCroc.positiony = failSafePosCroc.Y;
 			}
 		
 			// Each blocked direction clears only its own velocity and snaps only that axis to the
@@ -177,7 +177,7 @@ namespace Croc_s_World_Run
 
 			// The result is compared against plain tile numbers such as 10 and 15 to 26, which is
 			// why 17 is subtracted here.
-			return getWorldTileGID2 (spriteSmallCroc.positionx + addToCrocX,
+			return getWorldTileGID (spriteSmallCroc.positionx + addToCrocX,
 			                         worldHeight - spriteSmallCroc.positiony - addToCrocY,
 			                         layer) - 17;
 		}
@@ -188,8 +188,8 @@ namespace Croc_s_World_Run
 			// It counts as walkable only when one of its four neighbours is a path, which is found
 			// by recursing into that neighbour. A tile whose neighbours are already being looked
 			// at counts as no path, so two such tiles side by side do not recurse without end.
-			if (getWorldTileGID2(tileX,worldHeight - tileY,2) - 17 >= 19
-			    && getWorldTileGID2(tileX,worldHeight - tileY,2) - 17 <= 26)
+			if (getWorldTileGID(tileX,worldHeight - tileY,2) - 17 >= 19
+			    && getWorldTileGID(tileX,worldHeight - tileY,2) - 17 <= 26)
 			{
 				Point tile = new Point((int)tileX, (int)(worldHeight - tileY));
 				if (!worldPathTilesChecked.Add(tile)) {return 0;}
@@ -211,7 +211,7 @@ namespace Croc_s_World_Run
 			// Layer 4 holds the level spot, so its tile value minus 80 is a 1-based level number.
 			// Cells with no level tile come out below 1 and are clamped to level 1, so they are
 			// gated on whether level 1 is solved.
-			int levelID = getWorldTileGID2 (tileX, worldHeight - tileY, 4) - 80;
+			int levelID = getWorldTileGID (tileX, worldHeight - tileY, 4) - 80;
 
 			if (levelID < 1) {levelID = 1;}
 			// A negative levelSolved entry locks the level, and the cell is then blocked even when
@@ -219,7 +219,7 @@ namespace Croc_s_World_Run
 			if (levelSolved [levelID - 1] < 0) {return 0;}
 
 			// Any non-zero layer-2 tile on an unlocked cell counts as walkable.
-			if (getWorldTileGID2 (tileX, worldHeight - tileY, 2) != 0) {return 1;}
+			if (getWorldTileGID (tileX, worldHeight - tileY, 2) != 0) {return 1;}
 
 			return 0;
 

@@ -123,7 +123,7 @@ namespace Croc_s_World_Run
 		int oldMenustate;
 		int mCanvasHeight;
 		int mCanvasWidth;
-		int tileWidthNew;
+		int tileWidth;
 		float scaleFactor;
 
 		float offsetX;
@@ -346,7 +346,7 @@ namespace Croc_s_World_Run
 		sprite[] animatedItems;
 		int activeTileX;
 		int activeTileY;
-		Point failSavePosCroc;
+		Point failSafePosCroc;
 
 		// Reload editor from store
 		bool levelFinishedWithVideo;

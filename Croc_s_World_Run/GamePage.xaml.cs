@@ -81,7 +81,7 @@ namespace Croc_s_World_Run
         }
 
         /// <summary>Brings back a banner that hideBanner took away, while ads are on.</summary>
-        public void showAds2()
+        public void showBanner()
         {
             if (adsEnabled)
                 adBanner.Visibility = Visibility.Visible;

@@ -52,7 +52,7 @@ namespace Game.Tests
         /// <summary>The map cell (column, row from the top) that a tap at the point paints.</summary>
         Point Cell(Point p)
         {
-            return new Point((int)f.Call("editorGetTileXFromPosX", p.X), (int)f.Call("editorGetTileXFromPosY", p.Y));
+            return new Point((int)f.Call("editorGetTileXFromPosX", p.X), (int)f.Call("editorGetTileYFromPosY", p.Y));
         }
 
         int Tile(Point cell, int layer = 0)
