@@ -24,7 +24,7 @@ namespace Croc_s_World_Run
             // tileWidth 64 gives an x offset of 3.2 px and a width of (int)57.6, which is 57.
             Rectangle hitbox = new Rectangle((int)((objects[index].positionx + objects[index].width * 0.05f) * tileWidth), (int)((objects[index].positiony) * tileWidth), (int)(objects[index].width * 0.9f * tileWidth), (int)(objects[index].height * tileWidth));
 
-            if (objects[index].typ == 2)
+            if (objects[index].typ == const_typeBee)
             {
                 //Wasp
                 hitbox = new Rectangle((int)((objects[index].positionx + objects[index].width * 0.3f) * tileWidth), (int)((objects[index].positiony) * tileWidth), (int)(objects[index].width * tileWidth * 0.7f), (int)(objects[index].height * tileWidth * 0.9f));
@@ -37,7 +37,7 @@ namespace Croc_s_World_Run
                 }
             }
 
-            if (objects[index].typ == 9)
+            if (objects[index].typ == const_typePlatform)
             {
                 //Platform
                 hitbox = new Rectangle((int)((objects[index].positionx) * tileWidth), (int)((objects[index].positiony) * tileWidth + objects[index].height * 0.25f), (int)(objects[index].width * tileWidth * 1.02f), (int)(objects[index].height * tileWidth * 0.9f));
@@ -45,13 +45,13 @@ namespace Croc_s_World_Run
 
             // For a coconut, the position is treated as the horizontal centre. The box extends
             // 0.35 widths to the left and starts 0.4 heights above.
-            if (objects[index].typ == 10)
+            if (objects[index].typ == const_typeSpikeball)
             {
                 //Coconut
                 hitbox = new Rectangle((int)((objects[index].positionx) * tileWidth - objects[index].width * tileWidth * 0.35f), (int)((objects[index].positiony) * tileWidth - objects[index].height * tileWidth * 0.4f), (int)(objects[index].width * tileWidth * 0.7f), (int)(objects[index].height * tileWidth * 0.6f));
             }
 
-            if (objects[index].typ == 18)
+            if (objects[index].typ == const_typeFire)
             {
                 //firefly
                 hitbox = new Rectangle((int)((objects[index].positionx + objects[index].width * 0.2f) * tileWidth), (int)((objects[index].positiony + objects[index].height * 0.0f) * tileWidth), (int)(objects[index].width * tileWidth * 0.6f), (int)(objects[index].height * tileWidth * 1.0f));
@@ -71,7 +71,7 @@ namespace Croc_s_World_Run
                 hitbox = new Rectangle((int)((objects[index].positionx + objects[index].width * 0.2f) * tileWidth), (int)((objects[index].positiony) * tileWidth), (int)(objects[index].width * tileWidth * 0.6f), (int)(objects[index].height * tileWidth));
             }
 
-            if (objects[index].typ == 32)
+            if (objects[index].typ == const_typeBlueFish)
             {
                 //Turtle
                 hitbox = new Rectangle((int)((objects[index].positionx + objects[index].width * 0.1f) * tileWidth), (int)((objects[index].positiony + objects[index].height * 0.1f) * tileWidth), (int)(objects[index].width * tileWidth * 0.8f), (int)(objects[index].height * tileWidth * 0.8f));
@@ -171,7 +171,7 @@ namespace Croc_s_World_Run
                     // The boss electro ball is a chain of `length` squares, each 0.6 tiles wide
                     // and spaced 0.65 tiles apart along `degrees`. Sin drives x and cos drives y,
                     // so 0 degrees runs along +y and 90 degrees runs along +x.
-                    if (objects[i].typ == 40)
+                    if (objects[i].typ == const_typeFireball)
                     {
                         double px = objects[i].positionx * tileWidth + tileWidth * 0.2f;
                         double py = objects[i].positiony * tileWidth + tileWidth * 0.2f;
@@ -239,7 +239,7 @@ namespace Croc_s_World_Run
                         //Kollisionsabfrage für End Boss Elektroball
                         (endBossCollision == true))
                     {
-                        if (objects[i].typ == 1)
+                        if (objects[i].typ == const_typeJewel)
                         {
                             //Jewel
                             playSound(3);
@@ -262,7 +262,7 @@ namespace Croc_s_World_Run
                                 bonus = 0;
                             }
                         }
-                        else if (objects[i].typ == 41)
+                        else if (objects[i].typ == const_typeBonusItem)
                         {
                             //Star
                             playSound(3);
@@ -273,7 +273,7 @@ namespace Croc_s_World_Run
                             newAnimatedItem(2, (objects[i].positionx * tileWidth) - offsetX - mSpriteObjects[0, 0].Width * scaleFactor * 0.5f, mCanvasHeight - (objects[i].positiony * tileWidth) + offsetY - mSpriteObjects[0, 0].Height * scaleFactor * 0.5f, (int)(mCanvasWidth - mSpriteGUILives.Width * scaleFactor * 3.3f), (mSpriteGUILives.Width * scaleFactor) * 0.05f);
                             
                         }
-                        else if (objects[i].typ == 37)
+                        else if (objects[i].typ == const_typeTimeBonus)
                         {
                             //Clock
                             playSound(3);
@@ -281,7 +281,7 @@ namespace Croc_s_World_Run
                             objects[i].visible = false;
                             leveltime += 99;
                         }
-                        else if (objects[i].typ == 13 || objects[i].typ == 14)
+                        else if (objects[i].typ == const_typeCheckpoint || objects[i].typ == 14)
                         {
                             //Checkpoint with Crocs in it!
                             objects[i].typ = 14;
@@ -341,7 +341,7 @@ namespace Croc_s_World_Run
                             {
                                 // Platforms only record which object the player stands on. The
                                 // `continue` then skips every damage check for that object.
-                                if (objects[i].typ == 9 || objects[i].typ == 19)
+                                if (objects[i].typ == const_typePlatform || objects[i].typ == 19)
                                 {
                                     //On Platform
                                     imagePlayer.standingOnPlatform = i;
@@ -464,7 +464,7 @@ namespace Croc_s_World_Run
                                         }
                                         else for (int st = 0; st < 1; st++)
                                             {
-                                                if (imagePlayer.hasFireHelmet == true && objects[i].typ == 18)
+                                                if (imagePlayer.hasFireHelmet == true && objects[i].typ == const_typeFire)
                                                 {
                                                     break;
                                                 }

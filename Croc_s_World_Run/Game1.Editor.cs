@@ -44,13 +44,13 @@ namespace Croc_s_World_Run
                 {
                     // typ 2 and typ 36 get horizontal and vertical movement arrows. Their offsets
                     // differ because the sprites have different shapes.
-                    if (objects[i].typ == 2)
+                    if (objects[i].typ == const_typeBee)
                     {
                         spriteBatch.Draw(mSpriteEditorBeeArrowHoriz, 
                             new Rectangle((int)((objects[i].positionx +0.1f) * tileWidth - offsetX), (int)(mCanvasHeight-(objects[i].positiony + 1) * tileWidth + offsetY), (int)(mSpriteEditorBeeArrowHoriz.Width * scaleFactor), (int)(mSpriteEditorBeeArrowHoriz.Height * scaleFactor)),
                             Color.White);
                     }
-                    else if (objects[i].typ == 36)
+                    else if (objects[i].typ == const_typeBeeVert)
                     {
 
                         spriteBatch.Draw(mSpriteEditorBeeArrowVert,
@@ -59,11 +59,11 @@ namespace Croc_s_World_Run
                     }
                     // These types anchor the direction arrow near the left of the tile (0.05).
                     // Every other type except 10 and 12 centres it (0.5).
-                    if (objects[i].typ == 1 || objects[i].typ == 11 || objects[i].typ == 37 || objects[i].typ == 18 || objects[i].typ == 40)
+                    if (objects[i].typ == const_typeJewel || objects[i].typ == const_typeHinge || objects[i].typ == const_typeTimeBonus || objects[i].typ == const_typeFire || objects[i].typ == const_typeFireball)
                     {
                         spriteBatch.Draw(mSpriteEditorDirectionalArrow, new Rectangle((int)((objects[i].positionx + 0.05f) * tileWidth - offsetX), (int)(mCanvasHeight - (objects[i].positiony + 1) * tileWidth + offsetY), (int)(mSpriteEditorDirectionalArrow.Width * scaleFactor), (int)(mSpriteEditorDirectionalArrow.Height * scaleFactor)), Color.White);
                     }
-                    else if (objects[i].typ != 10 && objects[i].typ != 12)
+                    else if (objects[i].typ != const_typeSpikeball && objects[i].typ != const_typeBall)
                     {
                         spriteBatch.Draw(mSpriteEditorDirectionalArrow, new Rectangle((int)((objects[i].positionx + 0.5f) * tileWidth - offsetX), (int)(mCanvasHeight - (objects[i].positiony + 1) * tileWidth + offsetY), (int)(mSpriteEditorDirectionalArrow.Width * scaleFactor), (int)(mSpriteEditorDirectionalArrow.Height * scaleFactor)), Color.White);
                     }
@@ -71,7 +71,7 @@ namespace Croc_s_World_Run
                     // Handle rectangles are rebuilt every frame and stored on the object. Input
                     // code can then hit-test the positions drawn this frame; they are stale until
                     // the next draw.
-                    if (objects[i].typ == 9)
+                    if (objects[i].typ == const_typePlatform)
                     {
                         objects[i].rectAdjustOption = new Rectangle((int)(objects[i].positionx * tileWidth - offsetX + 2.5f * tileWidth), (int)(mCanvasHeight - objects[i].positiony * tileWidth + offsetY - 0.85f * tileWidth), (int)(mSpriteEditorButtonPlatformHoriz.Width*scaleFactor), (int)(mSpriteEditorButtonPlatformHoriz.Height * scaleFactor));
                         // The minus button sits just left of the option button; the +1 overlaps
@@ -93,7 +93,7 @@ namespace Croc_s_World_Run
                             spriteBatch.Draw(mSpriteEditorButtonPlatformVert, objects[i].rectAdjustOption, Color.White);
                         }
                     }
-                    if (objects[i].typ == 10)
+                    if (objects[i].typ == const_typeSpikeball)
                     {
                         // typ 10 gets up and down handles of 80 base pixels, scaled, half a tile
                         // above and below its anchor.

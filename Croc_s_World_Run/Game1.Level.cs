@@ -68,31 +68,31 @@ namespace Croc_s_World_Run
 
                         if (getRawTileGID(x, y, 1) == const_IDJewel)
                         {
-                            newObject(1, x + 0.5f, mapHeight - y - 1);
+                            newObject(const_typeJewel, x + 0.5f, mapHeight - y - 1);
                             setTileGID(x, y, 1, 0);
                             numberOfJewels++;
                         }
                         if (getRawTileGID(x, y, 1) == const_IDBee)
                         {
-                            newObject(2, x + 0.5f, mapHeight - y - 1);
+                            newObject(const_typeBee, x + 0.5f, mapHeight - y - 1);
                             setTileGID(x, y, 1, 0);
                             numberOfEnemies++;
                         }
                         if (getRawTileGID(x, y, 1) == const_IDFish)
                         {
-                            newObject(3, x + 0.5f, mapHeight - y - 1);
+                            newObject(const_typeFish, x + 0.5f, mapHeight - y - 1);
                             setTileGID(x, y, 1, 0);
                             numberOfEnemies++;
                         }
                         if (getRawTileGID(x, y, 1) == const_IDSnail)
                         {
-                            newObject(4, x, mapHeight - y - 1);
+                            newObject(const_typeSnail, x, mapHeight - y - 1);
                             setTileGID(x, y, 1, 0);
                             numberOfEnemies++;
                         }
                         if (getRawTileGID(x, y, 1) == const_IDMole)
                         {
-                            newObject(38, x, mapHeight - y - 1);
+                            newObject(const_typeMole, x, mapHeight - y - 1);
                             setTileGID(x, y, 1, 0);
                             numberOfEnemies++;
                         }
@@ -110,42 +110,42 @@ namespace Croc_s_World_Run
                         if (getRawTileGID(x, y, 1) == const_IDCheckpoint)
                         {
                             counterCheckpoint++;
-                            newObject(13, x, mapHeight - y - 1);
+                            newObject(const_typeCheckpoint, x, mapHeight - y - 1);
                             setTileGID(x, y, 1, 0);
                         }
                         if (getRawTileGID(x, y, 1) == const_IDHedgehog)
                         {
-                            newObject(7, x, mapHeight - y - 1);
+                            newObject(const_typeHedgehog, x, mapHeight - y - 1);
                             setTileGID(x, y, 1, 0);
                             numberOfEnemies++;
                         }
                         if (getRawTileGID(x, y, 1) == const_IDCrab)
                         {
-                            newObject(8, x, mapHeight - y - 1);
+                            newObject(const_typeCrab, x, mapHeight - y - 1);
                             setTileGID(x, y, 1, 0);
                             numberOfEnemies++;
                         }
                         if (getRawTileGID(x, y, 1) == const_IDFastEnemy)
                         {
-                            newObject(16, x, mapHeight - y - 1);
+                            newObject(const_typeFastEnemy, x, mapHeight - y - 1);
                             setTileGID(x, y, 1, 0);
                             numberOfEnemies++;
                         }
                         if (getRawTileGID(x, y, 1) == const_IDJumper)
                         {
-                            newObject(17, x, mapHeight - y - 1);
+                            newObject(const_typeJumper, x, mapHeight - y - 1);
                             setTileGID(x, y, 1, 0);
                             numberOfEnemies++;
                         }
                         if (getRawTileGID(x, y, 1) == const_IDPoisonBug)
                         {
-                            newObject(15, x, mapHeight - y - 1);
+                            newObject(const_typePoisonBug, x, mapHeight - y - 1);
                             setTileGID(x, y, 1, 0);
                             numberOfEnemies++;
                         }
                         if (getRawTileGID(x, y, 1) == const_IDFire)
                         {
-                            newObject(18, x + 0.5f, mapHeight - y - 1);
+                            newObject(const_typeFire, x + 0.5f, mapHeight - y - 1);
                             setTileGID(x, y, 1, 0);
                         }
                         // The disappearing tile keeps its map tile, so it stays solid for
@@ -158,19 +158,19 @@ namespace Croc_s_World_Run
 
                         if (getRawTileGID(x, y, 1) == const_IDEndBoss1)
                         {
-                            newObject(24, x, mapHeight - y - 1);
+                            newObject(const_typeEndBoss, x, mapHeight - y - 1);
                             setTileGID(x, y, 1, 0);
                             numberOfEnemies++;
                         }
                         if (getRawTileGID(x, y, 1) == const_IDEndBoss2)
                         {
-                            newObject(25, x, mapHeight - y - 1);
+                            newObject(const_typeEndBoss2, x, mapHeight - y - 1);
                             setTileGID(x, y, 1, 0);
                             numberOfEnemies++;
                         }
                         if (getRawTileGID(x, y, 1) == const_IDEndBoss3)
                         {
-                            newObject(26, x, mapHeight - y - 1);
+                            newObject(const_typeEndBoss3, x, mapHeight - y - 1);
                             setTileGID(x, y, 1, 0);
                             numberOfEnemies++;
                         }
@@ -186,7 +186,7 @@ namespace Croc_s_World_Run
                         if (getRawTileGID(x, y, 1) == const_IDPlatform)
                         {
 
-                            int platform = newObject(9, x, mapHeight - y - 1);
+                            int platform = newObject(const_typePlatform, x, mapHeight - y - 1);
 
                             // Vertical track: walk up (topRow) and down (bottomRow) along the marker
                             // column, erasing markers as they are used. Because tile y is inverted,
@@ -239,7 +239,7 @@ namespace Croc_s_World_Run
                         // starting at 270 degrees.
                         if (getRawTileGID(x, y, 1) == const_IDSpikeball)
                         {
-                            int spikeball = newObject(10, x, mapHeight - y - 1);
+                            int spikeball = newObject(const_typeSpikeball, x, mapHeight - y - 1);
                             setTileGID(x, y, 1, 0);
                             int hingeRow = y;
                             // If no hinge is found, hingeRow ends at -1, and the hinge object is placed
@@ -248,31 +248,31 @@ namespace Croc_s_World_Run
                             {
                                 hingeRow--;
                             }
-                            int hinge = newObject(11, x, mapHeight - hingeRow - 1);
+                            int hinge = newObject(const_typeHinge, x, mapHeight - hingeRow - 1);
                             objects[spikeball].startPosX = x + objects[hinge].width * 0.5f;
                             objects[spikeball].startPosY = mapHeight - hingeRow - 1 + objects[hinge].height * 0.5f;
                             objects[spikeball].degrees = 270.0f;
                             objects[spikeball].animTimer = 2.5f;
-                            int ball = newObject(12, objects[spikeball].startPosX, objects[spikeball].startPosY);
+                            int ball = newObject(const_typeBall, objects[spikeball].startPosX, objects[spikeball].startPosY);
                             objects[spikeball].length = y - hingeRow;
                             objects[ball].length = y - hingeRow;
                         }
 
                         if (getRawTileGID(x, y, 1) == const_IDArmadillo)
                         {
-                            newObject(31, x, mapHeight - y - 1);
+                            newObject(const_typeArmadillo, x, mapHeight - y - 1);
                             setTileGID(x, y, 1, 0);
                             numberOfEnemies++;
                         }
                         if (getRawTileGID(x, y, 1) == const_IDBlueFish)
                         {
-                            newObject(32, x, mapHeight - y - 1);
+                            newObject(const_typeBlueFish, x, mapHeight - y - 1);
                             setTileGID(x, y, 1, 0);
                             numberOfEnemies++;
                         }
                         if (getRawTileGID(x, y, 1) == const_IDJellyFish)
                         {
-                            newObject(33, x, mapHeight - y - 1);
+                            newObject(const_typeJellyFish, x, mapHeight - y - 1);
                             setTileGID(x, y, 1, 0);
                             numberOfEnemies++;
                         }
@@ -284,7 +284,7 @@ namespace Croc_s_World_Run
                         }
                         if (getRawTileGID(x, y, 1) == const_IDBeeVert)
                         {
-                            newObject(36, x + 0.5f, mapHeight - y - 1);
+                            newObject(const_typeBeeVert, x + 0.5f, mapHeight - y - 1);
                             setTileGID(x, y, 1, 0);
                             numberOfEnemies++;
                         }
@@ -293,12 +293,12 @@ namespace Croc_s_World_Run
                         // from the per-tile object data.
                         if (getRawTileGID(x, y, 1) == const_IDTimeBonus)
                         {
-                            newObject(37, x + 0.5f, mapHeight - y - 1);
+                            newObject(const_typeTimeBonus, x + 0.5f, mapHeight - y - 1);
                             setTileGID(x, y, 1, 0);
                         }
                         else if (getRawTileGID(x, y, 1) == const_IDFireball)
                         {
-                            int fireball = newObject(40, x, mapHeight - y - 1);
+                            int fireball = newObject(const_typeFireball, x, mapHeight - y - 1);
                             objects[fireball].degrees = layerObjectData[x, y].degrees;
                             objects[fireball].degreesStart = (int)objects[fireball].degrees;
                             objects[fireball].length = layerObjectData[x, y].length;
@@ -306,7 +306,7 @@ namespace Croc_s_World_Run
                         }
                         if (getRawTileGID(x, y, 1) == const_IDSpecialStar)
                         {
-                            newObject(41, x + 0.5f, mapHeight - y - 1);
+                            newObject(const_typeBonusItem, x + 0.5f, mapHeight - y - 1);
                             setTileGID(x, y, 1, 0);
                         }
                     }
@@ -322,7 +322,7 @@ namespace Croc_s_World_Run
             {
                 // Objects that start below the bottom of the level are hidden, except type 3
                 // (fish), which is allowed to start there.
-                if (objects[i].visible && objects[i].typ != 3 && objects[i].positiony < -objects[i].height)
+                if (objects[i].visible && objects[i].typ != const_typeFish && objects[i].positiony < -objects[i].height)
                 {
                     objects[i].visible = false;
                 }

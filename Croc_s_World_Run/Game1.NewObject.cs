@@ -65,7 +65,7 @@ namespace Croc_s_World_Run
             // position 0,0, because only the cases set positionx and positiony.
             switch (type)
             {
-                case 1:
+                case const_typeJewel:
                     this.objects[slot].numberFrames = 11;
                     this.objects[slot].dx = 0f;
                     this.objects[slot].frameRate = 0.08f;
@@ -84,14 +84,14 @@ namespace Croc_s_World_Run
                     this.objects[slot].deltaCenterPositionx = this.objects[slot].width * 0.5f;
                     this.objects[slot].deltaCenterPositiony = this.objects[slot].height * 0.5f;
                     break;
-                case 2:
+                case const_typeBee:
                     this.objects[slot].numberFrames = 4;
                     this.objects[slot].dx = 3.5f;
                     this.objects[slot].frameRate = 0.02f;
                     this.objects[slot].positionx = posX - 0.5f;
                     this.objects[slot].positiony = posY;
                     break;
-                case 3:
+                case const_typeFish:
                     this.objects[slot].numberFrames = 8;
                     this.objects[slot].layer = 1;
                     this.objects[slot].dx = 0f;
@@ -105,7 +105,7 @@ namespace Croc_s_World_Run
                     this.objects[slot].positiony = posY - this.objects[slot].height;
                     this.objects[slot].startPosY = this.objects[slot].positiony;
                     break;
-                case 4:
+                case const_typeSnail:
                     this.objects[slot].numberFrames = 7;
                     this.objects[slot].dx = 0.89f;
                     this.objects[slot].frameRate = 0.1f;
@@ -144,7 +144,7 @@ namespace Croc_s_World_Run
                     this.objects[slot].startPosY = this.objects[slot].positiony;
                     this.objects[slot].isCollectableItem = true;
                     break;
-                case 7:
+                case const_typeHedgehog:
                     this.objects[slot].numberFrames = 8;
                     this.objects[slot].dx = 0.89f;
                     this.objects[slot].frameRate = 0.1f;
@@ -152,7 +152,7 @@ namespace Croc_s_World_Run
                     this.objects[slot].positionx = posX - 0.5f;
                     this.objects[slot].positiony = posY;
                     break;
-                case 8:
+                case const_typeCrab:
                     this.objects[slot].numberFrames = 9;
                     this.objects[slot].dx = 1.78f;
                     this.objects[slot].frameRate = 0.1f;
@@ -160,14 +160,14 @@ namespace Croc_s_World_Run
                     this.objects[slot].positionx = posX - 0.5f;
                     this.objects[slot].positiony = posY;
                     break;
-                case 9:
+                case const_typePlatform:
                     this.objects[slot].numberFrames = 0;
                     this.objects[slot].positionx = posX - 0.5f;
                     this.objects[slot].positiony = posY;
                     this.objects[slot].canBeShot = false;
                     this.objects[slot].killsPlayer = false;
                     break;
-                case 10:
+                case const_typeSpikeball:
                     this.objects[slot].numberFrames = 0;
                     this.objects[slot].layer = 3;
                     this.objects[slot].anchorPointx = 0.5f;
@@ -181,7 +181,7 @@ namespace Croc_s_World_Run
                     this.objects[slot].deltaCenterPositionx = 0f;
                     this.objects[slot].deltaCenterPositiony = -this.objects[slot].height * 0.1f;
                     break;
-                case 11:
+                case const_typeHinge:
                     this.objects[slot].numberFrames = 0;
                     this.objects[slot].layer = 3;
                     this.objects[slot].positionx = posX;
@@ -190,7 +190,7 @@ namespace Croc_s_World_Run
                     this.objects[slot].canBeJumpedOn = false;
                     this.objects[slot].canBeShot = false;
                     break;
-                case 12:
+                case const_typeBall:
                     this.objects[slot].numberFrames = 0;
                     this.objects[slot].anchorPointx = 0.5f;
                     this.objects[slot].anchorPointy = 0f;
@@ -200,7 +200,7 @@ namespace Croc_s_World_Run
                     this.objects[slot].canBeShot = false;
                     break;
 
-                case 13:
+                case const_typeCheckpoint:
                     this.objects[slot].numberFrames = 1;
                     this.objects[slot].dx = 0f;
                     this.objects[slot].frameRate = 0.3f;
@@ -213,7 +213,7 @@ namespace Croc_s_World_Run
                     this.objects[slot].killsPlayer = false;
                     this.objects[slot].canBeShot = false;
                     break;
-                case 15:
+                case const_typePoisonBug:
                     this.objects[slot].numberFrames = 4;
                     this.objects[slot].dx = 3.57f;
                     this.objects[slot].frameRate = 0.1f;
@@ -223,7 +223,7 @@ namespace Croc_s_World_Run
                     this.objects[slot].startPosY = this.objects[slot].positiony;
                     break;
 
-                case 16:
+                case const_typeFastEnemy:
                     this.objects[slot].numberFrames = 6;
                     this.objects[slot].dx = -3.57f;
                     // limitX1 holds a copy of the starting speed of -3.57, so the original speed
@@ -233,7 +233,7 @@ namespace Croc_s_World_Run
                     this.objects[slot].positionx = posX - 0.5f;
                     this.objects[slot].positiony = posY;
                     break;
-                case 17:
+                case const_typeJumper:
                     this.objects[slot].numberFrames = 8;
                     this.objects[slot].dx = 0f;
                     this.objects[slot].frameRate = 0.1f;
@@ -243,7 +243,7 @@ namespace Croc_s_World_Run
                     this.objects[slot].startPosY = this.objects[slot].positiony;
                     this.objects[slot].animMirror = true;
                     break;
-                case 18:
+                case const_typeFire:
                     this.objects[slot].numberFrames = 5;
                     // The starting frame is random between 0 and 5. This means several objects of
                     // this type do not animate in step.
@@ -316,7 +316,7 @@ namespace Croc_s_World_Run
                     this.objects[slot].startPosY = this.objects[slot].positiony;
                     this.objects[slot].isCollectableItem = true;
                     break;
-                case 24:
+                case const_typeEndBoss:
                     this.objects[slot].numberFrames = 4;
                     this.objects[slot].animMirror = true;
                     this.objects[slot].frameRate = 0.1f;
@@ -330,7 +330,7 @@ namespace Croc_s_World_Run
                     this.objects[slot].energy = 7f;
                     this.objects[slot].maxEnergy = this.objects[slot].energy;
                     break;
-                case 25:
+                case const_typeEndBoss2:
                     this.objects[slot].numberFrames = 4;
                     this.objects[slot].dx = 2.68f;
                     this.objects[slot].dy = 1.79f;
@@ -346,7 +346,7 @@ namespace Croc_s_World_Run
                     this.objects[slot].energy = 5f;
                     this.objects[slot].maxEnergy = this.objects[slot].energy;
                     break;
-                case 26:
+                case const_typeEndBoss3:
                     this.objects[slot].numberFrames = 10;
                     this.objects[slot].animMirror = true;
                     this.objects[slot].dx = 0.89f;
@@ -415,7 +415,7 @@ namespace Croc_s_World_Run
                     this.objects[slot].canBeShot = false;
                     this.objects[slot].canBeJumpedOn = false;
                     break;
-                case 31:
+                case const_typeArmadillo:
                     this.objects[slot].numberFrames = 8;
                     this.objects[slot].dx = 2.89f;
                     this.objects[slot].frameRate = 0.05f;
@@ -423,7 +423,7 @@ namespace Croc_s_World_Run
                     this.objects[slot].positionx = posX - 0.5f;
                     this.objects[slot].positiony = posY;
                     break;
-                case 32:
+                case const_typeBlueFish:
                     this.objects[slot].numberFrames = 5;
                     this.objects[slot].animMirror = true;
                     this.objects[slot].dx = 1.5f;
@@ -433,7 +433,7 @@ namespace Croc_s_World_Run
                     this.objects[slot].positionx = posX - 0.5f;
                     this.objects[slot].positiony = posY;
                     break;
-                case 33:
+                case const_typeJellyFish:
                     this.objects[slot].numberFrames = 11;
                     this.objects[slot].animMirror = true;
                     this.objects[slot].dy = 0.89f;
@@ -463,7 +463,7 @@ namespace Croc_s_World_Run
                     this.objects[slot].killsPlayer = false;
                     this.objects[slot].canBeShot = false;
                     break;
-                case 36:
+                case const_typeBeeVert:
                     this.objects[slot].numberFrames = 4;
                     this.objects[slot].dy = 2.5f;
                     this.objects[slot].frameRate = 0.02f;
@@ -471,7 +471,7 @@ namespace Croc_s_World_Run
                     this.objects[slot].positiony = posY;
                     this.objects[slot].startPosY = posY;
                     break;
-                case 37:
+                case const_typeTimeBonus:
                     this.objects[slot].numberFrames = 3;
                     this.objects[slot].dx = 0f;
                     this.objects[slot].animMirror = true;
@@ -486,7 +486,7 @@ namespace Croc_s_World_Run
                     this.objects[slot].deltaCenterPositiony = this.objects[slot].height * 0.5f;
                     break;
 
-                case 38:
+                case const_typeMole:
                     this.objects[slot].numberFrames = 7;
                     this.objects[slot].dx = 0.89f;
                     this.objects[slot].frameRate = 0.1f;
@@ -496,7 +496,7 @@ namespace Croc_s_World_Run
                     this.objects[slot].positiony = posY;
                     break;
 
-                case 40:
+                case const_typeFireball:
                     this.objects[slot].numberFrames = 1;
                     this.objects[slot].dx = 1f;
                     this.objects[slot].length = 4f;
@@ -507,7 +507,7 @@ namespace Croc_s_World_Run
                     this.objects[slot].killsPlayer = false;
                     this.objects[slot].canBeShot = false;
                     break;
-                case 41:
+                case const_typeBonusItem:
                     this.objects[slot].numberFrames = 11;
                     this.objects[slot].dx = 0f;
                     this.objects[slot].frameRate = 0.08f;
@@ -527,7 +527,7 @@ namespace Croc_s_World_Run
             // and so do not take part in play. Type 3 is exempt because its position is raised by
             // its full height at placement, so a type 3 placed on the top row would otherwise be
             // hidden straight away.
-            if (this.objects[slot].typ != 3 && this.objects[slot].positiony < -this.objects[slot].height)
+            if (this.objects[slot].typ != const_typeFish && this.objects[slot].positiony < -this.objects[slot].height)
             {
                 this.objects[slot].visible = false;
             }

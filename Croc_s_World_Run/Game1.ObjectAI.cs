@@ -27,7 +27,7 @@ namespace Croc_s_World_Run
                 // Falling blocks (typ 3) are exempt because their cycle drops them below their
                 // start height on purpose. A block placed low would otherwise be removed
                 // mid-cycle.
-                if (objects[i].visible == true && objects[i].typ != 3)
+                if (objects[i].visible == true && objects[i].typ != const_typeFish)
                 {
                     if (objects[i].positiony < -objects[i].height)
                     {
@@ -47,7 +47,7 @@ namespace Croc_s_World_Run
                         // A hit object drops off screen when it has no kill animation (killFrame 0
                         // or animTimer exactly 0). Typ 38 also drops once its energy is used up.
                         // Otherwise the animation timer below runs.
-                        if (objects[i].killFrame == 0 || objects[i].animTimer == 0 || (objects[i].typ == 38 && objects[i].energy <=0))
+                        if (objects[i].killFrame == 0 || objects[i].animTimer == 0 || (objects[i].typ == const_typeMole && objects[i].energy <=0))
                         {
                             // simulate moving/falling objects...
                             objects[i].flipY = true;
@@ -67,7 +67,7 @@ namespace Croc_s_World_Run
                             // Fades out over the last second of the kill animation.
                             if (objects[i].animTimer < 1.0f)
                             {
-                                if (objects[i].typ == 38)
+                                if (objects[i].typ == const_typeMole)
                                 {
                                     // Typ 38 recovers from a hit instead of fading. When the timer
                                     // passes zero it loses one energy and stops, so the fall case
@@ -119,7 +119,7 @@ namespace Croc_s_World_Run
                             objects[i].oldPosY = objects[i].positiony;
 
                             // different object types have different requirements...
-                            if (objects[i].typ == 2)
+                            if (objects[i].typ == const_typeBee)
                             {
 
                                 // moving platform...
@@ -168,7 +168,7 @@ namespace Croc_s_World_Run
 
 
                             }
-                            else if (objects[i].typ == 3)
+                            else if (objects[i].typ == const_typeFish)
                             {
 
                                 // falling block...
@@ -209,7 +209,7 @@ namespace Croc_s_World_Run
                                 }
 
                             }
-                            else if (objects[i].typ == 15)
+                            else if (objects[i].typ == const_typePoisonBug)
                             {
 
                                 // floating platform...
@@ -253,7 +253,7 @@ namespace Croc_s_World_Run
                                 }
 
                             }
-                            else if (objects[i].typ == 24 && endbossActive == true)
+                            else if (objects[i].typ == const_typeEndBoss && endbossActive == true)
                             {
                                 float dist = imagePlayer.positionx - objects[i].positionx;
                                 // The jump only starts from a state other than 1 (airborne) or 10
@@ -333,7 +333,7 @@ namespace Croc_s_World_Run
                                 }
 
                             }
-                            else if (objects[i].typ == 25 && endbossActive == true)
+                            else if (objects[i].typ == const_typeEndBoss2 && endbossActive == true)
                             {
                                 // Status 10: gravity plus a countdown that runs whether or not the
                                 // ground has been reached.
@@ -416,7 +416,7 @@ namespace Croc_s_World_Run
                                 }
 
                             }
-                            else if (objects[i].typ == 26 && endbossActive == true && imagePlayer.hit == false)
+                            else if (objects[i].typ == const_typeEndBoss3 && endbossActive == true && imagePlayer.hit == false)
                             {
                                 // typ2 = 1 marks that the first volley after this pause gets an
                                 // extra third coconut.
@@ -640,7 +640,7 @@ namespace Croc_s_World_Run
                             // object of an earlier type that also has isCollectableItem set
                             // therefore gets both updates in the same frame, while typ
                             // 4/7/8/31/38/16 never reach the collectable branch.
-                            if (objects[i].typ == 4 || objects[i].typ == 7 || objects[i].typ == 8 || objects[i].typ == 31)
+                            if (objects[i].typ == const_typeSnail || objects[i].typ == const_typeHedgehog || objects[i].typ == const_typeCrab || objects[i].typ == const_typeArmadillo)
                             {// misc stuff...
 
                                 // fake bomb/flyfrog...
@@ -764,7 +764,7 @@ namespace Croc_s_World_Run
                                     }
                                 }
                             }
-                            else if (objects[i].typ == 38)
+                            else if (objects[i].typ == const_typeMole)
                             {// misc stuff...
 
                                 // fake bomb/flyfrog...
@@ -881,7 +881,7 @@ namespace Croc_s_World_Run
                                 }
 
                             }
-                            else if (objects[i].typ == 16)
+                            else if (objects[i].typ == const_typeFastEnemy)
                             {
 
                                 // jumping bomb...
@@ -1018,7 +1018,7 @@ namespace Croc_s_World_Run
                                     }
                                 }
                             }
-                            else if (objects[i].typ == 9)
+                            else if (objects[i].typ == const_typePlatform)
                             { // special enemy type -> linear moving platform...
                                 // A nonzero dy makes it a vertical mover; otherwise it moves
                                 // horizontally. Both run at 1.8 × speed.
@@ -1061,7 +1061,7 @@ namespace Croc_s_World_Run
                                     }
                                 }
                             }
-                            else if (objects[i].typ == 10)
+                            else if (objects[i].typ == const_typeSpikeball)
                             {// special enemy type -> linear moving platform...
                                 // animTimer is a phase from 0 to 5 advanced by dx (±1), so one
                                 // sweep takes 5 s before dx flips.
@@ -1139,7 +1139,7 @@ namespace Croc_s_World_Run
                                     objects[i].positiony = objects[i].positiony;
                                 }
                             }
-                            else if (objects[i].typ == 33)
+                            else if (objects[i].typ == const_typeJellyFish)
                             { // special enemy type -> UP/DOWN moving enemy (pig) 
                                 // Moves vertically. Collisions are probed at ±30% of the width.
                                 float nextY = objects[i].positiony + objects[i].dy * delta;

@@ -411,7 +411,7 @@ namespace Croc_s_World_Run
                     {
                         // Only objects of type 40 go into the mapdata file. Every other object
                         // type is left out.
-                        if (this.objects[i].typ == 40)
+                        if (this.objects[i].typ == const_typeFireball)
                         {
                             int x = this.objects[i].gridX;
                             // Object grid y counts from the bottom and is flipped here with no -1,
