@@ -549,7 +549,7 @@ namespace Croc_s_World_Run
                 imagePlayer.dy = 0;
                 imagePlayer.hit = false;
                 editorComeFromMenu = true;
-                gamestate = 50;
+                gamestate = (int)gameStates.editor;
                 editorCreateObjects();
                 processGamefield();
                 return;

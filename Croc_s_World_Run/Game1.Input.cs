@@ -345,7 +345,7 @@ private void checkInput(float delta)
 	                    }
 	                    else if (((this.mouseButtonPressed == 1) || (location[0].State == TouchLocationState.Pressed)) && this.rectEditorButtonClose.Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                    {
-	                        this.gamestate = 50;
+	                        this.gamestate = (int)gameStates.editor;
 	                        this.editorComeFromMenu = true;
 	                    }
 	                    else if (((this.mouseButtonPressed != 0) || (location[0].State != TouchLocationState.Released)) && this.rectButtonWidthMinus.Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
@@ -483,7 +483,7 @@ private void checkInput(float delta)
 	                            switch ((this.buttonPressed - 1))
 	                            {
 	                                case 0:
-	                                    this.gamestate = 50;
+	                                    this.gamestate = (int)gameStates.editor;
 	                                    break;
 
 	                                case 1:
@@ -493,7 +493,7 @@ private void checkInput(float delta)
 	                                    this.mSpriteMap = this.createMapTexture(750, 150);
 	                                    this.saveSpriteFile("map" + this.mLevel + ".png");
 	                                    this.editorSaveLevelData(this.mLevel);
-	                                    this.gamestate = 50;
+	                                    this.gamestate = (int)gameStates.editor;
 	                                    break;
 
 	                                case 2:
@@ -515,7 +515,7 @@ private void checkInput(float delta)
 	                        }
 	                    }
 	                }
-	                else if (this.gamestate == 50)
+	                else if (this.gamestate == (int)gameStates.editor)
 	                {
 	                    if (((this.mouseButtonPressed == 1) || (location[0].State == TouchLocationState.Pressed)) && this.rectEditorButtonPlay.Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                    {
@@ -531,7 +531,7 @@ private void checkInput(float delta)
 	                    }
 	                    else if (((this.mouseButtonPressed == 1) || (location[0].State == TouchLocationState.Pressed)) && this.rectEditorButtonMainmenu.Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
 	                    {
-	                        this.gamestate = 51;
+	                        this.gamestate = (int)gameStates.ingame_editor_dialog;
 	                        this.editorTileSelectScreen = false;
 	                        this.editorWorldSelectScreen = false;
 	                    }
@@ -541,7 +541,7 @@ private void checkInput(float delta)
 	                        // map screen.
 	                        this.mSpriteMap = this.createMapTexture((int) (this.mCanvasWidth * 0.5f), (int) (this.mCanvasHeight * 0.5f));
 	                        this.saveSpriteFile("map.png");
-	                        this.gamestate = 52;
+	                        this.gamestate = (int)gameStates.ingame_editor_map_screen;
 	                        this.editorTileSelectScreen = false;
 	                        this.editorWorldSelectScreen = false;
 	                    }
@@ -1359,7 +1359,7 @@ private void checkInput(float delta)
 	                                        {
 	                                            this.mLevel = levelIndex + 1;
 	                                            this.initEditor(levelIndex + 1);
-	                                            this.gamestate = 50;
+	                                            this.gamestate = (int)gameStates.editor;
 	                                            this.hideAds();
 	                                        }
 	                                        else if (this.levelSelect[levelIndex].getRectPlay(this.dragOffsetY).Contains(new Microsoft.Xna.Framework.Point(touchX[0], touchY[0])))
@@ -1854,7 +1854,7 @@ private void checkInput(float delta)
 	                        {
 	                            this.editorComeFromMenu = true;
 	                            this.initEditor(0);
-	                            this.gamestate = 50;
+	                            this.gamestate = (int)gameStates.editor;
 	                        }
 	                        else
 	                        {

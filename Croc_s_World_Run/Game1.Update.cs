@@ -620,7 +620,7 @@ namespace Croc_s_World_Run
                     imagePlayer.hit = false;
                     editorComeFromMenu = true;
                     hideAds();
-                    gamestate = 50;
+                    gamestate = (int)gameStates.editor;
                     editorCreateObjects();
                     processGamefield();
                 }
