@@ -340,7 +340,7 @@ namespace Croc_s_World_Run
                 mapHeight = 30;
                 worldType = 1;
                 setLevelParameters();
-                editorGameField = new int[250, 250, 4];
+                editorGameField = new int[MAXWIDTH, MAXHEIGHT, numberLayers];
                 for (int x = 0; x < mapWidth; x++)
                 {
                     editorGameField[x, mapHeight - 1, 0] = 2;
@@ -358,15 +358,15 @@ namespace Croc_s_World_Run
         /// </summary>
         void resizeMap(int width, int height)
         {
-            int[,,] field = new int[250, 250, 4];
-            ObjectData[,] data = new ObjectData[250, 250];
+            int[,,] field = new int[MAXWIDTH, MAXHEIGHT, numberLayers];
+            ObjectData[,] data = new ObjectData[MAXWIDTH, MAXHEIGHT];
             int dy = height - mapHeight;
-            for (int x = 0; x < 250; x++)
+            for (int x = 0; x < MAXWIDTH; x++)
             {
-                for (int y = 0; y < 250; y++)
+                for (int y = 0; y < MAXHEIGHT; y++)
                 {
                     bool inside = x < mapWidth && y - dy >= 0 && y - dy < mapHeight;
-                    for (int layer = 0; layer < 4; layer++)
+                    for (int layer = 0; layer < numberLayers; layer++)
                     {
                         field[x, y, layer] = inside ? editorGameField[x, y - dy, layer] : 0;
                     }

@@ -373,9 +373,9 @@ namespace Croc_s_World_Run
 					
 				// The grids are fixed at 250 x 250 with four layers. A map wider or taller than
 				// 250 would throw and make the load fail.
-				gameField = new int[250, 250, 4];
-				editorGameField = new int[250, 250, 4];
-				gameFieldType = new int[250, 250, 4];
+				gameField = new int[MAXWIDTH, MAXHEIGHT, numberLayers];
+				editorGameField = new int[MAXWIDTH, MAXHEIGHT, numberLayers];
+				gameFieldType = new int[MAXWIDTH, MAXHEIGHT, numberLayers];
 
 				// Each GID in the decoded data is four bytes, little-endian, row by row. Only the
 				// low byte is read, so GIDs above 255 wrap. For example, with mapWidth 10, cell
